@@ -1,0 +1,6 @@
+namespace DrabeNex.DccApp.Components.RFAuditer
+{
+    internal class CircleTool
+    {
+    }
+}

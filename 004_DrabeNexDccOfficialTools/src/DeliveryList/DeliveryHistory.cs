@@ -1,0 +1,87 @@
+/*
+ * Keeps delivery history entries in memory, reads them from a JSON file during construction and
+ * binds them to the grid when the window loads. Callers add entries with AddHistory, but the list
+ * is only written back when Save is called.
+ */
+using AntdUI;
+using DrabeNex.DccCore.Utility;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+
+namespace DrabeNex.DccOfficialTools.DeliveryList
+{
+    public partial class DeliveryHistory : AntdUI.Window
+    {
+        /// <summary>
+        /// Starts empty so the window still works when the history file is missing or cannot be
+        /// read.
+        /// </summary>
+        List<DeliveryHistoryInfo> _deliveryHistorys=new List<DeliveryHistoryInfo>();      
+        string deliveryHistoryFile = "";
+        public DeliveryHistory()
+        {
+            InitializeComponent();
+
+            dgv.DataSource = bds;
+
+            dgv.ReadOnly = true;
+            dgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+            // Only the designer's columns appear: hidden ID, Ext and Title.
+            dgv.AutoGenerateColumns = false;
+            dgv.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            dgv.MultiSelect = false;
+            dgv.AllowUserToAddRows = false;
+            dgv.RowTemplate.Height = 39;
+            deliveryHistoryFile= Path.Combine(AppContext.BaseDirectory, "Data", "AppData", "DeliveryList", "deliveryhistory.dat");
+
+            if (File.Exists(deliveryHistoryFile))
+            {
+                try
+                {
+                    var text = File.ReadAllText(deliveryHistoryFile, Encoding.UTF8);
+                    // A JSON null becomes an empty list; any read or parse error is swallowed and
+                    // the list stays empty.
+                    _deliveryHistorys = text.ToObject<List<DeliveryHistoryInfo>>() ?? new List<DeliveryHistoryInfo>();               
+                }
+                catch
+                {
+                }
+
+            }
+            this.Load += DeliveryHistory_Load;
+        }
+
+        private void DeliveryHistory_Load(object? sender,EventArgs e)
+        {
+            bds.SuspendBinding();
+
+            bds.DataSource=_deliveryHistorys;
+
+            bds.ResumeBinding();
+        }
+
+        public void AddHistory(DeliveryHistoryInfo info)
+        {
+            _deliveryHistorys.Add(info);
+        }
+
+        public void Save()
+        {
+            try
+            {
+                var text = _deliveryHistorys.ToJson();
+                // Replaces the file with the whole list; a missing folder shows up in the message
+                // box below.
+                File.WriteAllText(deliveryHistoryFile, text, Encoding.UTF8);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("保存失败:" + ex.Message, "温馨提醒");
+            }
+        }
+    }
+}

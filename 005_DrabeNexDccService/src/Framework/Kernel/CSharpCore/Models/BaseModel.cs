@@ -1,0 +1,17 @@
+using DrabeNex.DccCore.Logs;
+using DrabeNex.DccCore.Net.Http.Models;
+
+namespace DrabeNex.DccService.Framework.Kernel.CSharpCore.Models;
+
+/// <summary>
+/// 所有模型类的基类
+/// </summary>
+[Serializable]
+public class BaseModel
+{
+    /// <summary>
+    /// 构造函数
+    /// </summary>
+    public BaseModel()
+    {}
+}

@@ -1,0 +1,20 @@
+namespace DrabeNex.DccShare.Utitlity;
+
+/// <summary>
+/// Browser choice; Default leaves the selection to the system.
+/// </summary>
+public enum BrowserType
+{
+    Default,
+
+    IE,
+
+    Google,
+
+    Firefox,
+
+    Edge,
+
+    Chrome360
+    
+}
