@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection.Metadata;
 using System.Security.Cryptography;
 using System.Text.Json;
 using static DrabeNex.DccShare.WorkFileMetadataManager;

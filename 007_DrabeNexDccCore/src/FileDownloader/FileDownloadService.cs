@@ -118,10 +118,10 @@ namespace DrabeNex.DccCore.FileDownloader
                 var totalBytes = response.Content.Headers.ContentLength ?? -1L;
 
                 // 获取响应流
-                await using var contentStream = await response.Content.ReadAsStreamAsync(cancellationToken);
+                using var contentStream = await response.Content.ReadAsStreamAsync(cancellationToken);
 
                 // 创建文件流
-                await using var fileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None,
+                using var fileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None,
                     bufferSize: 8192, useAsync: true);
 
                 // 读取缓冲区
@@ -218,10 +218,10 @@ namespace DrabeNex.DccCore.FileDownloader
                 // Content-Length on a 206 covers only the remaining bytes; a 500,000-byte file
                 // plus 1,500,000 remaining gives a total of 2,000,000.
                 var totalBytes = existingLength + (response.Content.Headers.ContentLength ?? 0);
-                await using var stream = await response.Content.ReadAsStreamAsync(cancellationToken);
+                using var stream = await response.Content.ReadAsStreamAsync(cancellationToken);
                 // Append keeps the existing prefix; Create truncates the file when starting from
                 // zero.
-                await using var fileStream = new FileStream(filePath,
+                using var fileStream = new FileStream(filePath,
                     existingLength > 0 ? FileMode.Append : FileMode.Create,
                     FileAccess.Write, FileShare.None, 8192, true);
 

@@ -225,6 +225,8 @@ namespace DrabeNex.DccCore.Logs
         {
             // fileName is declared outside the try so the Task.Run lambda captures one fixed path.
             string fileName;
+            // Each entry starts with its time and ends its own line.
+            message = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {message}{Environment.NewLine}";
 
             try
             {

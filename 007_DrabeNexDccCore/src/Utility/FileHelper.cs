@@ -113,7 +113,7 @@ namespace DrabeNex.DccCore.Utility
             CancellationToken ct = default)
         {
             if (!File.Exists(filePath)) return string.Empty;
-            await using var fs = File.OpenRead(filePath);
+            using var fs = File.OpenRead(filePath);
             // Reads the stream asynchronously and honours ct, throwing OperationCanceledException
             // when it is cancelled.
             byte[] hashBytes = await algorithm.ComputeHashAsync(fs, ct).ConfigureAwait(false);

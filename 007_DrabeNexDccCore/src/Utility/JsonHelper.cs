@@ -142,7 +142,7 @@ namespace DrabeNex.DccCore.Utility
         /// <summary>
         /// 将对象序列化为字符串
         /// </summary>
-        public static string ToJson<T>(T obj, JsonSerializerOptions? options = null)
+        public static string ToJson<T>(this T obj, JsonSerializerOptions? options = null)
         {
             // A null object gives an empty string rather than "null". Passed options replace
             // DefaultOptions entirely rather than merging with them.
@@ -166,7 +166,7 @@ namespace DrabeNex.DccCore.Utility
         /// <summary>
         /// 字符串转对象
         /// </summary>
-        public static T? ToObject<T>(string json, JsonSerializerOptions? options = null)
+        public static T? ToObject<T>(this string json, JsonSerializerOptions? options = null)
         {
             if (string.IsNullOrWhiteSpace(json))
                 return default;

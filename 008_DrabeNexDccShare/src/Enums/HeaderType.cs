@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace DrabeNex.DccShare.Enums;
+namespace DrabeNex.DccCore.Enums;
 
 /// <summary>
 /// Last is described as row-first; Full uses the whole header block.

@@ -1,4 +1,3 @@
-using DrabeNex.DccShare.Interface;
 using System.ComponentModel.DataAnnotations;
 using System.Xml.Serialization;
 

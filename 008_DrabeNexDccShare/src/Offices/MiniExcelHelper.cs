@@ -229,7 +229,7 @@ namespace DrabeNex.DccShare.Offices
             // Without usable JSON mappings, each entity property maps to its ExportAttribute
             // caption, or to its own name when there is no caption.
             List<Objects.MatchName>? mappings =
-                Utitlity.JsonHelper.ToObject<List<Objects.MatchName>>(matchJson);
+                JsonHelper.ToObject<List<Objects.MatchName>>(matchJson);
             if (mappings == null || mappings.Count == 0)
             {
                 mappings = typeof(T).GetEntityProperties().ConvertAll(p => new Objects.MatchName()

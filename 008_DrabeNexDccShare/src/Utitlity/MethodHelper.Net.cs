@@ -1,7 +1,7 @@
 using DrabeNex.DccShare.Enums;
 using System;
 
-namespace DrabeNex.DccShare.Utitlity;
+namespace DrabeNex.DccCore.Utility;
 
 /// <summary>
 /// Signature of a low-level keyboard hook callback taking a code and two pointer-sized arguments.

@@ -1,4 +1,4 @@
-namespace DrabeNex.DccShare.Utitlity;
+namespace DrabeNex.DccCore.Utility;
 
 /// <summary>
 /// Browser choice; Default leaves the selection to the system.

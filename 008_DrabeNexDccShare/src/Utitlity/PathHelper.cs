@@ -2,7 +2,7 @@ using DrabeNex.DccShare.Extensions;
 using DrabeNex.DccShare.Logs;
 using System.Runtime.InteropServices;
 
-namespace DrabeNex.DccShare.Utitlity
+namespace DrabeNex.DccCore.Utility
 {
     /// <summary>
     /// 路径辅助类，提供常用路径操作和虚拟路径映射功能。
@@ -250,14 +250,16 @@ namespace DrabeNex.DccShare.Utitlity
         {
             if (paths == null || paths.Length == 0) return string.Empty;
             // 标准化路径
-            var segments = new List<string>();
+            // The root of the first segment ("/", "C:\") is kept, so an absolute path stays absolute.
+            var root = Path.GetPathRoot(paths.FirstOrDefault(p => !string.IsNullOrWhiteSpace(p))) ?? "";
+            var segments = new List<string> { root };
+            var rootTaken = false;
             foreach (var p in paths)
             {
-                // Blank segments are skipped, and each segment is split on both separator kinds. A
-                // leading "/" or a drive-root backslash is therefore lost, so an absolute Unix
-                // path comes back relative.
+                // Blank segments are skipped, and each segment is split on both separator kinds.
                 if (string.IsNullOrWhiteSpace(p)) continue;
-                var parts = p.Split(['/', '\\'], StringSplitOptions.RemoveEmptyEntries);
+                var parts = (rootTaken ? p : p.Substring(root.Length)).Split(['/', '\\'], StringSplitOptions.RemoveEmptyEntries);
+                rootTaken = true;
                 segments.AddRange(parts);
             }
             // 使用系统分隔符拼接后再转成 "/"

@@ -1,7 +1,7 @@
 using DrabeNex.DccShare.Logs;
 using System.Diagnostics;
 
-namespace DrabeNex.DccShare.Utitlity
+namespace DrabeNex.DccCore.Utility
 {
     public class ProcessHelper
     {

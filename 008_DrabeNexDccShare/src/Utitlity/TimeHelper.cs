@@ -2,7 +2,7 @@ using DrabeNex.DccShare.Extensions;
 using DrabeNex.DccShare.Logs;
 using System.Diagnostics;
 
-namespace DrabeNex.DccShare.Utitlity
+namespace DrabeNex.DccCore.Utility
 {
     /// <summary>
     /// 时间和日期的工具的静态类

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.IO;
 
-namespace DrabeNex.DccShare.Utitlity
+namespace DrabeNex.DccCore.Utility
 {
     /// <summary>
     /// URL验证工具类

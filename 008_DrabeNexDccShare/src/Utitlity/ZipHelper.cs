@@ -3,7 +3,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Text;
 
-namespace DrabeNex.DccShare.Utitlity{
+namespace DrabeNex.DccCore.Utility{
     public class ZipHelper{
         public static void CreateZip(string sourceDirectory, string zipFilePath, bool includeBaseDirectory = false){
             PathHelper.EnsureDirectoryExists(zipFilePath);

@@ -4,7 +4,7 @@ using System.Net.Http.Headers;
 using System.Net.Sockets;
 
 
-namespace DrabeNex.DccShare.Tasks.Validator;
+namespace DrabeNex.DccCore.Utility;
 
 /// <summary>
 /// 增强的URL验证器 - 支持HTTP特定检查

@@ -1,7 +1,7 @@
 using System.Net;
 
 
-namespace DrabeNex.DccShare.Tasks.Validator;
+namespace DrabeNex.DccCore.Utility;
 
 /// <summary>
 /// HTTP验证结果
