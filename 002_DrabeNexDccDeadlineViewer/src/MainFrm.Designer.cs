@@ -39,6 +39,10 @@ namespace DrabeNex.DccDeadlineViewer {
             this.viewerBox.Size = new System.Drawing.Size(1000, 589);
             this.viewerBox.TabIndex = 0;
             this.viewerBox.TabStop = false;
+            this.viewerBox.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ViewerBox_MouseDown);
+            this.viewerBox.MouseMove += new System.Windows.Forms.MouseEventHandler(this.ViewerBox_MouseMove);
+            this.viewerBox.MouseUp += new System.Windows.Forms.MouseEventHandler(this.ViewerBox_MouseUp);
+            this.viewerBox.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.ViewerBox_MouseWheel);
             // 
             // viewrSplitContainer
             // 

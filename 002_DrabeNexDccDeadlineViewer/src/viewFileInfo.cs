@@ -2,6 +2,9 @@
  * Holds the data file's header: a display name, start and end times as seconds in text form, and a
  * map from each image's offset to its byte length.
  */
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
 namespace DrabeNex.DccDeadlineViewer {
     public class ViewFileInfo {
         /// <summary>
@@ -21,8 +24,15 @@ namespace DrabeNex.DccDeadlineViewer {
         /// </summary>
         public Dictionary<int, int> Files { get; set; }
 
+        /// <summary>
+        /// 解析资料文件头（JSON）
+        /// </summary>
         public ViewFileInfo(string str) {
-            Files = new Dictionary<int, int>();
+            var header = JsonNode.Parse(str);
+            Name = (string)header["Name"];
+            S = (string)header["S"];
+            E = (string)header["E"];
+            Files = header["Files"]?.Deserialize<Dictionary<int, int>>() ?? new Dictionary<int, int>();
         }
     }
 }
