@@ -1,4 +1,3 @@
-using Kernel;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -14,7 +13,7 @@ using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 using DrabeNex.DccService.Framework.Core.Service;
 using DrabeNex.DccService.Framework.Device.DBAccess.Entities;
 using DrabeNex.DccService.Framework.Device.Services;
-using DrabeNex.DccService.Framework.Modules.OSActivitor;
+using static DrabeNex.DccService.Framework.Modules.OSActivitor;
 using static DrabeNex.DccService.Framework.OSRuntime;
 using System.Text;
 using System.Text.Json.Nodes;

@@ -10,10 +10,9 @@ using DrabeNex.DccService.Extends;
 using System;
 using System.Threading.Tasks;
 using DrabeNex.DccService.Framework;
-using DrabeNex.DccService.Framework.Authorization.Token.Builder.JwtBearer;
 using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Modules.DeploymentManager.Contracts;
-using DrabeNex.DccService.Framework.OSRuntime;
+using static DrabeNex.DccService.Framework.OSRuntime;
 using DrabeNex.DccService.Framework.Modules.DeploymentManager;
 
 namespace DrabeNex.DccService.Api

@@ -11,8 +11,6 @@ namespace AspNetCoreGeneratedDocument
     using Microsoft.AspNetCore.Mvc.ViewFeatures;
     using MongoDB;
     using DrabeNex.DccCore;
-    using DrabeNex.DccCore.Utils;
-    using DrabeNex.DccMongoData;
     using DrabeNex.DccService;
     using DrabeNex.DccService.Models.Infrastructure;
     

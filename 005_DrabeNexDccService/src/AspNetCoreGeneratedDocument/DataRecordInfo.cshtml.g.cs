@@ -21,7 +21,6 @@ using DrabeNex.DccService.Controllers;
 #nullable disable
 #nullable restore
 #line 2 "D:\GithubCode\DccServer\DccService\Views\_ViewImports.cshtml"
-using DrabeNex.DccService.Helper;
 
 #line default
 #line hidden
@@ -35,21 +34,18 @@ using DrabeNex.DccService.Models;
 #nullable disable
 #nullable restore
 #line 4 "D:\GithubCode\DccServer\DccService\Views\_ViewImports.cshtml"
-using DrabeNex.DccService.Models.Account;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 5 "D:\GithubCode\DccServer\DccService\Views\_ViewImports.cshtml"
-using DrabeNex.DccService.Models.Server;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 6 "D:\GithubCode\DccServer\DccService\Views\_ViewImports.cshtml"
-using DrabeNex.DccService.Models.Common;
 
 #line default
 #line hidden
@@ -63,28 +59,24 @@ using DrabeNex.DccService.Models.Device;
 #nullable disable
 #nullable restore
 #line 8 "D:\GithubCode\DccServer\DccService\Views\_ViewImports.cshtml"
-using DrabeNex.DccService.Models.Alarm;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 9 "D:\GithubCode\DccServer\DccService\Views\_ViewImports.cshtml"
-using DrabeNex.DccService.Models.Config;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 10 "D:\GithubCode\DccServer\DccService\Views\_ViewImports.cshtml"
-using DrabeNex.DccService.Models.PMS;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 11 "D:\GithubCode\DccServer\DccService\Views\_ViewImports.cshtml"
-using DrabeNex.DccService.Models.Software;
 
 #line default
 #line hidden

@@ -20,7 +20,6 @@ namespace AspNetCoreGeneratedDocument
     using Microsoft.AspNetCore.Mvc;
     using Microsoft.AspNetCore.Mvc.Localization;
     using Microsoft.AspNetCore.Mvc.Rendering;
-    using Microsoft.AspNetCore.Mvc.Rendering.Expressions;
     using Microsoft.AspNetCore.Mvc.ViewFeatures;
 
     /// <summary>

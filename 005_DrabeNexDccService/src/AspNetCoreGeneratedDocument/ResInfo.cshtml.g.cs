@@ -10,23 +10,9 @@ namespace AspNetCoreGeneratedDocument
     using Microsoft.AspNetCore.Mvc.Rendering;
     using global::Microsoft.AspNetCore.Mvc.Razor;
     using DrabeNex;
-    using DrabeNex.DccCore.DataAccess;
-    using DrabeNex.DccCore.Entity;
-    using DrabeNex.DccCore.Entity.SystemModel;
-    using DrabeNex.DccCore.Helpers;
-    using DrabeNex.DccCore.Infrastructure;
-    using DrabeNex.DccCore.WorkFlow;
     using DrabeNex.DccService;
     using DrabeNex.DccService.Models;
-    using DrabeNex.DccService.Models.Config;
-    using DrabeNex.DccService.Models.Dashboard;
     using DrabeNex.DccService.Models.Infrastructure;
-    using DrabeNex.DccService.Models.RolePower;
-    using DrabeNex.DccService.Models.Shared;
-    using DrabeNex.DccService.Models.Shared.LayUi.TableSource;
-    using DrabeNex.DccService.Models.User;
-    using DrabeNex.DccService.Models.Workflow;
-    using DrabeNex.DccService.TagHelpers;
 
 
     #line default

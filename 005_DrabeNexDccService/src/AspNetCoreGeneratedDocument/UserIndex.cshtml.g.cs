@@ -5,6 +5,8 @@ namespace AspNetCoreGeneratedDocument
     #nullable restore
     #line 1 "D:\_Code\DCC_AWS\DrabeNex.DccService\Views\Infrastructure\UserIndex.cshtml"
     using DrabeNex.DccService;
+    using Microsoft.AspNetCore.Mvc;
+    using Microsoft.AspNetCore.Mvc.Rendering;
 
     #line default
     #line hidden

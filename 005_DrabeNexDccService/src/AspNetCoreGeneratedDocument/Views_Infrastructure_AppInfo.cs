@@ -35,7 +35,6 @@ namespace AspNetCoreGeneratedDocument
     using Microsoft.Extensions.Primitives;
 #nullable restore
 #line 1 "E:\Svn_Work\V4.0\DrabeNex.DccService\Views\Infrastructure\AppInfo.cshtml"
-using DrabeNex.DccService.Infrastructure;
 
 #line default
 #line hidden

@@ -24,6 +24,7 @@ namespace AspNetCoreGeneratedDocument
     using Microsoft.AspNetCore.Mvc.Diagnostics;
     using Microsoft.AspNetCore.Mvc.ModelBinding;
     using Microsoft.AspNetCore.Mvc.Razor;
+    using Microsoft.AspNetCore.Mvc.Rendering;
     using Microsoft.AspNetCore.Mvc.ViewFeatures;
     using Microsoft.Extensions.Configuration;
     using Microsoft.Extensions.DependencyInjection;
@@ -31,24 +32,20 @@ namespace AspNetCoreGeneratedDocument
     using Microsoft.Extensions.Logging;
     using DrabeNex.DccService;
     using DrabeNex.DccService.Models;
-    using DrabeNex.DccService.Models.ArticleModel;
 #nullable restore
 #line 9 "Views/_ViewImports.cshtml"
-    using DrabeNex.DccService.Models.ArticleModel.ViewModel;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 11 "Views/_ViewImports.cshtml"
-    using DrabeNex.DccService.Models.Commons;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 12 "Views/_ViewImports.cshtml"
-    using DrabeNex.DccService.Models.Commons.ComboTreeBox;
 
 #line default
 #line hidden
@@ -62,28 +59,24 @@ namespace AspNetCoreGeneratedDocument
 #nullable disable
 #nullable restore
 #line 5 "Views/_ViewImports.cshtml"
-    using DrabeNex.DccService.Models.Infrastructure.View_Objects;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 6 "Views/_ViewImports.cshtml"
-    using DrabeNex.DccService.Models.Infrastructure.ViewModel;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 10 "Views/_ViewImports.cshtml"
-    using DrabeNex.DccService.Models.IOT.Cars;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 8 "Views/_ViewImports.cshtml"
-    using DrabeNex.DccService.Models.IOT.Farmland;
 
 #line default
 #line hidden

@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Mvc;
 using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 using DrabeNex.DccService.Framework.Core.Service;
-using DrabeNex.DccService.Framework.OSRuntime;
+using static DrabeNex.DccService.Framework.OSRuntime;
 using DrabeNex.DccService.Extends;
 using DrabeNex.DccService.Models.Infrastructure;
 using DrabeNex.DccService.Models.Mp;

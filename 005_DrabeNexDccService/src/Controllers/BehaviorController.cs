@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Mvc;
-using DrabeNex.DccService.Models.Behavior;
 using System;
 using DrabeNex.DccService.Framework.Core.Service;
 using DrabeNex.DccService.Framework.Core.DBAccess.Entities;

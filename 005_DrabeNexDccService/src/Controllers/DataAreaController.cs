@@ -7,7 +7,6 @@
  * writes always remove it, while data-area writes remove it only when the returned result reports
  * success.
  */
-using Kernel;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using DrabeNex.DccService.Extends;
@@ -16,7 +15,6 @@ using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 using DrabeNex.DccService.Framework.Core.Service;
 using DrabeNex.DccService.Models;
-using DrabeNex.DccService.Models.DataArea;
 
 namespace DrabeNex.DccService.Controllers
 {

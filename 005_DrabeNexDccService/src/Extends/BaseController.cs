@@ -26,7 +26,6 @@ using System.Net.Http.Headers;
 
 using System.Security.Claims;
 using System.Collections.Concurrent;
-using B = DrabeNex.DccService.Framework.Contracts.BaseContants;
 using DrabeNex.DccService.Framework.Connector.DBLite;
 
 
@@ -34,7 +33,6 @@ using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 using DrabeNex.DccService.Framework.Core.Service;
 using DrabeNex.DccService.Models.Mp;
 using DrabeNex.DccService.Models.Home;
-using DrabeNex.DccService.Framework.Connector.Dictionary;
 using DrabeNex.DccCore.Utility;
 using DrabeNex.DccCore.Logs;
 
@@ -43,12 +41,18 @@ namespace DrabeNex.DccService.Extends
     /// <summary>
     /// 控制器基类
     /// </summary>
-    public class BaseController : Controller
+    public abstract class BaseController : Controller
     {
         /// <summary>
         /// 操作平台内核
         /// </summary>
         protected Framework.Contracts.Ikernel Kernel;
+
+        protected IServiceFinder ServiceFinder => Kernel.ServiceFinder;
+
+        protected Framework.Contracts.Authorization.IHawkerAuthorization Authorization => Kernel.Authorization;
+
+        protected ICached Cached => Kernel.Cached;
 
 
         /// <summary>

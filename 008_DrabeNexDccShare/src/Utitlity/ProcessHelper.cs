@@ -44,6 +44,31 @@ namespace DrabeNex.DccCore.Utility
                 LogHelper.Error(ex, "获取" + processName + "进程列表失败");
             }
         }
+        /// <summary>
+        /// Kills every other process started from the executable at modulePath.
+        /// </summary>
+        public static void CloseProcessByModule(string modulePath)
+        {
+            var fullPath = Path.GetFullPath(modulePath);
+            foreach (var process in Process.GetProcesses())
+            {
+                try
+                {
+                    if (process.Id != Environment.ProcessId && string.Equals(process.MainModule?.FileName, fullPath, StringComparison.OrdinalIgnoreCase))
+                    {
+                        process.Kill();
+                    }
+                }
+                catch (Exception ex) when (ex is System.ComponentModel.Win32Exception or InvalidOperationException or NotSupportedException)
+                {
+                    // 无权访问的进程跳过
+                }
+                finally
+                {
+                    process.Dispose();
+                }
+            }
+        }
         public static void RunAsElevated(string? fileName)
         {
             if (string.IsNullOrEmpty(fileName))

@@ -1,6 +1,7 @@
 /*
- * Shared contracts: modules that run by code against an HTTP request and token, work tasks that
- * complete asynchronously and raise a completion event, and login result codes.
+ * Shared contracts: modules that run by code against an HTTP request and token, and work tasks that
+ * complete asynchronously and raise a completion event (the login result codes are in the shared
+ * library).
  */
 using System;
 using System.Net;
@@ -25,21 +26,5 @@ namespace DrabeNex.DccShare
         WorkTaskConfig Config { get; }
 
         Task<AjaxResult> Do();
-    }
-
-    public enum LoginStatus
-    {
-        NoMatch = 0,
-        DigitalSignatureFailed = 1,
-        MissInfo = 2,
-        SessionCreateFailed = 3,
-        /// <summary>
-        /// The error codes sit at 96 to 98 and success at 99, apart from the low failure codes 0 to
-        /// 3.
-        /// </summary>
-        ControlError = 96,
-        NoSPAuthorized = 97,
-        InterfaceError = 98,
-        Success = 99
     }
 }

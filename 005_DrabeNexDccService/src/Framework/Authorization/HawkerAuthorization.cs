@@ -117,7 +117,7 @@ namespace DrabeNex.DccService.Framework.Authorization
         /// </summary>
         public void Init()
         {
-            var path = System.IO.Path.Combine(AppContext.BaseDirectory, "data");
+            var path = System.IO.Path.Combine(AppContext.BaseDirectory, "Config", "Data");
             if (!System.IO.Directory.Exists(path))
             {
                 System.IO.Directory.CreateDirectory(path);
@@ -161,6 +161,7 @@ namespace DrabeNex.DccService.Framework.Authorization
                 _authStorage = new SessionStorage(factory);
                 this._validators.Add(LoginValidatorType.Image, new ImageLoginValidator(factory));
                 this._validators.Add(LoginValidatorType.Behavior, new BehaviorLoginValidator(factory));
+                this._rules.Add(LoginControlRule);
             }
         }
 

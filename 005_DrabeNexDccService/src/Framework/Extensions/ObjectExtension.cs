@@ -6,6 +6,7 @@
  * null-aware equality, a compact duration formatter, a numeric type-code test, and IsPrivateIP,
  * which classifies loopback, private, shared, documentation and reserved ranges.
  */
+using DrabeNex.DccCore.Extensions;
 using System;
 using System.Net;
 using System.Net.Sockets;

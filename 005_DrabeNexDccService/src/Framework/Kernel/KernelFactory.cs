@@ -176,8 +176,8 @@ public class KernelFactory
 
         if (kernel != null)
         {
-            // Every newly built kernel starts in KernelState.None.
-            kernel.State = KernelState.None;
+            // Every newly built kernel starts in KernelState.Default, ready for its services.
+            kernel.State = KernelState.Default;
         }
 
         // The ContainsKey check followed by TryAdd means the first kernel stored under a name is

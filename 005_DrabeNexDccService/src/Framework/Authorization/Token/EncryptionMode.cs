@@ -1,4 +1,3 @@
-using DrabeNex.DccService.Framework.Authorization.Token.Builder.JwtBearer;
 
 namespace DrabeNex.DccService.Framework.Authorization.Token
 {

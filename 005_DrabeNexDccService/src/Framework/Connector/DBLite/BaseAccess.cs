@@ -15,6 +15,8 @@ using DrabeNex.DccService.Framework.Connector.DBLite.Specifications;
 
 namespace DrabeNex.DccService.Framework.Connector.DBLite
 {
+    using Utility = DrabeNex.DccCore.Utility;
+
     public class BaseAccess<T> where T : class, IAggregateRoot, new()
     {
         protected IDBContextAdapter _context;
@@ -144,7 +146,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite
             }, $"GetAll获取实体{typeof(T).Name}执行{specification}耗时：");
         }
 
-        public List<T> GetAll(ISpecification<T> specification, Expression<Func<T, dynamic>> sortPredicate, SortOrder sortOrder, string collectionName = "")
+        public List<T> GetAll(ISpecification<T> specification, Expression<Func<T, dynamic>> sortPredicate, SortOrder sortOrder = SortOrder.Ascending, string collectionName = "")
         {
             return Utility.TimeHelper.Debug(() =>
             {
@@ -191,7 +193,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite
         /// <param name="sortOrder"></param>
         /// <param name="collectionName"></param>
         /// <returns></returns>
-        public List<T> GetPage(PageInfo pi, ISpecification<T> specification, Expression<Func<T, dynamic>> sortPredicate, SortOrder sortOrder, string collectionName = "")
+        public List<T> GetPage(PageInfo pi, ISpecification<T> specification, Expression<Func<T, dynamic>> sortPredicate, SortOrder sortOrder = SortOrder.Ascending, string collectionName = "")
         {
             return Utility.TimeHelper.Debug(() =>
             {

@@ -2,7 +2,7 @@
  * Where database commands are stored: a resource directory (0, the default) or embedded resources
  * (1).
  */
-using DrabeNex.DccService.Framework.OSRuntime;
+using static DrabeNex.DccService.Framework.OSRuntime;
 
 namespace DrabeNex.DccService.Framework.Connector.DBLite
 {

@@ -10,7 +10,6 @@
  */
 using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccCore.Logs;
-using DrabeNex.DccCore.Utils.Extensions;
 using StackExchange.Redis;
 using System.Collections.Concurrent;
 

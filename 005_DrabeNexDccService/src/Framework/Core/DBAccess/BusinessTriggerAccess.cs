@@ -4,7 +4,6 @@
  */
 using DrabeNex.DccService.Framework.Connector.DBLite;
 using DrabeNex.DccService.Framework.Connector.DBLite.Adapters;
-using DrabeNex.DccService.Framework.Connector.DBLite.Extends;
 using DrabeNex.DccService.Framework.Connector.DBLite.Specifications;
 using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 using System;

@@ -113,7 +113,7 @@ namespace DrabeNex.DccService.Framework.Core.DBAccess
         /// </summary>
         /// <param name="organId">为空则全部</param>
         /// <param name="userIds">为空则全部</param>
-        public void DelUsersOfOrgan(string organId, string[] userIds)
+        public void DelUsersOfOrgan(string organId, string[] userIds = null)
         {
             // Starts from an always-true predicate so each optional filter can be added with And.
             // If organId is empty and userIds is null, nothing is added and Delete receives a
@@ -137,7 +137,7 @@ namespace DrabeNex.DccService.Framework.Core.DBAccess
         /// </summary>
         /// <param name="userId"></param>
         /// <param name="organIds"></param>
-        public void DelOrganOfUser(string userId, string[] organIds)
+        public void DelOrganOfUser(string userId, string[] organIds = null)
         {
             // Has the same shape as DelUsersOfOrgan with the roles swapped. An empty userId with
             // null organIds leaves the match-all predicate, while an empty organIds array matches

@@ -43,7 +43,7 @@ public class SysUserAccess : BaseAccess<Sys_User>
     }
 
 
-    public Sys_User SingleByNickname(string nickname, int? status)
+    public Sys_User SingleByNickname(string nickname, int? status = null)
     {
         ISpecification<Sys_User> specification = Specification<Sys_User>.Create(u => u.DisplayName == nickname);
         if (status.HasValue)
@@ -100,7 +100,7 @@ public class SysUserAccess : BaseAccess<Sys_User>
         return base.GetAll(specification);
     }
 
-    public List<Sys_User> ListByIds(string[] ids, int? loginType)
+    public List<Sys_User> ListByIds(string[] ids, int? loginType = null)
     {
         ISpecification<Sys_User> specification = Specification<Sys_User>.Create(u => ids.Contains(u.ID));
         if (loginType.HasValue)

@@ -49,7 +49,7 @@ namespace DrabeNex.DccService.Framework.Core.DBAccess
         /// </summary>
         /// <param name="roleId">角色ID</param>
         /// <param name="userIds">Null则全部</param>
-        public void DelOfRole(string roleId, string[] userIds)
+        public void DelOfRole(string roleId, string[] userIds = null)
         {
             var spec = Specification<Sys_UserRole>.Create(p => p.RoleId == roleId);
             // Only null means all users. An empty array still adds the Contains filter, which then

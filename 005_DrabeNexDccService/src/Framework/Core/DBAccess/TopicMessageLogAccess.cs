@@ -7,7 +7,6 @@
  * exactly. The class holds no state of its own beyond the context passed to the base class.
  */
 using DrabeNex.DccService.Framework.Connector.DBLite.Adapters;
-using DrabeNex.DccService.Framework.Connector.DBLite.Utility;
 using DrabeNex.DccService.Framework.Connector.DBLite.Specifications;
 using DrabeNex.DccService.Framework.Connector.DBLite;
 using System;

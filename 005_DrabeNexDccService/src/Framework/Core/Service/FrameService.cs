@@ -14,7 +14,6 @@ using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Core.DBAccess;
 using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 
-using DrabeNex.DccService.Framework.Utilitys;
 using System;
 using System.Collections.Generic;
 using System.Linq;

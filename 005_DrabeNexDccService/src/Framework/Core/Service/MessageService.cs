@@ -12,7 +12,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DrabeNex.DccService.Framework.Connector.DBLite;
-using DrabeNex.DccService.Framework.Connector.DBLite.Util;
 using DrabeNex.DccService.Framework.Connector.RedisLite;
 using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Core.DBAccess;
@@ -634,7 +633,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
                 logAccess.Insert(log, false);
                 //检查有没有未读消息，如果没有取消会话细节的未读状态
                 var allMsg = access.CountTopic(msg.TopicId);
-                var readMsg = logAccess.CountTopic(msg.TopicId, status: 2);
+                var readMsg = logAccess.CountTopic(msg.TopicId, isRead: 2);
                 
                 // Uses <= rather than ==, so a read-log count above the message count, such as
                 // several users each reading one message, still counts as fully read.
@@ -688,7 +687,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
                 var allMsg = access.CountTopic(msg.TopicId);
                 // Counts read logs across all users in the topic, just as the read-status method
                 // does.
-                var readMsg = logAccess.CountTopic(msg.TopicId, status: 2);
+                var readMsg = logAccess.CountTopic(msg.TopicId, isRead: 2);
                 
                 if (allMsg <= readMsg) 
                 {
@@ -758,7 +757,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
             var access = new TopicMessageLogAccess(DBFactory.KernelFactory.Value.Context);
             // Counts this user's logs with read status 2, passing an empty string as the second
             // filter argument.
-            return access.CountUser(userId, "", status: 2);
+            return access.CountUser(userId, "", isRead: 2);
         }
 
         public TopicMessage SingleTopicMessage(string id)
@@ -1034,7 +1033,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
                     if (msgLogAccess.Count(item.ID, userId) > 0) //有解释报警内容
                     {
                         // A user with logs but none at status 0 drops the topic from the result.
-                        var log = msgLogAccess.SingleByTopicId(item.ID, userId, status:0); //找未读内容
+                        var log = msgLogAccess.SingleByTopicId(item.ID, userId, isRead:0); //找未读内容
                         if(log!=null){
                              item.Description = msgAccess.Single(log.MessageId)?.Title??"";
                              adjList.Add(item);
@@ -1084,7 +1083,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
             var adjList=new  List<TopicInfo>();
             foreach (var item in list)
             {
-                var log = msgLogAccess.SingleByTopicId(item.ID, userId, isTagged:1); //找被标记有TAG的内容
+                var log = msgLogAccess.SingleByTopicId(item.ID, userId, tag:1); //找被标记有TAG的内容
                 if(log!=null){
                     item.Description = msgAccess.Single(log.MessageId)?.Title??"";
                     adjList.Add(item);
@@ -1107,7 +1106,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
             var adjList=new  List<TopicInfo>();
             foreach (var item in list)
             {
-                var message = msgAccess.Single(item.ID,userId,fromuserid:1);
+                var message = msgAccess.Single(item.ID,userId,msgType:1);
                 if ( message != null )
                 {
                     item.Description = message.Title ?? "";

@@ -5,7 +5,6 @@ using DrabeNex.DccService.Framework.Core.DBAccess;
 using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 using System;
 using System.Collections.Generic;
-using System.Extend;
 using System.Linq;
 
 namespace DrabeNex.DccService.Framework.Core.Service
@@ -230,7 +229,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
 				{
 					if (user.LoginType != 1)
 					{
-						urAccess.DelOfUser(user.ID);
+						urAccess.DelOfUser([user.ID]);
 						userInfoAccess.DelOfUser([user.ID]);
 						access.Delete(user.ID);
 					}

@@ -75,7 +75,7 @@ namespace DrabeNex.DccService.Framework.Device.DBAccess
         /// </summary>
         /// <param name="status"></param>
         /// <returns></returns>
-        public List<DeviceCategory> GetAllDeviceCategory(int? status)
+        public List<DeviceCategory> GetAllDeviceCategory(int? status = null)
         {
             ISpecification<DeviceCategory> spec = Specification<DeviceCategory>.Create(p => true);
 

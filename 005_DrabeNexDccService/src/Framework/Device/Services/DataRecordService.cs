@@ -7,15 +7,11 @@
  * queries first resolve the point by its code, then use its device codes to select records.
  */
 using DrabeNex.DccService.Framework.Connector.DBLite;
-using DrabeNex.DccService.Framework.Connector.LiteDB;
 using DrabeNex.DccService.Framework.Connector.RedisLite;
 using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Core.Service;
 using DrabeNex.DccService.Framework.Device.DBAccess;
 using DrabeNex.DccService.Framework.Device.DBAccess.Entities;
-using DrabeNex.DccService.Framework.Device.Models;
-using DrabeNex.DccService.Framework.Enums;
-using DrabeNex.DccService.Framework.Unity;
 namespace DrabeNex.DccService.Framework.Device.Services
 {
     public class DataRecordService : BaseService

@@ -6,14 +6,11 @@
  * the kernel context and reports its outcome as an AnyDTO error or success.
  */
 using DrabeNex.DccService.Framework.Connector.DBLite;
-using DrabeNex.DccService.Framework.Connector.LiteDB;
 using DrabeNex.DccService.Framework.Connector.RedisLite;
 using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Core.Service;
 using DrabeNex.DccService.Framework.Device.DBAccess;
 using DrabeNex.DccService.Framework.Device.DBAccess.Entities;
-using DrabeNex.DccService.Framework.Device.Models;
-using DrabeNex.DccService.Framework.Unity;
 namespace DrabeNex.DccService.Framework.Device.Services
 {
     public class DevicePointTableService : BaseService

@@ -11,6 +11,7 @@ using System.IO.Pipes;
 using System.Runtime.Loader;
 
 using DrabeNex.DccCore.Logs;
+using DrabeNex.DccCore.Utility;
 using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Contracts.UserProcess;
 

@@ -9,7 +9,6 @@
  * between BeginTransaction and Commit or Rollback take part in them.
  */
 using DrabeNex.DccService.Framework.Connector.DBLite.Adapters;
-using DrabeNex.DccService.Framework.Connector.DBLite.Entities;
 using DrabeNex.DccService.Framework.Connector.DBLite.Specifications;
 using LiteDB;
 using System.Linq.Expressions;

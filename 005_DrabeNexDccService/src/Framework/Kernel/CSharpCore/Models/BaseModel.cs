@@ -1,5 +1,4 @@
 using DrabeNex.DccCore.Logs;
-using DrabeNex.DccCore.Net.Http.Models;
 
 namespace DrabeNex.DccService.Framework.Kernel.CSharpCore.Models;
 

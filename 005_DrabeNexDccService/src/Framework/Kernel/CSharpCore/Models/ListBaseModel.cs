@@ -1,4 +1,3 @@
-using DrabeNex.DccService.Framework.Connector.DBAccess;
 using DrabeNex.DccService.Framework.Connector.DBLite;
 using DrabeNex.DccCore.Logs;
 using DrabeNex.DccCore.Utility;

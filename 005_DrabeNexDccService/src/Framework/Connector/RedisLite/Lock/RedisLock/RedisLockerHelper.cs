@@ -4,7 +4,6 @@
  * in a finally block releases the lock if Redis still holds that id.
  */
 using DrabeNex.DccCore.Logs;
-using DrabeNex.DccService.Framework.Utility.Extension;
 using StackExchange.Redis;
 using DrabeNex.DccService.Framework.Contracts;
 using MongoDB.Bson;
