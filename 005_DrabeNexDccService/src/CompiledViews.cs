@@ -19,3 +19,5 @@ using Microsoft.AspNetCore.Razor.Hosting;
 [assembly: RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_Infrastructure_AppResInfo), "mvc.1.0.view", "/Views/Infrastructure/AppResInfo.cshtml")]
 [assembly: RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_Infrastructure_AppUpdateLogInfo), "mvc.1.0.view", "/Views/Infrastructure/AppUpdateLogInfo.cshtml")]
 [assembly: RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_Shared__Log), "mvc.1.0.view", "/Views/Shared/_Log.cshtml")]
+[assembly: RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_AI_Index), "mvc.1.0.view", "/Views/AI/Index.cshtml")]
+[assembly: RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_AI_DBConfigInfo), "mvc.1.0.view", "/Views/AI/DBConfigInfo.cshtml")]

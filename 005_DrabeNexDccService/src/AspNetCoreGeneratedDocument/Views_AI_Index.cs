@@ -13,7 +13,9 @@
 namespace AspNetCoreGeneratedDocument
 {
     #line 2 "/root/project/DCCService/xWeb/Views/AI/Index.cshtml"
+    using Microsoft.AspNetCore.Mvc;
     using Microsoft.AspNetCore.Mvc.Razor;
+    using Microsoft.AspNetCore.Mvc.Rendering;
 
     #line default
     #line hidden

@@ -4,6 +4,7 @@ using DrabeNex.DccService.Framework.Core.Service;
 using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 using Microsoft.AspNetCore.Authorization;
 using DrabeNex.DccService.Extends;
+using DrabeNex.DccService.Models.Behavior;
 
 namespace DrabeNex.DccService.Controllers
 {

@@ -15,6 +15,7 @@ using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 using DrabeNex.DccService.Framework.Core.Service;
 using DrabeNex.DccService.Models;
+using DrabeNex.DccService.Models.DataArea;
 
 namespace DrabeNex.DccService.Controllers
 {

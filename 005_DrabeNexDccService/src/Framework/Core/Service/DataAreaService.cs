@@ -354,7 +354,7 @@ public class DataAreaService : BaseService
     /// <param name="keyword"></param>
     /// <param name="status"></param>
     /// <returns></returns>
-    public List<ActualArea> PageAreas(PageInfo pi, string keyword, short? status)
+    public List<ActualArea> PageAreas(PageInfo pi, string keyword, short? status = null)
     {
         ActualAreaAccess a = new ActualAreaAccess(this.DBFactory.KernelFactory.Value.Context);
         // status is a nullable short passed on as given. A null status is handed to the access
