@@ -34,7 +34,7 @@ namespace DrabeNex.DccService.Controllers
         /// <param name="file"></param>
         /// <returns></returns>
         [Authorize(Policy = "RequireAdminRole")]
-        public async Task<IActionResult> Index(string action, IFormFile file)
+        public async Task<IActionResult> Index([FromQuery] string action, IFormFile file)
         {
             var context = HttpContext;
             var uploadFileName = file?.FileName ?? "";
@@ -432,7 +432,7 @@ namespace DrabeNex.DccService.Controllers
             {
                 if (string.IsNullOrWhiteSpace(md5) || string.IsNullOrWhiteSpace(ext))
                 {
-                    return Json(AjaxResult.Success(value: 0));
+                    return Json(AjaxResult.Success(data: 0));
                 }
 
                 int maxChunk = 0;
@@ -444,7 +444,7 @@ namespace DrabeNex.DccService.Controllers
                 string md5dir = Path.Combine(dir, "chunk", md5);
                 if (!IsInsideDirectory(dir, path) || !IsInsideDirectory(Path.Combine(dir, "chunk"), md5dir))
                 {
-                    return Json(AjaxResult.Success(value: 0));
+                    return Json(AjaxResult.Success(data: 0));
                 }
                 if (System.IO.File.Exists(path))
                 {

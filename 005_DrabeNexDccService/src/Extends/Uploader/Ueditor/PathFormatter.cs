@@ -22,7 +22,7 @@ namespace DrabeNex.DccService.Extends.Uploader.Ueditor
 
             pathFormat = RandPattern.Replace(pathFormat, match =>
             {
-                var length = Math.Clamp(int.Parse(match.Groups[1].Value), 1, 18);
+                var length = int.TryParse(match.Groups[1].Value, out var n) ? Math.Clamp(n, 1, 18) : 6;
                 return string.Concat(Enumerable.Range(0, length).Select(_ => (char)('0' + Random.Shared.Next(10))));
             });
 
