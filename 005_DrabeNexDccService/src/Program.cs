@@ -10,7 +10,8 @@ using DrabeNex.DccService.Framework.Contracts.Authorization;
 
 var builder = WebApplication.CreateBuilder(args);
 
-builder.Services.AddControllersWithViews()
+// Reference-type parameters are optional unless marked, as the actions read them (IsNullOrEmpty).
+builder.Services.AddControllersWithViews(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true)
     .AddJsonOptions(options => options.JsonSerializerOptions.PropertyNamingPolicy = null);
 builder.Services.AddHttpContextAccessor();
 builder.Services.AddAuthentication(SessionAuthenticationHandler.SchemeName)

@@ -488,7 +488,7 @@ namespace DrabeNex.DccService.Controllers
             {
                 try
                 {
-                    client.Connect();
+                    client.Connect(3000);
                     var req = new HGetProtocal();
                     var errData = JsonHelper.ToJson(req, null);
                     using (StreamWriter writer = new StreamWriter(client))

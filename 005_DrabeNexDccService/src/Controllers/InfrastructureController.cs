@@ -1206,6 +1206,28 @@ namespace DrabeNex.DccService.Controllers
             return DTOResult(result);
         }
 
+        /// <summary>
+        /// 重排菜单顺序：同一父级下按现有顺序从1重新编号
+        /// </summary>
+        [HttpPost]
+        [Authorize(Policy = "RequireAdminRole")]
+        [Description("重排菜单顺序")]
+        public JsonResult _ResRearrange()
+        {
+            var frame = Kernel.ServiceFinder.GetService<FrameService>();
+            foreach (var siblings in frame.GetMenuAscendingList().GroupBy(m => m.MenuParentId))
+            {
+                var order = 1;
+                foreach (var menu in siblings)
+                {
+                    menu.MenuOrder = order++;
+                    frame.UpdateMenu(menu);
+                }
+            }
+            LogAct("资源管理", "Sys_Menu", "edit", "", "重排资源【菜单】的顺序");
+            return Json(AjaxResult.Success("重排成功"));
+        }
+
         #endregion
 
         #region 应用管理

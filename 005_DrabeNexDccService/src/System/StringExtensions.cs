@@ -1,7 +1,8 @@
 /*
  * String helpers the services call without importing a namespace: the MD5 digest (lower-case hex,
- * UTF-8 unless an encoding is named) and UniformSplit, which splits a list typed with any of the
- * usual separators (comma, semicolon, their full-width forms, '|', white space).
+ * UTF-8 unless an encoding is named) and UniformSplit, which splits text at any of the usual
+ * separators (comma, semicolon, their full-width forms, '|'), trimming each part and keeping empty
+ * ones, so "|r|/home" gives three parts.
  */
 using System.Text;
 using DrabeNex.DccService.Framework.Extensions;
@@ -10,7 +11,7 @@ namespace System
 {
     public static class StringExtensions
     {
-        private static readonly char[] Separators = { ',', ';', '，', '；', '|', ' ', '\t', '\r', '\n' };
+        private static readonly char[] Separators = { ',', ';', '，', '；', '|' };
 
         public static string ToMD5(this string value)
         {
@@ -24,7 +25,7 @@ namespace System
 
         public static string[] UniformSplit(this string value)
         {
-            return (value ?? "").Split(Separators, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            return (value ?? "").Split(Separators, StringSplitOptions.TrimEntries);
         }
     }
 }

@@ -366,7 +366,7 @@ namespace DrabeNex.DccService.Framework.Authorization
             {
                 SysUserAccess userAccess = new SysUserAccess(__dbFactory.KernelFactory.Value.Context);
                 var user = userAccess.Single(userId);
-                if (user != null && user.LoginType == 1)
+                if (user != null && (user.LoginType == 1 || user.LoginType == 99))
                 {
                     return new List<string> { "*"};
                 }
