@@ -4,6 +4,7 @@
  * MessageService through Kernel.ServiceFinder, and save and delete also drop the template's cache
  * entry, whose key is built from the template's Code.
  */
+using DrabeNex.DccService.Api.DTOScope;
 using DrabeNex.DccService.Controllers;
 using DrabeNex.DccService.Extends;
 using DrabeNex.DccService.Framework.Connector.DBLite;
@@ -146,5 +147,56 @@ namespace DrabeNex.DccService.Controllers
             return this.DTOResult(dtoResult);
         }
 
+        #region 站内信（收件箱页面）
+
+        [Authorize(Policy = "RequireUserRole")]
+        public ActionResult Index()
+        {
+            var model = new SusisiterModel();
+            RenderOutputBaseModel(model);
+            return View(model);
+        }
+
+        [Authorize(Policy = "RequireUserRole"), HttpPost]
+        public JsonResult _TopicMessageCount()
+        {
+            var service = ServiceFinder.GetService<MessageService>();
+            var all = service.TopicMessageCount(CurOnline.UserId);
+            return Json(AjaxResult.Success(new TopicMessageCountDto { Count = all, UnreadCount = all - service.TopicReadMessageCount(CurOnline.UserId) }));
+        }
+
+        [Authorize(Policy = "RequireUserRole"), HttpPost]
+        public JsonResult _PageTopicData(int? scenceCode, int? atUserId, int? tag, int? ismarked, int? unread, int pageIndex = 1, int pageSize = 10)
+        {
+            var pager = new PageInfo { PageIndex = pageIndex < 1 ? 1 : pageIndex, PageSize = pageSize < 2 || pageSize > 50 ? 20 : pageSize };
+            var list = ServiceFinder.GetService<MessageService>().PageTopicInfos(pager, CurOnline.UserId, null, scenceCode, atUserId, tag, ismarked, unread);
+            return Json(AjaxResult.Success(new { List = list, Pager = pager }));
+        }
+
+        [Authorize(Policy = "RequireUserRole"), HttpPost]
+        public JsonResult _PageTopicMessage(string topicId = "", int pageIndex = 1, int pageSize = 10)
+        {
+            var pager = new PageInfo { PageIndex = pageIndex < 1 ? 1 : pageIndex, PageSize = pageSize < 2 || pageSize > 50 ? 20 : pageSize };
+            var list = ServiceFinder.GetService<MessageService>().PageTopicMessageList(pager, CurOnline.UserId, topicId, null, null);
+            return Json(AjaxResult.Success(new { List = list, Pager = pager }));
+        }
+
+        [Authorize(Policy = "RequireUserRole"), HttpPost]
+        public JsonResult _TopicMessageRead(string topicMessageId)
+        {
+            if (string.IsNullOrEmpty(topicMessageId)) return Json(AjaxResult.Error("缺少标识", 500));
+            var result = ServiceFinder.GetService<MessageService>().ChangeTopicMessageReadStatus(topicMessageId, CurOnline.UserId, 2, RenderInputBaseModel(null, false));
+            return Json(AjaxResult.ByDto(result));
+        }
+
+        [Authorize(Policy = "RequireUserRole"), HttpPost]
+        public JsonResult _TopicMessageMark(string topicMessageId, int isMarked)
+        {
+            if (string.IsNullOrEmpty(topicMessageId)) return Json(AjaxResult.Error("缺少标识", 500));
+            var result = ServiceFinder.GetService<MessageService>().ChangeTopicMessageMarkStatus(topicMessageId, CurOnline.UserId, isMarked, RenderInputBaseModel(null, false));
+            return Json(AjaxResult.ByDto(result));
+        }
+
+        #endregion
     }
 }

@@ -1251,6 +1251,12 @@ namespace DrabeNex.DccService.Controllers
         }
 
         /// <summary>
+        /// 应用列表页（旧地址）
+        /// </summary>
+        [Authorize(Policy = "RequireAdminRole")]
+        public ActionResult AppsIndex() => RedirectToAction(nameof(AppIndex));
+
+        /// <summary>
         /// 应用信息页
         /// </summary>
         /// <param name="id"></param>
