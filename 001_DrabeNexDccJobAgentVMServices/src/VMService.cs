@@ -2,10 +2,11 @@
  * Two hosted services let a controlling process reach the agent: one over a named pipe carrying
  * Base64 text lines, and one over a token-checked TCP server whose events go to the log. The host
  * drives each service through StartAsync and StopAsync. Each service has a SendMessage that pushes
- * raw bytes outward. The pipe service runs a background loop that waits for a client and reads one
- * line per pass. The TCP service passes token checks to MockUserService.
+ * bytes outward and raises MessageReceived for the bytes that come in. The pipe service runs a
+ * background loop that waits for a client and reads its lines until it disconnects. The TCP service
+ * passes token checks to MockUserService.
  */
-using DrabeNex.DccJobAgent.Utility.Logs;
+using DrabeNex.DccCore.Logs;
 using DrabeNex.DccJobAgent.Utility.TcpUtility.PritafenTcpBase.Networking.Encryption;
 using DrabeNex.DccJobAgent.Utility.TcpUtility.PritafenTcpBase.Networking.Events;
 using DrabeNex.DccJobAgent.Utility.TcpUtility.PritafenTcpBase.Networking.Server.Services;
@@ -29,6 +30,8 @@ public class NamePipeVMService : IHostedService
     private readonly CancellationTokenSource _cts = new();
     private Task _task;
 
+    public event Action<byte[]>? MessageReceived;
+
     public NamePipeVMService(string namePipe)
     {
         _server = new NamedPipeServerStream(namePipe, PipeDirection.InOut);
@@ -45,14 +48,20 @@ public class NamePipeVMService : IHostedService
                 LogHelper.WriteInfoLine($"等待客户端连接...", "");
                 _server.WaitForConnection(); // 等待客户端连接
                 LogHelper.WriteInfoLine($"客户端已连接，正在处理客户端请求...", "");
-                using StreamReader reader = new StreamReader(_server); // 读取客户端消息
-                string message = await reader.ReadLineAsync();
-                if (!string.IsNullOrEmpty(message))
+                // The reader leaves the pipe open, and lines are read until the client disconnects.
+                using StreamReader reader = new StreamReader(_server, leaveOpen: true); // 读取客户端消息
+                string message;
+                while ((message = await reader.ReadLineAsync()) != null)
                 {
-                    // Every line must be valid Base64; any other text makes FromBase64String throw
-                    // a FormatException.
-                    byte[] binnary = Convert.FromBase64String(message);
+                    if (!string.IsNullOrEmpty(message))
+                    {
+                        // Every line must be valid Base64; any other text makes FromBase64String
+                        // throw a FormatException.
+                        byte[] binnary = Convert.FromBase64String(message);
+                        MessageReceived?.Invoke(binnary);
+                    }
                 }
+                _server.Disconnect();
             }
         });
 
@@ -72,7 +81,7 @@ public class NamePipeVMService : IHostedService
         // any error.
         if (_server != null && _server.IsConnected && _server.CanWrite)
         {
-            using StreamWriter writer = new StreamWriter(_server);
+            using StreamWriter writer = new StreamWriter(_server, leaveOpen: true);
             // Each payload is sent as one Base64 line ending in a newline, the same framing the
             // read loop expects for incoming data.
             writer.WriteLine(Convert.ToBase64String(data));
@@ -89,10 +98,12 @@ public class TcpVMService : IHostedService
     /// </summary>
     private readonly CancellationTokenSource _ctls = new();
 
+    public event Action<byte[]>? MessageReceived;
+
     /// <summary>
-    /// This constructor leaves _authServer null, so SendMessage sends nothing.
+    /// Listens on the first VM port (26026) with an empty token.
     /// </summary>
-    public TcpVMService()
+    public TcpVMService() : this(26026, string.Empty)
     {
     }
 
@@ -136,6 +147,7 @@ public class TcpVMService : IHostedService
                 break;
             case DrabeNex.DccJobAgent.Utility.TcpUtility.PritafenTcpBase.Networking.Enums.MessageEventType.Receive:
                 LogHelper.WriteDebugLine($"接收到消息:{args.Message}");
+                MessageReceived?.Invoke(args.Bytes);
                 break;
             default:
                 LogHelper.WriteErrorLine($"不可识别", "");
@@ -179,8 +191,9 @@ public class TcpVMService : IHostedService
         {
             foreach (var connection in _authServer.Connections)
             {
-                // The bytes go straight to each client socket, so no framing is added here.
-                connection.TcpClient.Client.Send(data);
+                // The bytes go straight to each client socket, ended by the "<#end#>" frame mark
+                // the client splits messages on.
+                connection.TcpClient.Client.Send(data.Concat(Encoding.UTF8.GetBytes("<#end#>")).ToArray());
             }
         }
     }

@@ -120,7 +120,7 @@ public class VMContainer
 
                 // The arguments tell the child which kernel and module it serves and where this
                 // service listens.
-                string vmArgs = $"--kernel {kernelName} --module {config.Name} --token {config.Token}  --type {config.Type} --hosturi {hostUri}";
+                string vmArgs = $"--kernel {kernelName} --module {config.Name} --token {config.Token}  --type {config.Type} --hosturi {hostUri} --port {config.Port}";
                 //启动子进程，并将输出写入当前控制台，不单独写日志文件
                 p = new Process();
                 p.StartInfo.FileName = path;

@@ -207,9 +207,9 @@ public class VMTcpClient : IVMClient
         {
             case MessageEventType.Receive:
             {
-                // The "No authorized" reply is dropped without being logged or forwarded to
+                // The "Not authorized" reply is dropped without being logged or forwarded to
                 // subscribers.
-                if (args.Message == "No authorized")
+                if (args.Message == "Not authorized")
                 {
                     return;
                 }
