@@ -1647,6 +1647,14 @@ namespace DrabeNex.DccService.Controllers
             var menus = JsonHelper.ToObject<List<DrabeNex.DccService.Framework.Core.DBAccess.Entities.App_Menu>>(json);
             if (menus != null)
             {
+                // Each backed-up menu is written back into the app: updated where it still exists,
+                // added where it was removed.
+                var service = Kernel.ServiceFinder.GetService<AppService>();
+                foreach (var menu in menus)
+                {
+                    if (!string.IsNullOrEmpty(appId)) menu.AppId = appId;
+                    if (service.SingleMenu(menu.ID) != null) service.UpdateMenu(menu); else service.AddMenu(menu);
+                }
                 return Json(AjaxResult.Success());
             }
             else

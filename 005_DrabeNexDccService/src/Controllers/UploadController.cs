@@ -250,14 +250,14 @@ namespace DrabeNex.DccService.Controllers
             {
                 materialPath = "/" + imagePathFormat.Split('/')[1];
             }
-            string materialPhysicalPath = Path.Combine(_hostingEnvironment.WebRootPath, materialPath);
+            string materialPhysicalPath = Path.Combine(_hostingEnvironment.WebRootPath, materialPath.TrimStart('/'));
 
             string materialTempPath = materialPath;
             if (!string.IsNullOrEmpty(subPath))
             {
                 materialTempPath = materialPath + "/" + subPath;
             }
-            string materialTempPhysicalPath = Path.Combine(_hostingEnvironment.WebRootPath, materialTempPath);
+            string materialTempPhysicalPath = Path.Combine(_hostingEnvironment.WebRootPath, materialTempPath.TrimStart('/'));
             if (!string.IsNullOrEmpty(subPath) && !IsInsideDirectory(materialPhysicalPath, materialTempPhysicalPath))
             {
                 return Json(new
@@ -306,12 +306,11 @@ namespace DrabeNex.DccService.Controllers
                 }
                 if (!string.IsNullOrEmpty(avatar_data))
                 {
-                    dynamic model = JsonHelper.ToObject<dynamic>(avatar_data);
-                    var x = (string)model.x;
-                    var y = (string)model.y;
-                    var height = (int)model.height;
-                    var width = (int)model.width;
-                    var rotate = model.rotate;
+                    var model = JsonHelper.ToObject<System.Text.Json.JsonElement>(avatar_data);
+                    var x = model.GetProperty("x").ToString();
+                    var y = model.GetProperty("y").ToString();
+                    var height = Convert.ToInt32(model.GetProperty("height").GetDouble());
+                    var width = Convert.ToInt32(model.GetProperty("width").GetDouble());
 
                     if (double.TryParse(x, out double left) && double.TryParse(y, out double top) && height > 0 && width > 0)
                     {
