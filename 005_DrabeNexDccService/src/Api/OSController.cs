@@ -209,13 +209,12 @@ namespace DrabeNex.DccService.Api
 
             // 执行处理方法
             var value = kernel.Process(context);
-            if (!value.IsError)
+            if (!value.IsError && value.Data is DownloadInfoModel model)
             {
                 try
                 {
                     // 构建文件
                     var contentType = "application/octet-stream";
-                    var model = (DownloadInfoModel)value.Data;
                     var fileName = Path.GetFileName(model.FilePath);
                     var stream = new FileStream(model.FilePath, FileMode.Open, FileAccess.Read);
                     Response.Headers.Append("Content-Disposition", $"attachment; filename=\"{Uri.EscapeDataString(fileName)}\"");

@@ -37,10 +37,10 @@ namespace DrabeNex.DccService.KernelModules.Project
                     throw new ArgumentNullException("请先进行文控系统配置");
                 }
                 // A relative TempDir is resolved against the application base directory. For
-                // example, "Data/Temp" becomes "<base>\Data\Temp" after the slash replacement
-                // below.
+                // example, "Data/Temp" becomes "<base>\Data\Temp" on Windows after the slash
+                // replacement below (the platform's separator; unchanged on Linux).
                 var path = Path.IsPathRooted(fileSetting.TempDir) ? fileSetting.TempDir : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileSetting.TempDir);
-                path = path.Replace('/', '\\');
+                path = path.Replace('/', Path.DirectorySeparatorChar);
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);

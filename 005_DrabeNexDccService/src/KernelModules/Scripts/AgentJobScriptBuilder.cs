@@ -27,7 +27,7 @@ namespace DrabeNex.DccService.KernelModules.Scripts
         public void Build()
         {
             var service = OSRuntime.Run(_kernelName).ServiceFinder.GetService<WorkAgentJobService>();
-            var jobs = service.GetWorkAgentJobInfos(string.Empty, 1);
+            var jobs = service.GetWorkAgentJobInfos(string.Empty, new[] { 1 });
             var scriptsPathOfAgentJob = Path.Combine(AppContext.BaseDirectory, "Data", "Scripts", "Jobs");
             if (!Directory.Exists(scriptsPathOfAgentJob))
             {

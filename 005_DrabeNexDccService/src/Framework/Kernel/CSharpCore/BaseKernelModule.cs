@@ -76,6 +76,11 @@ public class BaseKernelModule : IKernelModule
     public Ikernel Kernel => _kernel;
 
     /// <summary>
+    /// 服务查找器（内核的 ServiceFinder）
+    /// </summary>
+    public IServiceFinder ServiceFinder => _kernel.ServiceFinder;
+
+    /// <summary>
     /// Reads through Context, so it reflects whichever context was assigned most recently.
     /// </summary>
     public Session CurOnline => Context.Session;

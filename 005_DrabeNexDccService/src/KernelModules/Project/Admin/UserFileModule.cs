@@ -8,7 +8,6 @@ using DrabeNex.DccService.Framework.Kernel.CSharpCore;
 using DrabeNex.DccService.KernelModules.Project.Core.DBAccess;
 using DrabeNex.DccService.KernelModules.Project.Core.DBAccess.Entities;
 using DrabeNex.DccService.KernelModules.Project.Core.Service;
-using DrabeNex.DccService.Framework.Connector.Models;
 
 namespace DrabeNex.DccService.KernelModules.Project.Admin
 {

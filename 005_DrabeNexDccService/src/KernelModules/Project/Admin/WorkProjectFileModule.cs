@@ -9,7 +9,6 @@ using DrabeNex.DccService.KernelModules.Project.Core.DBAccess.Entities;
 using DrabeNex.DccService.KernelModules.Project.Core.Service;
 using DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite;
 using DrabeNex.DccService.KernelModules.Project.Core.Services;
-using DrabeNex.DccService.KernelModules.Project.Core.SyncSN;
 using DrabeNex.DccService.KernelModules.Project.Models;
 using System.IO.Compression;
 using Microsoft.Extensions.DependencyInjection;
@@ -323,7 +322,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                     if (groupTreeNodeSingle != null)
                     {
                         var yearTreeNode = ServiceFinder.GetService<CatalogService>()
-                            .GetYearTreeNode(userId: userId, parentId: project.WorkProjectGroup);
+                            .GetYearTreeNode(currentUserId: userId, groupId: project.WorkProjectGroup);
                         groupTreeNodeSingle.Children = yearTreeNode;
 
                         if (project.Year == null)
@@ -334,8 +333,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                             {
                                 //查询项目目录树形
                                 var traverseProject = ServiceFinder.GetService<CatalogService>()
-                                    .TraverseProject(userId: userId, projectId: initProjectId,
-                                        catalogId: groupTreeNodeSingle.ID);
+                                    .TraverseProject(currentUserId: userId, projectId: initProjectId,
+                                        parentId: groupTreeNodeSingle.ID);
                                 if (traverseProject != null)
                                 {
                                     var initCatalogParentIds = traverseProject.WhereParents(initCatalogId)
@@ -354,7 +353,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                             {
                                 //查询项目级联树
                                 var projectTreeNode = ServiceFinder.GetService<CatalogService>()
-                                    .GetProjectTreeNode(userId: userId, parentId: project.WorkProjectGroup,
+                                    .GetProjectTreeNode(currentUserId: userId, groupId: project.WorkProjectGroup,
                                         year: project.Year.Value);
                                 yearTreeNodeSingle.Children = projectTreeNode;
 
@@ -364,8 +363,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                                 {
                                     //查询项目目录树形
                                     var traverseProject = ServiceFinder.GetService<CatalogService>()
-                                        .TraverseProject(userId: userId, projectId: initProjectId,
-                                            catalogId: groupTreeNodeSingle.ID);
+                                        .TraverseProject(currentUserId: userId, projectId: initProjectId,
+                                            parentId: groupTreeNodeSingle.ID);
                                     if (traverseProject != null)
                                     {
                                         var initCatalogParentIds = traverseProject.WhereParents(initCatalogId)
@@ -640,7 +639,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                     var files = ServiceFinder.GetService<WorkProjectFileService>()
                         .FileIndex(model.Pager, userId, projectId, cat);
                     model.Results = files
-                        .OrderBy(t => t.Type).ThenBy(t => t.Name).ToList();
+                        .OrderBy(t => ((dynamic)t).Type).ThenBy(t => ((dynamic)t).Name).ToList();
                     break;
                 }
             }
@@ -949,8 +948,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
 
             RenderInputBaseModel(model, true);
             return AjaxResult.ByDto(ServiceFinder.GetService<WorkProjectFileService>()
-                .SignWorkProjectFileFile(model: model, source: sourceData, parentCat: catalogNode,
-                    StayVersion: StayVersion));
+                .SignWorkProjectFileFile(model: model, entity: sourceData, entityCatalogNode: catalogNode,
+                    stayVersion: StayVersion));
         }
 
         [SELBETROAuthorize(BaseUserType.User, BaseUserType.Admin, BaseUserType.SupperAdmin)]
@@ -998,7 +997,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
 
             RenderInputBaseModel(model, true);
             return AjaxResult.ByDto(ServiceFinder.GetService<WorkProjectFileService>()
-                .UpdateWorkProjectFile(model: model, source: sourceData));
+                .UpdateWorkProjectFile(model: model, entity: sourceData));
         }
 
         [SELBETROAuthorize(BaseUserType.User, BaseUserType.Admin, BaseUserType.SupperAdmin)]
@@ -1073,9 +1072,9 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
             var model = new WorkProject_File();
             RenderInputBaseModel(model, true);
             return AjaxResult.ByDto(ServiceFinder.GetService<WorkProjectFileService>()
-                .MoveWorkProjectFile(model: model, sources: sourceData,
+                .MoveWorkProjectFile(model: model, entities: sourceData,
                     targetCatalog: catalog,
-                    targetCatalogParent: pathTree));
+                    projectCatalogNode: pathTree));
         }
 
         [SELBETROAuthorize(BaseUserType.User, BaseUserType.Admin, BaseUserType.SupperAdmin)]
@@ -1132,8 +1131,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
             RenderInputBaseModel(model, true);
 
             var data = ServiceFinder.GetService<WorkProjectFileService>()
-                .WorkProjectFilePublish(model: model, source: sourceData,
-                    catName: pathTree?.Name ?? string.Empty, canReadUser: fileCanReadUser);
+                .WorkProjectFilePublish(model: model, entity: sourceData,
+                    msgTitle: pathTree?.Name ?? string.Empty, msgViewUser: fileCanReadUser);
 
             if (data.CheckSuccess())
             {
@@ -1221,8 +1220,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
             RenderInputBaseModel(model, true);
 
             var data = ServiceFinder.GetService<WorkProjectFileService>()
-                .WorkProjectFileAddAndPublish(model: model, source: sourceData,
-                    catName: pathTree?.Name ?? string.Empty, canReadUser: fileCanReadUser);
+                .WorkProjectFileAddAndPublish(model: model, entity: sourceData,
+                    msgTitle: pathTree?.Name ?? string.Empty, msgViewUser: fileCanReadUser);
 
             if (data.CheckSuccess())
             {
@@ -1326,8 +1325,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
             RenderInputBaseModel(model, true);
 
             var data = ServiceFinder.GetService<WorkProjectFileService>()
-                .WorkProjectFileBackVersion(model: model, source: sourceData,
-                    catName: pathTree?.Name ?? string.Empty, canReadUser: fileCanReadUser, versionId: versionId);
+                .WorkProjectFileBackVersion(model: model, entity: sourceData,
+                    messageTitle: pathTree?.Name ?? string.Empty, messageViewUsers: fileCanReadUser, versionId: versionId);
 
 
             if (data.CheckSuccess())
@@ -1399,8 +1398,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
             RenderInputBaseModel(model, true);
 
             var data = ServiceFinder.GetService<WorkProjectFileService>()
-                .DeleteWorkProjectFile(model: model, source: sourceData,
-                    catName: pathTree?.Name ?? string.Empty, canReadUser: fileCanReadUser);
+                .DeleteWorkProjectFile(model: model, entity: sourceData,
+                    messageTitle: pathTree?.Name ?? string.Empty, messageViewUsers: fileCanReadUser);
 
 
             if (data.CheckSuccess())
@@ -1904,7 +1903,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                     new { ID = t.UserId, Name = t.Name }).ToList();
 
                 var flowData = ServiceFinder.GetService<WorkProjectFileService>()
-                    .WorkProjectFileFlowGet(fileId: fileId, status: 1);
+                    .WorkProjectFileFlowGet(id: fileId, status: 1);
 
                 var checkerSelected = string.IsNullOrWhiteSpace(flowData?.Checkers)
                     ? []
@@ -1984,7 +1983,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
 
             RenderInputBaseModel(flowRecordModel, true);
             var data = ServiceFinder.GetService<WorkProjectFileService>().WorkProjectFileFlowAudit(
-                id, flowRecordModel, catName: pathTree?.Name ?? string.Empty, canReadUser: fileCanReadUser);
+                id, flowRecordModel, msgTitle: pathTree?.Name ?? string.Empty, msgViewUser: fileCanReadUser);
 
             if (data.CheckSuccess())
             {
@@ -2154,7 +2153,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                 }
             }
 
-            data.Results = data.Results.OrderByDescending(w => w.AddTime).ToList();
+            data.Results = data.Results.OrderByDescending(w => ((dynamic)w).AddTime).ToList();
             return AjaxResult.Success(data);
         }
 

@@ -41,7 +41,7 @@ public class WorkProjectModule : BaseKernelModule
             MessageId = message.ID,
             UserId = CurOnline.UserId
         };
-        RenderInputBaseModel(messageLog, addMode: true);
+        RenderInputBaseModel(messageLog, updateInsertInfo: true);
         service.AddMessageLog(messageLog);
         return AjaxResult.Success();
     }
@@ -71,7 +71,7 @@ public class WorkProjectModule : BaseKernelModule
                 MessageId = message.ID,
                 UserId = CurOnline.UserId
             };
-            RenderInputBaseModel(messageLog, addMode: true);
+            RenderInputBaseModel(messageLog, updateInsertInfo: true);
             ms.AddMessageLog(messageLog);
             return AjaxResult.Success(new { ProjectID =file.ProjectID,CatID=file.CatID,ID=file.ID});
         }
@@ -103,7 +103,7 @@ public class WorkProjectModule : BaseKernelModule
                 MessageId = message.ID,
                 UserId = CurOnline.UserId
             };
-            RenderInputBaseModel(messageLog, addMode: true);
+            RenderInputBaseModel(messageLog, updateInsertInfo: true);
             ms.AddMessageLog(messageLog);
             return AjaxResult.Success(new { ProjectID = project.ID, CatID = project.FileCategoryId,ID="" });
         }
@@ -120,7 +120,7 @@ public class WorkProjectModule : BaseKernelModule
                 MessageId = message.ID,
                 UserId = CurOnline.UserId
             };
-            RenderInputBaseModel(messageLog, addMode: true);
+            RenderInputBaseModel(messageLog, updateInsertInfo: true);
             ms.AddMessageLog(messageLog);
             return AjaxResult.Success(new { ProjectID =file.ProjectID,CatID=file.CatID,ID=file.ID});
         }
@@ -212,7 +212,7 @@ public class WorkProjectModule : BaseKernelModule
                 LogHelper.Warn("获取项目WorkProject详情失败，项目ID："+id);
                 return AjaxResult.Success(new { ID=""});
             }
-            var teamUsers = service.ListWorkProjectTeamUsers(id);
+            var teamUsers = service.ListWorkProjectTeamUsers(new[] { id });
             var members = teamUsers.Select(t=>t.UserId).ToList();
             var manager = teamUsers.Where(t=>t.IsManager).Select(t=>t.UserId).ToList();
             var checkers =teamUsers.Where(t=>t.IsChecker).Select(t=>t.UserId).ToList();

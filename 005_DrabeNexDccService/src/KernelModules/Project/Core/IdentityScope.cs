@@ -2,7 +2,8 @@
  * Makes the current thread act with other Windows credentials for the lifetime of the object. The
  * constructor logs the account on and impersonates it, and Dispose reverts to the process
  * identity. Nothing else reverts it and there is no finalizer, so the work belongs inside a using
- * block.
+ * block. LogonUser and impersonation exist only on Windows: elsewhere the constructor throws
+ * PlatformNotSupportedException before any native call, so the caller's catch reports it.
  */
 using System;
 using System.Runtime.CompilerServices;
@@ -32,6 +33,11 @@ namespace DrabeNex.DccService.KernelModules.Project.Core
         private bool disposed;
         public IdentityScope(string sUsername, string sDomain, string sPassword)
         {
+            if (!OperatingSystem.IsWindows())
+            {
+                throw new PlatformNotSupportedException("域账号访问共享目录仅支持Windows主机");
+            }
+
             IntPtr phToken = new IntPtr(0);
             IntPtr hToken = new IntPtr(0);
 

@@ -4,7 +4,6 @@
  */
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using DrabeNex.DccService.Framework.Framework.Utils;
 using DrabeNex.DccService.KernelModules.Project.Core.DBAccess.Entities;
 using DrabeNex.DccService.Framework.Kernel.CSharpCore.Models;
 

@@ -3,7 +3,6 @@
  * object to bind to.
  */
 using System.ComponentModel.DataAnnotations;
-using DrabeNex.DccService.Framework.Framework.Utils;
 using DrabeNex.DccService.KernelModules.Project.Core.DBAccess.Entities;
 using DrabeNex.DccService.Framework.Kernel.CSharpCore.Models;
 

@@ -1,17 +1,13 @@
 using DrabeNex.DccService.Framework.AI.TemplateBuilder;
-using DrabeNex.DccService.Framework.AI.TemplateBuilder.Models;
 using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 using DrabeNex.DccService.Framework.Core.Service;
 using DrabeNex.DccService.Framework.Kernel.CSharpCore;
 using DrabeNex.DccService.KernelModules.SystemManage.Admin.Model;
 using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Contracts.Authorization;
-using DrabeNex.DccService.FrameworkInterface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DrabeNex.DccService.Framework.Contracts.DynamicApi;
-using DrabeNex.DccService.FrameworkInterface.KernelLinq;
 
 namespace DrabeNex.DccService.KernelModules.SystemManage.Admin
 {

@@ -128,7 +128,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.DBAccess
         /// Both filters are optional: null ids with a null status returns every non-deleted
         /// project.
         /// </summary>
-        public List<WorkProject> GetAllEntities(string[] ids, int? status)
+        public List<WorkProject> GetAllEntities(string[] ids, int? status = null)
         {
             ISpecification<WorkProject> spec = Specification<WorkProject>.Create((System.Linq.Expressions.Expression<Func<WorkProject, bool>>)(p => p.IsDeleted == false));
             // An empty ids array is treated like null and does not narrow the result to nothing.

@@ -209,7 +209,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.DBAccess
         /// 获取所有的文件对象
         /// </summary>
         /// <returns></returns>
-        public List<WorkProject_File> GetAllEntities(string[] ids, string kw)
+        public List<WorkProject_File> GetAllEntities(string[] ids, string kw = null)
         {
             // ids restricts the result to the listed record IDs. An empty array makes Contains
             // false for every record, so the result is then empty.

@@ -15,7 +15,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.DBAccess
         {
         }
 
-        public List<WorkProject_FileBackLog> GetAll(int[] status)
+        public List<WorkProject_FileBackLog> GetAll(params int[] status)
         {
             // Membership is tested with Contains, so an empty status array matches no entries.
             ISpecification<WorkProject_FileBackLog> searchSpec = Specification<WorkProject_FileBackLog>.Create(p => status.Contains(p.Status));

@@ -11,7 +11,6 @@ using DrabeNex.DccService.Framework.Connector.DBLite;
 using DrabeNex.DccService.Framework.Connector.DBLite.Adapters;
 using DrabeNex.DccService.Framework.Connector.DBLite.Specifications;
 using DrabeNex.DccService.KernelModules.Project.Core.DBAccess.Entities;
-using DrabeNex.DccService.Tools.HelperTools;
 using System.Text.RegularExpressions;
 
 namespace DrabeNex.DccService.KernelModules.Project.Core.DBAccess

@@ -64,7 +64,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.DBAccess
         /// <summary>
         /// 获取项目人员列表
         /// </summary>
-        public List<WorkProject_TeamUser> ListWorkProjectTeamUsers(string projectId, string kw)
+        public List<WorkProject_TeamUser> ListWorkProjectTeamUsers(string projectId, string kw = "")
         {
             var q = Specification<WorkProject_TeamUser>.Create(p => true);
             if (!string.IsNullOrEmpty(projectId))

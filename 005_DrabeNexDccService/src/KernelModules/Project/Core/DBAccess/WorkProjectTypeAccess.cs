@@ -9,7 +9,6 @@ using DrabeNex.DccService.Framework.Connector.DBLite;
 using DrabeNex.DccService.Framework.Connector.DBLite.Adapters;
 using DrabeNex.DccService.Framework.Connector.DBLite.Specifications;
 using DrabeNex.DccService.KernelModules.Project.Core.DBAccess.Entities;
-using DrabeNex.DccService.Tools.HelperTools;
 
 namespace DrabeNex.DccService.KernelModules.Project.Core.DBAccess
 {

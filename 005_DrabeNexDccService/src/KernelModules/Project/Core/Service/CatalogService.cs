@@ -579,11 +579,11 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service
                     Sort_Order = child.Sort,
                     IsVersion = child.IsVersion,
                     IsEncryption = child.IsEncryption,
-                    ViewType = EBView.Every,
+                    ViewType = (int)EBView.Every,
                     ViewPermissions = "",
-                    EditType = EBEdit.Owner,
+                    EditType = (int)EBEdit.Owner,
                     EditPermissions = "",
-                    CatalogManagersType = EBManageEdit.Administrator,
+                    CatalogManagersType = (int)EBManageEdit.Administrator,
                     CatalogManagers = ""
                 };
                 result.Add(w);

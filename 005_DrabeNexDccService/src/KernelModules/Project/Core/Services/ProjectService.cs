@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using DrabeNex.DccCore.Enums;
 using DrabeNex.DccCore.Logs;
-using DrabeNex.DccCore.Utils;
 using DrabeNex.DccService.Framework.Connector.DBLite;
 using DrabeNex.DccService.Framework.Connector.RedisLite;
 using DrabeNex.DccService.Framework.Contracts;
@@ -14,7 +13,6 @@ using DrabeNex.DccService.Framework.Core.DBAccess;
 using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 using DrabeNex.DccService.KernelModules.Project.Core.DBAccess;
 using DrabeNex.DccService.KernelModules.Project.Core.DBAccess.Entities;
-using DrabeNex.DccService.KernelModules.Project.Core.Model;
 using DrabeNex.DccService.KernelModules.Project.Core.Service;
 using DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite;
 using ZalvaRia.OV.Framework.Generatoers;
@@ -756,6 +754,7 @@ public class ProjectService : BaseProjectSerivce
         if (app == null)
         {
             LogHelper.Error("核心应用不存在，请检查App中是否存在IsCore=1的核心应用");
+            return new List<WorkProject_TeamUser>();
         }
         var appUsers = appUserAccess.GetListByUserId(orgUserIds.ToArray(),app.AppID);
 

@@ -1008,7 +1008,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
             // model.AddName as operator. The Message is also returned to the caller.
             Message message = new Message()
             {
-                SourceKernel = (int)Kernel.Project,
+                SourceKernel = (int)DccKernel.Project,
                 Type = (int)MessageType.MyHandle,
                 Level = (int)MessageLevel.Urgent,
                 Title = msgTitle,
@@ -1105,7 +1105,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
             MessageAccess access8 = new MessageAccess(DBFactory.KernelFactory.Value.Context);
             Message message = new Message()
             {
-                SourceKernel = (int)Kernel.Project,
+                SourceKernel = (int)DccKernel.Project,
                 Type = (int)MessageType.MyHandle,
                 Level = (int)MessageLevel.Urgent,
                 Title = msgTitle,
@@ -1485,7 +1485,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
                 MessageAccess access6 = new MessageAccess(DBFactory.KernelFactory.Value.Context);
                 Message entity5 = new Message()
                 {
-                    SourceKernel = (int)Kernel.Project,
+                    SourceKernel = (int)DccKernel.Project,
                     Type = messageType,
                     Level = (int)MessageLevel.Urgent,
                     Title = messageTitle,
@@ -1523,7 +1523,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
                 MessageAccess access6 = new MessageAccess(DBFactory.KernelFactory.Value.Context);
                 Message entity5 = new Message()
                 {
-                    SourceKernel = (int)Kernel.Project,
+                    SourceKernel = (int)DccKernel.Project,
                     Type = (int)MessageType.MyPublish,
                     Level = (int)MessageLevel.Urgent,
                     Title = messageContent,
@@ -1630,7 +1630,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
 
                     Message entity2 = new Message()
                     {
-                        SourceKernel = (int)Kernel.Project,
+                        SourceKernel = (int)DccKernel.Project,
                         Type = (int)MessageType.MyPublish,
                         Level = (int)MessageLevel.Urgent,
                         Title = messageTitle,
@@ -1667,7 +1667,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
 
                     Message entity2 = new Message()
                     {
-                        SourceKernel = (int)Kernel.Project,
+                        SourceKernel = (int)DccKernel.Project,
                         Type = (int)MessageType.MyAudit,
                         Level = (int)MessageLevel.Urgent,
                         Title = messageTitle2,
@@ -1731,7 +1731,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
 
                     Message entity2 = new Message()
                     {
-                        SourceKernel = (int)Kernel.Project,
+                        SourceKernel = (int)DccKernel.Project,
                         Type = (int)MessageType.MySubmit,
                         Level = (int)MessageLevel.Urgent,
                         Title = messageTitle2,
@@ -1766,7 +1766,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
 
                     Message entity2 = new Message()
                     {
-                        SourceKernel = (int)Kernel.Project,
+                        SourceKernel = (int)DccKernel.Project,
                         Type = (int)MessageType.MyCheck,
                         Level = (int)MessageLevel.Urgent,
                         Title = messageTitle2,
@@ -1856,7 +1856,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
             MessageAccess access6 = new MessageAccess(DBFactory.KernelFactory.Value.Context);
             Message entity5 = new Message()
             {
-                SourceKernel = (int)Kernel.Project,
+                SourceKernel = (int)DccKernel.Project,
                 Type = (int)MessageType.Revoke,
                 Level = (int)MessageLevel.Urgent,
                 Title = projectEntity.Name,
@@ -2087,7 +2087,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
             // flow notices.
             Message message = new Message()
             {
-                SourceKernel = (int)Kernel.Project,
+                SourceKernel = (int)DccKernel.Project,
                 Type = (int)MessageType.Tip,
                 Level = (int)MessageLevel.Urgent,
                 Title = messageTitle,
@@ -2211,7 +2211,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
             // ID.
             Message message = new Message()
             {
-                SourceKernel = (int)Kernel.Project,
+                SourceKernel = (int)DccKernel.Project,
                 Type = (int)MessageType.Tip,
                 Level = (int)MessageLevel.Urgent,
                 Title = messageTitle,

@@ -2,7 +2,6 @@ using MongoDB.Bson;
 using MongoDB.Bson.Serialization.Attributes;
 using System;
 using System.Security.Cryptography.X509Certificates;
-using static DrabeNex.DccService.Framework.Contracts.Authorization.IAuthenticationService;
 
 namespace DrabeNex.DccService.KernelModules.Project.Core.DBAccess.Entities
 {

@@ -475,9 +475,11 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
         /// 当前登录用户是否有目录管理权限
         /// </summary>
         public bool CanCatalogAccess { get; set; }
+    }
 
-
-        public static List<CatalogShortNode> GetShort(List<CatalogNode> nodes)
+    public static class CatalogShortNodeExtensions
+    {
+        public static List<CatalogShortNode> GetShort(this List<CatalogNode> nodes)
         {
             #region 裁剪返回的值
             // A JSON round trip copies the matching properties, children included, into new short

@@ -11,14 +11,14 @@ using DrabeNex.DccService.KernelModules.Project.Core.DBAccess.Entities;
 
 namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
 {
-    public class UACHelper
+    public static class UACHelper
     {
         /// <summary>
         /// Returns the node with the given id (left out when include is false), then its
         /// descendants depth-first; an unknown id gives an empty list. Example: A with children B
         /// and C, where B has child D, gives A, B, D, C.
         /// </summary>
-        public static List<WorkProject_FileCatalog> FindNodeChildren(List<WorkProject_FileCatalog> nodes, string id, bool include = true)
+        public static List<WorkProject_FileCatalog> FindNodeChildren(this List<WorkProject_FileCatalog> nodes, string id, bool include = true)
         {
             var newNodes = new List<WorkProject_FileCatalog>();
 
@@ -46,7 +46,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
         /// <summary>
         /// Walks template items the same way as the catalog overload.
         /// </summary>
-        public static List<WorkProject_FileCatalogTemplateItem> FindNodeChildren(List<WorkProject_FileCatalogTemplateItem> nodes, string id, bool include = true)
+        public static List<WorkProject_FileCatalogTemplateItem> FindNodeChildren(this List<WorkProject_FileCatalogTemplateItem> nodes, string id, bool include = true)
         {
             var newNodes = new List<WorkProject_FileCatalogTemplateItem>();
 

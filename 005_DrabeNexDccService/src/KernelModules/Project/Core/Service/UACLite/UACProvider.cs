@@ -199,7 +199,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
                 ID = catalog.ID,
                 ParentID = "0",
                 Name = project.Name,
-                Type = TreeNodeType.Project,
+                Type = (int)TreeNodeType.Project,
                 ProjectID = project.ID,
                 ViewType = catalog.ViewType,
                 EditType = catalog.EditType,
@@ -263,17 +263,17 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
                 Permissions parentPerms = (node.ParentID == "0") ? null : _permissionCache[node.ParentID];
 
                 // 父节点权限开启之后，子节点权限只能更严格，不能变成开放（一）
-                result.CanAccess = node.EditType == PermissionMode.Inherit
+                result.CanAccess = node.EditType == (int)PermissionMode.Inherit
                     ? parentPerms?.CanAccess ?? true
                     : node.EditPermissions.Contains(userId);
                 // When inherited, read is granted if access was just granted or the parent could
                 // read; an inheriting root can always read.
-                result.CanRead = node.ViewType == PermissionMode.Inherit
+                result.CanRead = node.ViewType == (int)PermissionMode.Inherit
                     ? result.CanAccess || (parentPerms?.CanRead ?? true)
                     : node.Permissions.CanAccess || node.ViewPermissions.Contains(userId);
                 // Unlike the other two flags, an inheriting root yields false, because a null
                 // parent does not compare equal to true.
-                result.CanCatalogAccess = node.CatalogManagersType == PermissionMode.Inherit
+                result.CanCatalogAccess = node.CatalogManagersType == (int)PermissionMode.Inherit
                     ? parentPerms?.CanCatalogAccess == true // 取消管理员之后默认没有目录管理权限
                     : node.CatalogManagers.Contains(userId);
             }
