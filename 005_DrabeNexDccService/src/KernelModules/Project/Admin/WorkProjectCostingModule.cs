@@ -543,6 +543,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
 
                 var model2 = new OperationLog()
                 {
+                    ID = dto.ID,
                     Title = dto.Title,
                     Begin = dto.Begin,
                     End = dto.End,
@@ -609,8 +610,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                     { "productName", tqp.productName },
                     { "projectName", tqp.projectName },
                     { "username", tqp.username },
-                    { "beginDate", DateTime.Now.Date.ToString("yyyy-MM-dd") },
-                    { "endDate", DateTime.Now.Date.AddDays(-7).ToString("yyyy-MM-dd") },
+                    { "beginDate", DateTime.Now.Date.AddDays(-7).ToString("yyyy-MM-dd") },
+                    { "endDate", DateTime.Now.Date.ToString("yyyy-MM-dd") },
                 };
                 // create a new HttpClientHandler instance
                 var handler = new HttpClientHandler();

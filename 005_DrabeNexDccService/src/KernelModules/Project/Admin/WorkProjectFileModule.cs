@@ -1151,7 +1151,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                 var operationLog = new OperationLog()
                 {
                     CostHour = costHour,
-                    Title = model.Title,
+                    Title = sourceData.Title,
                     ProjectId = sourceData.ProjectID,
                     Item = "DCC",
                     Begin = sourceData.AddTime,
@@ -1240,7 +1240,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                 var operationLog = new OperationLog()
                 {
                     CostHour = costHour,
-                    Title = model.Title,
+                    Title = sourceData.Title,
                     ProjectId = sourceData.ProjectID,
                     Item = "DCC",
                     Begin = sourceData.AddTime,
@@ -2470,7 +2470,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                 var project = Kernel.ServiceFinder.GetService<ProjectService>().Single(file.ProjectID);
                 if (project != null)
                 {
-                    var splitTemp = originFilePath.Split("\\", StringSplitOptions.None);
+                    // 存储路径按平台分隔符保存（Windows 为 \，Linux 为 /），两种都要拆分
+                    var splitTemp = originFilePath.Split(['\\', '/'], StringSplitOptions.None);
                     var fileExt = splitTemp[^1];
                     var subtract = project.Year == null ? 3 : 4;
                     var contentLength = splitTemp.Length - subtract;
@@ -2573,7 +2574,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
             }
 
             var targetStorageDir = Path.Combine(fileSetting.StorageDir, cat.Template_File, file.SerialCode)
-                .Replace('/', '\\');
+                .Replace('/', Path.DirectorySeparatorChar);
 
             var isEncryption = cat.IsEncryption switch
             {

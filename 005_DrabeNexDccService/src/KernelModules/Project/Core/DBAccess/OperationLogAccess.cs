@@ -195,7 +195,7 @@ public class OperationLogAccess : BaseAccess<OperationLog>
         // setting keyword.
         if (!string.IsNullOrEmpty(kw))
         {
-            specification = specification.And(Specification<OperationLog>.Create(p => p.OperateContent.Contains(kw)));
+            specification = specification.And(Specification<OperationLog>.Create(p => p.OperateContent != null && p.OperateContent.Contains(kw)));
         }
 
         if (begin != null)

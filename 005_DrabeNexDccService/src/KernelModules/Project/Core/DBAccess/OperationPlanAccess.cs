@@ -53,7 +53,7 @@ public class OperationPlanAccess : BaseAccess<OperationPlan>
         if (!string.IsNullOrEmpty(kw))
         {
             // The keyword is matched untrimmed as a substring of PlanTitle.
-            specification = specification.And(Specification<OperationPlan>.Create(p => p.PlanTitle.Contains(kw)));
+            specification = specification.And(Specification<OperationPlan>.Create(p => p.PlanTitle != null && p.PlanTitle.Contains(kw)));
         }
 
         // The range applies to a different field at each end: Begin must be at or after begin, and

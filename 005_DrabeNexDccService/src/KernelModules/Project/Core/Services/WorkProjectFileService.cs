@@ -567,6 +567,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
                 // The uploaded file at model.SavePath replaces the stored one, and the row's
                 // SavePath is kept as it was.
                 File.Copy(model.SavePath, localStorePath, true);
+                // 同版本覆盖后，旧的加密副本（<版本>.bin，见加密导出）已过期，删除后下次导出重新生成
+                File.Delete(Path.Combine(catFullPath, $"{entity.BigVersion}.{entity.Version:D2}.bin"));
 
             }
             else

@@ -305,27 +305,23 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
         }
 
         /// <summary>
-        /// Runs at most ten rounds. Each round asks for top*2 rows, filters them by the tree, sorts
-        /// that round's rows newest first and appends them. It stops once more than top rows have
-        /// been gathered and returns the first top.
+        /// Runs at most ten rounds. Round i asks for the newest top*2*(i+1) rows, filters them by
+        /// the tree and sorts them newest first; that list replaces the previous round's, so no
+        /// file is counted twice. It stops once more than top files pass, or once the query
+        /// returns fewer rows than asked (nothing more to find), and returns the first top.
         /// </summary>
         public List<WorkProject_File> TraverseTop(int top, string[] projectIds, string catalogId, string? kw, int? timeFilter, DateTime? startDate, DateTime? endDate, List<TreeNode> tree, bool? onlyEdit = null, bool? isPublish = null, int? status = null)
         {
             List<WorkProject_File> files = new List<WorkProject_File>();
             for (int i = 0; i < 10; i++)
             {
-                Dictionary<string, List<WorkProject_File>> forFiles = this.fileAccess
-                    .GetTops(top * 2, projectIds, catalogId, kw, timeFilter, startDate, endDate?.AddDays(1), isPublish, status)
+                var rows = this.fileAccess
+                    .GetTops(top * 2 * (i + 1), projectIds, catalogId, kw, timeFilter, startDate, endDate?.AddDays(1), isPublish, status);
+                Dictionary<string, List<WorkProject_File>> forFiles = rows
                     .GroupBy(t => t.CatID)
                     .ToDictionary(g => g.Key, g => g.ToList());
-                var lst = CalculatePermissions(forFiles, tree, onlyEdit).OrderByDescending(t => t.UpdateTime).ToList();
-                if (lst.Count() > 0)
-                {
-                    files.AddRange(lst);
-                }
-                // The strict comparison means a round that brings the total to exactly top does
-                // not stop the loop.
-                if (files.Count() > top)
+                files = CalculatePermissions(forFiles, tree, onlyEdit).OrderByDescending(t => t.UpdateTime).ToList();
+                if (files.Count() > top || rows.Count < top * 2 * (i + 1))
                 {
                     break;
                 }
