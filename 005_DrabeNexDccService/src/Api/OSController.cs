@@ -892,7 +892,7 @@ namespace DrabeNex.DccService.Api
             var dateTime = timestamp == null ? DateTime.Now : DateTimeOffset.FromUnixTimeSeconds((long)timestamp).LocalDateTime;
             DateTime endTime = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second);
             DateTime startTime = endTime.AddSeconds(-1);
-            var result = ServiceFinder.GetService<DataRecordService>().GetPointList(code, endTime, startTime)
+            var result = ServiceFinder.GetService<DataRecordService>().GetPointList(code, startTime, endTime)
                 .Select(t => new { t.DeviceCode, TagEPC = t.Data1, t.AddTime }).ToList();
             return AjaxResult<object>.Success(result);
         }

@@ -78,8 +78,18 @@ namespace DrabeNex.DccService.Framework.Device.Services
             var tdata = access.Single(model.ID);
             if (tdata != null)
             {
-                // model.CopyTo is applied to the loaded record, and that record, not model itself,
-                // is written back.
+                // The edited fields and model.CopyTo's update stamps are applied to the loaded
+                // record, and that record, not model itself, is written back.
+                tdata.DeviceCode = model.DeviceCode;
+                tdata.Data1 = model.Data1;
+                tdata.Data2 = model.Data2;
+                tdata.Data3 = model.Data3;
+                tdata.Data4 = model.Data4;
+                tdata.Data5 = model.Data5;
+                tdata.Data6 = model.Data6;
+                tdata.Status = model.Status;
+                tdata.HasError = model.HasError;
+                tdata.Remark = model.Remark;
                 model.CopyTo(tdata, false);
                 access.Update(tdata, false);
             }

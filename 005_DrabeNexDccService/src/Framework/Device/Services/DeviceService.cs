@@ -313,7 +313,7 @@ namespace DrabeNex.DccService.Framework.Device.Services
         /// Passes the same name, code and parentId filters as the paged PageMeta to GetMetaList,
         /// but without a PageInfo.
         /// </summary>
-        public List<Meta> GetAllMeta(string name, string code, string parentId)
+        public List<Meta> GetAllMeta(string name = "", string code = "", string parentId = "")
         {
             var access = new MetaAccess(DBFactory.KernelFactory.Value.Context);
             return access.GetMetaList(name,code,parentId);
@@ -389,7 +389,7 @@ namespace DrabeNex.DccService.Framework.Device.Services
             return AnyDTO.Success("删除成功");
         }
 
-        public List<InstallationPosition> PageInstallationPositionList(PageInfo pi, string deviceCode, int? status)
+        public List<InstallationPosition> PageInstallationPositionList(PageInfo pi, string deviceCode = "", int? status = null)
         {
             var access = new InstallationPositionAccess(DBFactory.KernelFactory.Value.Context);
             return access.PageInstallationPositionList(pi, deviceCode, status);
@@ -769,7 +769,7 @@ namespace DrabeNex.DccService.Framework.Device.Services
             return access.PageDeviceList(pi, categroyId, status,kw,protocal,metaId,location);
         }
 
-        public List<DeviceInfo> GetDeviceList(List<string> deviceSNList, int? status)
+        public List<DeviceInfo> GetDeviceList(List<string> deviceSNList = null, int? status = null)
         {
             var access = new DeviceInfoAccess(DBFactory.KernelFactory.Value.Context);
             return access.GetDeviceList(deviceSNList, status);

@@ -572,17 +572,29 @@ public class LiteContextAdapter : IDBContextAdapter
 
         /// <summary>
         /// Reads raw BsonDocuments with no entity type. The collection name has no blank-name
-        /// fallback, and the documents are returned boxed as objects.
+        /// fallback, and each document is returned as a dictionary boxed as an object.
         /// </summary>
         public List<object> Query(PageInfo pager, string collectionName, string jsonQuery, string jsonSort = "")
         {
             var col = _session.GetCollection<BsonDocument>(collectionName, BsonAutoId.ObjectId);
             Query query = new Query();
+            // Callers written for Mongo pass its JSON forms: "{}" matches all, and a sort document
+            // such as "{AddTime:-1}" orders by its first field, descending for -1.
+            if (jsonQuery?.Trim() == "{}") jsonQuery = "";
+            if (jsonSort?.TrimStart().StartsWith('{') == true)
+            {
+                var sort = JsonSerializer.Deserialize(jsonSort).AsDocument.First();
+                query.OrderBy = "$." + sort.Key;
+                query.Order = sort.Value.AsInt32 < 0 ? global::LiteDB.Query.Descending : global::LiteDB.Query.Ascending;
+                jsonSort = "";
+            }
             if (!string.IsNullOrWhiteSpace(jsonQuery)) query.Where.Add(jsonQuery);
             if (!string.IsNullOrWhiteSpace(jsonSort)) query.OrderBy = BsonExpression.Create(jsonSort);
             var list = col.Find(query).ToList();
             pager.Total = list.Count;
-            var entities = list.Skip((pager.PageIndex - 1) * pager.PageSize).Take(pager.PageSize).Cast<object>().ToList();
+            // Plain dictionaries (ObjectId as its text), which System.Text.Json can write.
+            var entities = list.Skip((pager.PageIndex - 1) * pager.PageSize).Take(pager.PageSize)
+                .Select(d => (object)d.ToDictionary(e => e.Key, e => e.Value.IsObjectId ? e.Value.AsObjectId.ToString() : BsonMapper.Global.Deserialize<object>(e.Value))).ToList();
             return entities;
         }
 

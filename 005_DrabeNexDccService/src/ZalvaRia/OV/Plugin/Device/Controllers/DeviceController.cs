@@ -310,8 +310,9 @@ namespace ZalvaRia.OV.Plugin.Device.Controllers
                 Meta? parent = Kernel.ServiceFinder
                     .GetService<DeviceService>().SingleMeta(parentId);
                 model.Parents.Add(parent);
-                // The walk up the tree stops at the first meta whose ParentId is empty.
-                while (!string.IsNullOrEmpty(parent.ParentId))
+                // The walk up the tree stops at the first meta whose ParentId is empty, or at once
+                // for an unknown parentId.
+                while (!string.IsNullOrEmpty(parent?.ParentId))
                 {
                     parent = Kernel.ServiceFinder
                         .GetService<DeviceService>().SingleMeta(parent.ParentId);
@@ -947,17 +948,18 @@ namespace ZalvaRia.OV.Plugin.Device.Controllers
                     map = JsonNode.Parse(deviceCategory.Map)?.AsObject();
                 }
                 // Column order is fixed: _id first, then the Map entries in their stored order,
-                // then AddTime. Each row below uses the same keys in the same order.
+                // then AddTime; a key already there is not added again. Each row below uses the
+                // same keys in the same order.
                 model.Columns.Add("_id", "主键");
                 if (map != null)
                 {
                     foreach (var item in map)
                     {
                         // A null title becomes an empty string.
-                        model.Columns.Add(item.Key, item.Value?.ToString()??String.Empty);
+                        model.Columns.TryAdd(item.Key, item.Value?.ToString()??String.Empty);
                     }
                 }
-                model.Columns.Add("AddTime", "添加时间");
+                model.Columns.TryAdd("AddTime", "添加时间");
 
                 JsonArray? jsonArray = null;
                 try
