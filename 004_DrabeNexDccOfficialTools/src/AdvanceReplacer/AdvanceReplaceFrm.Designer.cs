@@ -35,6 +35,8 @@ namespace DrabeNex.DccOfficialTools.AdvanceReplacer
             this.FileType = new DataGridViewTextBoxColumn();
             this.txtFilename = new DataGridViewTextBoxColumn();
             this.bds = new BindingSource(components);
+            // Typed from the start: Mono binds the grid's columns to the item type known when the grid is bound.
+            this.bds.DataSource = typeof(DrabeNex.DccShare.WorkProjectFileServerInfo);
             this.pageHeader1 = new AntdUI.PageHeader();
             this.splitter1 = new AntdUI.Splitter();
             this.panel1 = new AntdUI.Panel();

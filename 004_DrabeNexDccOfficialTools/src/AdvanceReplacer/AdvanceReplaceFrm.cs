@@ -223,10 +223,10 @@ namespace DrabeNex.DccOfficialTools.AdvanceReplacer
                                     }
                                     else
                                     {
-                                        // The ignore-case box's Checked value is passed straight
-                                        // through as the ignoreCase argument, and the comparison
-                                        // uses the current culture.
-                                        content = content.Replace(item.Original, item.Replace, ckbIgnoreCase.Checked, CultureInfo.CurrentCulture);
+                                        // "区分大小" checked means case-sensitive (ordinal);
+                                        // unchecked ignores case in the current culture.
+                                        content = ckbIgnoreCase.Checked ? content.Replace(item.Original, item.Replace)
+                                            : Regex.Replace(content, Regex.Escape(item.Original), item.Replace.Replace("$", "$$"), RegexOptions.IgnoreCase);
                                     }
 
                                 }

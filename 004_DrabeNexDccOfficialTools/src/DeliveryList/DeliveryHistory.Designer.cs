@@ -39,6 +39,8 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
             FileType = new DataGridViewTextBoxColumn();
             dataGridViewTextBoxColumn1 = new DataGridViewTextBoxColumn();
             bds = new BindingSource(components);
+            // Typed from the start: Mono binds the grid's columns to the item type known when the grid is bound.
+            bds.DataSource = typeof(DeliveryHistoryInfo);
             ((ISupportInitialize)dgv).BeginInit();
             ((ISupportInitialize)bds).BeginInit();
             SuspendLayout();
@@ -71,29 +73,28 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
             // 
             // txtId
             // 
-            txtId.DataPropertyName = "ID";
-            txtId.HeaderText = "-";
+            txtId.DataPropertyName = "CreateTime";
+            txtId.HeaderText = "生成时间";
             txtId.Name = "txtId";
             txtId.ReadOnly = true;
             txtId.Resizable = DataGridViewTriState.True;
-            txtId.Visible = false;
-            txtId.Width = 30;
+            txtId.Width = 150;
             // 
             // FileType
             // 
-            FileType.DataPropertyName = "Ext";
-            FileType.HeaderText = "类型";
+            FileType.DataPropertyName = "Name";
+            FileType.HeaderText = "文件发送命名";
             FileType.Name = "FileType";
             FileType.ReadOnly = true;
             FileType.Resizable = DataGridViewTriState.True;
             FileType.SortMode = DataGridViewColumnSortMode.NotSortable;
-            FileType.Width = 48;
+            FileType.Width = 200;
             // 
             // dataGridViewTextBoxColumn1
             // 
             dataGridViewTextBoxColumn1.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-            dataGridViewTextBoxColumn1.DataPropertyName = "Title";
-            dataGridViewTextBoxColumn1.HeaderText = "文件标题";
+            dataGridViewTextBoxColumn1.DataPropertyName = "DeliveryListCode";
+            dataGridViewTextBoxColumn1.HeaderText = "传送单号";
             dataGridViewTextBoxColumn1.Name = "dataGridViewTextBoxColumn1";
             dataGridViewTextBoxColumn1.ReadOnly = true;
             // 

@@ -30,7 +30,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
 
             dgv.ReadOnly = true;
             dgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-            // Only the designer's columns appear: hidden ID, Ext and Title.
+            // Only the designer's columns appear: time, name and number of each sent record.
             dgv.AutoGenerateColumns = false;
             dgv.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             dgv.MultiSelect = false;

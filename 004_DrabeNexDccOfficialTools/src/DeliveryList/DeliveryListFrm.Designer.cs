@@ -102,6 +102,8 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
 			btnSave = new AntdUI.Button();
 			sfd = new SaveFileDialog();
 			bds = new BindingSource(components);
+			// Typed from the start: Mono binds the grid's columns to the item type known when the grid is bound.
+			bds.DataSource = typeof(DrabeNex.DccShare.WorkProjectFileServerInfo);
 			panel1.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)dgv).BeginInit();
 			pageHeader5.SuspendLayout();
@@ -522,7 +524,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
 			btnHistory.Name = "btnHistory";
 			btnHistory.Size = new System.Drawing.Size(35, 30);
 			btnHistory.TabIndex = 2;
-			btnHistory.Text = "删除";
+			btnHistory.Text = "历史";
 			btnHistory.Click += btnHistory_Click;
 			// 
 			// btnDelete

@@ -8,7 +8,7 @@
  */
 using AntdUI;
 using DrabeNex.DccCore;
-using DrabeNex.DccCore.Offices;
+using DrabeNex.DccShare.Offices;
 using DrabeNex.DccCore.Utility;
 using DrabeNex.DccShare;
 using System;
@@ -239,6 +239,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                         // The whole staging folder becomes the zip at the path the user chose.
                         ZipHelper.CreateZip(DownLoadPath, path, false);
                         MessageBox.Show("传送单生成完成", "温馨提醒");
+                        DialogResult = DialogResult.OK;
                     }
 				}
 				catch (Exception)
@@ -302,7 +303,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                 if (!string.IsNullOrWhiteSpace(localPath) && File.Exists(localPath))
 
                 {
-					string newVersionPath = PathHelper.CombineDirectory(path, Path.GetFileName(localPath));
+					string newVersionPath = PathHelper.CombineFileName(path, Path.GetFileName(localPath));
                     FileHelper.CopyFile(localPath,newVersionPath,true);
                 }
             }

@@ -9,6 +9,7 @@ using DrabeNex.DccShare;
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace DrabeNex.DccOfficialTools.DeliveryList
 {
@@ -40,6 +41,9 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
     {
         public DateTime CreateTime { get; set; }
         public DeliveryListInfo Info { get; set; }
+        /// <summary>The record's name and number, for the history grid; not stored.</summary>
+        [JsonIgnore] public string Name => Info?.Name ?? "";
+        [JsonIgnore] public string DeliveryListCode => Info?.DeliveryListCode ?? "";
 
         /// <summary>
         /// CreateTime is not set here, so it keeps default(DateTime) unless assigned afterwards.

@@ -1,5 +1,3 @@
-using DrabeNex.DccOfficialTools.Forms;
-using DrabeNex.DccOfficialTools.Signature;
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -7,6 +7,7 @@
  * FileDownLoad.
  */
 using AntdUI;
+using Label = AntdUI.Label;
 using MiniExcelLibs;
 using DrabeNex.DccCore;
 using DrabeNex.DccCore.Utility;
@@ -108,7 +109,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
             // Subscribed before ShowDialog so downloads requested while the modal form is open
             // bubble out through this form's FileDownLoad.
             frm.FileDownLoad += ListFrm_FileDownLoad;
-            frm.ShowDialog();
+            if (frm.ShowDialog() == DialogResult.OK) DialogResult = DialogResult.OK;
         }
         /// <summary>
         /// Card is 120 px tall and 10 px narrower than the flow panel. Title, a 1 px divider,
@@ -188,7 +189,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
             }            
             var frm = new DeliveryListFrm(this, info);
             frm.FileDownLoad += ListFrm_FileDownLoad;
-            frm.ShowDialog();
+            if (frm.ShowDialog() == DialogResult.OK) DialogResult = DialogResult.OK;
         }
     }
 }

@@ -80,6 +80,8 @@ namespace DrabeNex.DccOfficialTools.MultiPersonCollaboration
             this.FileType = new DataGridViewTextBoxColumn();
             this.txtFilename = new DataGridViewTextBoxColumn();
             this.bds = new BindingSource(components);
+            // Typed from the start: Mono binds the grid's columns to the item type known when the grid is bound.
+            this.bds.DataSource = typeof(DrabeNex.DccShare.WorkProjectFileServerInfo);
             this.splitter1 = new Splitter();
             this.progressBar = new Progress();
             this.pageHeader1 = new PageHeader();

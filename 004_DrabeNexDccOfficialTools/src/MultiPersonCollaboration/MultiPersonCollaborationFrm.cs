@@ -141,6 +141,8 @@ namespace DrabeNex.DccOfficialTools.MultiPersonCollaboration
 
         private void MultiPersonCollaborationFrm_Load(object sender, EventArgs e)
         {
+            // The dropdown lists every server by name; a choice reports the server's ID.
+            dpdServerList.Items.AddRange(_servers.Select(w => new SelectItem(w.Name, w.ID)));
             // Only a server with this exact ID is preselected; otherwise the dropdown keeps its
             // prompt text and no server is current.
             var firstServer = _servers.FirstOrDefault(w => w.ID == "MimedexServer");
@@ -192,7 +194,7 @@ namespace DrabeNex.DccOfficialTools.MultiPersonCollaboration
                             // percentage. For example, 512 of 2048 bytes gives 0.25, so 25; 1 of 3
                             // bytes gives 0.3333, so 33.
                             var progress = (int)(Math.Round(value / (total * 1.0), 4) * 100);
-                            progressBar.Value = progress;
+                            progressBar.Value = progress / 100F;
                             progressBar.Invalidate();
                             progressBar.Update();
                         }
@@ -208,6 +210,7 @@ namespace DrabeNex.DccOfficialTools.MultiPersonCollaboration
                         WinBrowserHelper.OpenBrowserUrl(rtbLinks.Text);
                         rtbLinks.Copy();
                         MessageBox.Show("协作地址已复制", "温馨提醒");
+                        DialogResult = DialogResult.OK;
                     }
                     else
                     {

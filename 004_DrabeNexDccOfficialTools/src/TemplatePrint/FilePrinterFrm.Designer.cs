@@ -36,6 +36,8 @@ partial class FilePrinterFrm
         txtContentFile = new AntdUI.Input();
         label1 = new AntdUI.Label();
         bds = new BindingSource(components);
+        // Typed from the start: Mono binds the grid's columns to the item type known when the grid is bound.
+        bds.DataSource = typeof(DrabeNex.DccShare.WorkProjectFileServerInfo);
         ofd = new OpenFileDialog();
         sfd = new SaveFileDialog();
         pageHeader2 = new AntdUI.PageHeader();

@@ -51,6 +51,8 @@ public partial class FilePrinterFrm : AntdUI.Window
     /// draws the first row of the data table.
     /// </summary>
     int _currentRowId = 0;
+    /// <summary>Set once a job has been sent; closing then returns OK to the client.</summary>
+    bool _printed;
 
     public FilePrinterFrm()
     {
@@ -85,6 +87,7 @@ public partial class FilePrinterFrm : AntdUI.Window
         btnPrint.Click += btnPrint_Click;
         btnPrintPreview.Click += btnPrintPreview_Click;
         btnTemplatePrint.Click += btnTemplatePrint_Click;
+        FormClosing += (sender, e) => { if (_printed) DialogResult = DialogResult.OK; };
     }
 
     private void TxtContentFile_MouseDoubleClick(object? sender, MouseEventArgs e)
@@ -128,8 +131,7 @@ public partial class FilePrinterFrm : AntdUI.Window
     private void pd_QueryPageSettings(object? sender, QueryPageSettingsEventArgs e)
     {
         Margins margins = new Margins(_template.Margin.Left, _template.Margin.Right, _template.Margin.Top, _template.Margin.Bottom);
-        // An empty PrinterName keeps pd's current printer; the entry selected in lstPrinters is
-        // not applied here.
+        // An empty PrinterName keeps the printer selected in lstPrinters.
         if (!string.IsNullOrEmpty(_template.PrinterName))
         {
             e.PageSettings.PrinterSettings.PrinterName = _template.PrinterName;
@@ -141,8 +143,8 @@ public partial class FilePrinterFrm : AntdUI.Window
         e.PageSettings.PaperSize = ps;
     }
     /// <summary>
-    /// Draws one page for the current row. The page unit is millimetres, so item X and Y and the
-    /// template offsets are millimetre positions: an item at X 20 with OffsetX 2 is drawn 22 mm in.
+    /// Draws one page for the current row. Item X and Y and the template offsets are millimetre
+    /// positions: an item at X 20 with OffsetX 2 is drawn 22 mm in.
     /// HasMorePages stays false, so each job prints exactly one page.
     /// </summary>
     private void pd_PrintPage(object? sender, PrintPageEventArgs e)
@@ -150,7 +152,10 @@ public partial class FilePrinterFrm : AntdUI.Window
         if (_template == null) return;
         var g = e.Graphics;
         if (g == null) return;
-        g.PageUnit = GraphicsUnit.Millimeter;
+        // Items are placed in millimetres but drawn in points (72 / 25.4 a millimetre): Mono's
+        // printing reads text coordinates as points whatever the page unit.
+        g.PageUnit = GraphicsUnit.Point;
+        const float pointsPerMillimetre = 72F / 25.4F;
 
         if (_currentRowId < _currentRows.Count)
         {
@@ -200,7 +205,7 @@ public partial class FilePrinterFrm : AntdUI.Window
                         // Reached only for non-empty values, so unresolved items print nothing;
                         // Format, when set, is applied through DataConvert.Convert before drawing.
                         if (!string.IsNullOrEmpty(item.Format)) value = DataConvert.Convert(value, item.Format);
-                        g.DrawString(value, font, brush, item.X + _template.OffsetX, item.Y + _template.OffsetY);
+                        g.DrawString(value, font, brush, (item.X + _template.OffsetX) * pointsPerMillimetre, (item.Y + _template.OffsetY) * pointsPerMillimetre);
                     }
                 }
                 catch (Exception ex)
@@ -315,13 +320,13 @@ public partial class FilePrinterFrm : AntdUI.Window
                         switch (myfile.Ext)
                         {
                             case ".txt":
-                                TextFilePrinter.PrintTextFileWithOptions(myfile.LocalFileName, printerName);
+                                _printed |= TextFilePrinter.PrintTextFileWithOptions(myfile.LocalFileName, printerName);
                                 break;
                             case ".pdf":
-                                PDFFilePrinter.PrintPDFWithPDFium(myfile.LocalFileName, printerName);
+                                _printed |= PDFFilePrinter.PrintPDFWithPDFium(myfile.LocalFileName, printerName);
                                 break;
                             case ".jpg" or ".bmp" or ".png" or ".jpeg":
-                                ImageFilePrinter.PrintImageFileWithOptions(myfile.LocalFileName, printerName);
+                                _printed |= ImageFilePrinter.PrintImageFileWithOptions(myfile.LocalFileName, printerName);
                                 break;
                         }
                     }
@@ -341,13 +346,13 @@ public partial class FilePrinterFrm : AntdUI.Window
                 switch (_fileInfo.Ext)
                 {
                     case ".txt":
-                        TextFilePrinter.PrintTextFileWithOptions(_fileInfo.LocalFileName, printerName);
+                        _printed |= TextFilePrinter.PrintTextFileWithOptions(_fileInfo.LocalFileName, printerName);
                         break;
                     case ".pdf":
-                        PDFFilePrinter.PrintPDFWithPDFium(_fileInfo.LocalFileName, printerName);
+                        _printed |= PDFFilePrinter.PrintPDFWithPDFium(_fileInfo.LocalFileName, printerName);
                         break;
                     case ".jpg" or ".bmp" or ".png" or ".jpeg":
-                        ImageFilePrinter.PrintImageFileWithOptions(_fileInfo.LocalFileName, printerName);
+                        _printed |= ImageFilePrinter.PrintImageFileWithOptions(_fileInfo.LocalFileName, printerName);
                         break;
                     default:
                         break;
@@ -364,8 +369,8 @@ public partial class FilePrinterFrm : AntdUI.Window
 
     /// <summary>
     /// Template print. The template file is read again on every click, so edits saved in
-    /// TemplateFrm apply to the next print. Data files are read and printed only in continuous
-    /// mode, with one print job per grid row.
+    /// TemplateFrm apply to the next print. Each data file is one print job: every grid row in
+    /// continuous mode, otherwise the double-clicked file.
     /// </summary>
     private void btnTemplatePrint_Click(object? sender, EventArgs e)
     {
@@ -387,99 +392,99 @@ public partial class FilePrinterFrm : AntdUI.Window
             return;
         }
         var printerName = lstPrinters.SelectedItem.ToString() ?? "";
-        if (ckbContinue.Checked)
+        pd.PrinterSettings.PrinterName = printerName;
+        // Continuous mode prints every grid row; otherwise only the file chosen by double-click.
+        var ids = ckbContinue.Checked ? dgv.Rows.Cast<DataGridViewRow>().Select(row => row.Cells["txtID"].Value?.ToString() ?? "") : new[] { _fileInfo?.ID ?? "-" };
+        foreach (var id in ids)
         {
-            foreach (DataGridViewRow row in dgv.Rows)
+            if (!string.IsNullOrEmpty(id))
             {
-                var cells = row.Cells;
-                var id = cells["txtID"].Value.ToString() ?? "";
-                if (!string.IsNullOrEmpty(id))
+                var myfile = TemporaryData.Instance.SelectedMap.Files.FirstOrDefault(w => w.ID == id);
+                if (myfile != null && File.Exists(myfile.LocalFileName) && (myfile.Ext == ".xlsx" || myfile.Ext == ".csv"))
                 {
-                    var myfile = TemporaryData.Instance.SelectedMap.Files.FirstOrDefault(w => w.ID == id);
-                    if (myfile != null && File.Exists(myfile.LocalFileName) && (myfile.Ext == ".xlsx" || myfile.Ext == ".csv"))
+                    // Each file starts from empty tables, so pd_PrintPage and the preview
+                    // always see the last file read.
+                    _currentRows.Clear();
+                    _extendData.Clear();
+                    var excelType = myfile.Ext == ".csv" ? MiniExcelLibs.ExcelType.CSV : MiniExcelLibs.ExcelType.XLSX;
+                    using (var fs = File.OpenRead(myfile.LocalFileName))
                     {
-                        // Each file starts from empty tables, so pd_PrintPage and the preview
-                        // always see the last file read.
-                        _currentRows.Clear();
-                        _extendData.Clear();
-                        using (var fs = File.OpenRead(myfile.LocalFileName))
+                        var names = new List<string>();
+                        if (!string.IsNullOrEmpty(_template.DataTable)) names.Add(_template.DataTable);
+                        if (!string.IsNullOrEmpty(_template.ExtendTableName))
                         {
-                            var names = new List<string>();
-                            if (!string.IsNullOrEmpty(_template.DataTable)) names.Add(_template.DataTable);
-                            if (!string.IsNullOrEmpty(_template.ExtendTableName))
+                            // ExtendTableName is split on commas without trimming, so "a, b"
+                            // asks for the sheet " b"; getAnyMatchValue splits the same way,
+                            // so its keys still match.
+                            var segments = _template.ExtendTableName.Split(',');
+                            names.AddRange(segments);
+                        }
+                        if (names.Count > 0)
+                        {
+                            foreach (var sheetname in names)
                             {
-                                // ExtendTableName is split on commas without trimming, so "a, b"
-                                // asks for the sheet " b"; getAnyMatchValue splits the same way,
-                                // so its keys still match.
-                                var segments = _template.ExtendTableName.Split(',');
-                                names.AddRange(segments);
-                            }
-                            if (names.Count > 0)
-                            {
-                                foreach (var sheetname in names)
-                                {
-                                    // Each listed sheet is read from the same stream, with its
-                                    // first row used as headers. Dictionary.Add throws if a name
-                                    // appears twice, for example when DataTable is also listed in
-                                    // ExtendTableName.
-                                    var sheet = MiniExcelLibs.MiniExcel.Query(fs, true, sheetname, MiniExcelLibs.ExcelType.UNKNOWN);
-                                    _currentRows.Add(sheetname, []);
-                                    foreach (var x in sheet)
-                                    {
-                                        var r = (IDictionary<string, object>)x;
-                                        _currentRows[sheetname].Add(r);
-                                    }
-                                }
-                            }
-                            else
-                            {
-                                // With no names, the first sheet is stored under "sheet1", the
-                                // fallback key pd_PrintPage looks up.
-                                _currentRows.Add("sheet1", []);
-                                var sheet = MiniExcelLibs.MiniExcel.Query(fs, true, null, MiniExcelLibs.ExcelType.UNKNOWN);//查询数据
+                                // Each listed sheet is read from the same stream, with its
+                                // first row used as headers. Dictionary.Add throws if a name
+                                // appears twice, for example when DataTable is also listed in
+                                // ExtendTableName.
+                                var sheet = MiniExcelLibs.MiniExcel.Query(fs, true, sheetname, excelType);
+                                _currentRows.Add(sheetname, []);
                                 foreach (var x in sheet)
                                 {
                                     var r = (IDictionary<string, object>)x;
-                                    _currentRows["sheet1"].Add(r);
+                                    _currentRows[sheetname].Add(r);
                                 }
                             }
-
-                            // Each extend item takes its value from DataConvert.GetCommonValue
-                            // when Source is set. Otherwise it takes the first extend-table cell
-                            // found for OptName or for its rule's ValueName, passed through the
-                            // rule.
-                            foreach (var item in _template.ExtendDataItems)
-                            {
-                                var exd = new ExtendDataItem() { OptName = item.OptName, OptValue = item.OptValue, Source = item.Source };
-                                if (!string.IsNullOrEmpty(item.Source))
-                                {
-                                    exd.OptValue = DataConvert.GetCommonValue(item.Source);
-                                }
-                                else
-                                {
-                                    var rule = new RuleAnalysis(item.OptName);
-                                    rule.Do();
-                                    var value = getAnyMatchValue(item.OptName, rule.ValueName);
-                                    if (!string.IsNullOrWhiteSpace(value))
-                                    {
-                                        exd.OptValue = rule.GetRuleValue(0, value);
-                                    }
-                                }
-                                _extendData.Add(item);
-                            }
-
-                            // Prints this file's data before the loop moves on and clears the
-                            // tables for the next file.
-                            pd.Print();
                         }
+                        else
+                        {
+                            // With no names, the first sheet is stored under "sheet1", the
+                            // fallback key pd_PrintPage looks up.
+                            _currentRows.Add("sheet1", []);
+                            var sheet = MiniExcelLibs.MiniExcel.Query(fs, true, null, excelType);//查询数据
+                            foreach (var x in sheet)
+                            {
+                                var r = (IDictionary<string, object>)x;
+                                _currentRows["sheet1"].Add(r);
+                            }
+                        }
+
+                        // Each extend item takes its value from DataConvert.GetCommonValue
+                        // when Source is set. Otherwise it takes the first extend-table cell
+                        // found for OptName or for its rule's ValueName, passed through the
+                        // rule.
+                        foreach (var item in _template.ExtendDataItems)
+                        {
+                            var exd = new ExtendDataItem() { OptName = item.OptName, OptValue = item.OptValue, Source = item.Source };
+                            if (!string.IsNullOrEmpty(item.Source))
+                            {
+                                exd.OptValue = DataConvert.GetCommonValue(item.Source);
+                            }
+                            else
+                            {
+                                var rule = new RuleAnalysis(item.OptName);
+                                rule.Do();
+                                var value = getAnyMatchValue(item.OptName, rule.ValueName);
+                                if (!string.IsNullOrWhiteSpace(value))
+                                {
+                                    exd.OptValue = rule.GetRuleValue(0, value);
+                                }
+                            }
+                            _extendData.Add(exd);
+                        }
+
+                        // Prints this file's data before the loop moves on and clears the
+                        // tables for the next file.
+                        pd.Print();
+                        _printed = true;
                     }
-                    else
-                    {
-                        // The first row that is not an existing .xlsx or .csv file ends the batch;
-                        // files before it have already printed.
-                        MessageBox.Show("需要表格文件或者CSV文件", "温馨提醒");
-                        break;
-                    }
+                }
+                else
+                {
+                    // The first row that is not an existing .xlsx or .csv file ends the batch;
+                    // files before it have already printed.
+                    MessageBox.Show("需要表格文件或者CSV文件", "温馨提醒");
+                    break;
                 }
             }
         }
@@ -488,8 +493,8 @@ public partial class FilePrinterFrm : AntdUI.Window
     /// Resolves a print item's value from one row. The item name is parsed by RuleAnalysis, and the
     /// row is searched first for the whole name, then for the rule's ValueName; the cell text goes
     /// through GetRuleValue. A null cell becomes an empty string, and a missing column returns
-    /// empty, which pd_PrintPage skips. For a row {"Amount": 12} and the item "Amount", "12" is
-    /// passed to GetRuleValue.
+    /// the value of the extend item of that name, else empty, which pd_PrintPage skips. For a row
+    /// {"Amount": 12} and the item "Amount", "12" is passed to GetRuleValue.
     /// </summary>
     private string getDataOption(string name, IDictionary<string, object> row)
     {
@@ -505,6 +510,8 @@ public partial class FilePrinterFrm : AntdUI.Window
             var value = row[rule.ValueName]?.ToString() ?? "";
             return rule.GetRuleValue(0, value);
         }
+        var extend = _extendData.FirstOrDefault(w => w.OptName == name || w.OptName == rule.ValueName);
+        if (extend != null) return rule.GetRuleValue(0, extend.OptValue ?? "");
         return string.Empty;
     }
 
