@@ -18,24 +18,9 @@ namespace DrabeNex.Dcc.Tests.Service
     /// One service for the part 2 tests, signed in as the seeded admin. The build output has no wwwroot, so the
     /// host is given one (ASPNETCORE_WEBROOT) for the uploads to land in and be served from.
     /// </summary>
-    public sealed class AdminPortalPart2Service : IDisposable
+    public sealed class AdminPortalPart2Service : AdminService
     {
-        public ServiceHost Host { get; } = new ServiceHost(new Dictionary<string, string> { ["ASPNETCORE_WEBROOT"] = "wwwroot" });
-
-        public HttpClient Admin { get; }
-
-        public AdminPortalPart2Service()
-        {
-            var (client, _, json) = SignInTests.SignIn(Host, "admin", "123456").GetAwaiter().GetResult();
-            Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            Admin = client;
-        }
-
-        public void Dispose()
-        {
-            Admin.Dispose();
-            Host.Dispose();
-        }
+        public AdminPortalPart2Service() : base(new Dictionary<string, string> { ["ASPNETCORE_WEBROOT"] = "wwwroot" }) { }
     }
 
     /// <summary>The admin portal's part 2 jobs (apps, inbox, areas, AI sources, uploads, deployment, terminal), through the running service.</summary>

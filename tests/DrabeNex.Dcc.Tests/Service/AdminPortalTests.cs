@@ -12,25 +12,7 @@ using Xunit;
 namespace DrabeNex.Dcc.Tests.Service
 {
     /// <summary>One service for the admin portal tests, signed in as the seeded admin.</summary>
-    public sealed class AdminPortalService : IDisposable
-    {
-        public ServiceHost Host { get; } = new ServiceHost();
-
-        public HttpClient Admin { get; }
-
-        public AdminPortalService()
-        {
-            var (client, _, json) = SignInTests.SignIn(Host, "admin", "123456").GetAwaiter().GetResult();
-            Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            Admin = client;
-        }
-
-        public void Dispose()
-        {
-            Admin.Dispose();
-            Host.Dispose();
-        }
-    }
+    public sealed class AdminPortalService : AdminService { }
 
     /// <summary>The admin portal's JSON jobs, through the running service.</summary>
     public class AdminPortalTests : IClassFixture<AdminPortalService>

@@ -16,25 +16,7 @@ using Xunit;
 namespace DrabeNex.Dcc.Tests.Service
 {
     /// <summary>One service for the device plugin tests, signed in as the seeded admin.</summary>
-    public sealed class DevicePluginService : IDisposable
-    {
-        public ServiceHost Host { get; } = new ServiceHost();
-
-        public HttpClient Admin { get; }
-
-        public DevicePluginService()
-        {
-            var (client, _, json) = SignInTests.SignIn(Host, "admin", "123456").GetAwaiter().GetResult();
-            Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            Admin = client;
-        }
-
-        public void Dispose()
-        {
-            Admin.Dispose();
-            Host.Dispose();
-        }
-    }
+    public sealed class DevicePluginService : AdminService { }
 
     /// <summary>The device plugin's jobs (Device/* pages and actions, OS/DD*Out), through the running service.</summary>
     public class DeviceTests : IClassFixture<DevicePluginService>

@@ -16,28 +16,7 @@ using Xunit;
 namespace DrabeNex.Dcc.Tests.Service
 {
     /// <summary>One service for the kernel module tests, signed in as the seeded admin.</summary>
-    public sealed class KernelModuleService : IDisposable
-    {
-        public ServiceHost Host { get; } = new ServiceHost();
-
-        public HttpClient Admin { get; }
-
-        public string AdminId { get; }
-
-        public KernelModuleService()
-        {
-            var (client, _, json) = SignInTests.SignIn(Host, "admin", "123456").GetAwaiter().GetResult();
-            Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            Admin = client;
-            AdminId = json.GetProperty("Data").GetProperty("Session").GetProperty("UserId").GetString();
-        }
-
-        public void Dispose()
-        {
-            Admin.Dispose();
-            Host.Dispose();
-        }
-    }
+    public sealed class KernelModuleService : AdminService { }
 
     /// <summary>The kernel modules of ProjectAdmin, reached by name through OS/Query, QueryAnon and QueryDownload.</summary>
     public class KernelModuleTests : IClassFixture<KernelModuleService>
