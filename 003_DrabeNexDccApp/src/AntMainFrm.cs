@@ -7,7 +7,6 @@
  * bound to this form, then refresh the "dcc" view. Startup runs the constructor, then Load; a user
  * close only minimises to the tray, and ExitApp does the real shutdown.
  */
-using GeneralUpdate.ClientCore.Strategys;
 using DrabeNex.DccApp.Components;
 using DrabeNex.DccApp.Components.Cache;
 using DrabeNex.DccApp.Components.RecentlyFile;
@@ -999,7 +998,7 @@ namespace DrabeNex.DccApp
         {
             // Negative codes are passed straight on, and only key-down messages are inspected;
             // key-up messages never trigger a shortcut.
-            if (nCode >= 0 && wParam == WM_KEYDOWN)
+            if (nCode >= 0 && (int)wParam == WM_KEYDOWN)
             {
                 // The first field of the low-level keyboard data that lParam points to is the
                 // virtual-key code.
@@ -1515,7 +1514,7 @@ namespace DrabeNex.DccApp
                 {
                     // Failed names are joined with ',', e.g. two failures give "a.dwg,b.pdf" in
                     // the error box.
-                    MessageBox.Show("部分文件拉取失败：" + string.Join(',', names), "提示", buttons: MessageBoxButtons.OK, icon: MessageBoxIcon.Error);
+                    MessageBox.Show("部分文件拉取失败：" + string.Join(",", names), "提示", buttons: MessageBoxButtons.OK, icon: MessageBoxIcon.Error);
                 }
             }
             catch (Exception ex)
@@ -1673,7 +1672,7 @@ namespace DrabeNex.DccApp
             // Exit without confirmation; Application.Exit does not end the process at once, so the
             // restart call below still runs with the path of the current executable.
             ExitApp(false); // 退出应用程序
-            AppInitializer.RestartMimedex(currentbin); // 重启简技文控客户端
+            AppInitializer.RestartRufang(currentbin); // 重启简技文控客户端
         }
 
         /// <summary>
@@ -2087,7 +2086,7 @@ namespace DrabeNex.DccApp
                 // Every file under the chosen folder, subfolders included, is flattened into one
                 // list and added to the selected catalog without recreating subfolders; the list
                 // is reversed, so the last path found is added first.
-                var files = Directory.GetFiles(fbd.SelectedPath, "*.*", SearchOption.AllDirectories).Reverse().ToArray();
+                var files = Enumerable.Reverse(Directory.GetFiles(fbd.SelectedPath, "*.*", SearchOption.AllDirectories)).ToArray();
                 var storage = new LocalProjectFileStorage(new UIRequestHandler(this));
                 foreach (var file in files)
                 {
@@ -2222,7 +2221,7 @@ namespace DrabeNex.DccApp
             // The new directory's ID becomes the parent of its files and subfolders.
             string catId = result.Data.ID; // 获取新创建目录的ID
             // 遍历目录中的所有文件并添加
-            foreach (var file in Directory.GetFiles(path).Reverse())
+            foreach (var file in Enumerable.Reverse(Directory.GetFiles(path)))
             {
                 // Per-file failures are logged and the loop continues, unlike AddFiles_Click where
                 // one exception stops the rest.
@@ -2241,7 +2240,7 @@ namespace DrabeNex.DccApp
                 }
             }
             // 递归添加子目录
-            foreach (var dd in Directory.GetDirectories(path).Reverse())
+            foreach (var dd in Enumerable.Reverse(Directory.GetDirectories(path)))
             {
                 // Recursion is depth-first and siblings are visited in reversed order. Example:
                 // folder P with subfolders A and B creates P, adds P's files, then handles all of
@@ -2287,7 +2286,7 @@ namespace DrabeNex.DccApp
                 }
 
                 // Files are processed in reverse of the order the dialog returned them.
-                var filesToProcess = ofd.FileNames.Reverse().ToArray();
+                var filesToProcess = Enumerable.Reverse(ofd.FileNames).ToArray();
                 foreach (string file in filesToProcess) // 遍历选中的每个文件
                 {
                     // An exception from any file stops the remaining ones; files already added
@@ -2354,6 +2353,25 @@ namespace DrabeNex.DccApp
                     MessageBox.Show("添加文件到本地仓库出错:" + ex.Message, "温馨提醒"); // 显示错误消息
                 }
             }
+        }
+
+        /// <summary>
+        /// 用户按钮点击事件处理程序（设计器已绑定 btnUser.Click）
+        /// After the login check, opens the user's own pages (personal info and password change on
+        /// the web app) in UserInfoForm, one window at a time.
+        /// </summary>
+        private void User_Click(object sender, EventArgs e)
+        {
+            ValidLogin(() =>
+            {
+                var open = Application.OpenForms.OfType<UserInfoForm>().FirstOrDefault();
+                if (open != null)
+                {
+                    open.Activate();
+                    return;
+                }
+                new UserInfoForm(SELBETROEnviroment.MainConfig.DCCAppUrl) { Owner = this }.Show();
+            });
         }
 
         /// <summary>

@@ -8,18 +8,14 @@ using DrabeNex.DccApp.Components.WorkDirectoryMonitor;
 using DrabeNex.DccApp.Components.WorkTasks;
 using DrabeNex.DccApp.Components.WorkTasks.Impls;
 using DrabeNex.DccApp.Modules;
-using DrabeNex.DccApp.Modules.ESign.Handlers;
 using DrabeNex.DccCore.Config;
 using DrabeNex.DccCore.Logs;
-using DrabeNex.DccCore.Trigger;
 using DrabeNex.DccCore.Utility;
 using DrabeNex.DccService;
 using DrabeNex.DccShare;
-using DrabeNex.DccShare.ESign;
 using System.Diagnostics;
 using System.IO.Pipes;
 using System.Net;
-using System.Runtime.Loader;
 using System.Text;
 using System.Reflection;
 
@@ -82,7 +78,7 @@ namespace DrabeNex.DccApp
             {
                 Directory = "",
                 Time = DateTime.Now,
-                RufangOS = SELBETROEnviroment.CurrentOS,
+                MimedexOS = SELBETROEnviroment.CurrentOS,
             };
             curMapping.GetPhysicalPath(false);
             WorkFileMappingMonitorManager.Instance.AddMapping(curMapping, false);
@@ -161,7 +157,8 @@ namespace DrabeNex.DccApp
             _modules.Add("eauditresult", new EAuditResultModule(new UIRequestHandler(mainFrm)));
             _modules.Add("select", new SelectModule(new UIRequestHandler(mainFrm)));
             _modules.Add("preview", new PreviewModule(new UIRequestHandler(mainFrm)));
-            _modules.Add("modify", new PreviewModule(new UIRequestHandler(mainFrm)));
+            // "modify" opens the file writable (ModifyModule), "preview" read-only.
+            _modules.Add("modify", new ModifyModule(new UIRequestHandler(mainFrm), null, (mainFrm as IMainForm)?.DownloadTaskFrm));
             _modules.Add("export", new ExportModule(new UIRequestHandler(mainFrm)));
             _modules.Add("exportversionfile", new ExportVersionFileModule(new UIRequestHandler(mainFrm)));
             _modules.Add("exportEncrypt", new ExportEncryptModule(new UIRequestHandler(mainFrm)));
@@ -246,8 +243,10 @@ namespace DrabeNex.DccApp
 
         public static void LoadDll()
         {
-            AssemblyLoadContext.Default.Resolving += (context, name) =>
+            // net48 has no AssemblyLoadContext: the app domain's resolve event does the same.
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
             {
+                var name = new AssemblyName(args.Name);
                 var curPath = AppContext.BaseDirectory;
                 var parentPath = PathHelper.GetParentPath(curPath);
                 if (string.IsNullOrEmpty(parentPath))
@@ -258,13 +257,13 @@ namespace DrabeNex.DccApp
                 var dllFilename = Path.Combine(parentPath, name.Name + ".dll");
                 if (File.Exists(dllFilename))
                 {
-                    return AssemblyLoadContext.Default.LoadFromAssemblyPath(dllFilename);
+                    return Assembly.LoadFrom(dllFilename);
                 }
                 parentPath = Path.Combine(parentPath, "Tools");
                 dllFilename = Path.Combine(parentPath, name.Name + ".dll");
                 if (File.Exists(dllFilename))
                 {
-                    return AssemblyLoadContext.Default.LoadFromAssemblyPath(dllFilename);
+                    return Assembly.LoadFrom(dllFilename);
                 }
                 LogHelper.Debug($"找不到程序集{dllFilename}!");
                 return null!;
@@ -593,7 +592,7 @@ namespace DrabeNex.DccApp
             var args = Environment.GetCommandLineArgs();
             if (args.Length > 1)
             {
-                return string.Join(" ", args[1..]);
+                return string.Join(" ", args.Skip(1));
             }
             return string.Empty;
         }

@@ -6,19 +6,13 @@
  */
 using AntdUI;
 
-using GeneralUpdate.Core;
 
-using GeneralUpdate.Core.Report;
 
 using PdfiumViewer;
 
-using DrabeNex.DccApp.Common;
 
-using DrabeNex.DccApp.Controls.Display;
 
-using DrabeNex.DccApp.Finder;
 
-using DrabeNex.DccApp.Installer;
 
 using DrabeNex.DccCore.Utility;
 

@@ -9,15 +9,11 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Text;
-using System.Reflection.Metadata;
 using System.Runtime;
 using System.Threading;
 using AntdUI;
-using GeneralUpdate.Common.Shared;
 using Microsoft.Web.WebView2.WinForms;
-using DrabeNex.DccApp.Controllers.Commons;
 using DrabeNex.DccApp.Utility;
-using DrabeNex.DccCore.Consts;
 using DrabeNex.DccCore.Logs;
 using DrabeNex.DccCore.Utility;
 using DrabeNex.DccService;

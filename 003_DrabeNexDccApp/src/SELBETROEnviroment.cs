@@ -351,9 +351,10 @@ namespace DrabeNex.DccApp
 
         public static void SaveAppConfig(string name, AppEnviroment config)
         {
-            // The file is always "<name>.manifest.json" in data/apps under the base directory.
-            // LoadAppConfigs maps that file name back to the same name.
-            var dir = Path.Combine(AppContext.BaseDirectory, "data", "apps", name + ".manifest.json");
+            // The file is always "<name>.manifest.json" in the apps folder of PathHelper.DataPath,
+            // the folder InitConfig reads them from. LoadAppConfigs maps that file name back to
+            // the same name.
+            var dir = Path.Combine(PathHelper.DataPath, "apps", name + ".manifest.json");
             var dirName = Path.GetDirectoryName(dir);
             // Creates the apps folder first, so writing the manifest does not fail when the folder
             // is missing.

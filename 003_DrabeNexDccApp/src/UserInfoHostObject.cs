@@ -11,6 +11,9 @@ using DrabeNex.DccService;
 
 namespace DrabeNex.DccApp
 {
+    // WebView2 hands only COM-visible objects to page script (AddHostObjectToScript).
+    [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
+    [System.Runtime.InteropServices.ComVisible(true)]
     public class UserInfoHostObject
     {
         private readonly UserInfoForm _form;

@@ -1,6 +1,7 @@
 // Stand-in for the AntdUI package (not served): its window, header, input, button, checkbox,
 // dropdown, progress and tab controls as thin WinForms controls. Only the members the office tools
-// (004) use; styling properties are kept so the designers compile and are drawn plainly or not at all.
+// (004) and the desktop client (003) use; styling properties are kept so the designers compile and
+// are drawn plainly or not at all. The client's further controls are in Client.cs.
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
 
@@ -13,7 +14,13 @@ namespace AntdUI
     public class Window : Form
     {
         public Window() { Font = new Font("Microsoft YaHei UI", 9F); }
+
+        /// <summary>Dark title bar in AntdUI; here only kept (the colours follow the system).</summary>
+        public bool Dark { get; set; }
     }
+
+    /// <summary>AntdUI's base form with its own borderless frame; here a plain Form.</summary>
+    public class BaseForm : Form { }
 
     /// <summary>A header strip showing its Text at the left; child controls dock inside it.</summary>
     public class PageHeader : System.Windows.Forms.Panel
@@ -23,6 +30,18 @@ namespace AntdUI
         /// <summary>AntdUI draws the window's buttons here; the Form keeps its own, so both are only kept.</summary>
         public bool ShowButton { get; set; }
         public bool MaximizeBox { get; set; } = true;
+        public bool MinimizeBox { get; set; } = true;
+        public bool ShowIcon { get; set; }
+        public string? IconSvg { get; set; }
+        /// <summary>Written after Text in a smaller gap.</summary>
+        public string? SubText { get => _subText; set { _subText = value; Invalidate(); } }
+        private string? _subText;
+        /// <summary>Drawn at the left before the text when ShowIcon is on.</summary>
+        public Image? Icon { get => _icon; set { _icon = value; Invalidate(); } }
+        private Image? _icon;
+        /// <summary>A line under the header.</summary>
+        public bool DividerShow { get; set; }
+        public string? BackIcon { get; set; }
 
         [Browsable(true)]
         public override string Text { get => base.Text; set { base.Text = value; Invalidate(); } }
@@ -30,8 +49,17 @@ namespace AntdUI
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            TextRenderer.DrawText(e.Graphics, Text, Font, new Rectangle(8, 0, Width - 8, Height), ForeColor,
+            var x = 8;
+            if (ShowIcon && _icon != null)
+            {
+                var side = Math.Min(Height - 8, 24);
+                e.Graphics.DrawImage(_icon, new Rectangle(x, (Height - side) / 2, side, side));
+                x += side + 6;
+            }
+            var text = string.IsNullOrEmpty(_subText) ? Text : Text + "  " + _subText;
+            TextRenderer.DrawText(e.Graphics, text, Font, new Rectangle(x, 0, Width - x, Height), ForeColor,
                 TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+            if (DividerShow) e.Graphics.DrawLine(SystemPens.ControlLight, 0, Height - 1, Width, Height - 1);
         }
     }
 
@@ -73,10 +101,30 @@ namespace AntdUI
         }
     }
 
-    /// <summary>A number box; Text is the number shown.</summary>
+    public delegate void DecimalEventHandler(object sender, DecimalEventArgs e);
+
+    public class DecimalEventArgs : EventArgs
+    {
+        public DecimalEventArgs(decimal value) { Value = value; }
+        public decimal Value { get; }
+    }
+
+    /// <summary>A number box; Text is the number shown. ValueChanged carries the new value.</summary>
     public class InputNumber : NumericUpDown
     {
         public InputNumber() { Maximum = int.MaxValue; }
+
+        /// <summary>Shown as the box's tooltip around the number.</summary>
+        public string? PrefixText { get; set; }
+        public string? SuffixText { get; set; }
+
+        public new event DecimalEventHandler? ValueChanged;
+
+        protected override void OnValueChanged(EventArgs e)
+        {
+            base.OnValueChanged(e);
+            ValueChanged?.Invoke(this, new DecimalEventArgs(Value));
+        }
     }
 
     public delegate void BoolEventHandler(object sender, BoolEventArgs e);
@@ -90,6 +138,10 @@ namespace AntdUI
     /// <summary>A check box whose CheckedChanged carries the new state.</summary>
     public class Checkbox : CheckBox
     {
+        /// <summary>Auto sizes the box to its text.</summary>
+        public new TAutoSize AutoSizeMode { get => _autoSize; set { _autoSize = value; AutoSize = value != TAutoSize.None; } }
+        private TAutoSize _autoSize;
+
         public new event BoolEventHandler? CheckedChanged;
 
         protected override void OnCheckedChanged(EventArgs e)
@@ -99,11 +151,21 @@ namespace AntdUI
         }
     }
 
-    public class Label : System.Windows.Forms.Label { }
+    public class Label : System.Windows.Forms.Label
+    {
+        /// <summary>Auto sizes the label to its text.</summary>
+        public TAutoSize AutoSizeMode { get => _autoSize; set { _autoSize = value; AutoSize = value != TAutoSize.None; } }
+        private TAutoSize _autoSize;
+    }
 
     public enum TAutoSize { None, Auto, Width, Height }
     public enum TJoinMode { None, Left, Right, LR, Top, Bottom, TB }
-    public enum TButtonDisplayStyle { Default, Icon, Text }
+    public enum TButtonDisplayStyle { Default, Icon, Text, Image }
+    public enum TType { None, Success, Info, Warn, Error }
+    public enum TTypeMini { Default, Primary, Success, Error, Warn, Info }
+    public enum TAlign { None, TL, Top, TR, Right, RT, RB, BR, Bottom, BL, Left, LT, LB }
+    public enum TAlignMini { None, Top, Bottom, Left, Right }
+    public enum TShape { Default, Circle, Round }
 
     /// <summary>A push button, drawn flat. Icons are named, not drawn: an icon-only button shows its Text.</summary>
     public class Button : System.Windows.Forms.Button
@@ -115,6 +177,16 @@ namespace AntdUI
         public int Radius { get; set; } = 6;
         public TJoinMode JoinMode { get; set; }
         public TButtonDisplayStyle DisplayStyle { get; set; }
+        public bool Ghost { get; set; }
+        public TAlignMini IconPosition { get; set; }
+        public string? ToggleIconSvg { get; set; }
+        /// <summary>Text colour while Toggle is on.</summary>
+        public Color? ToggleFore { get; set; }
+        /// <summary>The pressed (selected) state: drawn with a highlighted face.</summary>
+        public bool Toggle { get => _toggle; set { _toggle = value; Invalidate(); } }
+        private bool _toggle;
+        public TTypeMini Type { get; set; }
+        public TShape Shape { get; set; }
 
         /// <summary>Width or Auto makes the button as wide as its text.</summary>
         public new TAutoSize AutoSizeMode
@@ -136,9 +208,10 @@ namespace AntdUI
         protected override void OnPaint(PaintEventArgs e)
         {
             var face = BackColor.A == 255 ? BackColor : SystemColors.Control;
-            e.Graphics.Clear(Capture ? ControlPaint.Dark(face, 0.05F) : face);
+            e.Graphics.Clear(Capture || _toggle ? ControlPaint.Dark(face, 0.05F) : face);
             ControlPaint.DrawBorder(e.Graphics, ClientRectangle, Focused ? SystemColors.Highlight : SystemColors.ControlDark, ButtonBorderStyle.Solid);
-            TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, Enabled ? ForeColor : SystemColors.GrayText,
+            var fore = _toggle && ToggleFore.HasValue ? ToggleFore.Value : ForeColor;
+            TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, Enabled ? fore : SystemColors.GrayText,
                 TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.NoClipping | TextFormatFlags.SingleLine);
         }
 
@@ -162,6 +235,10 @@ namespace AntdUI
         public SelectItem(string text, object tag) { Text = text; Tag = tag; }
         public string Text { get; set; }
         public object Tag { get; set; }
+        public string? IconSvg { get; set; }
+        public float IconRatio { get; set; } = 0.7F;
+        /// <summary>A disabled item is listed greyed and cannot be chosen.</summary>
+        public bool Enable { get; set; } = true;
         public override string ToString() => Text;
     }
 
@@ -174,6 +251,11 @@ namespace AntdUI
 
         public BaseCollection Items { get; } = new BaseCollection();
         public event ObjectNEventHandler? ItemClick;
+        /// <summary>Most entries shown at once (AntdUI scrolls the rest); all are listed here.</summary>
+        public int MaxCount { get; set; } = 4;
+        /// <summary>The value last chosen (or set).</summary>
+        public object? SelectedValue { get; set; }
+        public TAlign BadgeAlign { get; set; }
 
         protected override void OnClick(EventArgs e)
         {
@@ -182,7 +264,8 @@ namespace AntdUI
             foreach (var item in Items)
             {
                 var value = item is SelectItem select ? select.Tag : item;
-                _menu.Items.Add(item.ToString(), null, (s, a) => ItemClick?.Invoke(this, new ObjectNEventArgs(value)));
+                var entry = _menu.Items.Add(item.ToString(), null, (s, a) => { SelectedValue = value; ItemClick?.Invoke(this, new ObjectNEventArgs(value)); });
+                if (item is SelectItem { Enable: false }) entry.Enabled = false;
             }
             if (_menu.Items.Count > 0) _menu.Show(this, new Point(0, Height));
         }
@@ -201,13 +284,17 @@ namespace AntdUI
             set { _value = Math.Max(0F, Math.Min(1F, value)); Invalidate(); }
         }
 
+        /// <summary>A note drawn instead of the percentage while not empty.</summary>
+        public string? Badge { get => _badge; set { _badge = value; Invalidate(); } }
+        private string? _badge;
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
             var bar = new Rectangle(0, Height / 2 - 4, Width - 44, 8);
             e.Graphics.FillRectangle(Brushes.Gainsboro, bar);
             e.Graphics.FillRectangle(Brushes.DodgerBlue, bar.X, bar.Y, bar.Width * _value, bar.Height);
-            TextRenderer.DrawText(e.Graphics, $"{_value:P0}", Font, new Rectangle(Width - 42, 0, 42, Height), ForeColor,
+            TextRenderer.DrawText(e.Graphics, string.IsNullOrEmpty(_badge) ? $"{_value:P0}" : _badge, Font, new Rectangle(Width - 42, 0, 42, Height), ForeColor,
                 TextFormatFlags.Right | TextFormatFlags.VerticalCenter);
         }
     }

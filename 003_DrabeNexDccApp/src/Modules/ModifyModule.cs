@@ -6,8 +6,6 @@
 using AntdUI;
 using DrabeNex.DccApp.Core;
 using DrabeNex.DccApp.Views.Tools;
-using DrabeNex.DccCore.WorkDirectoryMonitor;
-using DrabeNex.DccCore.WorkDirectoryMonitor.DownloadManager;
 using DrabeNex.DccShare;
 using System.Collections.Concurrent;
 using System.Collections.Specialized;
@@ -32,7 +30,7 @@ namespace DrabeNex.DccApp.Modules
             _downloadTaskFrm = downloadTaskFrm;
         }
 
-        public string Code => "preview";
+        public string Code => "modify";
         public AjaxResult Execute(AccessToken acs, HttpListenerContext context, AppClickEventHandler handler, params string[] args)
         {
             //反序列化参数

@@ -10,7 +10,6 @@ using DrabeNex.DccApp.Components.ServerManage;
 using DrabeNex.DccApp.Core;
 using DrabeNex.DccApp.Views.Tools;
 using DrabeNex.DccCore.Utility;
-using DrabeNex.DccCore.WorkDirectoryMonitor.DownloadManager;
 using DrabeNex.DccOfficialTools;
 using DrabeNex.DccShare;
 using System.Collections.Specialized;

@@ -6,8 +6,6 @@
 using AntdUI;
 using DrabeNex.DccApp.Core;
 using DrabeNex.DccApp.Views.Tools;
-using DrabeNex.DccCore.WorkDirectoryMonitor;
-using DrabeNex.DccCore.WorkDirectoryMonitor.DownloadManager;
 using DrabeNex.DccShare;
 using System.Collections.Specialized;
 using System.Net;

@@ -1,7 +1,8 @@
 /*
  * Opens web addresses for the desktop tools. A named browser is started directly on Windows; the
- * default (and any browser that can't be started, and every other system) goes through the
- * system's opener for the address (on Linux, xdg-open). Failures are logged, not thrown.
+ * default (and any browser that can't be started) goes through the shell there. Every other system
+ * runs its opener for the address itself (xdg-open on Linux, open on macOS): Mono's shell execute
+ * looks for the address as a program and does not hand it on. Failures are logged, not thrown.
  */
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -40,6 +41,19 @@ namespace DrabeNex.DccCore.Utility
                     catch (System.ComponentModel.Win32Exception)
                     {
                         // 指定的浏览器未安装：改用系统默认方式打开
+                    }
+                }
+                if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+                {
+                    var opener = RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? "open" : "xdg-open";
+                    try
+                    {
+                        using (Process.Start(new ProcessStartInfo(opener, "\"" + url.Replace("\"", "%22") + "\"") { UseShellExecute = false })) { }
+                        return;
+                    }
+                    catch (System.ComponentModel.Win32Exception)
+                    {
+                        // 没有系统打开程序：改用 shell 打开
                     }
                 }
                 using (Process.Start(new ProcessStartInfo(url) { UseShellExecute = true })) { }

@@ -231,7 +231,7 @@ namespace DrabeNex.DccApp.Components.WorkDirectoryMonitor
             else
             {
                 //2.文件是否存在变更，需要推送，如果不存在变更则退出
-                if (WorkFileMetadataManager.GetFileLocalState(fileInfo) == LocalState.Normal)
+                if (WorkFileMetadataManager.GetFileLocalState(fileInfo) == LocalState.None)
                 {
                     // An unchanged file yields an error result, not a success, so callers see a
                     // no-op push as a failure.
@@ -312,7 +312,7 @@ namespace DrabeNex.DccApp.Components.WorkDirectoryMonitor
             {
                 return await Task.FromResult(AjaxResult.Error("文件【" + workFileSaveInfo.Title + "】是新增文件，无需下载", 500));
             }
-            if (WorkFileMetadataManager.GetFileLocalState(fileInfo) != LocalState.Normal)
+            if (WorkFileMetadataManager.GetFileLocalState(fileInfo) != LocalState.None)
             {
                 // Cancelling here returns the give-up error and leaves the local file untouched.
                 if (MessageBox.Show("文件【" + workFileSaveInfo.Title + "】发生变更，如果需要拉取，则需要放弃当前变更,确定吗?", "温馨提醒", MessageBoxButtons.OKCancel) == DialogResult.OK)

@@ -6,7 +6,6 @@
 using System.Text.Json;
 
 using DrabeNex.DccCore;
-using DrabeNex.DccCore.Database.Model;
 using DrabeNex.DccCore.Utility;
 using DrabeNex.DccShare;
 

@@ -11,11 +11,7 @@ using DrabeNex.DccCore.Utility;
 
 namespace DrabeNex.DccApp.Components.WorkDirectoryMonitor;
 
-/// <summary>
-/// 变更的事件
-/// </summary>
-/// <param name="mapping"></param>
-public delegate void MappingChanged(WorkDirectoryMapping mapping);
+// The MappingChanged delegate is declared once, in MappingChanged.cs.
 
 /// <summary>
 /// 工作目录映射修改轻量级监听器

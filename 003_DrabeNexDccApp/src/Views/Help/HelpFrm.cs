@@ -3,7 +3,6 @@
  * online documentation.
  */
 using AntdUI;
-using DrabeNex.DccApp.Presenters;
 using System;
 
 namespace DrabeNex.DccApp.Views.Help;

@@ -14,7 +14,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using DrabeNex.DccCore.Logs;
 using System.Threading.Tasks;
-using DrabeNex.DccCore.Net.Http;
 using DrabeNex.DccCore.Extensions;
 using DrabeNex.DccCore.Utility;
 using DrabeNex.DccShare;
@@ -122,7 +121,7 @@ namespace DrabeNex.DccApp.Views.Home
                 await Task.Run(async () =>
                 {
                     // UI操作需要切换回主线程
-                    await this.Invoke(async () =>
+                    await (Task)this.Invoke(new Func<Task>(async () =>
                     {
                         try
                         {
@@ -145,7 +144,7 @@ namespace DrabeNex.DccApp.Views.Home
                             LogHelper.Error(ex, "初始化失败");
                             MessageBox.Show("初始化失败: " + ex.Message, "温馨提醒");
                         }
-                    });
+                    }));
                 });
             }
 
@@ -226,6 +225,9 @@ namespace DrabeNex.DccApp.Views.Home
     }
 
     // C# 宿主对象类（JavaScript 调用的对象）
+    // WebView2 hands only COM-visible objects to page script (AddHostObjectToScript).
+    [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
+    [System.Runtime.InteropServices.ComVisible(true)]
     public class LoginWebAppHostObject
     {
         private readonly LoginViewApp _form;

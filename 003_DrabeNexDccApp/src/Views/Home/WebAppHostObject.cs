@@ -10,6 +10,9 @@ using DrabeNex.DccCore.Utility;
 
 namespace DrabeNex.DccApp.Views.Home {
     // C# 宿主对象类（JavaScript 调用的对象）
+    // WebView2 hands only COM-visible objects to page script (AddHostObjectToScript).
+    [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
+    [System.Runtime.InteropServices.ComVisible(true)]
     public class WebAppHostObject
     {
         private readonly WebViewApp _form;

@@ -19,9 +19,7 @@ using DrabeNex.DccApp.Views.Shared;
 using DrabeNex.DccCore;
 using DrabeNex.DccCore.Extensions;
 using DrabeNex.DccCore.Logs;
-using DrabeNex.DccCore.TaskOperation;
 using DrabeNex.DccCore.Utility;
-using DrabeNex.DccShare.Web;
 
 namespace DrabeNex.DccApp.Views.Home;
 
@@ -150,7 +148,7 @@ public class WebViewApp : ShareLayer
                 // Invoke runs the lambda on the UI thread, which WebView2 needs, and returns its
                 // Task. Awaiting that Task makes the navigation below wait until setup has
                 // finished or failed.
-                await Invoke(async () =>
+                await (Task)Invoke(new Func<Task>(async () =>
                 {
                     try
                     {
@@ -174,7 +172,7 @@ public class WebViewApp : ShareLayer
                         LogHelper.Error(ex, "初始化失败");
                         MessageBox.Show("初始化失败: " + ex.Message, "温馨提醒");
                     }
-                });
+                }));
             });
         }
         // After a failed setup CoreWebView2 can still be null, so navigation is skipped.
@@ -290,14 +288,14 @@ public class WebViewApp : ShareLayer
         {
             if (navArgs.Uri.RegexMatch("projectFile\\.html"))
             {
-                states = new Tuple<UrlType, List<bool>>(UrlType.projectFile, new List<bool> { true });
+                states = new Tuple<UrlType, List<bool>>(UrlType.FileList, new List<bool> { true });
             }
 
             // The checks do not overlap: "projectFileFlowList.html" matches only this pattern, not
             // "projectFile\.html". A URL that matches neither pattern leaves states as it was.
             if (navArgs.Uri.RegexMatch("projectFileFlow\\.html") || navArgs.Uri.RegexMatch("projectFileFlowList\\.html"))
             {
-                states = new Tuple<UrlType, List<bool>>(UrlType.projectFileFlow, new List<bool> { true });
+                states = new Tuple<UrlType, List<bool>>(UrlType.Approve, new List<bool> { true });
             }
         };
         frame.NavigationCompleted += delegate (object frameSender, CoreWebView2NavigationCompletedEventArgs navArgs)
@@ -325,12 +323,12 @@ public class WebViewApp : ShareLayer
     {
         if (e.Uri.RegexMatch("projectFile\\.html"))
         {
-            states = new Tuple<UrlType, List<bool>>(UrlType.projectFile, new List<bool> { true });
+            states = new Tuple<UrlType, List<bool>>(UrlType.FileList, new List<bool> { true });
         }
 
         if (e.Uri.RegexMatch("projectFileFlow\\.html") || e.Uri.RegexMatch("projectFileFlowList\\.html"))
         {
-            states = new Tuple<UrlType, List<bool>>(UrlType.projectFileFlow, new List<bool> { true });
+            states = new Tuple<UrlType, List<bool>>(UrlType.Approve, new List<bool> { true });
         }
     }
 
@@ -376,11 +374,11 @@ public class WebViewApp : ShareLayer
                             OnDCCToolButtonsChange?.Invoke(UrlType.All, false);
                             if (entireMessage.iframeSrc.RegexMatch("projectFile\\.html"))
                             {
-                                states = new Tuple<UrlType, List<bool>>(UrlType.projectFile, new List<bool> { true });
+                                states = new Tuple<UrlType, List<bool>>(UrlType.FileList, new List<bool> { true });
                             }
                             if (entireMessage.iframeSrc.RegexMatch("projectFileFlow\\.html") || entireMessage.iframeSrc.RegexMatch("projectFileFlowList\\.html"))
                             {
-                                states = new Tuple<UrlType, List<bool>>(UrlType.projectFileFlow, new List<bool> { true });
+                                states = new Tuple<UrlType, List<bool>>(UrlType.Approve, new List<bool> { true });
                             }
                             OnDCCToolButtonsChange?.Invoke(states.Item1, states.Item2.Any(w => w));
                             break;

@@ -4,7 +4,6 @@
  * type.
  */
 using AntdUI;
-using DrabeNex.DccApp.Models.Find;
 
 namespace DrabeNex.DccApp.Views.Messages
 {

@@ -54,7 +54,7 @@ public class CTLWorkTask : UserControl
 
         foreach (DataGridViewRow item in dgv.SelectedRows)
         {
-            string name = item.Cells["txtWorkName"].Value.ToString();
+            string name = item.Cells["txtName"].Value.ToString();
             if (name != null)
             {
                 var work = SELBETROEnviroment.MainConfig.WorkTasks.FirstOrDefault(w =>

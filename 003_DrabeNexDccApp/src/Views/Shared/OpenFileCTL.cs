@@ -12,7 +12,6 @@ using AntdUI;
 using DrabeNex.DccApp.Components.FileAssociation;
 using DrabeNex.DccApp.Components.RecentlyFile;
 using DrabeNex.DccApp.Components.WorkDirectoryMonitor;
-using DrabeNex.DccApp.BusinessLogic;
 using DrabeNex.DccApp.Modules;
 using DrabeNex.DccApp.Utility;
 using DrabeNex.DccCore;

@@ -4,7 +4,6 @@
  * app's base URL, prefixed with the main app address when it is relative, with its home page. The
  * header buttons forward to whichever WebViewApp the form holds.
  */
-using DrabeNex.DccCore.Consts;
 using DrabeNex.DccCore.Extensions;
 using DrabeNex.DccShare;
 using System;

@@ -337,7 +337,7 @@ namespace DrabeNex.DccApp.Views.Tools
                 {
                     // Only rows still in Wait status match, so a started or finished row with the
                     // same id and type is skipped.
-                    if (openFileCTL.OpenFileStatus == FileDownStatus.Wait && openFileCTL.FileId == fileId && openFileCTL.FileBizType == type)
+                    if (openFileCTL.OpenFileStatus == OpenFileStatus.Un && openFileCTL.FileId == fileId && openFileCTL.FileBizType == type)
                     {
                         return openFileCTL;
                     }

@@ -67,14 +67,14 @@ namespace DrabeNex.DccApp.Views.Tools
                                     var dllFile = Path.Combine(AppContext.BaseDirectory, "Tools", toolConfig.AppId, classStr[1] + ".dll");
                                     if (File.Exists(dllFile))
                                     {
-                                        System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(dllFile);
+                                        System.Reflection.Assembly.LoadFrom(dllFile);
                                     }
                                     else
                                     {
                                         dllFile = Path.Combine(AppContext.BaseDirectory, "Tools", "OfficialTools", classStr[1] + ".dll");
                                         if (File.Exists(dllFile))
                                         {
-                                            var assembly = System.Runtime.Loader.AssemblyLoadContext.Default.LoadFromAssemblyPath(dllFile);
+                                            var assembly = System.Reflection.Assembly.LoadFrom(dllFile);
                                         }
                                     }
                                 }

@@ -16,13 +16,13 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using AntdUI;
 using Microsoft.Win32;
-using Acme.DccApp.Components.WorkDirectoryMonitor;
-using Acme.DccApp.Modules;
-using Acme.DccApp.Utility;
-using Acme.DccCore;
-using Acme.DccShare;
+using DrabeNex.DccApp.Components.WorkDirectoryMonitor;
+using DrabeNex.DccApp.Modules;
+using DrabeNex.DccApp.Utility;
+using DrabeNex.DccCore;
+using DrabeNex.DccShare;
 
-namespace Acme.DccApp.Core.WorkDirectoryMonitor;
+namespace DrabeNex.DccApp.Core.WorkDirectoryMonitor;
 
 /// <summary>
 /// 本地项目文件仓库。
@@ -237,7 +237,7 @@ public class LocalProjectFileStorage : BaseModule
                 AddTime = DateTime.Now,
                 Title = Path.GetFileNameWithoutExtension(file),
                 Length = fileInfo.Length,
-                MimeType = Acme.DccApp.Utility.MimeTypeHelper.GetMimeType(Path.GetExtension(fileInfo.Name)),
+                MimeType = DrabeNex.DccApp.Utility.MimeTypeHelper.GetMimeType(Path.GetExtension(fileInfo.Name)),
                 PulishStatus = 1,
                 Status = 1,
                 CatID = catId,
@@ -415,7 +415,7 @@ public class LocalProjectFileStorage : BaseModule
         else
         {
             // 已有文件更新路径
-            if (WorkFileMetadataManager.GetFileLocalState(localFileInfo) == LocalState.NoChange)
+            if (WorkFileMetadataManager.GetFileLocalState(localFileInfo) == LocalState.None)
                 return AjaxResult.Error($"文件【{serverFileInfo.Title}】未发生变更，无需提交");
 
             return await PushUpdatedFileAsync(projectFile, localFileInfo, progressCallback);
@@ -580,7 +580,7 @@ public class LocalProjectFileStorage : BaseModule
         var fileState = WorkFileMetadataManager.GetFileLocalState(localFileInfo);
         // A missing local file skips the prompt and goes straight to download, so a first download
         // asks nothing.
-        if (localFileInfo.Exists && fileState != LocalState.NoChange)
+        if (localFileInfo.Exists && fileState != LocalState.None)
         {
             // 提示用户选择
             if (MessageBox.Show($"文件【{projectFile.Title}】发生变更，如果需要拉取，则需要放弃当前变更，确定吗？", "温馨提醒",
