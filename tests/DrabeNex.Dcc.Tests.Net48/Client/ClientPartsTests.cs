@@ -113,7 +113,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
-        public void WithoutTheWebView2RuntimeAViewShowsANoticeAndReloadDoesNothing()
+        public void WithoutTheWebView2RuntimeAViewShowsANoticeAndRefreshDoesNothing()
         {
             // Made on the tests' one UI thread (Mono resumes async handlers only on the first thread
             // that made a control) and not shown: the WebView2 control paints through user32
@@ -128,6 +128,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             {
                 installed = view.IsWebView2Installed();
                 view.OpenWeb("http://dcc.example/Home/AppIndex");
+                view.RefreshApp();
                 view.Reload();
                 view.Logout();
                 return true;

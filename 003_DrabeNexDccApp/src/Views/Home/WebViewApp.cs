@@ -206,6 +206,10 @@ public class WebViewApp : ShareLayer
     /// </summary>
     public async void RefreshApp()
     {
+        if (!IsWebView2Installed())
+        {
+            return;
+        }
         string script = @"
             if (window.top.refreshCatTree) {
                 window.top.refreshCatTree();
