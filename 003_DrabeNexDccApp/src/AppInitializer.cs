@@ -190,24 +190,15 @@ namespace DrabeNex.DccApp
                 {
                     try
                     {
-                        if (!server.IsConnected)
-                        {
-                            break;
-                        }
                         // 等待客户端连接
                         await server.WaitForConnectionAsync();
 
-                        // 接收数据
-                        var bodyStr = new StreamReader(server).ReadLine();
-                        if (string.IsNullOrWhiteSpace(bodyStr))
-                        {
-                            continue;
-                        }
-                        using var textReader = new StringReader(bodyStr);
+                        // 接收数据：第一行为模块，其余各行为参数，读到空行或客户端关闭写端为止
+                        var textReader = new StreamReader(server);
                         var dataLines = new List<string>();
-                        while (textReader.Peek() > 0)
+                        string? line;
+                        while (!string.IsNullOrEmpty(line = textReader.ReadLine()))
                         {
-                            var line = textReader.ReadLine();
                             dataLines.Add(line!);
                         }
                         if (dataLines is null || dataLines.Count == 0)
@@ -221,10 +212,12 @@ namespace DrabeNex.DccApp
                             continue;
                         }
 
-                        var result = mdl.Execute(SELBETROEnviroment.AccessToken!, null!, static (app, sender, clickEvent) => { }, dataLines.ToArray());
+                        var result = mdl.Execute(SELBETROEnviroment.AccessToken!, null!, static (app, sender, clickEvent) => { }, dataLines.Skip(1).ToArray());
 
-                        using var serverWriter = new StreamWriter(server, Encoding.UTF8);
+                        // 不释放写入器：释放会关闭管道，下一次连接就无法等待
+                        var serverWriter = new StreamWriter(server, Encoding.UTF8);
                         serverWriter.Write(result.ToJson());
+                        serverWriter.Flush();
                     }
                     catch (Exception ex)
                     {

@@ -585,7 +585,7 @@ namespace DrabeNex.DccApp
                 httpContent.Headers.Add("jwt", acs.JWTToken);
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
 
-                var response = httpClient.PostAsync(RFServerUri + "/OS/UserState", httpContent).Result;
+                var response = httpClient.PostAsync(RFServerUri + "/OS/UserState/userstate", httpContent).Result;
 
                 if (response.IsSuccessStatusCode)
                 {

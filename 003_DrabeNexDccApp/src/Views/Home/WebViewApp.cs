@@ -266,9 +266,9 @@ public class WebViewApp : ShareLayer
 
         if (webBrowser?.CoreWebView2 != null)
         {
-            // The dynamic cast makes JsonHelper.ToJson pick its overload from the runtime type of
-            // data. The page receives the JSON through the chrome.webview message event.
-            string json = JsonHelper.ToJson((dynamic)data);
+            // The page receives { type, command, data } through the chrome.webview message event,
+            // so it can tell the messages apart by type (agreeDialog and backDialog).
+            string json = JsonHelper.ToJson(new { type, command, data });
             webBrowser.CoreWebView2.PostWebMessageAsJson(json);
         }
     }

@@ -69,10 +69,10 @@ namespace DrabeNex.DccApp.Views.Tools
                     Directory.CreateDirectory(dirPath);
                 }
                 var downloader = new FileDownloadService();
-                await downloader.DownloadFileAsync(txtUrl.Text, _downloadFilepath, progress, _cts.Token);
-                // Reached only when DownloadFileAsync completes without throwing, so an OK result
-                // always comes with the download path set.
-                DialogResult = DialogResult.OK;
+                var result = await downloader.DownloadFileAsync(txtUrl.Text, _downloadFilepath, progress, _cts.Token);
+                // DownloadFileAsync reports failures in its result rather than throwing, so the
+                // result is OK only when the download succeeded, and Cancel otherwise.
+                DialogResult = result.Success ? DialogResult.OK : DialogResult.Cancel;
                 return;
             }
             MessageBox.Show("网络地址不正确", "温馨提醒");

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Pipes;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using DrabeNex.DccApp;
+using DrabeNex.DccApp.Views.Tools;
+using DrabeNex.DccShare;
+using Xunit;
+
+namespace DrabeNex.Dcc.Tests.Net48.Client
+{
+    /// <summary>Small slips in the desktop client's own code, each tried in-process.</summary>
+    public class ClientSlipTests
+    {
+        private sealed class EchoModule : IModule
+        {
+            public string Code => "echo";
+
+            public AjaxResult Execute(AccessToken acs, HttpListenerContext context, AppClickEventHandler handler, params string[] args)
+                => AjaxResult.Success(string.Join(",", args));
+        }
+
+        private static string FreePrefix()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return $"http://127.0.0.1:{port}/";
+        }
+
+        /// <summary>Answers one request with the status and body given and records its path.</summary>
+        private static HttpListener Answer(string prefix, int status, string body, Action<string> seenPath)
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add(prefix);
+            listener.Start();
+            listener.BeginGetContext(ar =>
+            {
+                var context = listener.EndGetContext(ar);
+                seenPath(context.Request.Url.AbsolutePath);
+                var bytes = Encoding.UTF8.GetBytes(body);
+                context.Response.StatusCode = status;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }, null);
+            return listener;
+        }
+
+        [Fact]
+        public void ThePipeServerRunsTheModuleOfTheFirstLineWithTheOtherLinesAndServesTheNextClient()
+        {
+            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
+                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            modules["echo"] = new EchoModule();
+            AppInitializer.ListenPipeServer();
+
+            foreach (var args in new[] { "a\nb", "c" })
+            {
+                using var client = new NamedPipeClientStream(".", "rufang", PipeDirection.InOut);
+                client.Connect(5000);
+                var writer = new StreamWriter(client, new UTF8Encoding(false)) { NewLine = "\n" };
+                writer.Write("echo\n" + args + "\n\n");
+                writer.Flush();
+                var reply = Task.Run(() => new StreamReader(client, Encoding.UTF8).ReadToEnd());
+                Assert.True(reply.Wait(10000), "no reply");
+                Assert.Contains("\"" + args.Replace("\n", ",") + "\"", reply.Result);
+            }
+        }
+
+        [Fact]
+        public void NetFileFrmEndsWithCancelWhenTheDownloadFails()
+        {
+            var prefix = FreePrefix();
+            using var server = Answer(prefix, 404, "", _ => { });
+            using var form = new NetFileFrm();
+            ((AntdUI.Input)typeof(NetFileFrm).GetField("txtUrl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text = prefix + "missing.txt";
+            form.DialogResult = DialogResult.None;
+
+            typeof(NetFileFrm).GetMethod("btnDownload_Click", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(form, new object[] { form, EventArgs.Empty });
+            var until = DateTime.UtcNow.AddSeconds(10);
+            while (form.DialogResult == DialogResult.None && DateTime.UtcNow < until)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+
+            Assert.Equal(DialogResult.Cancel, form.DialogResult);
+        }
+
+        [Fact]
+        public void TheUserStateIsReadFromTheServicesUserStateRoute()
+        {
+            var prefix = FreePrefix();
+            string seen = null;
+            using var server = Answer(prefix, 200, "{\"IsError\":false,\"Data\":[]}", path => seen = path);
+            var config = SELBETROEnviroment.MainConfig;
+            SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = prefix.TrimEnd('/') };
+            try
+            {
+                new BaseModule(null).GetUserState<List<object>>(new AccessToken { UserId = "u1", JWTToken = "t1" });
+            }
+            finally
+            {
+                SELBETROEnviroment.MainConfig = config;
+            }
+
+            Assert.Equal("/OS/UserState/userstate", seen);
+        }
+    }
+}
