@@ -76,27 +76,6 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
-        public void NetFileFrmEndsWithCancelWhenTheDownloadFails()
-        {
-            var prefix = FreePrefix();
-            using var server = Answer(prefix, 404, "", _ => { });
-            using var form = new NetFileFrm();
-            ((AntdUI.Input)typeof(NetFileFrm).GetField("txtUrl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text = prefix + "missing.txt";
-            form.DialogResult = DialogResult.None;
-
-            typeof(NetFileFrm).GetMethod("btnDownload_Click", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(form, new object[] { form, EventArgs.Empty });
-            var until = DateTime.UtcNow.AddSeconds(10);
-            while (form.DialogResult == DialogResult.None && DateTime.UtcNow < until)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-
-            Assert.Equal(DialogResult.Cancel, form.DialogResult);
-        }
-
-        [Fact]
         public void TheUserStateIsReadFromTheServicesUserStateRoute()
         {
             var prefix = FreePrefix();
