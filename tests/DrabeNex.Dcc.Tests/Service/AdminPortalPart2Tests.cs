@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using Xunit;
+using static DrabeNex.Dcc.Tests.Service.ServiceReplies;
 
 namespace DrabeNex.Dcc.Tests.Service
 {
@@ -35,31 +36,13 @@ namespace DrabeNex.Dcc.Tests.Service
             _admin = service.Admin;
         }
 
-        private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-        private static async Task<JsonElement> Read(HttpResponseMessage response)
-        {
-            var text = await response.Content.ReadAsStringAsync();
-            Assert.True(response.StatusCode == HttpStatusCode.OK, $"{(int)response.StatusCode}: {text}");
-            return JsonDocument.Parse(text).RootElement;
-        }
-
-        private static async Task<JsonElement> Post(HttpClient client, string path, Dictionary<string, string> form = null) =>
-            await Read(await client.PostAsync(path, new FormUrlEncodedContent(form ?? new Dictionary<string, string>())));
-
-        private async Task<JsonElement> Post(string path, Dictionary<string, string> form = null) => await Post(_admin, path, form);
+        private async Task<JsonElement> Post(string path, Dictionary<string, string> form = null) => await ServiceReplies.Post(_admin, path, form);
 
         private async Task<string> Page(string path)
         {
             var response = await _admin.GetAsync(path);
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             return WebUtility.HtmlDecode(await response.Content.ReadAsStringAsync());
-        }
-
-        private static JsonElement Ok(JsonElement json)
-        {
-            Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            return json.GetProperty("Data");
         }
 
         private static void Refused(JsonElement json, string message = null)

@@ -8,6 +8,7 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
+using static DrabeNex.Dcc.Tests.Service.ServiceReplies;
 
 namespace DrabeNex.Dcc.Tests.Service
 {
@@ -26,26 +27,7 @@ namespace DrabeNex.Dcc.Tests.Service
             _admin = service.Admin;
         }
 
-        private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-        private static async Task<JsonElement> Read(HttpResponseMessage response)
-        {
-            var text = await response.Content.ReadAsStringAsync();
-            Assert.True(response.StatusCode == HttpStatusCode.OK, $"{(int)response.StatusCode}: {text}");
-            return JsonDocument.Parse(text).RootElement;
-        }
-
-        private static async Task<JsonElement> Post(HttpClient client, string path, Dictionary<string, string> form = null) =>
-            await Read(await client.PostAsync(path, new FormUrlEncodedContent(form ?? new Dictionary<string, string>())));
-
         private async Task<JsonElement> Get(string path) => await Read(await _admin.GetAsync(path));
-
-        /// <summary>Asserts a success reply and returns its Data.</summary>
-        private static JsonElement Ok(JsonElement json)
-        {
-            Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            return json.GetProperty("Data");
-        }
 
         private static void Refused(JsonElement json, string message = null)
         {

@@ -12,6 +12,7 @@ using DrabeNex.DccService.Framework.Connector.DBLite.LiteDB;
 using DrabeNex.DccService.Models.Device;
 using LiteDB;
 using Xunit;
+using static DrabeNex.Dcc.Tests.Service.ServiceReplies;
 
 namespace DrabeNex.Dcc.Tests.Service
 {
@@ -30,15 +31,6 @@ namespace DrabeNex.Dcc.Tests.Service
             _admin = service.Admin;
         }
 
-        private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-        private static async Task<JsonElement> Read(HttpResponseMessage response)
-        {
-            var text = await response.Content.ReadAsStringAsync();
-            Assert.True(response.StatusCode == HttpStatusCode.OK, $"{(int)response.StatusCode}: {text}");
-            return JsonDocument.Parse(text).RootElement;
-        }
-
         private async Task<JsonElement> Post(string path, Dictionary<string, string> form = null) =>
             await Read(await _admin.PostAsync(path, new FormUrlEncodedContent(form ?? new Dictionary<string, string>())));
 
@@ -47,12 +39,6 @@ namespace DrabeNex.Dcc.Tests.Service
             var response = await _admin.GetAsync(path);
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             return WebUtility.HtmlDecode(await response.Content.ReadAsStringAsync());
-        }
-
-        private static JsonElement Ok(JsonElement json)
-        {
-            Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            return json.GetProperty("Data");
         }
 
         private static void Refused(JsonElement json, string message)

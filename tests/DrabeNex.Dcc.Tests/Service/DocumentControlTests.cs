@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using DrabeNex.DccService.KernelModules.Project.Core;
 using MiniExcelLibs;
 using Xunit;
+using static DrabeNex.Dcc.Tests.Service.ServiceReplies;
 
 namespace DrabeNex.Dcc.Tests.Service
 {
@@ -31,8 +32,6 @@ namespace DrabeNex.Dcc.Tests.Service
             _service = service;
             _admin = service.Admin;
         }
-
-        private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         private static HttpRequestMessage Request(string endpoint, string ma, object body) =>
             new(HttpMethod.Post, $"/OS/{endpoint}?knl=ProjectAdmin&ma=Admin.{ma}")
@@ -57,12 +56,6 @@ namespace DrabeNex.Dcc.Tests.Service
             var response = await (client ?? _admin).SendAsync(Request("QueryDownload", ma, body));
             Assert.Equal("application/octet-stream", response.Content.Headers.ContentType?.MediaType);
             return await response.Content.ReadAsByteArrayAsync();
-        }
-
-        private static JsonElement Ok(JsonElement json)
-        {
-            Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            return json.GetProperty("Data");
         }
 
         private static void Refused(JsonElement json, string message)

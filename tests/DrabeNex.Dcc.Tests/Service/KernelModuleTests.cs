@@ -12,6 +12,7 @@ using DrabeNex.DccService.Framework.Authorization.Token;
 using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Utility;
 using Xunit;
+using static DrabeNex.Dcc.Tests.Service.ServiceReplies;
 
 namespace DrabeNex.Dcc.Tests.Service
 {
@@ -30,8 +31,6 @@ namespace DrabeNex.Dcc.Tests.Service
             _admin = service.Admin;
         }
 
-        private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-
         private static HttpRequestMessage Request(string endpoint, string ma, object body) =>
             new(HttpMethod.Post, $"/OS/{endpoint}?knl=ProjectAdmin&ma=Admin.{ma}")
             {
@@ -47,13 +46,6 @@ namespace DrabeNex.Dcc.Tests.Service
         }
 
         private Task<JsonElement> Query(string ma, object body = null) => Call(_admin, ma, body);
-
-        /// <summary>Asserts a success reply and returns its Data.</summary>
-        private static JsonElement Ok(JsonElement json)
-        {
-            Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            return json.GetProperty("Data");
-        }
 
         private static void Refused(JsonElement json, string message)
         {
