@@ -22,7 +22,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
     /// <summary>Parts of the desktop client that run the same on every system, tried in-process.</summary>
     public class ClientPartsTests
     {
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

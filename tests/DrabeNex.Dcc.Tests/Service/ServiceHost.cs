@@ -12,7 +12,8 @@ namespace DrabeNex.Dcc.Tests.Service
 {
     /// <summary>
     /// The service as its own process on a free 127.0.0.1 port, started from a fresh copy of its
-    /// build output (so each host has its own database, keys and logs).
+    /// build output (so each host has its own database, keys and logs). The net48 client tests
+    /// start it too.
     /// </summary>
     public sealed class ServiceHost : IDisposable
     {
@@ -80,7 +81,7 @@ namespace DrabeNex.Dcc.Tests.Service
                 Directory.CreateDirectory(dir.Replace(from, to));
             foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
             {
-                var relative = Path.GetRelativePath(from, file);
+                var relative = file.Substring(from.Length + 1);
                 if (relative.StartsWith("Data" + Path.DirectorySeparatorChar + "LocalServer") || relative.StartsWith("Config") || relative.StartsWith("logs")) continue;
                 File.Copy(file, Path.Combine(to, relative));
             }
@@ -88,38 +89,13 @@ namespace DrabeNex.Dcc.Tests.Service
 
         public void Dispose()
         {
+#if NETFRAMEWORK
+            try { _process.Kill(); _process.WaitForExit(10000); } catch (InvalidOperationException) { }
+#else
             try { _process.Kill(true); _process.WaitForExit(10000); } catch (InvalidOperationException) { }
+#endif
             _process.Dispose();
             _dir.Dispose();
-        }
-    }
-
-    /// <summary>One service for a test class, signed in as the seeded admin.</summary>
-    public class AdminService : IDisposable
-    {
-        public AdminService() : this(null)
-        {
-        }
-
-        protected AdminService(IDictionary<string, string> environment)
-        {
-            Host = new ServiceHost(environment);
-            var (client, _, json) = SignInTests.SignIn(Host, "admin", "123456").GetAwaiter().GetResult();
-            Xunit.Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            Admin = client;
-            AdminId = json.GetProperty("Data").GetProperty("Session").GetProperty("UserId").GetString();
-        }
-
-        public ServiceHost Host { get; }
-
-        public HttpClient Admin { get; }
-
-        public string AdminId { get; }
-
-        public void Dispose()
-        {
-            Admin.Dispose();
-            Host.Dispose();
         }
     }
 }

@@ -679,7 +679,7 @@ public class LocalProjectFileStorage : BaseModule
     /// <summary>
     /// 推送已修改文件（版本更新）到服务器的核心方法。
     /// <para>
-    /// 与新文件推送类似，但通过 <see cref="WorkProjectFileSave"/> 覆盖更新现有记录。
+    /// 与新文件推送类似，但通过 <see cref="BaseModule.SignProjectFile"/> 签入新版本。
     /// 成功后同样清理本地副本并拉取最新版本，确保本地与服务器一致。
     /// </para>
     /// </summary>
@@ -698,7 +698,7 @@ public class LocalProjectFileStorage : BaseModule
         var ext = uploadResult.Data.ext;
         var path = uploadResult.Data.savePath;
 
-        // Setting ID makes the save update the existing record. Auth type, description and version
+        // Setting ID makes the sign-in update the existing record. Auth type, description and version
         // are not sent on this path.
         var wpfli = new WorkFileSubmitInfo
         {
@@ -707,18 +707,18 @@ public class LocalProjectFileStorage : BaseModule
             Title = projectFile.Title,
             Ext = ext,
             LastSignTime = serverFileInfo.LastSignTime,
-            CheckMD5 = serverFileInfo.CheckMD5,
+            CheckMD5 = FileUtility.GenerateFileMD5(fileInfo.FullName),
             MimeType = serverFileInfo.MimeType,
             Length = fileInfo.Length,
             SavePath = path
         };
 
         // Called synchronously, like the upload registration in the new-file path.
-        var saveResult = WorkProjectFileSave(wpfli, SELBETROEnviroment.AccessToken);
+        var saveResult = SignProjectFile(wpfli, SELBETROEnviroment.AccessToken);
         if (saveResult.IsError)
             return AjaxResult.Error("推送失败:" + saveResult.Message);
 
-        // Same rule as the new-file path: once the save succeeds, cleanup and re-pull errors do
+        // Same rule as the new-file path: once the sign-in succeeds, cleanup and re-pull errors do
         // not change the result.
         try
         {

@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using DrabeNex.Dcc.Tests.Core;
+using DrabeNex.Dcc.Tests.Service;
+using DrabeNex.DccApp;
+using DrabeNex.DccApp.Components.ServerManage;
+using DrabeNex.DccApp.Components.WorkDirectoryMonitor;
+using DrabeNex.DccApp.Core.WorkDirectoryMonitor;
+using DrabeNex.DccApp.Modules;
+using DrabeNex.DccCore.Utility;
+using DrabeNex.Dcc.Tests.Net48.OfficeTools;
+using DrabeNex.DccShare;
+using Xunit;
+
+namespace DrabeNex.Dcc.Tests.Net48.Client
+{
+    /// <summary>The service (005, its net10.0 build) signed in over HTTP as the seeded admin.</summary>
+    public sealed class ClientServiceHost : IDisposable
+    {
+        private readonly ServiceHost _host = new ServiceHost();
+
+        public ClientServiceHost()
+        {
+            Address = _host.BaseAddress.ToString().TrimEnd('/');
+            var cookies = new CookieContainer();
+            using var client = _host.CreateClient(cookies);
+            client.PostAsync("/Home/SubmitLogin", new FormUrlEncodedContent(new Dictionary<string, string> { ["user"] = "admin", ["pwd"] = "123456" }))
+                .GetAwaiter().GetResult();
+            var sent = cookies.GetCookies(_host.BaseAddress);
+            Uid = sent["uid"]?.Value;
+            Jwt = sent["jwt"]?.Value;
+        }
+
+        public string Address { get; }
+
+        public string Uid { get; }
+
+        public string Jwt { get; }
+
+        /// <summary>The service's folder, for its file settings.</summary>
+        public string Folder => _host.Folder;
+
+        /// <summary>POST /OS/Query?knl=ProjectAdmin&amp;ma=Admin.{ma} as the admin; returns Data.</summary>
+        public JsonElement Query(string ma, object body = null)
+        {
+            using var http = new HttpClient();
+            var content = new StringContent(JsonSerializer.Serialize(body ?? new { }), Encoding.UTF8, "application/json");
+            content.Headers.Add("uid", Uid);
+            content.Headers.Add("jwt", Jwt);
+            var text = http.PostAsync($"{Address}/OS/Query?knl=ProjectAdmin&ma=Admin.{ma}", content).Result.Content.ReadAsStringAsync().Result;
+            var json = JsonDocument.Parse(text).RootElement;
+            Assert.False(json.GetProperty("IsError").GetBoolean(), text);
+            return json.GetProperty("Data").Clone();
+        }
+
+        public void Dispose() => _host.Dispose();
+    }
+
+    /// <summary>The desktop client's own calls against a running service.</summary>
+    public class ClientServiceTests : IClassFixture<ClientServiceHost>
+    {
+        private readonly ClientServiceHost _service;
+
+        public ClientServiceTests(ClientServiceHost service)
+        {
+            _service = service;
+            Assert.False(string.IsNullOrEmpty(service.Jwt), "no jwt from the sign-in");
+        }
+
+        [Fact]
+        public void TheServerCheckFillsTheCurrentOSFromTheService()
+        {
+            // SetCurrentOS saves the main and user configs and the server history: all are put back.
+            using var main = new ToolRun.DataFile("Data", "main.manifest.json");
+            using var user = new ToolRun.DataFile("Data", "user", "user.manifest.json");
+            using var history = new ToolRun.DataFile("Data", "os.dat");
+            var config = SELBETROEnviroment.MainConfig;
+            var os = SELBETROEnviroment.CurrentOS;
+            var userServer = DrabeNex.DccCore.Config.UserConfig.Instance.RFServerUri;
+            SELBETROEnviroment.MainConfig = new MainConfig();
+            SELBETROEnviroment.CurrentOS = null;
+            try
+            {
+                Assert.True(AppInitializer.SetCurrentOS(_service.Address));
+                Assert.Equal(_service.Address, SELBETROEnviroment.CurrentOS.Host);
+                Assert.Equal(_service.Address, SELBETROEnviroment.MainConfig.RFServerUri);
+                Assert.Equal(_service.Address, DrabeNex.DccCore.Config.UserConfig.Instance.RFServerUri);
+                Assert.False(AppInitializer.SetCurrentOS("http://127.0.0.1:" + ClientPartsTests.FreePort()));
+            }
+            finally
+            {
+                SELBETROEnviroment.MainConfig = config;
+                SELBETROEnviroment.CurrentOS = os;
+                DrabeNex.DccCore.Config.UserConfig.Instance.RFServerUri = userServer;
+            }
+        }
+
+        [Fact]
+        public void TheCurrentSessionComesBackOnlyForASignedInToken()
+        {
+            var config = SELBETROEnviroment.MainConfig;
+            var token = SELBETROEnviroment.AccessToken;
+            SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = _service.Address };
+            try
+            {
+                SELBETROEnviroment.AccessToken = new AccessToken(_service.Uid, _service.Jwt);
+                var session = ServerSearcher.Instance.GetCurrentSession();
+                Assert.False(session.IsError, session.Message);
+                Assert.Equal(_service.Uid, session.Data.UserId);
+
+                SELBETROEnviroment.AccessToken = new AccessToken(_service.Uid, "not-a-token");
+                var refused = ServerSearcher.Instance.GetCurrentSession();
+                Assert.True(refused.IsError || refused.Data == null);
+            }
+            finally
+            {
+                SELBETROEnviroment.MainConfig = config;
+                SELBETROEnviroment.AccessToken = token;
+            }
+        }
+
+        [Fact]
+        public void TheModuleServerTakesTheTokenOfARequestAndRefusesOneWithout()
+        {
+            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
+                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            // No form here: a control made on this thread would take the UI thread Mono resumes on.
+            if (!modules.ContainsKey("listtool")) AppInitializer.InitModules(null);
+            var config = SELBETROEnviroment.MainConfig;
+            var token = SELBETROEnviroment.AccessToken;
+            SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = _service.Address, LocalModuleServicePort = ClientPartsTests.FreePort() };
+            SELBETROEnviroment.AccessToken = null;
+            try
+            {
+                using var server = AppInitializer.StartModuleServer().Open();
+                var prefix = $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?module=listtool";
+                using var http = new HttpClient();
+
+                var bare = http.GetAsync(prefix).Result.Content.ReadAsStringAsync().Result.ToObject<AjaxResult>();
+                Assert.True(bare.IsError);
+                Assert.Equal("请先在浏览器内登录", bare.Message);
+                Assert.Null(SELBETROEnviroment.AccessToken);
+
+                var request = new HttpRequestMessage(HttpMethod.Get, prefix);
+                request.Headers.Add("token", _service.Jwt);
+                request.Headers.Add("uid", _service.Uid);
+                var answer = http.SendAsync(request).Result.Content.ReadAsStringAsync().Result.ToObject<AjaxResult>();
+                Assert.False(answer.IsError, answer.Message);
+                Assert.Equal(_service.Uid, SELBETROEnviroment.AccessToken.UserId);
+                Assert.Equal(_service.Jwt, SELBETROEnviroment.AccessToken.JWTToken);
+                // The token the page handed over is good for the client's own calls to the service.
+                Assert.False(ServerSearcher.Instance.GetCurrentSession().IsError);
+            }
+            finally
+            {
+                SELBETROEnviroment.MainConfig = config;
+                SELBETROEnviroment.AccessToken = token;
+            }
+        }
+
+        [Fact]
+        public void AFileAddedToTheSelectedCatalogIsPulledChangedAndPushedAsTheServicesNewVersion()
+        {
+            string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string IdOf(JsonElement items, string name) => items.EnumerateArray().First(i => i.GetProperty("Name").GetString().StartsWith(name)).GetProperty("ID").GetString();
+            var files = Path.Combine(_service.Folder, "dcc");
+            _service.Query("WorkProjectFile/WorkProjectFileSettingSave", new { TempDir = Path.Combine(files, "temp"), StorageDir = Path.Combine(files, "storage"), PlaceonPath = Path.Combine(files, "back"), Encryption = 1, Version = 1 });
+            var typeName = Unique("类型");
+            var groupName = Unique("组");
+            var name = Unique("项目");
+            _service.Query("WorkProject/WorkProjectTypeSave", new { Name = typeName, Tag = "DC", Sort = 1 });
+            _service.Query("WorkProject/WorkProjectGroupSave", new { Name = groupName, Sort = 1 });
+            _service.Query("WorkProject/WorkProjectSave", new
+            {
+                Name = name, WorkProjectType = IdOf(_service.Query("WorkProject/WorkProjectTypeSelect"), typeName),
+                WorkProjectGroup = IdOf(_service.Query("WorkProject/WorkProjectGroupSelect"), groupName),
+                Year = 2025, Status = 2, IsCheck = false, IsAudit = false, Manager = _service.Uid, Members = _service.Uid
+            });
+            var projectId = _service.Query("WorkProject/WorkProjectIndex", new { kw = name }).GetProperty("Results").EnumerateArray().Single().GetProperty("ID").GetString();
+            var root = _service.Query("WorkProjectFile/CatalogIndex", new { projectID = projectId }).EnumerateArray().Single().GetProperty("ID").GetString();
+            var catalogId = _service.Query("WorkProjectFile/WorkProjectFileCategorySave", new { Name = "图纸", ProjectID = projectId, ParentID = root }).GetProperty("ID").GetString();
+
+            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
+                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var config = SELBETROEnviroment.MainConfig;
+            var token = SELBETROEnviroment.AccessToken;
+            var os = SELBETROEnviroment.CurrentOS;
+            var apps = SELBETROEnviroment.AppConfigSection;
+            using var work = new TestDirectory();
+            using var mappings = new ToolRun.DataFile("Data", "mapping.dat");
+            SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = _service.Address, LocalModuleServicePort = ClientPartsTests.FreePort() };
+            SELBETROEnviroment.AppConfigSection = new Dictionary<string, AppEnviroment> { ["dcc"] = new AppEnviroment { ["DCWorkDir"] = work.Path } };
+            SELBETROEnviroment.CurrentOS = ServerSearcher.Instance.CheckOS(_service.Address).Data;
+            AppInitializer.CreateMapping();
+            var selected = DrabeNex.DccCore.TemporaryData.Instance.SelectedMap;
+            var title = Unique("桥墩图");
+            var source = work.File(title + ".txt");
+            File.WriteAllText(source, "第一版");
+            try
+            {
+                using var server = AppInitializer.StartModuleServer().Open();
+                // A module request as the page sends it, with the signed-in user's token.
+                string Module(string query)
+                {
+                    using var http = new HttpClient();
+                    var request = new HttpRequestMessage(HttpMethod.Get, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?" + query);
+                    request.Headers.Add("token", _service.Jwt);
+                    request.Headers.Add("uid", _service.Uid);
+                    var answer = http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+                    Assert.False(answer.ToObject<AjaxResult>().IsError, answer);
+                    return answer;
+                }
+                var storage = new LocalProjectFileStorage(new UIRequestHandler(null));
+                string serverId = null, pulled = null;
+                Task chain = null;
+                // The select module runs on the main form's thread: the form is the one the
+                // modules are registered with, shown on the tests' UI thread; the storage calls
+                // run beside it, as the toolbar's handlers await them.
+                new ToolRun().Show(() =>
+                {
+                    var form = new Form { Name = "main" };
+                    modules.Clear();
+                    AppInitializer.InitModules(form);
+                    return form;
+                }, () =>
+                {
+                    chain = Task.Run(async () =>
+                    {
+                        Module("module=select&type=1&pageId=p1&id=" + catalogId);
+                        Assert.Equal(("图纸", name), (selected.ProjectFileCatalog.Name, selected.ProjectInfo.Name));
+
+                        var added = await storage.AddLocalFile(source, new NewFileDto { AuthType = 1 });
+                        Assert.False(added.IsError, added.Message);
+                        serverId = _service.Query("WorkProjectFile/WorkProjectFileIndex", new { kw = title, catType = 1, projectId, cat = catalogId })
+                            .GetProperty("Results").EnumerateArray().Single().GetProperty("ID").GetString();
+
+                        Module($"module=select&type=2&pageId=p1&id={serverId}");
+                        var file = selected.Files.Single();
+                        var pull = await storage.Pull(file, null, null);
+                        Assert.False(pull.IsError, pull.Message);
+                        pulled = file.LocalFileName;
+                        Assert.Equal("第一版", File.ReadAllText(pulled));
+
+                        File.WriteAllText(pulled, "第二版");
+                        var push = await storage.Push(file, null, null);
+                        Assert.False(push.IsError, push.Message);
+                    });
+                    return true;
+                }, () => chain.IsCompleted);
+
+                chain.GetAwaiter().GetResult();
+                // The service serves the pushed copy, and the local copy was pulled again.
+                using var http = new HttpClient();
+                var content = new StringContent(JsonSerializer.Serialize(new { id = serverId, down = true }), Encoding.UTF8, "application/json");
+                content.Headers.Add("uid", _service.Uid);
+                content.Headers.Add("jwt", _service.Jwt);
+                Assert.Equal("第二版", http.PostAsync($"{_service.Address}/OS/QueryDownload?knl=ProjectAdmin&ma=Admin.WorkProjectFile/FileCheckDownload", content).Result.Content.ReadAsStringAsync().Result);
+                Assert.Equal("第二版", File.ReadAllText(pulled));
+            }
+            finally
+            {
+                WorkFileMappingMonitorManager.Instance.Mappings.RemoveAll(m => m.MimedexOS.Host == SELBETROEnviroment.CurrentOS?.Host);
+                SELBETROEnviroment.MainConfig = config;
+                SELBETROEnviroment.AccessToken = token;
+                SELBETROEnviroment.CurrentOS = os;
+                SELBETROEnviroment.AppConfigSection = apps;
+                selected.Reset();
+            }
+        }
+    }
+}
