@@ -16,6 +16,8 @@ using DrabeNex.DccApp.Components.ServerManage;
 using DrabeNex.DccApp.Components.WorkDirectoryMonitor;
 using DrabeNex.DccApp.Core.WorkDirectoryMonitor;
 using DrabeNex.DccApp.Modules;
+using DrabeNex.DccApp.Components.RecentlyFile;
+using DrabeNex.DccApp.Views.Tools;
 using DrabeNex.DccCore.Utility;
 using DrabeNex.Dcc.Tests.Net48.OfficeTools;
 using DrabeNex.DccShare;
@@ -60,6 +62,31 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             var json = JsonDocument.Parse(text).RootElement;
             Assert.False(json.GetProperty("IsError").GetBoolean(), text);
             return json.GetProperty("Data").Clone();
+        }
+
+        /// <summary>The file's current copy as the service streams it.</summary>
+        public string Download(string id)
+        {
+            using var http = new HttpClient();
+            var content = new StringContent(JsonSerializer.Serialize(new { id, down = true }), Encoding.UTF8, "application/json");
+            content.Headers.Add("uid", Uid);
+            content.Headers.Add("jwt", Jwt);
+            return http.PostAsync($"{Address}/OS/QueryDownload?knl=ProjectAdmin&ma=Admin.WorkProjectFile/FileCheckDownload", content).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>A text file uploaded as the page does it (/Upload/UploadChunk, then WorkProjectFileUpload); returns its id.</summary>
+        public string NewFile(string catalogId, string title, string text)
+        {
+            var bytes = Encoding.UTF8.GetBytes(text);
+            string md5;
+            using (var hash = System.Security.Cryptography.MD5.Create()) md5 = string.Concat(hash.ComputeHash(bytes).Select(b => b.ToString("x2")));
+            using var http = new HttpClient();
+            var form = new MultipartFormDataContent { { new ByteArrayContent(bytes), "file", title + ".txt" }, { new StringContent("f1"), "id" }, { new StringContent(md5), "f1md5" } };
+            form.Headers.Add("uid", Uid);
+            form.Headers.Add("jwt", Jwt);
+            var upload = JsonDocument.Parse(http.PostAsync(Address + "/Upload/UploadChunk", form).Result.Content.ReadAsStringAsync().Result).RootElement.GetProperty("Data");
+            var files = JsonSerializer.Serialize(new[] { new { CatID = catalogId, Title = title, Ext = ".txt", CheckMD5 = md5, MimeType = "text/plain", AuthType = 0, Length = bytes.Length, SavePath = upload.GetProperty("savePath").GetString() } });
+            return Query("WorkProjectFile/WorkProjectFileUpload", new { Category = catalogId, AuthType = 0, Files = files }).EnumerateArray().Single().GetString();
         }
 
         public void Dispose() => _host.Dispose();
@@ -167,10 +194,11 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             }
         }
 
-        [Fact]
-        public void AFileAddedToTheSelectedCatalogIsPulledChangedAndPushedAsTheServicesNewVersion()
+        private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        /// <summary>The file settings, a project with the admin as its manager and a catalog "图纸" under its root.</summary>
+        private (string ProjectId, string Name, string CatalogId) NewCatalog()
         {
-            string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
             string IdOf(JsonElement items, string name) => items.EnumerateArray().First(i => i.GetProperty("Name").GetString().StartsWith(name)).GetProperty("ID").GetString();
             var files = Path.Combine(_service.Folder, "dcc");
             _service.Query("WorkProjectFile/WorkProjectFileSettingSave", new { TempDir = Path.Combine(files, "temp"), StorageDir = Path.Combine(files, "storage"), PlaceonPath = Path.Combine(files, "back"), Encryption = 1, Version = 1 });
@@ -187,94 +215,146 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             });
             var projectId = _service.Query("WorkProject/WorkProjectIndex", new { kw = name }).GetProperty("Results").EnumerateArray().Single().GetProperty("ID").GetString();
             var root = _service.Query("WorkProjectFile/CatalogIndex", new { projectID = projectId }).EnumerateArray().Single().GetProperty("ID").GetString();
-            var catalogId = _service.Query("WorkProjectFile/WorkProjectFileCategorySave", new { Name = "图纸", ProjectID = projectId, ParentID = root }).GetProperty("ID").GetString();
+            return (projectId, name, _service.Query("WorkProjectFile/WorkProjectFileCategorySave", new { Name = "图纸", ProjectID = projectId, ParentID = root }).GetProperty("ID").GetString());
+        }
 
-            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
-                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var config = SELBETROEnviroment.MainConfig;
-            var token = SELBETROEnviroment.AccessToken;
-            var os = SELBETROEnviroment.CurrentOS;
-            var apps = SELBETROEnviroment.AppConfigSection;
-            using var work = new TestDirectory();
-            using var mappings = new ToolRun.DataFile("Data", "mapping.dat");
-            SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = _service.Address, LocalModuleServicePort = ClientPartsTests.FreePort() };
-            SELBETROEnviroment.AppConfigSection = new Dictionary<string, AppEnviroment> { ["dcc"] = new AppEnviroment { ["DCWorkDir"] = work.Path } };
-            SELBETROEnviroment.CurrentOS = ServerSearcher.Instance.CheckOS(_service.Address).Data;
-            AppInitializer.CreateMapping();
-            var selected = DrabeNex.DccCore.TemporaryData.Instance.SelectedMap;
-            var title = Unique("桥墩图");
-            var source = work.File(title + ".txt");
-            File.WriteAllText(source, "第一版");
-            try
+        /// <summary>
+        /// The client as its start leaves it for this service: the main config, the "dcc" work folder,
+        /// the current server and its folder mapping; all put back on Dispose.
+        /// </summary>
+        private sealed class ClientSetup : IDisposable
+        {
+            private readonly MainConfig _config = SELBETROEnviroment.MainConfig;
+            private readonly AccessToken _token = SELBETROEnviroment.AccessToken;
+            private readonly OSInfo _os = SELBETROEnviroment.CurrentOS;
+            private readonly Dictionary<string, AppEnviroment> _apps = SELBETROEnviroment.AppConfigSection;
+            private readonly ToolRun.DataFile _mappings = new ToolRun.DataFile("Data", "mapping.dat");
+
+            public ClientSetup(ClientServiceHost service, MainConfig config)
             {
-                using var server = AppInitializer.StartModuleServer().Open();
-                // A module request as the page sends it, with the signed-in user's token.
-                string Module(string query)
-                {
-                    using var http = new HttpClient();
-                    var request = new HttpRequestMessage(HttpMethod.Get, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?" + query);
-                    request.Headers.Add("token", _service.Jwt);
-                    request.Headers.Add("uid", _service.Uid);
-                    var answer = http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
-                    Assert.False(answer.ToObject<AjaxResult>().IsError, answer);
-                    return answer;
-                }
-                var storage = new LocalProjectFileStorage(new UIRequestHandler(null));
-                string serverId = null, pulled = null;
-                Task chain = null;
-                // The select module runs on the main form's thread: the form is the one the
-                // modules are registered with, shown on the tests' UI thread; the storage calls
-                // run beside it, as the toolbar's handlers await them.
-                new ToolRun().Show(() =>
-                {
-                    var form = new Form { Name = "main" };
-                    modules.Clear();
-                    AppInitializer.InitModules(form);
-                    return form;
-                }, () =>
-                {
-                    chain = Task.Run(async () =>
-                    {
-                        Module("module=select&type=1&pageId=p1&id=" + catalogId);
-                        Assert.Equal(("图纸", name), (selected.ProjectFileCatalog.Name, selected.ProjectInfo.Name));
-
-                        var added = await storage.AddLocalFile(source, new NewFileDto { AuthType = 1 });
-                        Assert.False(added.IsError, added.Message);
-                        serverId = _service.Query("WorkProjectFile/WorkProjectFileIndex", new { kw = title, catType = 1, projectId, cat = catalogId })
-                            .GetProperty("Results").EnumerateArray().Single().GetProperty("ID").GetString();
-
-                        Module($"module=select&type=2&pageId=p1&id={serverId}");
-                        var file = selected.Files.Single();
-                        var pull = await storage.Pull(file, null, null);
-                        Assert.False(pull.IsError, pull.Message);
-                        pulled = file.LocalFileName;
-                        Assert.Equal("第一版", File.ReadAllText(pulled));
-
-                        File.WriteAllText(pulled, "第二版");
-                        var push = await storage.Push(file, null, null);
-                        Assert.False(push.IsError, push.Message);
-                    });
-                    return true;
-                }, () => chain.IsCompleted);
-
-                chain.GetAwaiter().GetResult();
-                // The service serves the pushed copy, and the local copy was pulled again.
-                using var http = new HttpClient();
-                var content = new StringContent(JsonSerializer.Serialize(new { id = serverId, down = true }), Encoding.UTF8, "application/json");
-                content.Headers.Add("uid", _service.Uid);
-                content.Headers.Add("jwt", _service.Jwt);
-                Assert.Equal("第二版", http.PostAsync($"{_service.Address}/OS/QueryDownload?knl=ProjectAdmin&ma=Admin.WorkProjectFile/FileCheckDownload", content).Result.Content.ReadAsStringAsync().Result);
-                Assert.Equal("第二版", File.ReadAllText(pulled));
+                config.RFServerUri = service.Address;
+                config.LocalModuleServicePort = ClientPartsTests.FreePort();
+                SELBETROEnviroment.MainConfig = config;
+                SELBETROEnviroment.AppConfigSection = new Dictionary<string, AppEnviroment> { ["dcc"] = new AppEnviroment { ["DCWorkDir"] = Work.Path } };
+                SELBETROEnviroment.CurrentOS = ServerSearcher.Instance.CheckOS(service.Address).Data;
+                AppInitializer.CreateMapping();
             }
-            finally
+
+            public TestDirectory Work { get; } = new TestDirectory();
+
+            public void Dispose()
             {
                 WorkFileMappingMonitorManager.Instance.Mappings.RemoveAll(m => m.MimedexOS.Host == SELBETROEnviroment.CurrentOS?.Host);
-                SELBETROEnviroment.MainConfig = config;
-                SELBETROEnviroment.AccessToken = token;
-                SELBETROEnviroment.CurrentOS = os;
-                SELBETROEnviroment.AppConfigSection = apps;
-                selected.Reset();
+                SELBETROEnviroment.MainConfig = _config;
+                SELBETROEnviroment.AccessToken = _token;
+                SELBETROEnviroment.CurrentOS = _os;
+                SELBETROEnviroment.AppConfigSection = _apps;
+                DrabeNex.DccCore.TemporaryData.Instance.SelectedMap.Reset();
+                _mappings.Dispose();
+                Work.Dispose();
             }
+        }
+
+        [Fact]
+        public void AFileAddedToTheSelectedCatalogIsPulledChangedAndPushedAsTheServicesNewVersion()
+        {
+            var (projectId, name, catalogId) = NewCatalog();
+            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
+                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            using var client = new ClientSetup(_service, new MainConfig());
+            var selected = DrabeNex.DccCore.TemporaryData.Instance.SelectedMap;
+            var title = Unique("桥墩图");
+            var source = client.Work.File(title + ".txt");
+            File.WriteAllText(source, "第一版");
+            using var server = AppInitializer.StartModuleServer().Open();
+            // A module request as the page sends it, with the signed-in user's token.
+            string Module(string query)
+            {
+                using var http = new HttpClient();
+                var request = new HttpRequestMessage(HttpMethod.Get, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?" + query);
+                request.Headers.Add("token", _service.Jwt);
+                request.Headers.Add("uid", _service.Uid);
+                var answer = http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+                Assert.False(answer.ToObject<AjaxResult>().IsError, answer);
+                return answer;
+            }
+            var storage = new LocalProjectFileStorage(new UIRequestHandler(null));
+            string serverId = null, pulled = null;
+            Task chain = null;
+            // The select module runs on the main form's thread: the form is the one the
+            // modules are registered with, shown on the tests' UI thread; the storage calls
+            // run beside it, as the toolbar's handlers await them.
+            new ToolRun().Show(() =>
+            {
+                var form = new Form { Name = "main" };
+                modules.Clear();
+                AppInitializer.InitModules(form);
+                return form;
+            }, () =>
+            {
+                chain = Task.Run(async () =>
+                {
+                    Module("module=select&type=1&pageId=p1&id=" + catalogId);
+                    Assert.Equal(("图纸", name), (selected.ProjectFileCatalog.Name, selected.ProjectInfo.Name));
+
+                    var added = await storage.AddLocalFile(source, new NewFileDto { AuthType = 1 });
+                    Assert.False(added.IsError, added.Message);
+                    serverId = _service.Query("WorkProjectFile/WorkProjectFileIndex", new { kw = title, catType = 1, projectId, cat = catalogId })
+                        .GetProperty("Results").EnumerateArray().Single().GetProperty("ID").GetString();
+
+                    Module($"module=select&type=2&pageId=p1&id={serverId}");
+                    var file = selected.Files.Single();
+                    var pull = await storage.Pull(file, null, null);
+                    Assert.False(pull.IsError, pull.Message);
+                    pulled = file.LocalFileName;
+                    Assert.Equal("第一版", File.ReadAllText(pulled));
+
+                    File.WriteAllText(pulled, "第二版");
+                    var push = await storage.Push(file, null, null);
+                    Assert.False(push.IsError, push.Message);
+                });
+                return true;
+            }, () => chain.IsCompleted);
+
+            chain.GetAwaiter().GetResult();
+            // The service serves the pushed copy, and the local copy was pulled again.
+            Assert.Equal("第二版", _service.Download(serverId));
+            Assert.Equal("第二版", File.ReadAllText(pulled));
+        }
+
+        [Fact]
+        public void AFileOpenedByIdIsDownloadedOpenedWithTheProgramSetForItsTypeAndListedAsRecent()
+        {
+            var (_, _, catalogId) = NewCatalog();
+            var title = Unique("说明");
+            var id = _service.NewFile(catalogId, title, "开启");
+            using var recent = new ToolRun.DataFile("Data", "recent.dat");
+            using var client = new ClientSetup(_service, new MainConfig { FileOpenTaskType = 1 });
+            // The program set for .txt copies the file it opens, so the test sees what it was given.
+            var opened = client.Work.File("opened.txt");
+            SELBETROEnviroment.MainConfig.FileAssociationSettings = new List<FileAssociationSetting>
+            {
+                new FileAssociationSetting { Name = "复制", Ext = ".txt", ExecutePath = "/bin/cp", Arguments = "{0} " + opened }
+            };
+            SELBETROEnviroment.AccessToken = new AccessToken(_service.Uid, _service.Jwt);
+            OpenFileTaskFrm tasks = null;
+            // The preview module hands the id to the main window's task window, as here.
+            new ToolRun().Show(() => new Form { Name = "main" }, () =>
+            {
+                tasks = new OpenFileTaskFrm();
+                tasks.AddDownloadTask(id, "", new System.Collections.Specialized.NameValueCollection(), true);
+                return true;
+            }, () => File.Exists(opened) && RecentlyFileManager.Instance.Files.Count > 0, () =>
+            {
+                tasks.Dispose();
+                return true;
+            });
+
+            Assert.Equal("开启", File.ReadAllText(opened));
+            var item = RecentlyFileManager.Instance.GetCurrentRecentilyFiles().Single();
+            Assert.Equal((id, title), (item.WorkFileId, item.Title));
+            Assert.Equal("开启", File.ReadAllText(item.LocalFileName));
+            Assert.StartsWith(client.Work.Path, item.LocalFileName);
         }
     }
 }

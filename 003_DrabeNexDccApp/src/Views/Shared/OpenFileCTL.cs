@@ -22,6 +22,7 @@ using System;
 using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Security.AccessControl;
 using System.Threading;
 using System.Threading.Tasks;
@@ -727,6 +728,7 @@ namespace DrabeNex.DccApp.Views.Shared
                 // Writable: clears all attributes to Normal, then adds an Allow Write rule for the
                 // current user name to the file's access control list.
                 File.SetAttributes(filePath, FileAttributes.Normal);
+                if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows)) return; // 文件访问控制(ACL)仅 Windows 支持
                 var fileSecurity = fileInfo.GetAccessControl();
                 fileSecurity.AddAccessRule(new FileSystemAccessRule(Environment.UserName, FileSystemRights.Write,
                     AccessControlType.Allow));
@@ -738,6 +740,7 @@ namespace DrabeNex.DccApp.Views.Shared
                 // AddAccessRule only adds, so rules from an earlier writable call stay in the
                 // list.
                 File.SetAttributes(filePath, FileAttributes.ReadOnly);
+                if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows)) return; // 文件访问控制(ACL)仅 Windows 支持
                 var fileSecurity = fileInfo.GetAccessControl();
                 fileSecurity.AddAccessRule(new FileSystemAccessRule(Environment.UserName, FileSystemRights.Read,
                     AccessControlType.Allow));
