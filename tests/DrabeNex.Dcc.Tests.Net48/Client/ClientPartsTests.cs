@@ -11,8 +11,13 @@ using DrabeNex.Dcc.Tests.Core;
 using DrabeNex.DccApp;
 using DrabeNex.DccApp.Components.HttpRunner;
 using DrabeNex.DccApp.Components.RecentlyFile;
+using DrabeNex.DccApp.Components.WorkDirectoryMonitor;
+using DrabeNex.DccApp.Core.WorkDirectoryMonitor;
+using DrabeNex.DccApp.Modules;
 using DrabeNex.DccApp.Utility;
+using DrabeNex.DccApp.Views;
 using DrabeNex.DccApp.Views.Home;
+using DrabeNex.DccApp.Views.Settings;
 using DrabeNex.Dcc.Tests.Net48.OfficeTools;
 using DrabeNex.DccShare;
 using Xunit;
@@ -144,6 +149,103 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             Assert.Equal("application/pdf", MimeTypeHelper.GetMimeType(".PDF"));
             Assert.Equal("application/vnd.openxmlformats-officedocument.wordprocessingml.document", MimeTypeHelper.GetMimeType("docx"));
             Assert.Equal("application/octet-stream", MimeTypeHelper.GetMimeType(".xyz"));
+        }
+
+        [Fact]
+        public void TheSettingsPagesSaveWhatTheyShowAndTheConfigReadsItBack()
+        {
+            using var main = new ToolRun.DataFile("Data", "main.manifest.json");
+            using var user = new ToolRun.DataFile("Data", "user", "user.manifest.json");
+            using var history = new ToolRun.DataFile("Data", "history", "homepage.json");
+            var config = SELBETROEnviroment.MainConfig;
+            SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = "http://127.0.0.1:5000" };
+            try
+            {
+                SettingFrm settings = null;
+                TabControl tabs = null;
+                // A page's controls are made when its tab is first shown, as a user opens it.
+                T Page<T>(int index) where T : UserControl => tabs.TabPages[index].Controls.OfType<T>().Single();
+                new ToolRun().Show(() => settings = new SettingFrm { Name = "settings" }, () =>
+                {
+                    tabs = settings.Controls.OfType<TabControl>().Single();
+                    var start = Page<CTLStart>(0);
+                    ToolRun.Field<ComboBox>(start, "cbbHomepage").Text = "http://home.example";
+                    ToolRun.Field<CheckBox>(start, "cckAppStart").Checked = true;
+                    ToolRun.Field<ComboBox>(start, "cbbFileTaskType").SelectedIndex = 0;
+                    // A click is posted: the page stays shown until it has run.
+                    return ToolRun.Click(ToolRun.Field<Button>(start, "btnSave"));
+                }, () =>
+                {
+                    tabs.SelectedIndex = 1;
+                    ToolRun.Field<CheckBox>(Page<CTLServerWindow>(1), "ccbWindow").Checked = true;
+                    return true;
+                }, () =>
+                {
+                    tabs.SelectedIndex = 3;
+                    var speech = Page<CTLSpeeker>(3);
+                    ToolRun.Field<CheckBox>(speech, "cckVoice").Checked = true;
+                    ToolRun.Field<ComboBox>(speech, "cbbProvider").SelectedIndex = 2;
+                    return ToolRun.Click(ToolRun.Field<Button>(speech, "btnSave"));
+                });
+
+                var saved = DrabeNex.DccCore.Utility.ConfigHelper.LoadConfig<MainConfig>("main");
+                Assert.Equal(("http://home.example", true, 0), (saved.Homepage, saved.AutoOpen, saved.FileOpenTaskType));
+                Assert.True(saved.CreateNoWindow);
+                Assert.Equal((true, 3), (saved.SpeechEnabled, saved.SpeechType));
+                var homepages = new ComboBoxHistory("homepage");
+                homepages.Load();
+                Assert.Equal("http://home.example", homepages.History.First());
+            }
+            finally
+            {
+                SELBETROEnviroment.MainConfig = config;
+            }
+        }
+
+        [Fact]
+        public void TheLocalStorageNeedsASessionAndAServerAndSkipsNewOrUnchangedFiles()
+        {
+            var config = SELBETROEnviroment.MainConfig;
+            var token = SELBETROEnviroment.AccessToken;
+            var os = SELBETROEnviroment.CurrentOS;
+            var apps = SELBETROEnviroment.AppConfigSection;
+            using var work = new TestDirectory();
+            using var mappings = new ToolRun.DataFile("Data", "mapping.dat");
+            var host = "http://127.0.0.1:" + FreePort();
+            SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = host };
+            SELBETROEnviroment.AppConfigSection = new System.Collections.Generic.Dictionary<string, AppEnviroment> { ["dcc"] = new AppEnviroment { ["DCWorkDir"] = work.Path } };
+            try
+            {
+                var file = new WorkProjectFileServerInfo { ID = "f1", Title = "桥墩图", Ext = ".txt", SavePath = "图纸/0.01.txt" };
+                SELBETROEnviroment.AccessToken = null;
+                Assert.Equal("请先登录", new LocalProjectFileStorage(new UIRequestHandler(null)).Pull(file, null, null).Result.Message);
+                SELBETROEnviroment.AccessToken = new AccessToken("u1", "jwt");
+                Assert.Equal("请先选择服务器", new LocalProjectFileStorage(new UIRequestHandler(null)).Push(file, null, null).Result.Message);
+
+                SELBETROEnviroment.CurrentOS = new OSInfo { Host = host, Name = "文控" };
+                AppInitializer.CreateMapping();
+                var storage = new LocalProjectFileStorage(new UIRequestHandler(null));
+                var local = new FileInfo(storage.GetLocalFileName(file));
+                Assert.Equal(Path.Combine(work.Path, host.UrlToDirectory(), "图纸", "0.01.txt"), local.FullName);
+                Directory.CreateDirectory(local.DirectoryName);
+                File.WriteAllText(local.FullName, "本地");
+                Assert.Equal("文件未下载到本地！", storage.Push(new WorkProjectFileServerInfo { ID = "f2", SavePath = "图纸/none.txt" }, null, null).Result.Message);
+
+                // Neither call reaches the server (nothing listens at host): both stop on the metadata.
+                local.SetCustomProperty(file);
+                local.SetCustomProperty("IsNew", "1");
+                Assert.Contains("是新增文件，无需下载", storage.Pull(file, null, null).Result.Message);
+                local.SetCustomProperty("IsNew", "0");
+                Assert.Contains("未发生变更，无需提交", storage.Push(file, null, null).Result.Message);
+            }
+            finally
+            {
+                WorkFileMappingMonitorManager.Instance.Mappings.RemoveAll(m => m.MimedexOS.Host == host);
+                SELBETROEnviroment.MainConfig = config;
+                SELBETROEnviroment.AccessToken = token;
+                SELBETROEnviroment.CurrentOS = os;
+                SELBETROEnviroment.AppConfigSection = apps;
+            }
         }
     }
 }
