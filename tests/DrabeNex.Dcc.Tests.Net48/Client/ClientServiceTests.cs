@@ -356,5 +356,46 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             Assert.Equal("开启", File.ReadAllText(item.LocalFileName));
             Assert.StartsWith(client.Work.Path, item.LocalFileName);
         }
+
+        [Fact]
+        public void TheExportModuleSavesTheServersCopyWhereTheUserChooses()
+        {
+            var (_, _, catalogId) = NewCatalog();
+            var id = _service.NewFile(catalogId, Unique("目录"), "导出");
+            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
+                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            using var client = new ClientSetup(_service, new MainConfig());
+            using var server = AppInitializer.StartModuleServer().Open();
+            // A folder that stays: Mono's dialogs start in the last folder they saw.
+            using var target = new ToolRun.DataFile("Data", "export-" + Guid.NewGuid().ToString("N") + ".txt");
+            var run = new ToolRun();
+            run.FileAnswers.Enqueue(target.Path);
+            Task<string> answer = null;
+            run.Show(() =>
+            {
+                var form = new Form { Name = "main" };
+                modules.Clear();
+                AppInitializer.InitModules(form);
+                return form;
+            }, () =>
+            {
+                answer = Task.Run(() =>
+                {
+                    using var http = new HttpClient();
+                    var request = new HttpRequestMessage(HttpMethod.Post, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?module=export")
+                    {
+                        Content = new FormUrlEncodedContent(new Dictionary<string, string> { ["id"] = id }),
+                    };
+                    request.Headers.Add("token", _service.Jwt);
+                    request.Headers.Add("uid", _service.Uid);
+                    return http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+                });
+                return true;
+            }, () => answer.IsCompleted);
+
+            var reply = answer.Result.ToObject<AjaxResult>();
+            Assert.False(reply.IsError, answer.Result);
+            Assert.Equal("导出", File.ReadAllText(target.Path));
+        }
     }
 }
