@@ -256,7 +256,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
-        public void AFileAddedToTheSelectedCatalogIsPulledChangedAndPushedAsTheServicesNewVersion()
+        public void AFolderAndAFileAddedToTheSelectedCatalogReachTheServiceAndTheFileIsPulledChangedAndPushed()
         {
             var (projectId, name, catalogId) = NewCatalog();
             var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
@@ -296,6 +296,11 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 {
                     Module("module=select&type=1&pageId=p1&id=" + catalogId);
                     Assert.Equal(("图纸", name), (selected.ProjectFileCatalog.Name, selected.ProjectInfo.Name));
+
+                    Directory.CreateDirectory(client.Work.File("分册"));
+                    var folder = await storage.AddDirectory(client.Work.File("分册"));
+                    Assert.False(folder.IsError, folder.Message);
+                    Assert.Equal(("分册", catalogId), (folder.Data.Name, folder.Data.ParentID));
 
                     var added = await storage.AddLocalFile(source, new NewFileDto { AuthType = 1 });
                     Assert.False(added.IsError, added.Message);
