@@ -94,5 +94,34 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
 
             Assert.Equal("/OS/UserState/userstate", seen);
         }
+
+        [Fact]
+        public void ANetworkFileIsTakenOnlyWhenItsDownloadSucceeds()
+        {
+            var body = Encoding.UTF8.GetBytes("网络文件");
+            using var server = new DrabeNex.Dcc.Tests.Core.LocalHttpServer(context =>
+            {
+                if (context.Request.Url.AbsolutePath.EndsWith("/plan.pdf")) context.Response.OutputStream.Write(body, 0, body.Length);
+                else context.Response.StatusCode = 404;
+                context.Response.Close();
+            });
+            (DialogResult, string) Download(string address)
+            {
+                NetFileFrm window = null;
+                // The dialog closes itself once the download ends: the last step only waits.
+                var result = new OfficeTools.ToolRun().Show(() => window = new NetFileFrm { Name = "net" }, () =>
+                {
+                    OfficeTools.ToolRun.Field<Control>(window, "txtUrl").Text = address;
+                    return OfficeTools.ToolRun.Click(OfficeTools.ToolRun.Field<Button>(window, "btnDownload"));
+                }, () => false);
+                return (result, window.DownloadFIlepath);
+            }
+
+            var (taken, path) = Download(server.Url.TrimEnd('/') + "/files/plan.pdf");
+            Assert.Equal(DialogResult.OK, taken);
+            Assert.Equal(body, File.ReadAllBytes(path));
+            File.Delete(path);
+            Assert.Equal(DialogResult.Cancel, Download(server.Url.TrimEnd('/') + "/files/gone.pdf").Item1);
+        }
     }
 }
