@@ -402,5 +402,56 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             Assert.False(reply.IsError, answer.Result);
             Assert.Equal("导出", File.ReadAllText(target.Path));
         }
+
+        [Fact]
+        public void TheMainWindowShowsTheUserThePageUpdatesAndForgetsTheTokenOnLogout()
+        {
+            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
+                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var mainForm = AppInitializer.MainForm;
+            using var client = new ClientSetup(_service, new MainConfig());
+            using var server = AppInitializer.StartModuleServer().Open();
+            AntMainFrm main = null;
+            Task<string> answer = null;
+            Task<string> Module(string key) => Task.Run(() =>
+            {
+                using var http = new HttpClient();
+                var request = new HttpRequestMessage(HttpMethod.Get, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?module=" + key);
+                request.Headers.Add("token", _service.Jwt);
+                request.Headers.Add("uid", _service.Uid);
+                return http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+            });
+            string shown = null;
+            try
+            {
+                // The main window as its Load joins it (modules registered with it), not shown.
+                new ToolRun().Show(() =>
+                {
+                    main = new AntMainFrm();
+                    main.CreateControl();
+                    modules.Clear();
+                    AppInitializer.InitModules(main);
+                    return new Form { Name = "host" };
+                }, () => (answer = Module("updateCurrentUser")) != null, () => answer.IsCompleted, () =>
+                {
+                    Assert.False(answer.Result.ToObject<AjaxResult>().IsError, answer.Result);
+                    shown = ToolRun.Field<Control>(main, "btnUser").Text;
+                    return (answer = Module("logout")) != null;
+                }, () => answer.IsCompleted, () =>
+                {
+                    ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
+                    return true;
+                });
+
+                Assert.Equal("超级管理员", shown);
+                Assert.False(answer.Result.ToObject<AjaxResult>().IsError, answer.Result);
+                Assert.Null(SELBETROEnviroment.AccessToken);
+                Assert.Equal("访客", ToolRun.Field<Control>(main, "btnUser").Text);
+            }
+            finally
+            {
+                AppInitializer.MainForm = mainForm;
+            }
+        }
     }
 }
