@@ -327,39 +327,77 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             Assert.Equal("第二版", File.ReadAllText(pulled));
         }
 
+        /// <summary>A module request as the page sends it (GET, query only), with the signed-in user's token.</summary>
+        private Task<string> Module(string query) => Task.Run(() =>
+        {
+            using var http = new HttpClient();
+            var request = new HttpRequestMessage(HttpMethod.Get, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?module=" + query);
+            request.Headers.Add("token", _service.Jwt);
+            request.Headers.Add("uid", _service.Uid);
+            return http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+        });
+
+        /// <summary>The main window as its Load joins it (the modules registered with it), not shown.</summary>
+        private static AntMainFrm MainWindow()
+        {
+            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
+                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var main = new AntMainFrm();
+            // Its handle made, as showing it does: the modules invoke on it.
+            GC.KeepAlive(main.Handle);
+            modules.Clear();
+            AppInitializer.InitModules(main);
+            return main;
+        }
+
         [Fact]
-        public void AFileOpenedByIdIsDownloadedOpenedWithTheProgramSetForItsTypeAndListedAsRecent()
+        public void FilesPreviewedOrModifiedFromThePageAreDownloadedOpenedReadOnlyOrWritableAndListedAsRecent()
         {
             var (_, _, catalogId) = NewCatalog();
-            var title = Unique("说明");
-            var id = _service.NewFile(catalogId, title, "开启");
+            var (previewTitle, modifyTitle) = (Unique("说明"), Unique("计算书"));
+            var (previewId, modifyId) = (_service.NewFile(catalogId, previewTitle, "预览"), _service.NewFile(catalogId, modifyTitle, "修改"));
             using var recent = new ToolRun.DataFile("Data", "recent.dat");
             using var client = new ClientSetup(_service, new MainConfig { FileOpenTaskType = 1 });
-            // The program set for .txt copies the file it opens, so the test sees what it was given.
-            var opened = client.Work.File("opened.txt");
+            // The program set for .txt copies the file it opens (keeping both of two same-named
+            // files), so the test sees what it was given.
+            var opened = client.Work.File("opened");
+            Directory.CreateDirectory(opened);
             SELBETROEnviroment.MainConfig.FileAssociationSettings = new List<FileAssociationSetting>
             {
-                new FileAssociationSetting { Name = "复制", Ext = ".txt", ExecutePath = "/bin/cp", Arguments = "{0} " + opened }
+                new FileAssociationSetting { Name = "复制", Ext = ".txt", ExecutePath = "/bin/cp", Arguments = "--backup=numbered {0} " + opened + "/" }
             };
-            SELBETROEnviroment.AccessToken = new AccessToken(_service.Uid, _service.Jwt);
-            OpenFileTaskFrm tasks = null;
-            // The preview module hands the id to the main window's task window, as here.
-            new ToolRun().Show(() => new Form { Name = "main" }, () =>
+            var mainForm = AppInitializer.MainForm;
+            using var server = AppInitializer.StartModuleServer().Open();
+            AntMainFrm main = null;
+            Task<string> preview = null, modify = null;
+            try
             {
-                tasks = new OpenFileTaskFrm();
-                tasks.AddDownloadTask(id, "", new System.Collections.Specialized.NameValueCollection(), true);
-                return true;
-            }, () => File.Exists(opened) && RecentlyFileManager.Instance.Files.Count > 0, () =>
-            {
-                tasks.Dispose();
-                return true;
-            });
+                new ToolRun().Show(() =>
+                {
+                    main = MainWindow();
+                    return new Form { Name = "host" };
+                }, () => (preview = Module("preview&id=" + previewId)) != null,
+                () => preview.IsCompleted && RecentlyFileManager.Instance.Files.Count == 1,
+                () => (modify = Module("modify&id=" + modifyId)) != null,
+                () => modify.IsCompleted && RecentlyFileManager.Instance.Files.Count == 2 && Directory.GetFiles(opened).Length == 2, () =>
+                {
+                    ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
+                    return true;
+                });
 
-            Assert.Equal("开启", File.ReadAllText(opened));
-            var item = RecentlyFileManager.Instance.GetCurrentRecentilyFiles().Single();
-            Assert.Equal((id, title), (item.WorkFileId, item.Title));
-            Assert.Equal("开启", File.ReadAllText(item.LocalFileName));
-            Assert.StartsWith(client.Work.Path, item.LocalFileName);
+                Assert.False(preview.Result.ToObject<AjaxResult>().IsError, preview.Result);
+                var files = RecentlyFileManager.Instance.GetCurrentRecentilyFiles();
+                Assert.Equal(new[] { (modifyId, modifyTitle), (previewId, previewTitle) }, files.Select(f => (f.WorkFileId, f.Title)));
+                Assert.Equal(new[] { "修改", "预览" }, files.Select(f => File.ReadAllText(f.LocalFileName)));
+                Assert.All(files, f => Assert.StartsWith(client.Work.Path, f.LocalFileName));
+                Assert.Equal(new[] { "修改", "预览" }, Directory.GetFiles(opened).Select(File.ReadAllText).OrderBy(t => t == "预览"));
+                Assert.Equal(FileAttributes.ReadOnly, File.GetAttributes(files[1].LocalFileName) & FileAttributes.ReadOnly);
+                Assert.Equal((FileAttributes)0, File.GetAttributes(files[0].LocalFileName) & FileAttributes.ReadOnly);
+            }
+            finally
+            {
+                AppInitializer.MainForm = mainForm;
+            }
         }
 
         [Fact]
@@ -404,35 +442,27 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
-        public void TheMainWindowShowsTheUserThePageUpdatesAndForgetsTheTokenOnLogout()
+        public void TheMainWindowPollsTheServerShowsTheUserThePageUpdatesAndForgetsTheTokenOnLogout()
         {
-            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
-                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             var mainForm = AppInitializer.MainForm;
             using var client = new ClientSetup(_service, new MainConfig());
             using var server = AppInitializer.StartModuleServer().Open();
             AntMainFrm main = null;
             Task<string> answer = null;
-            Task<string> Module(string key) => Task.Run(() =>
-            {
-                using var http = new HttpClient();
-                var request = new HttpRequestMessage(HttpMethod.Get, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?module=" + key);
-                request.Headers.Add("token", _service.Jwt);
-                request.Headers.Add("uid", _service.Uid);
-                return http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
-            });
             string shown = null;
             try
             {
-                // The main window as its Load joins it (modules registered with it), not shown.
                 new ToolRun().Show(() =>
                 {
-                    main = new AntMainFrm();
-                    main.CreateControl();
-                    modules.Clear();
-                    AppInitializer.InitModules(main);
+                    main = MainWindow();
+                    SELBETROEnviroment.MainConfig.RFServerUri = "http://127.0.0.1:" + ClientPartsTests.FreePort();
                     return new Form { Name = "host" };
-                }, () => (answer = Module("updateCurrentUser")) != null, () => answer.IsCompleted, () =>
+                },
+                // The state button follows the 2-second poll of the configured server.
+                () => !ToolRun.Field<Control>(main, "serverState").Enabled,
+                () => (SELBETROEnviroment.MainConfig.RFServerUri = _service.Address) != null,
+                () => ToolRun.Field<Control>(main, "serverState").Enabled,
+                () => (answer = Module("updateCurrentUser")) != null, () => answer.IsCompleted, () =>
                 {
                     Assert.False(answer.Result.ToObject<AjaxResult>().IsError, answer.Result);
                     shown = ToolRun.Field<Control>(main, "btnUser").Text;
