@@ -247,5 +247,20 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 SELBETROEnviroment.AppConfigSection = apps;
             }
         }
+
+        [Fact]
+        public void TheLogWindowShowsTheNewestLogWithWhatWasJustLogged()
+        {
+            var mark = "日志标记" + Guid.NewGuid().ToString("N");
+            DrabeNex.DccCore.Logs.LogHelper.Info(mark);
+            LogFrm window = null;
+            string shown = null;
+            new ToolRun().Show(() => window = new LogFrm { Name = "log" }, () =>
+            {
+                shown = window.Controls.OfType<TextBox>().Single().Text;
+                return true;
+            });
+            Assert.Contains(mark, shown);
+        }
     }
 }
