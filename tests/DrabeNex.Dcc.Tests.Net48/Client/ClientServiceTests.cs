@@ -382,6 +382,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 () => modify.IsCompleted && RecentlyFileManager.Instance.Files.Count == 2 && Directory.GetFiles(opened).Length == 2, () =>
                 {
                     ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
+                    main.Dispose();
                     return true;
                 });
 
@@ -467,21 +468,45 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                     Assert.False(answer.Result.ToObject<AjaxResult>().IsError, answer.Result);
                     shown = ToolRun.Field<Control>(main, "btnUser").Text;
                     return (answer = Module("logout")) != null;
-                }, () => answer.IsCompleted, () =>
+                }, () => answer.IsCompleted && ToolRun.Field<Control>(main, "btnUser").Text == "访客", () =>
                 {
                     ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
+                    main.Dispose();
                     return true;
                 });
 
                 Assert.Equal("超级管理员", shown);
                 Assert.False(answer.Result.ToObject<AjaxResult>().IsError, answer.Result);
                 Assert.Null(SELBETROEnviroment.AccessToken);
-                Assert.Equal("访客", ToolRun.Field<Control>(main, "btnUser").Text);
             }
             finally
             {
                 AppInitializer.MainForm = mainForm;
             }
+        }
+
+        [Fact]
+        public void TheEnterpriseSettingsShowTheServerAsItDescribesItselfOrTheLastKnownWhenItIsDown()
+        {
+            using var client = new ClientSetup(_service, new MainConfig());
+            Dictionary<string, string> Shown()
+            {
+                DrabeNex.DccApp.Views.ConsoleForm window = null;
+                Dictionary<string, string> rows = null;
+                new ToolRun().Show(() => window = new DrabeNex.DccApp.Views.ConsoleForm { Name = "console" }, () =>
+                {
+                    rows = window.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>()
+                        .GroupBy(i => i.Text).ToDictionary(g => g.Key, g => g.First().SubItems[1].Text);
+                    return true;
+                });
+                return rows;
+            }
+
+            var up = Shown();
+            Assert.Equal(("正常", _service.Address, SELBETROEnviroment.CurrentOS.Name), (up["状态"], up["服务器标识"], up["系统名称"]));
+            SELBETROEnviroment.MainConfig.RFServerUri = "http://127.0.0.1:" + ClientPartsTests.FreePort();
+            var down = Shown();
+            Assert.Equal(("无法连接（显示上次的信息）", _service.Address), (down["状态"], down["服务器标识"]));
         }
     }
 }
