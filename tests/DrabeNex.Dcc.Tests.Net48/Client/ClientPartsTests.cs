@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -27,20 +26,11 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
     /// <summary>Parts of the desktop client that run the same on every system, tried in-process.</summary>
     public class ClientPartsTests
     {
-        internal static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         [Fact]
         public void TheModuleServerAnswersWithTheHandlersResultAsJsonAndReadsFormFields()
         {
             using var cts = new CancellationTokenSource();
-            var prefix = $"http://127.0.0.1:{FreePort()}/";
+            var prefix = $"http://127.0.0.1:{LoopbackPort.Free()}/";
             string seenModule = null, seenId = null, seenToken = null;
             using var server = new HttpServer(prefix, context =>
             {
@@ -211,7 +201,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             var apps = SELBETROEnviroment.AppConfigSection;
             using var work = new TestDirectory();
             using var mappings = new ToolRun.DataFile("Data", "mapping.dat");
-            var host = "http://127.0.0.1:" + FreePort();
+            var host = "http://127.0.0.1:" + LoopbackPort.Free();
             SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = host };
             SELBETROEnviroment.AppConfigSection = new System.Collections.Generic.Dictionary<string, AppEnviroment> { ["dcc"] = new AppEnviroment { ["DCWorkDir"] = work.Path } };
             try

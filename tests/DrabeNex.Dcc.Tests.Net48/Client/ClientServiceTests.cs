@@ -121,7 +121,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 Assert.Equal(_service.Address, SELBETROEnviroment.CurrentOS.Host);
                 Assert.Equal(_service.Address, SELBETROEnviroment.MainConfig.RFServerUri);
                 Assert.Equal(_service.Address, DrabeNex.DccCore.Config.UserConfig.Instance.RFServerUri);
-                Assert.False(AppInitializer.SetCurrentOS("http://127.0.0.1:" + ClientPartsTests.FreePort()));
+                Assert.False(AppInitializer.SetCurrentOS("http://127.0.0.1:" + LoopbackPort.Free()));
             }
             finally
             {
@@ -164,7 +164,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             if (!modules.ContainsKey("listtool")) AppInitializer.InitModules(null);
             var config = SELBETROEnviroment.MainConfig;
             var token = SELBETROEnviroment.AccessToken;
-            SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = _service.Address, LocalModuleServicePort = ClientPartsTests.FreePort() };
+            SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = _service.Address, LocalModuleServicePort = LoopbackPort.Free() };
             SELBETROEnviroment.AccessToken = null;
             try
             {
@@ -233,7 +233,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             public ClientSetup(ClientServiceHost service, MainConfig config)
             {
                 config.RFServerUri = service.Address;
-                config.LocalModuleServicePort = ClientPartsTests.FreePort();
+                config.LocalModuleServicePort = LoopbackPort.Free();
                 SELBETROEnviroment.MainConfig = config;
                 SELBETROEnviroment.AppConfigSection = new Dictionary<string, AppEnviroment> { ["dcc"] = new AppEnviroment { ["DCWorkDir"] = Work.Path } };
                 SELBETROEnviroment.CurrentOS = ServerSearcher.Instance.CheckOS(service.Address).Data;
@@ -456,7 +456,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 new ToolRun().Show(() =>
                 {
                     main = MainWindow();
-                    SELBETROEnviroment.MainConfig.RFServerUri = "http://127.0.0.1:" + ClientPartsTests.FreePort();
+                    SELBETROEnviroment.MainConfig.RFServerUri = "http://127.0.0.1:" + LoopbackPort.Free();
                     return new Form { Name = "host" };
                 },
                 // The state button follows the 2-second poll of the configured server.
@@ -504,7 +504,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
 
             var up = Shown();
             Assert.Equal(("正常", _service.Address, SELBETROEnviroment.CurrentOS.Name), (up["状态"], up["服务器标识"], up["系统名称"]));
-            SELBETROEnviroment.MainConfig.RFServerUri = "http://127.0.0.1:" + ClientPartsTests.FreePort();
+            SELBETROEnviroment.MainConfig.RFServerUri = "http://127.0.0.1:" + LoopbackPort.Free();
             var down = Shown();
             Assert.Equal(("无法连接（显示上次的信息）", _service.Address), (down["状态"], down["服务器标识"]));
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -12,6 +11,7 @@ using System.Windows.Forms;
 using DrabeNex.DccApp;
 using DrabeNex.DccApp.Views.Tools;
 using DrabeNex.DccShare;
+using DrabeNex.Dcc.Tests.Core;
 using Xunit;
 
 namespace DrabeNex.Dcc.Tests.Net48.Client
@@ -29,11 +29,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
 
         private static string FreePrefix()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return $"http://127.0.0.1:{port}/";
+            return $"http://127.0.0.1:{LoopbackPort.Free()}/";
         }
 
         /// <summary>Answers one request with the status and body given and records its path.</summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -35,15 +34,6 @@ namespace DrabeNex.Dcc.Tests.Agent
             File.Move(_dir.File("DrabeNex.DccJobAgent"), _agent);
         }
 
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         private static string Next(BlockingCollection<string> received)
         {
             Assert.True(received.TryTake(out var text, TimeSpan.FromSeconds(10)), "no reply from the agent");
@@ -53,7 +43,7 @@ namespace DrabeNex.Dcc.Tests.Agent
         [Fact]
         public void TcpAgentAnswersWithItsTokenAndRefusesAWrongOne()
         {
-            var config = new VMConfig { Type = (int)InvokeType.LocalProcessAsTcpServer, Enabled = true, Name = "jobs", Provider = _agent, Token = "t-" + Guid.NewGuid().ToString("N"), IP = "127.0.0.1", Port = FreePort() };
+            var config = new VMConfig { Type = (int)InvokeType.LocalProcessAsTcpServer, Enabled = true, Name = "jobs", Provider = _agent, Token = "t-" + Guid.NewGuid().ToString("N"), IP = "127.0.0.1", Port = LoopbackPort.Free() };
 
             Assert.False(_container.Startup("knl", config).IsError);
             var client = _container.Clients.OfType<VMTcpClient>().Single();

@@ -4,12 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
+using DrabeNex.Dcc.Tests.Core;
 using Xunit;
 using static DrabeNex.Dcc.Tests.Service.ServiceReplies;
 
@@ -59,15 +59,6 @@ namespace DrabeNex.Dcc.Tests.Service
             using var stream = new MemoryStream();
             image.SaveAsPng(stream);
             return stream.ToArray();
-        }
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
 
         [Fact]
@@ -143,7 +134,7 @@ namespace DrabeNex.Dcc.Tests.Service
         [Fact]
         public async Task AnAiDataSourceIsSavedListedSwitchedAndRun()
         {
-            var port = FreePort();
+            var port = LoopbackPort.Free();
             using var listener = new HttpListener();
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             listener.Start();

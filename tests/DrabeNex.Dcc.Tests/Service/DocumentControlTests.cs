@@ -5,13 +5,13 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 using DrabeNex.DccService.KernelModules.Project.Core;
 using MiniExcelLibs;
+using DrabeNex.Dcc.Tests.Core;
 using Xunit;
 using static DrabeNex.Dcc.Tests.Service.ServiceReplies;
 
@@ -252,10 +252,7 @@ namespace DrabeNex.Dcc.Tests.Service
             Assert.Equal(("超级管理员", 13.5), (byPerson.GetProperty("xAxis")[0].GetString(), byPerson.GetProperty("series")[0].GetProperty("data")[0].GetDouble()));
 
             // SyncWorkHour posts the query form to the third-party URL and imports its tasks.
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            var port = LoopbackPort.Free();
             using var listener = new HttpListener();
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             listener.Start();

@@ -4,11 +4,11 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
+using DrabeNex.Dcc.Tests.Core;
 using Xunit;
 
 namespace DrabeNex.Dcc.Tests.Service
@@ -22,10 +22,7 @@ namespace DrabeNex.Dcc.Tests.Service
         [Fact]
         public async Task AScannedCodeSignsInTheBoundAccount()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var mpApi = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-            probe.Stop();
+            var mpApi = $"http://127.0.0.1:{LoopbackPort.Free()}/";
             var testBin = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             var configuration = new DirectoryInfo(testBin).Parent!.Name;
             var standIn = Path.GetFullPath(Path.Combine(testBin, "../../../../../stubs/MiniProgramApi/bin", configuration, "net10.0"));

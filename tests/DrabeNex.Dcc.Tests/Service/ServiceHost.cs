@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading;
 using DrabeNex.Dcc.Tests.Core;
 
@@ -27,10 +26,7 @@ namespace DrabeNex.Dcc.Tests.Service
             var root = Path.GetFullPath(Path.Combine(testBin, "../../../../.."));
             CopyDirectory(Path.Combine(root, "005_DrabeNexDccService", "bin", configuration, "net10.0"), _dir.Path);
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            var port = LoopbackPort.Free();
             BaseAddress = new Uri($"http://127.0.0.1:{port}/");
 
             var start = new ProcessStartInfo("dotnet", $"DrabeNex.DccService.dll --urls {BaseAddress}")
