@@ -267,16 +267,10 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             var source = client.Work.File(title + ".txt");
             File.WriteAllText(source, "第一版");
             using var server = AppInitializer.StartModuleServer().Open();
-            // A module request as the page sends it, with the signed-in user's token.
-            string Module(string query)
+            void Selected(string query)
             {
-                using var http = new HttpClient();
-                var request = new HttpRequestMessage(HttpMethod.Get, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?" + query);
-                request.Headers.Add("token", _service.Jwt);
-                request.Headers.Add("uid", _service.Uid);
-                var answer = http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+                var answer = Module(query).Result;
                 Assert.False(answer.ToObject<AjaxResult>().IsError, answer);
-                return answer;
             }
             var storage = new LocalProjectFileStorage(new UIRequestHandler(null));
             string serverId = null, pulled = null;
@@ -294,7 +288,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             {
                 chain = Task.Run(async () =>
                 {
-                    Module("module=select&type=1&pageId=p1&id=" + catalogId);
+                    Selected("select&type=1&pageId=p1&id=" + catalogId);
                     Assert.Equal(("图纸", name), (selected.ProjectFileCatalog.Name, selected.ProjectInfo.Name));
 
                     Directory.CreateDirectory(client.Work.File("分册"));
@@ -307,7 +301,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                     serverId = _service.Query("WorkProjectFile/WorkProjectFileIndex", new { kw = title, catType = 1, projectId, cat = catalogId })
                         .GetProperty("Results").EnumerateArray().Single().GetProperty("ID").GetString();
 
-                    Module($"module=select&type=2&pageId=p1&id={serverId}");
+                    Selected($"select&type=2&pageId=p1&id={serverId}");
                     var file = selected.Files.Single();
                     var pull = await storage.Pull(file, null, null);
                     Assert.False(pull.IsError, pull.Message);
