@@ -97,9 +97,10 @@ namespace DrabeNex.DccApp.Modules
                 // The section named by appid is deleted, so the ini file no longer holds the
                 // tool's entry.
                 iniFile.DeleteSection(appid);
-                // Once removed from the shared list, the tool is no longer found by the list, open
-                // and uninstall requests during this run.
+                // Once removed from the shared list and the saved main config, the tool is no
+                // longer found by the list, open and uninstall requests.
                 SELBETROEnviroment.MainConfig.ExtendResources.Remove(config);
+                SELBETROEnviroment.SaveMainConfig();
                 return AjaxResult.Success();
             }
             else

@@ -104,9 +104,9 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
-        public void TheServerCheckFillsTheCurrentOSFromTheService()
+        public void AServerAnnouncedOnTheNetworkIsChosenInTheSelectorAndBecomesTheCurrentOneButADeadOneIsRefused()
         {
-            // SetCurrentOS saves the main and user configs and the server history: all are put back.
+            // Choosing saves the main and user configs and the server history: all are put back.
             using var main = new ToolRun.DataFile("Data", "main.manifest.json");
             using var user = new ToolRun.DataFile("Data", "user", "user.manifest.json");
             using var history = new ToolRun.DataFile("Data", "os.dat");
@@ -115,16 +115,36 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             var userServer = DrabeNex.DccCore.Config.UserConfig.Instance.RFServerUri;
             SELBETROEnviroment.MainConfig = new MainConfig();
             SELBETROEnviroment.CurrentOS = null;
+            // The announcement a server on the network sends to the selector's discovery port.
+            var announce = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(new { Host = _service.Address, Name = "网络上的文控" }));
+            using var udp = new System.Net.Sockets.UdpClient();
+            ServerSelectFrm selector = null;
+            var run = new ToolRun();
             try
             {
-                Assert.True(AppInitializer.SetCurrentOS(_service.Address));
+                var result = run.Show(() => selector = new ServerSelectFrm { Name = "selector" },
+                    () => udp.Send(announce, announce.Length, "127.0.0.1", 9050) > 0,
+                    () => ToolRun.Field<ListBox>(selector, "lstServers").Items.Count == 1, () =>
+                    {
+                        ToolRun.Field<TextBox>(selector, "txtUri").Text = "127.0.0.1:" + LoopbackPort.Free();
+                        return ToolRun.Click(ToolRun.Field<Button>(selector, "btnOk"));
+                    }, () => run.Messages.Count == 1, () =>
+                    {
+                        ToolRun.Field<ListBox>(selector, "lstServers").SelectedIndex = 0;
+                        return ToolRun.Click(ToolRun.Field<Button>(selector, "btnOk"));
+                    }, () => false);
+
+                Assert.Equal(DialogResult.OK, result);
+                Assert.Equal(_service.Address, selector.SelectUri);
                 Assert.Equal(_service.Address, SELBETROEnviroment.CurrentOS.Host);
                 Assert.Equal(_service.Address, SELBETROEnviroment.MainConfig.RFServerUri);
                 Assert.Equal(_service.Address, DrabeNex.DccCore.Config.UserConfig.Instance.RFServerUri);
-                Assert.False(AppInitializer.SetCurrentOS("http://127.0.0.1:" + LoopbackPort.Free()));
             }
             finally
             {
+                // Discovery stops once its receive wakes up.
+                ServerSearcher.Instance.Stop();
+                udp.Send(announce, announce.Length, "127.0.0.1", 9050);
                 SELBETROEnviroment.MainConfig = config;
                 SELBETROEnviroment.CurrentOS = os;
                 DrabeNex.DccCore.Config.UserConfig.Instance.RFServerUri = userServer;
@@ -158,10 +178,8 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         [Fact]
         public void TheModuleServerTakesTheTokenOfARequestAndRefusesOneWithout()
         {
-            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
-                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             // No form here: a control made on this thread would take the UI thread Mono resumes on.
-            if (!modules.ContainsKey("listtool")) AppInitializer.InitModules(null);
+            if (!Modules.ContainsKey("listtool")) AppInitializer.InitModules(null);
             var config = SELBETROEnviroment.MainConfig;
             var token = SELBETROEnviroment.AccessToken;
             SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = _service.Address, LocalModuleServicePort = LoopbackPort.Free() };
@@ -259,8 +277,6 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         public void AFolderAndAFileAddedToTheSelectedCatalogReachTheServiceAndTheFileIsPulledChangedAndPushed()
         {
             var (projectId, name, catalogId) = NewCatalog();
-            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
-                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             using var client = new ClientSetup(_service, new MainConfig());
             var selected = DrabeNex.DccCore.TemporaryData.Instance.SelectedMap;
             var title = Unique("桥墩图");
@@ -278,13 +294,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             // The select module runs on the main form's thread: the form is the one the
             // modules are registered with, shown on the tests' UI thread; the storage calls
             // run beside it, as the toolbar's handlers await them.
-            new ToolRun().Show(() =>
-            {
-                var form = new Form { Name = "main" };
-                modules.Clear();
-                AppInitializer.InitModules(form);
-                return form;
-            }, () =>
+            new ToolRun().Show(ModuleHost, () =>
             {
                 chain = Task.Run(async () =>
                 {
@@ -321,6 +331,51 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             Assert.Equal("第二版", File.ReadAllText(pulled));
         }
 
+        [Fact]
+        public void TheSelectedCatalogsLocalFilesAreListedAndOnlyOnesTheServerDoesNotKnowAreDeleted()
+        {
+            var (_, _, catalogId) = NewCatalog();
+            var title = Unique("已知");
+            var known = _service.NewFile(catalogId, title, "服务器");
+            using var client = new ClientSetup(_service, new MainConfig());
+            using var server = AppInitializer.StartModuleServer().Open();
+            var selected = DrabeNex.DccCore.TemporaryData.Instance.SelectedMap;
+            var storage = new LocalProjectFileStorage(new UIRequestHandler(null));
+            var unknown = Guid.NewGuid().ToString();
+            string pulled = null, added = null, listed = null, keep = null, delete = null;
+            Task chain = null;
+            new ToolRun().Show(ModuleHost, () =>
+            {
+                chain = Task.Run(async () =>
+                {
+                    Module("select&type=1&pageId=p1&id=" + catalogId).Wait();
+                    Module("select&type=2&pageId=p1&id=" + known).Wait();
+                    Assert.False((await storage.Pull(selected.Files.Single(), null, null)).IsError);
+                    pulled = selected.Files.Single().LocalFileName;
+                    // A file added here and not yet pushed, as AddLocalFile leaves it before its push.
+                    added = storage.RenderLocalPath(WorkFileMappingMonitorManager.Instance.GetMappingByHost(_service.Address),
+                        Path.Combine(selected.ProjectFileCatalog.Template_File, "New1", "0.01.txt"));
+                    Directory.CreateDirectory(Path.GetDirectoryName(added));
+                    File.WriteAllText(added, "本地");
+                    WorkFileMetadataManager.SetCustomProperty(new FileInfo(added), new WorkProjectFileServerInfo { ID = unknown, Title = "新增", Ext = ".txt" });
+                    WorkFileMetadataManager.SetCustomProperty(new FileInfo(added), "IsNew", "1");
+                    listed = await Module("listlocalfiles&id=" + catalogId);
+                    keep = await Module("localDel&id=" + known);
+                    delete = await Module("localDel&id=" + unknown);
+                });
+                return true;
+            }, () => chain.IsCompleted);
+
+            chain.GetAwaiter().GetResult();
+            var rows = JsonDocument.Parse(listed).RootElement.GetProperty("Data").EnumerateArray()
+                .Select(r => (r.GetProperty("ID").GetString(), r.GetProperty("Name").GetString())).OrderBy(r => r.Item2 == "新增");
+            Assert.Equal(new[] { (known, title), (unknown, "新增") }, rows);
+            Assert.False(keep.ToObject<AjaxResult>().IsError, keep);
+            Assert.False(delete.ToObject<AjaxResult>().IsError, delete);
+            Assert.True(File.Exists(pulled));
+            Assert.False(Directory.Exists(Path.GetDirectoryName(added)));
+        }
+
         /// <summary>A module request as the page sends it (GET, query only), with the signed-in user's token.</summary>
         private Task<string> Module(string query) => Task.Run(() =>
         {
@@ -331,15 +386,26 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             return http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
         });
 
+        /// <summary>The module keys the client has registered.</summary>
+        private static Dictionary<string, IModule> Modules => (Dictionary<string, IModule>)typeof(AppInitializer)
+            .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
+        /// <summary>A form the modules are registered with, as the main window registers them.</summary>
+        private static Form ModuleHost()
+        {
+            var form = new Form { Name = "main" };
+            Modules.Clear();
+            AppInitializer.InitModules(form);
+            return form;
+        }
+
         /// <summary>The main window as its Load joins it (the modules registered with it), not shown.</summary>
         private static AntMainFrm MainWindow()
         {
-            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
-                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             var main = new AntMainFrm();
             // Its handle made, as showing it does: the modules invoke on it.
             GC.KeepAlive(main.Handle);
-            modules.Clear();
+            Modules.Clear();
             AppInitializer.InitModules(main);
             return main;
         }
@@ -396,29 +462,28 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
-        public void TheExportModuleSavesTheServersCopyWhereTheUserChooses()
+        public void TheExportModulesSaveWhatTheServiceGivesWhereTheUserChooses()
         {
             var (_, _, catalogId) = NewCatalog();
-            var id = _service.NewFile(catalogId, Unique("目录"), "导出");
-            var modules = (Dictionary<string, IModule>)typeof(AppInitializer)
-                .GetField("_modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var title = Unique("目录");
+            var id = _service.NewFile(catalogId, title, "导出");
+            var versionId = _service.Query("WorkProjectFile/WorkProjectFileVersion", new { id }).GetProperty("Results").EnumerateArray().Single().GetProperty("ID").GetString();
             using var client = new ClientSetup(_service, new MainConfig());
             using var server = AppInitializer.StartModuleServer().Open();
-            // A folder that stays: Mono's dialogs start in the last folder they saw.
-            using var target = new ToolRun.DataFile("Data", "export-" + Guid.NewGuid().ToString("N") + ".txt");
+            // Folders that stay: Mono's dialogs start in the last folder they saw.
+            var name = "export-" + Guid.NewGuid().ToString("N");
+            using var plain = new ToolRun.DataFile("Data", name + ".txt");
+            using var version = new ToolRun.DataFile("Data", name + "-v.txt");
+            using var encrypted = new ToolRun.DataFile("Data", name + "-e.txt");
+            using var batch = new ToolRun.DataFile("Data", name + ".zip");
             var run = new ToolRun();
-            run.FileAnswers.Enqueue(target.Path);
-            Task<string> answer = null;
-            run.Show(() =>
+            foreach (var target in new[] { plain, version, encrypted, batch }) run.FileAnswers.Enqueue(target.Path);
+            Task<string[]> answers = null;
+            run.Show(ModuleHost, () =>
             {
-                var form = new Form { Name = "main" };
-                modules.Clear();
-                AppInitializer.InitModules(form);
-                return form;
-            }, () =>
-            {
-                answer = Task.Run(() =>
+                answers = Task.Run(() =>
                 {
+                    // export as the page posts it (form fields), the others as query fields.
                     using var http = new HttpClient();
                     var request = new HttpRequestMessage(HttpMethod.Post, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?module=export")
                     {
@@ -426,14 +491,88 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                     };
                     request.Headers.Add("token", _service.Jwt);
                     request.Headers.Add("uid", _service.Uid);
-                    return http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+                    return new[]
+                    {
+                        http.SendAsync(request).Result.Content.ReadAsStringAsync().Result,
+                        Module($"exportversionfile&id={id}&versionId={versionId}&version=1.00").Result,
+                        Module("exportEncrypt&id=" + id).Result,
+                        Module("batchexport&ids=" + id).Result,
+                    };
                 });
                 return true;
-            }, () => answer.IsCompleted);
+            }, () => answers.IsCompleted);
 
-            var reply = answer.Result.ToObject<AjaxResult>();
-            Assert.False(reply.IsError, answer.Result);
-            Assert.Equal("导出", File.ReadAllText(target.Path));
+            Assert.All(answers.Result, a => Assert.False(a.ToObject<AjaxResult>().IsError, a));
+            Assert.Equal(("导出", "导出"), (File.ReadAllText(plain.Path), File.ReadAllText(version.Path)));
+            Assert.NotEqual(File.ReadAllBytes(plain.Path), File.ReadAllBytes(encrypted.Path));
+            using var zip = System.IO.Compression.ZipFile.OpenRead(batch.Path);
+            using var entry = new StreamReader(zip.GetEntry(title + ".txt").Open());
+            Assert.Equal("导出", entry.ReadToEnd());
+            Assert.Contains(zip.Entries, e => e.Name.EndsWith(".xlsx"));
+        }
+
+        [Fact]
+        public void AToolFromThePageIsInstalledListedOpenedAndUninstalledKeepingItsData()
+        {
+            var appId = Unique("tool");
+            var tool = Path.Combine(AppContext.BaseDirectory, "Tools", appId);
+            using var package = new MemoryStream();
+            using (var zip = new System.IO.Compression.ZipArchive(package, System.IO.Compression.ZipArchiveMode.Create, true))
+            {
+                foreach (var entry in new[] { "readme.txt", "data/keep.txt" })
+                {
+                    using var writer = new StreamWriter(zip.CreateEntry(entry).Open());
+                    writer.Write(entry);
+                }
+            }
+            using var site = new LocalHttpServer(c => c.Response.OutputStream.Write(package.ToArray(), 0, (int)package.Length));
+            var config = JsonSerializer.Serialize(new
+            {
+                AppId = appId, Title = "测试工具", AppType = 1, ViewType = 0, Positions = new[] { 1 },
+                StartView = "System.Windows.Forms.UserControl,System.Windows.Forms", InstallUrl = site.Url,
+            });
+            using var main = new ToolRun.DataFile("Data", "main.manifest.json");
+            using var ini = new ToolRun.DataFile("mimedex.ini");
+            using var client = new ClientSetup(_service, new MainConfig());
+            using var server = AppInitializer.StartModuleServer().Open();
+            Task<string> install = null, list = null, open = null, uninstall = null;
+            Type docked = null;
+            var installed = false;
+            bool Saved() => File.ReadAllText(main.Path).Contains(appId);
+            var run = new ToolRun();
+            try
+            {
+                run.Show(ModuleHost, () => (install = Module("installtool&config=" + Uri.EscapeDataString(config))) != null,
+                () => install.IsCompleted && (list = Module("listtool")) != null
+                    && (installed = Saved() && File.ReadAllText(Path.Combine(tool, "readme.txt")) == "readme.txt") | true,
+                () => list.IsCompleted && (open = Module("opentool&appid=" + appId)) != null,
+                () =>
+                {
+                    var window = ToolRun.Window<ToolHostFrm>();
+                    if (window == null) return false;
+                    docked = window.Controls.Cast<Control>().Single().GetType();
+                    window.Close();
+                    return true;
+                }, () => open.IsCompleted && (uninstall = Module("uninstalltool&appid=" + appId)) != null,
+                () => uninstall.IsCompleted);
+
+                Assert.False(install.Result.ToObject<AjaxResult>().IsError, install.Result);
+                Assert.True(installed, "the tool's files and saved config after the install");
+                Assert.Contains(appId, list.Result);
+                Assert.False(open.Result.ToObject<AjaxResult>().IsError, open.Result);
+                Assert.Equal(typeof(UserControl), docked);
+                // Uninstalled, its run data kept (the first answer): gone from the list and the saved config.
+                Assert.False(uninstall.Result.ToObject<AjaxResult>().IsError, uninstall.Result);
+                Assert.Equal(new[] { "要保留工具的运行数据？" }, run.Messages);
+                Assert.Equal(new[] { Path.Combine(tool, "data", "keep.txt") }, Directory.GetFiles(tool, "*", SearchOption.AllDirectories));
+                Assert.DoesNotContain(SELBETROEnviroment.MainConfig.ExtendResources, c => c.AppId == appId);
+                Assert.False(Saved());
+                Assert.DoesNotContain(appId, File.ReadAllText(ini.Path));
+            }
+            finally
+            {
+                if (Directory.Exists(tool)) Directory.Delete(tool, true);
+            }
         }
 
         [Fact]

@@ -58,6 +58,8 @@ namespace DrabeNex.Dcc.Tests.Core
         public void ConfigSavesAndLoadsByNameAndUserConfigReadsItsFileBack()
         {
             using var dir = new TestDirectory();
+            // Put back after: the client's tests in the same run save beside the program.
+            var (dataPath, userPath) = (PathHelper.DataPath, PathHelper.UserPath);
             PathHelper.DataPath = dir.Path;
             PathHelper.UserPath = Path.Combine(dir.Path, "user");
             Directory.CreateDirectory(PathHelper.UserPath);
@@ -71,6 +73,7 @@ namespace DrabeNex.Dcc.Tests.Core
             ConfigHelper.SaveUserConfig();
             UserConfig.Instance = null;
             Assert.Equal("http://127.0.0.1:5000", UserConfig.Instance.RFServerUri);
+            (PathHelper.DataPath, PathHelper.UserPath, UserConfig.Instance) = (dataPath, userPath, null);
         }
 
         [Fact]
