@@ -619,6 +619,37 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
+        public void TheBackgroundPollMarksTheUserButtonAndGreysItWhileTheServerCannotBeReached()
+        {
+            var mainForm = AppInitializer.MainForm;
+            var tasks = new List<WorkTaskConfig> { new WorkTaskConfig { WorkName = "消息", Module = "topicmessage", Seconds = 1, State = true } };
+            using var client = new ClientSetup(_service, new MainConfig { AutoOpen = true, WorkTasks = tasks });
+            SELBETROEnviroment.AccessToken = new AccessToken(_service.Uid, _service.Jwt);
+            var provider = typeof(AppInitializer).GetField("_workTaskProvider", BindingFlags.NonPublic | BindingFlags.Static);
+            AntMainFrm main = null;
+            try
+            {
+                new ToolRun().Show(() =>
+                {
+                    main = MainWindow();
+                    SELBETROEnviroment.MainConfig.RFServerUri = "http://127.0.0.1:" + LoopbackPort.Free();
+                    AppInitializer.RegeditWorkTaskProvider(main);
+                    return new Form { Name = "host" };
+                }, () => ToolRun.Field<Control>(main, "btnUser") is { Text: "待确认消息" } button && button.ForeColor == System.Drawing.Color.Gray, () =>
+                {
+                    ((DrabeNex.DccApp.Components.WorkTasks.WorkTaskProvider)provider.GetValue(null)).Dispose();
+                    ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
+                    main.Dispose();
+                    return true;
+                });
+            }
+            finally
+            {
+                AppInitializer.MainForm = mainForm;
+            }
+        }
+
+        [Fact]
         public void TheEnterpriseSettingsShowTheServerAsItDescribesItselfOrTheLastKnownWhenItIsDown()
         {
             using var client = new ClientSetup(_service, new MainConfig());

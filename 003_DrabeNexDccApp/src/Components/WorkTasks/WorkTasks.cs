@@ -1,10 +1,10 @@
 /*
  * Runs the built-in background work tasks. WorkTaskProvider reads the main config's task list and,
- * for each enabled entry, gives the Scheduler a new user-state pull task. The Scheduler keeps one
- * TaskJob per work name, each wrapping an unstarted Task that calls the executor, and starts all
- * of them in Start. Separately, the provider keeps named tasks whose completion event callers
- * subscribe to through RegisterTaskEvent. Dispose on either class releases the tasks and empties
- * the dictionaries.
+ * for each enabled entry, gives the Scheduler the registered user-state pull task. The Scheduler
+ * keeps one TaskJob per work name, each wrapping an unstarted Task that calls the executor at the
+ * entry's interval, and starts all of them in Start. The provider keeps the named tasks whose
+ * completion event callers subscribe to through RegisterTaskEvent. Dispose on either class stops
+ * and releases the tasks and empties the dictionaries.
  */
 using DrabeNex.DccCore.Logs;
 using DrabeNex.DccCore.Utility;
@@ -23,6 +23,9 @@ namespace DrabeNex.DccApp.Components.WorkTasks
         /// </summary>
         private Dictionary<string, TaskJob> jobers = new Dictionary<string, TaskJob>();
 
+        /// <summary>Stops the jobs' loops.</summary>
+        private readonly CancellationTokenSource _cts = new CancellationTokenSource();
+
         /// <summary>
         /// 添加任务调度
         /// </summary>
@@ -36,12 +39,15 @@ namespace DrabeNex.DccApp.Components.WorkTasks
             {
                 var job = new TaskJob(w);
                 // The task is created cold with new Task, so nothing runs until Scheduler.Start is
-                // called.
+                // called; it then runs the executor every w.Seconds until Dispose.
                 job.Task = new Task(() =>
                 {
-                    excutor.Do();
-                    Task.Delay(w.Seconds * 1000);
-                });
+                    while (!_cts.IsCancellationRequested)
+                    {
+                        excutor.Do().Wait();
+                        _cts.Token.WaitHandle.WaitOne(w.Seconds * 1000);
+                    }
+                }, TaskCreationOptions.LongRunning);
                 jobers.Add(w.WorkName, job);
             }
         }
@@ -51,11 +57,12 @@ namespace DrabeNex.DccApp.Components.WorkTasks
         /// </summary>
         public void Dispose()
         {
+            _cts.Cancel();
             foreach (var item in jobers)
             {
-                // Each job's task is disposed before the dictionary is cleared, so the scheduler
-                // holds no jobs afterwards.
-                item.Value.Task?.Dispose();
+                // Each finished job's task is disposed before the dictionary is cleared, so the
+                // scheduler holds no jobs afterwards; one still in its request ends on its own.
+                if (item.Value.Task?.IsCompleted == true) item.Value.Task.Dispose();
             }
             jobers.Clear();
         }
@@ -115,7 +122,6 @@ namespace DrabeNex.DccApp.Components.WorkTasks
         public void Start()
         {
             this.scheduler = new Scheduler();
-            this.scheduler.Start();
 
             foreach (var wk in SELBETROEnviroment.MainConfig.WorkTasks)
             {
@@ -125,6 +131,7 @@ namespace DrabeNex.DccApp.Components.WorkTasks
                     AddTaskSchedule(wk);
                 }
             }
+            this.scheduler.Start();
         }
 
         /// <summary>
@@ -142,9 +149,9 @@ namespace DrabeNex.DccApp.Components.WorkTasks
         /// <param name="w"></param>
         private void AddTaskSchedule(WorkTaskConfig w)
         {
-            // Every enabled entry gets its own UserStatePullTask, whatever its Module is, so each
-            // entry keeps separate error counters.
-            IWorkTask excutor = new Impls.UserStatePullTask();
+            // Every enabled entry, whatever its Module is, runs the registered user-state pull
+            // task, whose subscribers get its results (a fresh one when none is registered).
+            IWorkTask excutor = _tasks.Values.OfType<Impls.UserStatePullTask>().FirstOrDefault() ?? new Impls.UserStatePullTask();
             scheduler?.AddTask(w, excutor);
         }
 
