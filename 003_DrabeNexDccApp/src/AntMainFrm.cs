@@ -1598,11 +1598,12 @@ namespace DrabeNex.DccApp
                 RecentlyFileManager.Instance.Reset();
                 WorkFileMappingMonitorManager.Instance.Reset();
                 // 本地文件路径
-                var localWorkFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Work");
+                var localWorkFilePath = SELBETROEnviroment.GetWorkDir();
                 if (Directory.Exists(localWorkFilePath))
                 {
-                    // The Work folder next to the application is deleted with all its contents and
-                    // recreated empty; when it does not exist, nothing is created.
+                    // The work folder (the "dcc" DCWorkDir, by default Storage next to the
+                    // application) is deleted with all its contents and recreated empty; when it
+                    // does not exist, nothing is created.
                     Directory.Delete(localWorkFilePath, true);
                     Directory.CreateDirectory(localWorkFilePath);
                 }

@@ -252,5 +252,39 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             });
             Assert.Contains(mark, shown);
         }
+
+        [Fact]
+        public void AtTheStartANewerVersionIsOfferedAndTheUpdaterStartedWhenTheUserAgrees()
+        {
+            var newest = "1.0.0.0";
+            string asked = null;
+            using var site = new LocalHttpServer(c =>
+            {
+                asked = c.Request.Url.AbsolutePath;
+                var body = Encoding.UTF8.GetBytes("{\"Code\":200,\"Body\":[{\"Name\":\"client\",\"Version\":\"" + newest + "\"}]}");
+                c.Response.OutputStream.Write(body, 0, body.Length);
+            });
+            using var settings = new ToolRun.DataFile("appsettings.json");
+            using var updater = new ToolRun.DataFile(AutoUpdater.UpdaterExeName);
+            using var dir = new TestDirectory();
+            File.WriteAllText(settings.Path, "{ \"AutoUpdate\": { \"ServerUrl\": \"" + site.Url + "\" } }");
+            // The updater beside the client records what it was started with.
+            File.WriteAllText(updater.Path, "#!/bin/sh\nprintf '%s' \"$@\" > '" + dir.File("started") + "'\n");
+            using (var chmod = System.Diagnostics.Process.Start("chmod", "+x \"" + updater.Path + "\"")) chmod.WaitForExit();
+
+            // Not newer than this build: no question, no update.
+            Assert.False(AppInitializer.UpdateNeeded());
+            Assert.Equal("/Upgrade/Verification", asked);
+
+            newest = "99.0.0.0";
+            var run = new ToolRun();
+            System.Threading.Tasks.Task<bool> check = null;
+            run.Show(() => new Form { Name = "start" },
+                () => (check = System.Threading.Tasks.Task.Run(() => AppInitializer.UpdateNeeded())) != null,
+                () => check.IsCompleted && File.Exists(dir.File("started")));
+            Assert.True(check.Result);
+            Assert.Contains("发现新版本，是否立即更新？", run.Messages.Single());
+            Assert.Equal(AppDomain.CurrentDomain.FriendlyName, File.ReadAllText(dir.File("started")));
+        }
     }
 }

@@ -650,6 +650,40 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
+        public void ResettingTheLocalRepositoryEmptiesTheWorkFolderAndForgetsRecentFilesAndMappings()
+        {
+            var mainForm = AppInitializer.MainForm;
+            using var recent = new ToolRun.DataFile("Data", "recent.dat");
+            using var client = new ClientSetup(_service, new MainConfig());
+            File.WriteAllText(client.Work.File("副本.txt"), "本地");
+            RecentlyFileManager.Instance.TryAddOrUpdate(new WorkProjectFileServerInfo { ID = "f1", Title = "副本", LocalFileName = client.Work.File("副本.txt") });
+            var run = new ToolRun();
+            AntMainFrm main = null;
+            try
+            {
+                run.Show(() =>
+                {
+                    main = MainWindow();
+                    return new Form { Name = "host" };
+                }, () => main.BeginInvoke(new Action(() => ToolRun.Field<ToolStripMenuItem>(main, "btnResetClient").PerformClick())) != null, () => run.Messages.Count == 2, () =>
+                {
+                    ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
+                    main.Dispose();
+                    return true;
+                });
+            }
+            finally
+            {
+                AppInitializer.MainForm = mainForm;
+            }
+
+            Assert.Equal("重置成功", run.Messages[1]);
+            Assert.Empty(Directory.GetFileSystemEntries(client.Work.Path));
+            Assert.Empty(RecentlyFileManager.Instance.GetCurrentRecentilyFiles());
+            Assert.Null(WorkFileMappingMonitorManager.Instance.GetMappingByHost(_service.Address));
+        }
+
+        [Fact]
         public void TheEnterpriseSettingsShowTheServerAsItDescribesItselfOrTheLastKnownWhenItIsDown()
         {
             using var client = new ClientSetup(_service, new MainConfig());
