@@ -684,6 +684,61 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
+        public void AScreenAnnotatedForAFileIsPassedToThePageAndServedBackAsPng()
+        {
+            var mainForm = AppInitializer.MainForm;
+            using var client = new ClientSetup(_service, new MainConfig());
+            SELBETROEnviroment.AccessToken = new AccessToken(_service.Uid, _service.Jwt);
+            using var server = AppInitializer.StartModuleServer().Open();
+            var cache = (System.Collections.IDictionary)ToolRun.Field(DrabeNex.DccApp.Components.Cache.ImageCache.Instance, "_images");
+            var before = cache.Keys.Cast<string>().ToList();
+            AntMainFrm main = null;
+            DrabeNex.DccApp.Views.EAudit.RFAuditerFrm auditer = null;
+            Task<string> audit = null, result = null;
+            bool Close(Form form) { form.Close(); return true; }
+            bool Mouse(string handler, int x, int y) => ToolRun.Raise(auditer, handler, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+            Button Of(Form form, string name) => ToolRun.Field<Button>(form, name);
+            try
+            {
+                new ToolRun().Show(() =>
+                {
+                    main = MainWindow();
+                    // The dcc view, as the menu opens it for the signed-in user.
+                    typeof(AntMainFrm).GetMethod("DCCClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
+                    return new Form { Name = "host" };
+                }, () => (audit = Module("eaudit&id=f-1")) != null,
+                () => audit.IsCompleted && (auditer = ToolRun.Window<DrabeNex.DccApp.Views.EAudit.RFAuditerFrm>()) != null && ToolRun.Click(Of(auditer, "btnScreen")),
+                () => auditer.AuditBitmap != null && ToolRun.Click(Of(auditer, "btnRectangle")),
+                () => Mouse("OnMouseDown", 100, 100) && Mouse("OnMouseMove", 200, 150) && Mouse("OnMouseUp", 200, 150),
+                () => auditer.CanUndo() && ToolRun.Click(Of(auditer, "btnFinish")),
+                () => auditer.AuditBitmap == null && ToolRun.Click(Of(auditer, "btnAuditer")),
+                () => ToolRun.Window<DrabeNex.DccApp.Views.EAudit.RFAuditDragBoxFrm>() is { } box && ToolRun.Click(Of(box, "btnPass")),
+                () => cache.Count > before.Count && (result = Module("eauditresult&key=" + cache.Keys.Cast<string>().Except(before).Single())) != null,
+                // Hiding a modal window does not end it under Mono, as it does on Windows, and the
+                // windows it disabled stay so: it is closed and they are enabled again.
+                () => result.IsCompleted && Close(ToolRun.Field<Form>(auditer, "_dragBoxFrm")), () =>
+                {
+                    foreach (var form in Application.OpenForms.Cast<Form>().ToList()) form.Enabled = true;
+                    auditer.Close();
+                    ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
+                    main.Dispose();
+                    return true;
+                });
+            }
+            finally
+            {
+                AppInitializer.MainForm = mainForm;
+            }
+
+            Assert.False(audit.Result.ToObject<AjaxResult>().IsError, audit.Result);
+            var image = JsonDocument.Parse(result.Result).RootElement.GetProperty("Data").EnumerateArray().Single().GetProperty("Data").GetString();
+            Assert.StartsWith("data:image/png;base64,", image);
+            using var png = new System.Drawing.Bitmap(new MemoryStream(Convert.FromBase64String(image.Substring(image.IndexOf(',') + 1))));
+            // The rectangle drawn on the capture, in the annotation colour.
+            Assert.Equal(System.Drawing.Color.Red.ToArgb(), png.GetPixel(100, 125).ToArgb());
+        }
+
+        [Fact]
         public void TheEnterpriseSettingsShowTheServerAsItDescribesItselfOrTheLastKnownWhenItIsDown()
         {
             using var client = new ClientSetup(_service, new MainConfig());
