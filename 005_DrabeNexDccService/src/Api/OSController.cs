@@ -91,7 +91,8 @@ namespace DrabeNex.DccService.Api
                     AppID = app.AppID,
                     ConfigInfo = app.ConfigInfo,
                     Domain = app.Domain,
-                    Group = ServiceFinder.GetService<AppGroupService>().Single(app.Group)?.Name ?? "",
+                    // An app saved without a group has none to name (looking up a blank id throws).
+                    Group = string.IsNullOrEmpty(app.Group) ? "" : ServiceFinder.GetService<AppGroupService>().Single(app.Group)?.Name ?? "",
                     HomePage = app.HomePage,
                     BaseUrl = app.BaseUrl,
                     Icon = app.Icon,

@@ -739,6 +739,43 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
+        public void AnAppTheServerListsIsOpenedInItsOwnWindowAndClosedFromThePage()
+        {
+            var (appId, appName) = (Unique("app"), Unique("应用"));
+            // Registered (without a group) and enabled in the admin portal.
+            JsonElement Admin(string path, Dictionary<string, string> fields)
+            {
+                using var http = new HttpClient();
+                var form = new FormUrlEncodedContent(fields);
+                form.Headers.Add("uid", _service.Uid);
+                form.Headers.Add("jwt", _service.Jwt);
+                var json = JsonDocument.Parse(http.PostAsync(_service.Address + path, form).Result.Content.ReadAsStringAsync().Result).RootElement;
+                Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
+                return json.GetProperty("Data").Clone();
+            }
+            Admin("/Infrastructure/_AppInfo", new Dictionary<string, string> { ["AppName"] = appName, ["AppDesc"] = "测试应用", ["AppID"] = appId, ["BaseUrl"] = "/Apps/" + appId, ["HomePage"] = "/index.html" });
+            var id = Admin("/OS/GetAppByAppId?appId=" + appId, new Dictionary<string, string>()).GetProperty("ID").GetString();
+            Admin("/Infrastructure/_AppStatus", new Dictionary<string, string> { ["id"] = id, ["status"] = "1" });
+            using var client = new ClientSetup(_service, new MainConfig());
+            using var server = AppInitializer.StartModuleServer().Open();
+            Task<string> open = null, close = null, again = null, unknown = null;
+            string title = null;
+            // The app window's WebView2 control paints through user32, which Mono does not have.
+            new ToolRun { Expected = e => e is EntryPointNotFoundException }.Show(ModuleHost, () => (open = Module("openapp&appid=" + appId)) != null,
+                () => open.IsCompleted && ToolRun.Window<AppHostFrm>() is { } window && (title = window.Text) != null,
+                () => (close = Module("closeapp&appid=" + appId)) != null,
+                () => close.IsCompleted && ToolRun.Window<AppHostFrm>() == null && (again = Module("closeapp&appid=" + appId)) != null,
+                () => again.IsCompleted && (unknown = Module("openapp&appid=" + Unique("none"))) != null,
+                () => unknown.IsCompleted);
+
+            Assert.False(open.Result.ToObject<AjaxResult>().IsError, open.Result);
+            Assert.Equal(appName, title);
+            Assert.False(close.Result.ToObject<AjaxResult>().IsError, close.Result);
+            Assert.Equal("应用未打开", again.Result.ToObject<AjaxResult>().Message);
+            Assert.Equal("应用未安装!", unknown.Result.ToObject<AjaxResult>().Message);
+        }
+
+        [Fact]
         public void TheEnterpriseSettingsShowTheServerAsItDescribesItselfOrTheLastKnownWhenItIsDown()
         {
             using var client = new ClientSetup(_service, new MainConfig());

@@ -23,12 +23,15 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
         public Queue<string> FileAnswers { get; } = new Queue<string>();
         public List<Exception> Errors { get; } = new List<Exception>();
 
+        /// <summary>Errors a run expects from the platform (Windows-only calls under Mono); they fail nothing.</summary>
+        public Func<Exception, bool> Expected { get; set; }
+
         public DialogResult Show(Func<Form> open, params Func<bool>[] steps)
         {
             var result = DialogResult.None;
             Exception error = null;
             using var finished = new ManualResetEventSlim();
-            ThreadExceptionEventHandler failed = (s, e) => Errors.Add(e.Exception);
+            ThreadExceptionEventHandler failed = (s, e) => { if (Expected?.Invoke(e.Exception) != true) Errors.Add(e.Exception); };
             UiThread().BeginInvoke(new Action(() =>
             {
                 // An exception in a handler fails the run instead of opening Mono's error window.
