@@ -576,14 +576,15 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
-        public void TheMainWindowPollsTheServerShowsTheUserThePageUpdatesAndForgetsTheTokenOnLogout()
+        public void TheMainWindowPollsTheServerShowsTheUserThePageUpdatesForgetsTheTokenOnLogoutAndTakesASessionHandedOver()
         {
             var mainForm = AppInitializer.MainForm;
             using var client = new ClientSetup(_service, new MainConfig());
             using var server = AppInitializer.StartModuleServer().Open();
             AntMainFrm main = null;
-            Task<string> answer = null;
+            Task<string> answer = null, auth = null;
             string shown = null;
+            var loggedOut = false;
             try
             {
                 new ToolRun().Show(() =>
@@ -601,7 +602,9 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                     Assert.False(answer.Result.ToObject<AjaxResult>().IsError, answer.Result);
                     shown = ToolRun.Field<Control>(main, "btnUser").Text;
                     return (answer = Module("logout")) != null;
-                }, () => answer.IsCompleted && ToolRun.Field<Control>(main, "btnUser").Text == "访客", () =>
+                }, () => answer.IsCompleted && ToolRun.Field<Control>(main, "btnUser").Text == "访客" && (loggedOut = SELBETROEnviroment.AccessToken == null),
+                // A page signed in hands its session over: the user is shown again.
+                () => (auth = Module("auth")) != null, () => auth.IsCompleted && ToolRun.Field<Control>(main, "btnUser").Text == "超级管理员", () =>
                 {
                     ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
                     main.Dispose();
@@ -610,7 +613,9 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
 
                 Assert.Equal("超级管理员", shown);
                 Assert.False(answer.Result.ToObject<AjaxResult>().IsError, answer.Result);
-                Assert.Null(SELBETROEnviroment.AccessToken);
+                Assert.True(loggedOut);
+                Assert.Equal(_service.Uid, DrabeNex.DccCore.TemporaryData.Instance.UserID);
+                Assert.Equal("超级管理员", SELBETROEnviroment.AccessToken.DisplayName);
             }
             finally
             {
