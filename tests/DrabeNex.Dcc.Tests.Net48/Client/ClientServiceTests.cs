@@ -195,10 +195,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 Assert.Equal("请先在浏览器内登录", bare.Message);
                 Assert.Null(SELBETROEnviroment.AccessToken);
 
-                var request = new HttpRequestMessage(HttpMethod.Get, prefix);
-                request.Headers.Add("token", _service.Jwt);
-                request.Headers.Add("uid", _service.Uid);
-                var answer = http.SendAsync(request).Result.Content.ReadAsStringAsync().Result.ToObject<AjaxResult>();
+                var answer = Module("listtool").Result.ToObject<AjaxResult>();
                 Assert.False(answer.IsError, answer.Message);
                 Assert.Equal(_service.Uid, SELBETROEnviroment.AccessToken.UserId);
                 Assert.Equal(_service.Jwt, SELBETROEnviroment.AccessToken.JWTToken);
@@ -244,6 +241,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         {
             private readonly MainConfig _config = SELBETROEnviroment.MainConfig;
             private readonly AccessToken _token = SELBETROEnviroment.AccessToken;
+            private readonly IMainForm _mainForm = AppInitializer.MainForm;
             private readonly OSInfo _os = SELBETROEnviroment.CurrentOS;
             private readonly Dictionary<string, AppEnviroment> _apps = SELBETROEnviroment.AppConfigSection;
             private readonly ToolRun.DataFile _mappings = new ToolRun.DataFile("Data", "mapping.dat");
@@ -265,6 +263,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 WorkFileMappingMonitorManager.Instance.Mappings.RemoveAll(m => m.MimedexOS.Host == SELBETROEnviroment.CurrentOS?.Host);
                 SELBETROEnviroment.MainConfig = _config;
                 SELBETROEnviroment.AccessToken = _token;
+                AppInitializer.MainForm = _mainForm;
                 SELBETROEnviroment.CurrentOS = _os;
                 SELBETROEnviroment.AppConfigSection = _apps;
                 DrabeNex.DccCore.TemporaryData.Instance.SelectedMap.Reset();
@@ -376,11 +375,14 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             Assert.False(Directory.Exists(Path.GetDirectoryName(added)));
         }
 
-        /// <summary>A module request as the page sends it (GET, query only), with the signed-in user's token.</summary>
-        private Task<string> Module(string query) => Task.Run(() =>
+        /// <summary>A module request as the page sends it (GET with the query, or POST with form fields), with the signed-in user's token.</summary>
+        private Task<string> Module(string query, Dictionary<string, string> form = null) => Task.Run(() =>
         {
             using var http = new HttpClient();
-            var request = new HttpRequestMessage(HttpMethod.Get, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?module=" + query);
+            var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?module=" + query)
+            {
+                Content = form == null ? null : new FormUrlEncodedContent(form),
+            };
             request.Headers.Add("token", _service.Jwt);
             request.Headers.Add("uid", _service.Uid);
             return http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
@@ -410,6 +412,13 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             return main;
         }
 
+        /// <summary>Stops the main window's server poll and disposes it.</summary>
+        private static void CloseMainWindow(AntMainFrm main)
+        {
+            ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
+            main.Dispose();
+        }
+
         [Fact]
         public void FilesPreviewedOrModifiedFromThePageAreDownloadedOpenedReadOnlyOrWritableAndListedAsRecent()
         {
@@ -426,39 +435,30 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             {
                 new FileAssociationSetting { Name = "复制", Ext = ".txt", ExecutePath = "/bin/cp", Arguments = "--backup=numbered {0} " + opened + "/" }
             };
-            var mainForm = AppInitializer.MainForm;
             using var server = AppInitializer.StartModuleServer().Open();
             AntMainFrm main = null;
             Task<string> preview = null, modify = null;
-            try
+            new ToolRun().Show(() =>
             {
-                new ToolRun().Show(() =>
-                {
-                    main = MainWindow();
-                    return new Form { Name = "host" };
-                }, () => (preview = Module("preview&id=" + previewId)) != null,
-                () => preview.IsCompleted && RecentlyFileManager.Instance.Files.Count == 1,
-                () => (modify = Module("modify&id=" + modifyId)) != null,
-                () => modify.IsCompleted && RecentlyFileManager.Instance.Files.Count == 2 && Directory.GetFiles(opened).Length == 2, () =>
-                {
-                    ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
-                    main.Dispose();
-                    return true;
-                });
+                main = MainWindow();
+                return new Form { Name = "host" };
+            }, () => (preview = Module("preview&id=" + previewId)) != null,
+            () => preview.IsCompleted && RecentlyFileManager.Instance.Files.Count == 1,
+            () => (modify = Module("modify&id=" + modifyId)) != null,
+            () => modify.IsCompleted && RecentlyFileManager.Instance.Files.Count == 2 && Directory.GetFiles(opened).Length == 2, () =>
+            {
+                CloseMainWindow(main);
+                return true;
+            });
 
-                Assert.False(preview.Result.ToObject<AjaxResult>().IsError, preview.Result);
-                var files = RecentlyFileManager.Instance.GetCurrentRecentilyFiles();
-                Assert.Equal(new[] { (modifyId, modifyTitle), (previewId, previewTitle) }, files.Select(f => (f.WorkFileId, f.Title)));
-                Assert.Equal(new[] { "修改", "预览" }, files.Select(f => File.ReadAllText(f.LocalFileName)));
-                Assert.All(files, f => Assert.StartsWith(client.Work.Path, f.LocalFileName));
-                Assert.Equal(new[] { "修改", "预览" }, Directory.GetFiles(opened).Select(File.ReadAllText).OrderBy(t => t == "预览"));
-                Assert.Equal(FileAttributes.ReadOnly, File.GetAttributes(files[1].LocalFileName) & FileAttributes.ReadOnly);
-                Assert.Equal((FileAttributes)0, File.GetAttributes(files[0].LocalFileName) & FileAttributes.ReadOnly);
-            }
-            finally
-            {
-                AppInitializer.MainForm = mainForm;
-            }
+            Assert.False(preview.Result.ToObject<AjaxResult>().IsError, preview.Result);
+            var files = RecentlyFileManager.Instance.GetCurrentRecentilyFiles();
+            Assert.Equal(new[] { (modifyId, modifyTitle), (previewId, previewTitle) }, files.Select(f => (f.WorkFileId, f.Title)));
+            Assert.Equal(new[] { "修改", "预览" }, files.Select(f => File.ReadAllText(f.LocalFileName)));
+            Assert.All(files, f => Assert.StartsWith(client.Work.Path, f.LocalFileName));
+            Assert.Equal(new[] { "修改", "预览" }, Directory.GetFiles(opened).Select(File.ReadAllText).OrderBy(t => t == "预览"));
+            Assert.Equal(FileAttributes.ReadOnly, File.GetAttributes(files[1].LocalFileName) & FileAttributes.ReadOnly);
+            Assert.Equal((FileAttributes)0, File.GetAttributes(files[0].LocalFileName) & FileAttributes.ReadOnly);
         }
 
         [Fact]
@@ -484,16 +484,9 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 answers = Task.Run(() =>
                 {
                     // export as the page posts it (form fields), the others as query fields.
-                    using var http = new HttpClient();
-                    var request = new HttpRequestMessage(HttpMethod.Post, $"http://127.0.0.1:{SELBETROEnviroment.MainConfig.LocalModuleServicePort}/?module=export")
-                    {
-                        Content = new FormUrlEncodedContent(new Dictionary<string, string> { ["id"] = id }),
-                    };
-                    request.Headers.Add("token", _service.Jwt);
-                    request.Headers.Add("uid", _service.Uid);
                     return new[]
                     {
-                        http.SendAsync(request).Result.Content.ReadAsStringAsync().Result,
+                        Module("export", new Dictionary<string, string> { ["id"] = id }).Result,
                         Module($"exportversionfile&id={id}&versionId={versionId}&version=1.00").Result,
                         Module("exportEncrypt&id=" + id).Result,
                         Module("batchexport&ids=" + id).Result,
@@ -578,109 +571,82 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         [Fact]
         public void TheMainWindowPollsTheServerShowsTheUserThePageUpdatesForgetsTheTokenOnLogoutAndTakesASessionHandedOver()
         {
-            var mainForm = AppInitializer.MainForm;
             using var client = new ClientSetup(_service, new MainConfig());
             using var server = AppInitializer.StartModuleServer().Open();
             AntMainFrm main = null;
             Task<string> answer = null, auth = null;
             string shown = null;
             var loggedOut = false;
-            try
+            new ToolRun().Show(() =>
             {
-                new ToolRun().Show(() =>
-                {
-                    main = MainWindow();
-                    SELBETROEnviroment.MainConfig.RFServerUri = "http://127.0.0.1:" + LoopbackPort.Free();
-                    return new Form { Name = "host" };
-                },
-                // The state button follows the 2-second poll of the configured server.
-                () => !ToolRun.Field<Control>(main, "serverState").Enabled,
-                () => (SELBETROEnviroment.MainConfig.RFServerUri = _service.Address) != null,
-                () => ToolRun.Field<Control>(main, "serverState").Enabled,
-                () => (answer = Module("updateCurrentUser")) != null, () => answer.IsCompleted, () =>
-                {
-                    Assert.False(answer.Result.ToObject<AjaxResult>().IsError, answer.Result);
-                    shown = ToolRun.Field<Control>(main, "btnUser").Text;
-                    return (answer = Module("logout")) != null;
-                }, () => answer.IsCompleted && ToolRun.Field<Control>(main, "btnUser").Text == "访客" && (loggedOut = SELBETROEnviroment.AccessToken == null),
-                // A page signed in hands its session over: the user is shown again.
-                () => (auth = Module("auth")) != null, () => auth.IsCompleted && ToolRun.Field<Control>(main, "btnUser").Text == "超级管理员", () =>
-                {
-                    ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
-                    main.Dispose();
-                    return true;
-                });
-
-                Assert.Equal("超级管理员", shown);
+                main = MainWindow();
+                SELBETROEnviroment.MainConfig.RFServerUri = "http://127.0.0.1:" + LoopbackPort.Free();
+                return new Form { Name = "host" };
+            },
+            // The state button follows the 2-second poll of the configured server.
+            () => !ToolRun.Field<Control>(main, "serverState").Enabled,
+            () => (SELBETROEnviroment.MainConfig.RFServerUri = _service.Address) != null,
+            () => ToolRun.Field<Control>(main, "serverState").Enabled,
+            () => (answer = Module("updateCurrentUser")) != null, () => answer.IsCompleted, () =>
+            {
                 Assert.False(answer.Result.ToObject<AjaxResult>().IsError, answer.Result);
-                Assert.True(loggedOut);
-                Assert.Equal(_service.Uid, DrabeNex.DccCore.TemporaryData.Instance.UserID);
-                Assert.Equal("超级管理员", SELBETROEnviroment.AccessToken.DisplayName);
-            }
-            finally
+                shown = ToolRun.Field<Control>(main, "btnUser").Text;
+                return (answer = Module("logout")) != null;
+            }, () => answer.IsCompleted && ToolRun.Field<Control>(main, "btnUser").Text == "访客" && (loggedOut = SELBETROEnviroment.AccessToken == null),
+            // A page signed in hands its session over: the user is shown again.
+            () => (auth = Module("auth")) != null, () => auth.IsCompleted && ToolRun.Field<Control>(main, "btnUser").Text == "超级管理员", () =>
             {
-                AppInitializer.MainForm = mainForm;
-            }
+                CloseMainWindow(main);
+                return true;
+            });
+
+            Assert.Equal("超级管理员", shown);
+            Assert.False(answer.Result.ToObject<AjaxResult>().IsError, answer.Result);
+            Assert.True(loggedOut);
+            Assert.Equal(_service.Uid, DrabeNex.DccCore.TemporaryData.Instance.UserID);
+            Assert.Equal("超级管理员", SELBETROEnviroment.AccessToken.DisplayName);
         }
 
         [Fact]
         public void TheBackgroundPollMarksTheUserButtonAndGreysItWhileTheServerCannotBeReached()
         {
-            var mainForm = AppInitializer.MainForm;
             var tasks = new List<WorkTaskConfig> { new WorkTaskConfig { WorkName = "消息", Module = "topicmessage", Seconds = 1, State = true } };
             using var client = new ClientSetup(_service, new MainConfig { AutoOpen = true, WorkTasks = tasks });
             SELBETROEnviroment.AccessToken = new AccessToken(_service.Uid, _service.Jwt);
             var provider = typeof(AppInitializer).GetField("_workTaskProvider", BindingFlags.NonPublic | BindingFlags.Static);
             AntMainFrm main = null;
-            try
+            new ToolRun().Show(() =>
             {
-                new ToolRun().Show(() =>
-                {
-                    main = MainWindow();
-                    SELBETROEnviroment.MainConfig.RFServerUri = "http://127.0.0.1:" + LoopbackPort.Free();
-                    AppInitializer.RegeditWorkTaskProvider(main);
-                    return new Form { Name = "host" };
-                }, () => ToolRun.Field<Control>(main, "btnUser") is { Text: "待确认消息" } button && button.ForeColor == System.Drawing.Color.Gray, () =>
-                {
-                    ((DrabeNex.DccApp.Components.WorkTasks.WorkTaskProvider)provider.GetValue(null)).Dispose();
-                    ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
-                    main.Dispose();
-                    return true;
-                });
-            }
-            finally
+                main = MainWindow();
+                SELBETROEnviroment.MainConfig.RFServerUri = "http://127.0.0.1:" + LoopbackPort.Free();
+                AppInitializer.RegeditWorkTaskProvider(main);
+                return new Form { Name = "host" };
+            }, () => ToolRun.Field<Control>(main, "btnUser") is { Text: "待确认消息" } button && button.ForeColor == System.Drawing.Color.Gray, () =>
             {
-                AppInitializer.MainForm = mainForm;
-            }
+                ((DrabeNex.DccApp.Components.WorkTasks.WorkTaskProvider)provider.GetValue(null)).Dispose();
+                CloseMainWindow(main);
+                return true;
+            });
         }
 
         [Fact]
         public void ResettingTheLocalRepositoryEmptiesTheWorkFolderAndForgetsRecentFilesAndMappings()
         {
-            var mainForm = AppInitializer.MainForm;
             using var recent = new ToolRun.DataFile("Data", "recent.dat");
             using var client = new ClientSetup(_service, new MainConfig());
             File.WriteAllText(client.Work.File("副本.txt"), "本地");
             RecentlyFileManager.Instance.TryAddOrUpdate(new WorkProjectFileServerInfo { ID = "f1", Title = "副本", LocalFileName = client.Work.File("副本.txt") });
             var run = new ToolRun();
             AntMainFrm main = null;
-            try
+            run.Show(() =>
             {
-                run.Show(() =>
-                {
-                    main = MainWindow();
-                    return new Form { Name = "host" };
-                }, () => main.BeginInvoke(new Action(() => ToolRun.Field<ToolStripMenuItem>(main, "btnResetClient").PerformClick())) != null, () => run.Messages.Count == 2, () =>
-                {
-                    ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
-                    main.Dispose();
-                    return true;
-                });
-            }
-            finally
+                main = MainWindow();
+                return new Form { Name = "host" };
+            }, () => main.BeginInvoke(new Action(() => ToolRun.Field<ToolStripMenuItem>(main, "btnResetClient").PerformClick())) != null, () => run.Messages.Count == 2, () =>
             {
-                AppInitializer.MainForm = mainForm;
-            }
+                CloseMainWindow(main);
+                return true;
+            });
 
             Assert.Equal("重置成功", run.Messages[1]);
             Assert.Empty(Directory.GetFileSystemEntries(client.Work.Path));
@@ -691,7 +657,6 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         [Fact]
         public void AScreenAnnotatedForAFileIsPassedToThePageAndServedBackAsPng()
         {
-            var mainForm = AppInitializer.MainForm;
             using var client = new ClientSetup(_service, new MainConfig());
             SELBETROEnviroment.AccessToken = new AccessToken(_service.Uid, _service.Jwt);
             using var server = AppInitializer.StartModuleServer().Open();
@@ -703,37 +668,29 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             bool Close(Form form) { form.Close(); return true; }
             bool Mouse(string handler, int x, int y) => ToolRun.Raise(auditer, handler, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
             Button Of(Form form, string name) => ToolRun.Field<Button>(form, name);
-            try
+            new ToolRun().Show(() =>
             {
-                new ToolRun().Show(() =>
-                {
-                    main = MainWindow();
-                    // The dcc view, as the menu opens it for the signed-in user.
-                    typeof(AntMainFrm).GetMethod("DCCClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
-                    return new Form { Name = "host" };
-                }, () => (audit = Module("eaudit&id=f-1")) != null,
-                () => audit.IsCompleted && (auditer = ToolRun.Window<DrabeNex.DccApp.Views.EAudit.RFAuditerFrm>()) != null && ToolRun.Click(Of(auditer, "btnScreen")),
-                () => auditer.AuditBitmap != null && ToolRun.Click(Of(auditer, "btnRectangle")),
-                () => Mouse("OnMouseDown", 100, 100) && Mouse("OnMouseMove", 200, 150) && Mouse("OnMouseUp", 200, 150),
-                () => auditer.CanUndo() && ToolRun.Click(Of(auditer, "btnFinish")),
-                () => auditer.AuditBitmap == null && ToolRun.Click(Of(auditer, "btnAuditer")),
-                () => ToolRun.Window<DrabeNex.DccApp.Views.EAudit.RFAuditDragBoxFrm>() is { } box && ToolRun.Click(Of(box, "btnPass")),
-                () => cache.Count > before.Count && (result = Module("eauditresult&key=" + cache.Keys.Cast<string>().Except(before).Single())) != null,
-                // Hiding a modal window does not end it under Mono, as it does on Windows, and the
-                // windows it disabled stay so: it is closed and they are enabled again.
-                () => result.IsCompleted && Close(ToolRun.Field<Form>(auditer, "_dragBoxFrm")), () =>
-                {
-                    foreach (var form in Application.OpenForms.Cast<Form>().ToList()) form.Enabled = true;
-                    auditer.Close();
-                    ((System.Timers.Timer)ToolRun.Field(main, "_timer")).Stop();
-                    main.Dispose();
-                    return true;
-                });
-            }
-            finally
+                main = MainWindow();
+                // The dcc view, as the menu opens it for the signed-in user.
+                typeof(AntMainFrm).GetMethod("DCCClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
+                return new Form { Name = "host" };
+            }, () => (audit = Module("eaudit&id=f-1")) != null,
+            () => audit.IsCompleted && (auditer = ToolRun.Window<DrabeNex.DccApp.Views.EAudit.RFAuditerFrm>()) != null && ToolRun.Click(Of(auditer, "btnScreen")),
+            () => auditer.AuditBitmap != null && ToolRun.Click(Of(auditer, "btnRectangle")),
+            () => Mouse("OnMouseDown", 100, 100) && Mouse("OnMouseMove", 200, 150) && Mouse("OnMouseUp", 200, 150),
+            () => auditer.CanUndo() && ToolRun.Click(Of(auditer, "btnFinish")),
+            () => auditer.AuditBitmap == null && ToolRun.Click(Of(auditer, "btnAuditer")),
+            () => ToolRun.Window<DrabeNex.DccApp.Views.EAudit.RFAuditDragBoxFrm>() is { } box && ToolRun.Click(Of(box, "btnPass")),
+            () => cache.Count > before.Count && (result = Module("eauditresult&key=" + cache.Keys.Cast<string>().Except(before).Single())) != null,
+            // Hiding a modal window does not end it under Mono, as it does on Windows, and the
+            // windows it disabled stay so: it is closed and they are enabled again.
+            () => result.IsCompleted && Close(ToolRun.Field<Form>(auditer, "_dragBoxFrm")), () =>
             {
-                AppInitializer.MainForm = mainForm;
-            }
+                foreach (var form in Application.OpenForms.Cast<Form>().ToList()) form.Enabled = true;
+                auditer.Close();
+                CloseMainWindow(main);
+                return true;
+            });
 
             Assert.False(audit.Result.ToObject<AjaxResult>().IsError, audit.Result);
             var image = JsonDocument.Parse(result.Result).RootElement.GetProperty("Data").EnumerateArray().Single().GetProperty("Data").GetString();
