@@ -5,6 +5,8 @@ using System.Net;
 using System.Net.Http;
 using System.Linq;
 using System.Reflection;
+using System.Drawing;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -18,6 +20,7 @@ using DrabeNex.DccApp.Core.WorkDirectoryMonitor;
 using DrabeNex.DccApp.Modules;
 using DrabeNex.DccApp.Components.RecentlyFile;
 using DrabeNex.DccApp.Views.Tools;
+using DrabeNex.DccApp.Views.ESign;
 using DrabeNex.DccCore.Utility;
 using DrabeNex.Dcc.Tests.Net48.OfficeTools;
 using DrabeNex.DccShare;
@@ -75,17 +78,18 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         /// <summary>A text file uploaded as the page does it (/Upload/UploadChunk, then WorkProjectFileUpload); returns its id.</summary>
-        public string NewFile(string catalogId, string title, string text)
+        public string NewFile(string catalogId, string title, string text) => NewFile(catalogId, title, Encoding.UTF8.GetBytes(text), ".txt", "text/plain");
+
+        public string NewFile(string catalogId, string title, byte[] bytes, string ext, string mimeType)
         {
-            var bytes = Encoding.UTF8.GetBytes(text);
             string md5;
             using (var hash = System.Security.Cryptography.MD5.Create()) md5 = string.Concat(hash.ComputeHash(bytes).Select(b => b.ToString("x2")));
             using var http = new HttpClient();
-            var form = new MultipartFormDataContent { { new ByteArrayContent(bytes), "file", title + ".txt" }, { new StringContent("f1"), "id" }, { new StringContent(md5), "f1md5" } };
+            var form = new MultipartFormDataContent { { new ByteArrayContent(bytes), "file", title + ext }, { new StringContent("f1"), "id" }, { new StringContent(md5), "f1md5" } };
             form.Headers.Add("uid", Uid);
             form.Headers.Add("jwt", Jwt);
             var upload = JsonDocument.Parse(http.PostAsync(Address + "/Upload/UploadChunk", form).Result.Content.ReadAsStringAsync().Result).RootElement.GetProperty("Data");
-            var files = JsonSerializer.Serialize(new[] { new { CatID = catalogId, Title = title, Ext = ".txt", CheckMD5 = md5, MimeType = "text/plain", AuthType = 0, Length = bytes.Length, SavePath = upload.GetProperty("savePath").GetString() } });
+            var files = JsonSerializer.Serialize(new[] { new { CatID = catalogId, Title = title, Ext = ext, CheckMD5 = md5, MimeType = mimeType, AuthType = 0, Length = bytes.Length, SavePath = upload.GetProperty("savePath").GetString() } });
             return Query("WorkProjectFile/WorkProjectFileUpload", new { Category = catalogId, AuthType = 0, Files = files }).EnumerateArray().Single().GetString();
         }
 
@@ -698,6 +702,130 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             using var png = new System.Drawing.Bitmap(new MemoryStream(Convert.FromBase64String(image.Substring(image.IndexOf(',') + 1))));
             // The rectangle drawn on the capture, in the annotation colour.
             Assert.Equal(System.Drawing.Color.Red.ToArgb(), png.GetPixel(100, 125).ToArgb());
+        }
+
+        [Fact]
+        public void APdfIsSignedWithTheUsersSignatureOnlyOnceItsCertificateIsTrustedWhereTheSignatureIsDragged()
+        {
+            var (_, _, catalogId) = NewCatalog();
+            byte[] pdf;
+            using (var document = new PdfSharp.Pdf.PdfDocument())
+            using (var stream = new MemoryStream())
+            {
+                using (var g = PdfSharp.Drawing.XGraphics.FromPdfPage(document.AddPage())) g.DrawRectangle(PdfSharp.Drawing.XPens.Black, 20, 20, 100, 50);
+                document.Save(stream, false);
+                pdf = stream.ToArray();
+            }
+            var title = Unique("图纸");
+            var id = _service.NewFile(catalogId, title, pdf, ".pdf", "application/pdf");
+            using var signature = new ToolRun.DataFile("Data", "user.esign");
+            using var client = new ClientSetup(_service, new MainConfig());
+            var cache = client.Work.File("cache");
+            Directory.CreateDirectory(cache);
+            SELBETROEnviroment.GetAppConfig("dcc")["DCCacheDir"] = cache;
+            using var server = AppInitializer.StartModuleServer().Open();
+
+            // The user's certificate: its key in a file, its certificate in the personal store
+            // (Mono's store keeps no private keys) and, later, trusted (cert-sync, Mono's way).
+            void Run(string program, string arguments)
+            {
+                using var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+                var output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                Assert.True(process.ExitCode == 0, program + ": " + output);
+            }
+            string Key(string name) => client.Work.File(name);
+            Run("openssl", $"req -x509 -newkey rsa:2048 -nodes -keyout {Key("key.pem")} -out {Key("cert.pem")} -days 2 -subj /CN={Unique("签名人")}");
+            Run("openssl", $"pkcs12 -export -in {Key("cert.pem")} -inkey {Key("key.pem")} -out {Key("cert.pfx")} -passout pass: -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
+            var certificate = new X509Certificate2(Key("cert.pfx"), "", X509KeyStorageFlags.Exportable);
+            var publicPart = new X509Certificate2(certificate.Export(X509ContentType.Cert));
+            void InStore(StoreName name, bool add)
+            {
+                using var store = new X509Store(name, StoreLocation.CurrentUser);
+                store.Open(OpenFlags.ReadWrite);
+                if (add) store.Add(publicPart); else store.Remove(publicPart);
+            }
+            var trusted = new List<string>();
+
+            AntMainFrm main = null;
+            ESignDeelFrm signer = null;
+            Task<string> open = null;
+            PictureBox picture = null;
+            string pulled = null;
+            var export = client.Work.File("signed.pdf");
+            var run = new ToolRun();
+            run.FileAnswers.Enqueue(export);
+            bool Click(string button) => ToolRun.Click(ToolRun.Field<Button>(signer, button));
+            bool Told(string text) => run.Messages.Count(m => m.StartsWith(text)) > 0;
+            try
+            {
+                run.Show(() =>
+                {
+                    main = MainWindow();
+                    return new Form { Name = "host" };
+                }, () => (open = Module("esign&id=" + id)) != null,
+                () => (signer = ToolRun.Window<ESignDeelFrm>()) != null && ToolRun.Field<PdfiumViewer.PdfViewer>(signer, "pdfViewer").Document != null && Click("btnInsertEsign"),
+                // No signature yet: one is written on the pad and saved without a certificate.
+                () => ToolRun.Window<ESignFrm>() is { } pad && ToolRun.Raise(ToolRun.Field<Control>(pad, "pad"), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 20, 20, 0))
+                    && ToolRun.Raise(ToolRun.Field<Control>(pad, "pad"), "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 300, 150, 0))
+                    && ToolRun.Click(pad.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "保存")),
+                () => Told("签名已保存") && ToolRun.Window<ESignFrm>() == null && Click("btnInsertEsign"),
+                () => Told("警告: 签章验证失败"), () =>
+                {
+                    using (var image = new Bitmap(new MemoryStream(SignatureManager.LoadSignature(signature.Path).ImageData)))
+                        SignatureManager.SaveSignature(image, signature.Path, certificate);
+                    InStore(StoreName.My, true);
+                    return Click("btnInsertEsign");
+                },
+                () => Told("加载签章时出错"), () =>
+                {
+                    Run("cert-sync", "--user " + Key("cert.pem"));
+                    trusted.Add(Key("cert.pem"));
+                    return Click("btnInsertEsign");
+                },
+                () => (picture = ToolRun.Field<PictureBox>(signer, "movablePictureBox")).Image != null, () =>
+                {
+                    // Dragged from the panel's corner to the middle of the page shown.
+                    var renderer = ToolRun.Field<PdfiumViewer.PdfViewer>(signer, "pdfViewer").Renderer;
+                    var page = renderer.PageBounds;
+                    var middle = picture.Parent.PointToClient(renderer.PointToScreen(new Point(page.X + page.Width / 2, page.Y + page.Height / 2)));
+                    return ToolRun.Raise(picture, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0))
+                        && ToolRun.Raise(picture, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, middle.X - picture.Left, middle.Y - picture.Top, 0))
+                        && ToolRun.Raise(picture, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                },
+                () => picture.Left > 0 && Click("btnSave"),
+                () => run.Messages.Count(m => m == "签章成功！") == 1 && Click("btnSignAndUpload"),
+                () => run.Messages.Count(m => m == "签章成功！") == 2, () =>
+                {
+                    pulled = ToolRun.Field<string>(signer, "_filePath");
+                    signer.Close();
+                    CloseMainWindow(main);
+                    return true;
+                });
+            }
+            finally
+            {
+                InStore(StoreName.My, false);
+                InStore(StoreName.Root, false);
+                // cert-sync also writes the certificate under its subject hash for Mono's TLS.
+                foreach (var file in Directory.GetFiles(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust")))
+                    if (trusted.Count > 0 && new X509Certificate2(file).Thumbprint == certificate.Thumbprint) File.Delete(file);
+            }
+
+            Assert.False(open.Result.ToObject<AjaxResult>().IsError, open.Result);
+            Assert.Equal(new[] { "签名已保存", "警告: 签章验证失败" }, run.Messages.Take(2));
+            // The signature drawn on the page from its middle to the right and down; the copy in
+            // the cache folder too; the downloaded file is left as it was.
+            using var original = (Bitmap)PdfiumViewer.PdfDocument.Load(pulled).Render(0, 72);
+            Assert.Equal(pdf, File.ReadAllBytes(pulled));
+            foreach (var signed in new[] { export, Path.Combine(cache, Path.GetFileName(pulled)) })
+            {
+                using var page = (Bitmap)PdfiumViewer.PdfDocument.Load(signed).Render(0, 72);
+                var changed = (from x in Enumerable.Range(0, page.Width) from y in Enumerable.Range(0, page.Height)
+                               where page.GetPixel(x, y) != original.GetPixel(x, y) select new Point(x, y)).ToList();
+                Assert.NotEmpty(changed);
+                Assert.All(changed, p => Assert.True(p.X >= page.Width / 2 - 2 && p.Y >= page.Height / 2 - 2, $"{p} on {page.Size}"));
+            }
         }
 
         [Fact]
