@@ -1640,8 +1640,9 @@ namespace DrabeNex.DccApp
                     {
                         return;
                     }
-                    // The server is started first and the label switched to stop afterwards.
-                    AppInitializer.RunServer(); // 启动服务器
+                    // The server is started first and the label switched to stop afterwards; when
+                    // it cannot be started (RunServer has said why) nothing changes.
+                    if (AppInitializer.RunServer() == null) return; // 启动服务器
                     UpdateMenuInfo("RestartDcc", "停止本地服务", "PoweroffOutlined", null); // 更新菜单项文本和图标
                     MessageBox.Show("文控本地服务启动成功", "温馨提醒");
                 }

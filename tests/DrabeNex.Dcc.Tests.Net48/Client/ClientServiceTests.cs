@@ -705,6 +705,76 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
+        public void ThePageBringsTheHiddenMainWindowBack()
+        {
+            using var client = new ClientSetup(_service, new MainConfig());
+            using var server = AppInitializer.StartModuleServer().Open();
+            AntMainFrm main = null;
+            Task<string> active = null;
+            new ToolRun().Show(() =>
+            {
+                main = MainWindow();
+                // Its start-up (Load) ran when it was first shown, before it was hidden to the tray.
+                main.Load -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), main, "MainFrm_Load");
+                return new Form { Name = "host" };
+            }, () => !main.Visible && (active = Module("activewindow")) != null,
+            // Shown; it is also asked to maximise, which Xvfb without a window manager ignores.
+            () => active.IsCompleted && main.Visible, () =>
+            {
+                CloseMainWindow(main);
+                return true;
+            });
+
+            Assert.False(active.Result.ToObject<AjaxResult>().IsError, active.Result);
+        }
+
+        [Fact]
+        public void TheLocalServiceIsStartedFromTheMenuOnlyWhenItIsBesideTheClientAndStoppedWithALogout()
+        {
+            using var client = new ClientSetup(_service, new MainConfig());
+            using var service = new ToolRun.DataFile(AppInitializer.ServerName);
+            var started = client.Work.File("started");
+            AntMainFrm main = null;
+            var signIn = 0;
+            var run = new ToolRun();
+            // The menu item's click, posted as a click arrives.
+            bool Menu() => main.BeginInvoke(new Action(() => typeof(AntMainFrm).GetMethod("RestartDcc_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null))) != null;
+            string Label() => ((AntdUI.SelectItem)ToolRun.Field<AntdUI.Dropdown>(main, "btnMenus").Items.Cast<object>().Single(i => ((AntdUI.SelectItem)i).Tag as string == "RestartDcc")).Text;
+            try
+            {
+                run.Show(() =>
+                {
+                    main = MainWindow();
+                    return new Form { Name = "host" };
+                }, Menu,
+                () => run.Messages.Count == 2, () =>
+                {
+                    // The local service beside the client records its arguments and its process.
+                    File.WriteAllText(service.Path, "#!/bin/sh\necho \"$$ $@\" > '" + started + "'\nexec sleep 60\n");
+                    using (var chmod = System.Diagnostics.Process.Start("chmod", "+x \"" + service.Path + "\"")) chmod.WaitForExit();
+                    return Menu();
+                },
+                () => File.Exists(started) && run.Messages.Count == 4 && Label() == "停止本地服务" && Menu(),
+                () => run.Messages.Count == 6, () =>
+                {
+                    signIn = main.FindWebControl("Login").Length;
+                    CloseMainWindow(main);
+                    return true;
+                });
+            }
+            finally
+            {
+                if (File.Exists(started)) System.Diagnostics.Process.GetProcessById(int.Parse(File.ReadAllText(started).Split(' ')[0])).Kill();
+            }
+
+            Assert.Equal(new[] { "是否确定要启动文控本地服务?", "找不到本地主应用程序，请重新下载客户端", "是否确定要启动文控本地服务?", "文控本地服务启动成功", "是否确定要停止文控本地服务?", "文控本地服务已停止" }, run.Messages);
+            Assert.EndsWith(" --urls=http://127.0.0.1:5248", File.ReadAllText(started).Trim());
+            // Logged out: the sign-in page stands in the window.
+            Assert.Equal(1, signIn);
+            Assert.Equal("开始本地服务", Label());
+        }
+
+        [Fact]
         public void APdfIsSignedWithTheUsersSignatureOnlyOnceItsCertificateIsTrustedWhereTheSignatureIsDragged()
         {
             var (_, _, catalogId) = NewCatalog();
