@@ -416,6 +416,10 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             return main;
         }
 
+        /// <summary>Posts a call of one of the main window's handlers, as a click arrives.</summary>
+        private static bool Post(AntMainFrm main, string handler, params object[] args) =>
+            main.BeginInvoke(new Action(() => typeof(AntMainFrm).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, args))) != null;
+
         /// <summary>Stops the main window's server poll and disposes it.</summary>
         private static void CloseMainWindow(AntMainFrm main)
         {
@@ -729,6 +733,36 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
+        public void ClearingTheCacheSignsOutEvenWhereThePagesBrowserCannotClearItsData()
+        {
+            using var client = new ClientSetup(_service, new MainConfig());
+            SELBETROEnviroment.AccessToken = new AccessToken(_service.Uid, _service.Jwt);
+            AntMainFrm main = null;
+            var signIn = 0;
+            var run = new ToolRun();
+            run.Show(() =>
+            {
+                main = MainWindow();
+                // The dcc view, as the menu opens it for the signed-in user.
+                Post(main, "DCCClick");
+                return new Form { Name = "host" };
+            }, () => main.FindWebControl("dcc").Length == 1 && Post(main, "ResetCache_Click", null, EventArgs.Empty),
+            () => run.Messages.Count == 3, () =>
+            {
+                signIn = main.FindWebControl("Login").Length;
+                CloseMainWindow(main);
+                return true;
+            });
+
+            // WebView2 is not here: its data cannot be cleared, which is said, and the user is signed out.
+            Assert.Equal("删除缓存后需要重新登录，确定？", run.Messages[0]);
+            Assert.StartsWith("清理缓存失败", run.Messages[1]);
+            Assert.Equal("缓存已清空", run.Messages[2]);
+            Assert.Null(SELBETROEnviroment.AccessToken);
+            Assert.Equal(1, signIn);
+        }
+
+        [Fact]
         public void TheLocalServiceIsStartedFromTheMenuOnlyWhenItIsBesideTheClientAndStoppedWithALogout()
         {
             using var client = new ClientSetup(_service, new MainConfig());
@@ -737,8 +771,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             AntMainFrm main = null;
             var signIn = 0;
             var run = new ToolRun();
-            // The menu item's click, posted as a click arrives.
-            bool Menu() => main.BeginInvoke(new Action(() => typeof(AntMainFrm).GetMethod("RestartDcc_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null))) != null;
+            bool Menu() => Post(main, "RestartDcc_Click");
             string Label() => ((AntdUI.SelectItem)ToolRun.Field<AntdUI.Dropdown>(main, "btnMenus").Items.Cast<object>().Single(i => ((AntdUI.SelectItem)i).Tag as string == "RestartDcc")).Text;
             try
             {
