@@ -733,6 +733,67 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
+        public void TheRecentFilesWindowOpensExportsAndRemovesTheSelectedFile()
+        {
+            using var recent = new ToolRun.DataFile("Data", "recent.dat");
+            using var client = new ClientSetup(_service, new MainConfig());
+            SELBETROEnviroment.AccessToken = new AccessToken(_service.Uid, _service.Jwt);
+            var opened = client.Work.File("opened");
+            Directory.CreateDirectory(opened);
+            SELBETROEnviroment.MainConfig.FileAssociationSettings = new List<FileAssociationSetting>
+            {
+                new FileAssociationSetting { Name = "复制", Ext = ".txt", ExecutePath = "/bin/cp", Arguments = "{0} " + opened + "/" }
+            };
+            RecentlyFileManager.Instance.Reset();
+            foreach (var (id, text) in new[] { ("f-1", "说明"), ("f-2", "计算书") })
+            {
+                File.WriteAllText(client.Work.File(id + ".txt"), text);
+                RecentlyFileManager.Instance.TryAddOrUpdate(new WorkProjectFileServerInfo { ID = id, Title = text, Ext = ".txt", LocalFileName = client.Work.File(id + ".txt") });
+            }
+            RecentlyFileManager.Instance.Save();
+            var export = client.Work.File("exported.txt");
+            AntMainFrm main = null;
+            WorkRecentlyFileFrm window = null;
+            var run = new ToolRun();
+            run.FileAnswers.Enqueue(export);
+            DataGridView Grid() => ToolRun.Field<DataGridView>(window, "dgv");
+            // Mono's grid fills designer columns only when it is bound after its source has rows
+            // (on Windows the window's own binding does it): bound again, then the file selected.
+            bool Select(string id)
+            {
+                Grid().DataSource = null;
+                Grid().DataSource = ToolRun.Field<BindingSource>(window, "bds");
+                Grid().ClearSelection();
+                foreach (DataGridViewRow row in Grid().Rows) row.Selected = (string)row.Cells["txtId"].Value == id;
+                return true;
+            }
+            bool Click(string button) => ToolRun.Click(ToolRun.Field<Button>(window, button));
+            run.Show(() =>
+            {
+                main = MainWindow();
+                Post(main, "RecentlyFile_Click", null, EventArgs.Empty);
+                return new Form { Name = "host" };
+            }, () => (window = ToolRun.Window<WorkRecentlyFileFrm>()) != null && Grid().Rows.Count == 2 && Select("f-2") && Click("btnOpen"),
+            () => File.Exists(Path.Combine(opened, "f-2.txt")) && Click("btnSave"),
+            () => run.Messages.Contains("导出成功!") && Click("btnRemove"),
+            () => RecentlyFileManager.Instance.Files.Count == 1 && Click("btnRefresh"),
+            () => Grid().Rows.Count == 1 && Select("none") && Click("btnRemove"),
+            () => run.Messages.Count == 2, () =>
+            {
+                window.Close();
+                CloseMainWindow(main);
+                return true;
+            });
+
+            Assert.Equal("计算书", File.ReadAllText(Path.Combine(opened, "f-2.txt")));
+            Assert.Equal("计算书", File.ReadAllText(export));
+            Assert.Equal(new[] { "导出成功!", "请选择文件" }, run.Messages);
+            // The removal is kept: the list read back holds the other file only.
+            RecentlyFileManager.Instance.Load();
+            Assert.Equal("f-1", RecentlyFileManager.Instance.Files.Single().WorkFileId);
+        }
+
+        [Fact]
         public void ClearingTheCacheSignsOutEvenWhereThePagesBrowserCannotClearItsData()
         {
             using var client = new ClientSetup(_service, new MainConfig());
