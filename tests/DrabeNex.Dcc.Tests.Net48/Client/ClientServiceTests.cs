@@ -920,7 +920,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             var run = new ToolRun();
             run.FileAnswers.Enqueue(export);
             bool Click(string button) => ToolRun.Click(ToolRun.Field<Button>(signer, button));
-            bool Told(string text) => run.Messages.Count(m => m.StartsWith(text)) > 0;
+            bool Told(string text) => run.Messages.Any(m => m.StartsWith(text));
             try
             {
                 run.Show(() =>
