@@ -100,6 +100,15 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.Start();
                 ready.Wait();
+                // The loop ends before the runner unloads the tests' domain (or the process ends):
+                // GDI+ objects finalized then while the loop still draws can crash libgdiplus.
+                EventHandler stop = (s, e) =>
+                {
+                    try { _ui.BeginInvoke(new Action(Application.ExitThread)); } catch (InvalidOperationException) { }
+                    thread.Join(5000);
+                };
+                AppDomain.CurrentDomain.DomainUnload += stop;
+                AppDomain.CurrentDomain.ProcessExit += stop;
                 return _ui;
             }
         }
