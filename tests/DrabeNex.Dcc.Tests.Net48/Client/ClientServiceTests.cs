@@ -680,7 +680,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             {
                 main = MainWindow();
                 // The dcc view, as the menu opens it for the signed-in user.
-                typeof(AntMainFrm).GetMethod("DCCClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
+                Post(main, "DCCClick");
                 return new Form { Name = "host" };
             }, () => (audit = Module("eaudit&id=f-1")) != null,
             () => audit.IsCompleted && (auditer = ToolRun.Window<DrabeNex.DccApp.Views.EAudit.RFAuditerFrm>()) != null && ToolRun.Click(Of(auditer, "btnScreen")),
@@ -909,7 +909,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 store.Open(OpenFlags.ReadWrite);
                 if (add) store.Add(publicPart); else store.Remove(publicPart);
             }
-            var trusted = new List<string>();
+            var trusted = false;
 
             AntMainFrm main = null;
             ESignDeelFrm signer = null;
@@ -944,7 +944,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 () => Told("加载签章时出错"), () =>
                 {
                     Run("cert-sync", "--user " + Key("cert.pem"));
-                    trusted.Add(Key("cert.pem"));
+                    trusted = true;
                     return Click("btnInsertEsign");
                 },
                 () => (picture = ToolRun.Field<PictureBox>(signer, "movablePictureBox")).Image != null, () =>
@@ -973,7 +973,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 InStore(StoreName.Root, false);
                 // cert-sync also writes the certificate under its subject hash for Mono's TLS.
                 foreach (var file in Directory.GetFiles(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust")))
-                    if (trusted.Count > 0 && new X509Certificate2(file).Thumbprint == certificate.Thumbprint) File.Delete(file);
+                    if (trusted && new X509Certificate2(file).Thumbprint == certificate.Thumbprint) File.Delete(file);
             }
 
             Assert.False(open.Result.ToObject<AjaxResult>().IsError, open.Result);
