@@ -1015,7 +1015,8 @@ namespace DrabeNex.DccService.Api
             {
                 return "未找到内核配置";
             }
-            var providerArr = kc.Provider.Split(',');
+            // A kernel without a provider (hmb-main) runs the plain CSharpKernel of this assembly.
+            var providerArr = string.IsNullOrEmpty(kc.Provider) ? ["", typeof(Framework.Kernel.CSharpKernel).Assembly.GetName().Name] : kc.Provider.Split(',');
             var xmlPath = Path.Combine(AppContext.BaseDirectory, "kernels", kc.Name.Replace("Admin", "").ToLower(), providerArr[1] + ".xml");
             xmlPath = Path.GetFullPath(xmlPath);
             if (System.IO.File.Exists(xmlPath))

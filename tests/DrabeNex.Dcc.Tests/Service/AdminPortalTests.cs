@@ -49,7 +49,6 @@ namespace DrabeNex.Dcc.Tests.Service
             var id = user.GetProperty("ID").GetString();
             Assert.False(string.IsNullOrEmpty(id));
 
-            // Listed without a keyword: the keyword filter throws on users with no Email or HandleTel (see report).
             var found = Ok(await Get("/Infrastructure/_GetAllUsers?pageSize=50")).GetProperty("resultList");
             Assert.Contains(id, found.EnumerateArray().Select(u => u.GetProperty("ID").GetString()));
 

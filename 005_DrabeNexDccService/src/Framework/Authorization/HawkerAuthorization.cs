@@ -695,6 +695,8 @@ namespace DrabeNex.DccService.Framework.Authorization
         /// <returns></returns>
         private Session packageSession(Sys_User user, List<Sys_UserRole> userRoles, int timeout)
         {
+            // Every sign-in (by password, by user id, third party) builds its session here.
+            new Core.Service.UserService(_redisFactory, __dbFactory).ChangeUserLoginTime(user.ID, DateTime.Now, user);
             Int32 clientId;
             GlobalIndexGenerator.TryGetNext(out clientId);
             var sess = new Session()

@@ -32,16 +32,16 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
         private readonly RedisConfig _config;
         /// <summary>
         /// Holds strings, typed objects, counters and lock entries. This is the only store whose
-        /// entries can expire.
+        /// entries can expire. Static, so the process has one cache, as it has one Redis in Redis mode.
         /// </summary>
-        private readonly IMemoryCache _cache;
+        private static readonly IMemoryCache _cache = new MemoryCache(new MemoryCacheOptions());
         /// <summary>
         /// Maps a prefixed key to a Dictionary&lt;string, object&gt; (hash), a List&lt;object&gt;
         /// (list), a HashSet&lt;string&gt; (set) or a SortedDictionary&lt;double, object&gt;
         /// (sorted set). Entries here never expire; they leave only through KeyDelete, KeyRename or
         /// FlushDatabase.
         /// </summary>
-        private readonly ConcurrentDictionary<string, object> _complexStructures;
+        private static readonly ConcurrentDictionary<string, object> _complexStructures = new ConcurrentDictionary<string, object>();
         /// <summary>
         /// Static, so every adapter instance shares this one lock. It serializes inner-collection
         /// edits and lock take and release across all keys.
@@ -49,18 +49,12 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
         private static readonly object _lockObject = new object();
 
         /// <summary>
-        /// Builds a private service provider just to get an IMemoryCache. Each adapter therefore
-        /// has its own cache, and two instances never see each other's string entries, though they
-        /// still share the static lock.
+        /// Every adapter works on the process's one cache and structure store, so entries one
+        /// factory's adapter writes are seen and deleted through any other's.
         /// </summary>
         public MemoryCacheContextAdapter(RedisConfig config)
         {
             _config = config;
-            var services = new ServiceCollection();
-            services.AddMemoryCache();
-            var serviceProvider = services.BuildServiceProvider();
-            _cache = serviceProvider.GetRequiredService<IMemoryCache>();
-            _complexStructures = new ConcurrentDictionary<string, object>();
         }
 
         #region 同步方法实现

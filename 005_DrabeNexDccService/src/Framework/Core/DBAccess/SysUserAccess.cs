@@ -128,8 +128,8 @@ public class SysUserAccess : BaseAccess<Sys_User>
         if (!string.IsNullOrEmpty(kw))
         {
             specification = specification.And(Specification<Sys_User>.Create(u =>
-                u.DisplayName.Contains(kw) || u.LoginName.Contains(kw) || u.JobNumber.Contains(kw) ||
-                u.Email.Contains(kw) || u.HandleTel.Contains(kw)));
+                u.DisplayName.Contains(kw) || u.LoginName.Contains(kw) || u.JobNumber != null && u.JobNumber.Contains(kw) ||
+                u.Email != null && u.Email.Contains(kw) || u.HandleTel != null && u.HandleTel.Contains(kw)));
         }
 
         if (exceptUserIds is { Length: > 0 })
@@ -155,8 +155,8 @@ public class SysUserAccess : BaseAccess<Sys_User>
         if (!string.IsNullOrEmpty(kw))
         {
             specification = specification.And(Specification<Sys_User>.Create(u =>
-                u.LoginName.Contains(kw) || u.DisplayName.Contains(kw) || u.Email.Contains(kw) ||
-                u.HandleTel.Contains(kw)));
+                u.LoginName.Contains(kw) || u.DisplayName.Contains(kw) || u.Email != null && u.Email.Contains(kw) ||
+                u.HandleTel != null && u.HandleTel.Contains(kw)));
         }
 
         return base.GetPage(pi, specification);
@@ -232,8 +232,8 @@ public class SysUserAccess : BaseAccess<Sys_User>
         if (!string.IsNullOrEmpty(kw))
         {
             specification = specification.And(Specification<Sys_User>.Create(u =>
-                u.LoginName.Contains(kw) || u.DisplayName.Contains(kw) || u.Email.Contains(kw) ||
-                u.HandleTel.Contains(kw)));
+                u.LoginName.Contains(kw) || u.DisplayName.Contains(kw) || u.Email != null && u.Email.Contains(kw) ||
+                u.HandleTel != null && u.HandleTel.Contains(kw)));
         }
 
         if (status != null)

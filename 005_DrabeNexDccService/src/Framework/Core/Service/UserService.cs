@@ -1129,7 +1129,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
 			var organIdList = organIds.Split(',');
 			if (user != null)
 			{
-				organUserAccess.DelUsersOfOrgan(id, organIdList);
+				organUserAccess.DelOrganOfUser(id, organIdList);
 				return AnyDTO.Success("删除成功");
 			}
 			return OutError("记录不存在，或者已被删除");

@@ -30,6 +30,8 @@ public class LiteContextAdapter : IDBContextAdapter
         public LiteContextAdapter(LiteDatabase session)
         {
             _session = session ?? throw new ArgumentNullException("session");
+            // LiteDB's mapper stores "" as null by default; keep "" as "", as MongoDB does.
+            _session.Mapper.EmptyStringToNull = false;
         }
 
         /// <summary>

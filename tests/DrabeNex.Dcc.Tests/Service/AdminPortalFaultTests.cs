@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+using static DrabeNex.Dcc.Tests.Service.ServiceReplies;
+
+namespace DrabeNex.Dcc.Tests.Service
+{
+    /// <summary>One service for the admin portal fault tests, signed in as the seeded admin.</summary>
+    public sealed class AdminPortalFaultService : AdminService { }
+
+    /// <summary>Admin-portal faults seen in use (issue 20), each through the page's own requests to the running service.</summary>
+    public class AdminPortalFaultTests : IClassFixture<AdminPortalFaultService>
+    {
+        private readonly AdminPortalFaultService _service;
+        private readonly HttpClient _admin;
+
+        public AdminPortalFaultTests(AdminPortalFaultService service)
+        {
+            _service = service;
+            _admin = service.Admin;
+        }
+
+        private async Task<string> Page(string path)
+        {
+            var response = await _admin.GetAsync(path);
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            return WebUtility.HtmlDecode(await response.Content.ReadAsStringAsync());
+        }
+
+        private async Task<JsonElement> Query(string ma, object body) => await Read(await _admin.PostAsync($"/OS/Query?knl=ProjectAdmin&ma=Admin.{ma}",
+            new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json")));
+
+        private static void Refused(JsonElement json, string message)
+        {
+            Assert.True(json.GetProperty("IsError").GetBoolean(), json.ToString());
+            Assert.Contains(message, json.GetProperty("Message").GetString());
+        }
+
+        private async Task<string> NewUser(string displayName) =>
+            Ok(await Post(_admin, "/Infrastructure/_UserInfo", new() { ["LoginName"] = Unique("u"), ["Password"] = "pw123456", ["DisplayName"] = displayName, ["Status"] = "1" }))
+                .GetProperty("ID").GetString();
+
+        [Fact]
+        public async Task BothKernelsShowTheirApiDocAsMarkdown()
+        {
+            foreach (var kernel in new[] { "hmb-main", "ProjectAdmin" })
+            {
+                var response = await _admin.PostAsync("/OS/_KernelApiDoc?kernel=" + kernel, null);
+                var doc = await response.Content.ReadAsStringAsync();
+                Assert.True(response.StatusCode == HttpStatusCode.OK, $"{kernel}: {(int)response.StatusCode}");
+                Assert.StartsWith("# DrabeNex.DccService", doc);
+                Assert.Contains("## 系统配置，管理后台", doc);
+                Assert.Contains("### SysuserIndex(", doc);
+            }
+        }
+
+        [Fact]
+        public async Task AKeywordFindsUsersAmongUsersWithoutEmailOrPhone()
+        {
+            var name = Unique("查找");
+            var id = await NewUser(name);
+            await NewUser(Unique("其他"));
+
+            var paged = Ok(await Read(await _admin.GetAsync("/OS/PageUsers?kw=" + name))).GetProperty("Results");
+            Assert.Equal(new[] { id }, paged.EnumerateArray().Select(u => u.GetProperty("ID").GetString()));
+            Assert.Contains(name, await Page("/Infrastructure/UserIndex?kw=" + name));
+            var app = Ok(await Query("SystemManage/SysuserIndex", new { appId = Unique("app"), kw = name })).GetProperty("Results");
+            Assert.Equal(new[] { id }, app.EnumerateArray().Select(u => u.GetProperty("ID").GetString()));
+        }
+
+        [Fact]
+        public async Task ASecondTopLevelTemplateItemWithTheSameNameIsRefused()
+        {
+            var name = Unique("模版");
+            Ok(await Query("WorkProjectFile/WorkProjectFileCategoryTemplateSave", new { Name = name }));
+            var index = Ok(await Query("WorkProjectFile/WorkProjectFileCategoryTemplateIndex", new { kw = name })).GetProperty("Results");
+            var id = index.EnumerateArray().Single().GetProperty("ID").GetString();
+
+            var item = new { id, itempid = "", Name = "图纸", Sort = 1, IsProtect = 0, IsVersion = 0, IsEncryption = 0 };
+            Ok(await Query("WorkProjectFile/WorkProjectFileCategoryTemplateItemSave", item));
+            Refused(await Query("WorkProjectFile/WorkProjectFileCategoryTemplateItemSave", item), "模版目录已存在");
+        }
+
+        [Fact]
+        public async Task AUserRemovedFromAnOrganisationLeavesIt()
+        {
+            var organ = Ok(await Post(_admin, "/Infrastructure/_OrganInfo", new() { ["Name"] = Unique("org"), ["ParentId"] = "-1" })).GetProperty("ID").GetString();
+            var user = await NewUser("组织成员");
+            Ok(await Post(_admin, "/Infrastructure/_SetUserOrgan", new() { ["ids"] = organ, ["userid"] = user }));
+            Assert.Contains($"data-id=\"{organ}\"", await Page("/Infrastructure/UserInfo?id=" + user));
+
+            Ok(await Post(_admin, "/Infrastructure/_RemoveUserOrgan", new() { ["ids"] = organ, ["userid"] = user }));
+            Assert.DoesNotContain($"data-id=\"{organ}\"", await Page("/Infrastructure/UserInfo?id=" + user));
+        }
+
+        [Fact]
+        public async Task AHiddenMenuLeavesTheAdminPortal()
+        {
+            var title = Unique("菜单");
+            var menu = Ok(await Post(_admin, "/Infrastructure/_ResInfo", new() { ["MenuName"] = Unique("m"), ["MenuTitle"] = title, ["MenuUrl"] = "/Test/Index", ["IsVisible"] = "1" }));
+            Assert.Contains(title, await Page("/Home/Index"));
+
+            Ok(await Post(_admin, "/Infrastructure/_ResVisible", new() { ["id"] = menu.GetProperty("ID").GetString(), ["visible"] = "0" }));
+            Assert.DoesNotContain(title, await Page("/Home/Index"));
+        }
+
+        [Fact]
+        public async Task AResetImageCodeIsNoLongerAccepted()
+        {
+            var cookies = new CookieContainer();
+            using var client = _service.Host.CreateClient(cookies);
+            var json = Ok(await Read(await client.GetAsync("/OS/GetValidate?user=admin")));
+            var svg = Encoding.UTF8.GetString(Convert.FromBase64String(json.GetString()));
+            var code = string.Concat(Regex.Matches(svg, @">(\d)</text>").Select(m => m.Groups[1].Value));
+            var requestId = cookies.GetCookies(_service.Host.BaseAddress)["_vcrid_"].Value;
+
+            Ok(await Post(_admin, "/Infrastructure/_CacheReset", new() { ["key"] = "LOGIN_VALIDATE_" + requestId }));
+            var login = await Post(client, $"/OS/Login?user=admin&pwd=123456&code={code}");
+            Assert.True(login.GetProperty("IsError").GetBoolean(), login.ToString());
+        }
+
+        [Fact]
+        public async Task TheUserPageShowsTheLastSignIn()
+        {
+            var page = await Page("/Infrastructure/UserInfo?id=" + _service.AdminId);
+            Assert.Matches(@"最后登录：\d{4}-\d{2}-\d{2} \d{2}:\d{2}", page);
+        }
+    }
+}
