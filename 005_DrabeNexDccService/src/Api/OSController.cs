@@ -1119,6 +1119,7 @@ namespace DrabeNex.DccService.Api
             {
                 return Json(AjaxResult.Error("主题不存在或已被删除", 500));
             }
+            ServiceFinder.GetService<MessageService>().DelTopicInfo(topic);
             return Json(AjaxResult.Success("删除成功"));
         }
 

@@ -18,6 +18,8 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 
 
 namespace DrabeNex.DccService.Controllers
@@ -149,6 +151,17 @@ namespace DrabeNex.DccService.Controllers
 
         #region 站内信（收件箱页面）
 
+        // The page's renderTime reads times as /Date(milliseconds since 1970)/.
+        private static readonly JsonSerializerOptions PageDates = new() { Converters = { new PageDateConverter() } };
+
+        private sealed class PageDateConverter : JsonConverter<DateTime>
+        {
+            public override DateTime Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options) => reader.GetDateTime();
+
+            public override void Write(Utf8JsonWriter writer, DateTime value, JsonSerializerOptions options) =>
+                writer.WriteStringValue($"/Date({(long)(value.ToUniversalTime() - DateTime.UnixEpoch).TotalMilliseconds})/");
+        }
+
         [Authorize(Policy = "RequireUserRole")]
         public ActionResult Index()
         {
@@ -170,7 +183,7 @@ namespace DrabeNex.DccService.Controllers
         {
             var pager = new PageInfo { PageIndex = pageIndex < 1 ? 1 : pageIndex, PageSize = pageSize < 2 || pageSize > 50 ? 20 : pageSize };
             var list = ServiceFinder.GetService<MessageService>().PageTopicInfos(pager, CurOnline.UserId, null, scenceCode, atUserId, tag, ismarked, unread);
-            return Json(AjaxResult.Success(new { List = list, Pager = pager }));
+            return Json(AjaxResult.Success(new { List = list, Pager = pager }), PageDates);
         }
 
         [Authorize(Policy = "RequireUserRole"), HttpPost]
@@ -178,7 +191,7 @@ namespace DrabeNex.DccService.Controllers
         {
             var pager = new PageInfo { PageIndex = pageIndex < 1 ? 1 : pageIndex, PageSize = pageSize < 2 || pageSize > 50 ? 20 : pageSize };
             var list = ServiceFinder.GetService<MessageService>().PageTopicMessageList(pager, CurOnline.UserId, topicId, null, null);
-            return Json(AjaxResult.Success(new { List = list, Pager = pager }));
+            return Json(AjaxResult.Success(new { List = list, Pager = pager }), PageDates);
         }
 
         [Authorize(Policy = "RequireUserRole"), HttpPost]

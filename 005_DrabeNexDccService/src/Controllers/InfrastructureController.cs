@@ -1353,7 +1353,6 @@ namespace DrabeNex.DccService.Controllers
             else
             {
                 model.Status = 2;
-                model.IsCore = 0;
                 Kernel.ServiceFinder.GetService<AppService>().AddApp(model);
                 return Json(AjaxResult.Success("保存成功!"));
             }

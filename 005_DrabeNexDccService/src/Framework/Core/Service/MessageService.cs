@@ -938,6 +938,12 @@ namespace DrabeNex.DccService.Framework.Core.Service
             return access.Single(id);
         }
 
+        public void DelTopicInfo(TopicInfo model)
+        {
+            var access = new TopicInfoAccess(DBFactory.KernelFactory.Value.Context);
+            access.Delete(model, false);
+        }
+
         /// <summary>
         /// Returns null when no topic matches the scene.
         /// </summary>

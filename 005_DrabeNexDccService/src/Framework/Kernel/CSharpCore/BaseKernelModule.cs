@@ -54,12 +54,13 @@ public class BaseKernelModule : IKernelModule
     public BaseKernelModule(string title, string senceCode)
     {
         // The topic is created with the literal "*" as owner and as its only user id, and with
-        // TopicType 1.
+        // TopicType 1; its icon is the font icon the modules' messages carry.
         _topic = new TopicInfo()
         {
             OwnerId = "*",
             UserIds = new List<string>(1) { "*" },
             Title = title,
+            Icon = "fa fa-comment",
             SenceCode = senceCode,
             TopicType = 1
         };

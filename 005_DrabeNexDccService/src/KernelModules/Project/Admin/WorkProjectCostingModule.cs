@@ -587,8 +587,6 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                 Year = dto.Begin.Year,
                 Month = dto.Begin.Month,
             };
-            model.UserId = Context.Session?.UserId ?? "";
-            model.Status = 1;
             RenderInputBaseModel(model, true);
             return AjaxResult.ByDto(Kernel.ServiceFinder.GetService<OperationService>().AddOperationLog(model));
         }

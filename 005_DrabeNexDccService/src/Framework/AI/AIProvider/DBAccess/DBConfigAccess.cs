@@ -21,9 +21,9 @@ namespace DrabeNex.DccService.Framework.AI.AIProvider.DBAccess
 
         public List<DBConfig> PageDBConfigList(PageInfo pi, string? kw, int[] status)
         {
-            // An always-true start lets the optional keyword and status conditions be joined with
-            // And in any combination; with neither, every record is paged.
-            var specification = Specification<DBConfig>.Create(p => true);
+            // Records deleted by the list page (IsDel 2) are left out; the optional keyword and
+            // status conditions are joined with And; with neither, every other record is paged.
+            var specification = Specification<DBConfig>.Create(p => p.IsDel != 2);
             if (!string.IsNullOrEmpty(kw))
             {
                 specification = specification.And(Specification<DBConfig>.Create(p => p.Name.Contains(kw)));
