@@ -47,8 +47,8 @@ public partial class FilePrinterFrm : AntdUI.Window
     /// </summary>
     WorkProjectFileServerInfo? _fileInfo;
     /// <summary>
-    /// Row index that pd_PrintPage draws from; the shown code never changes it from 0, so each job
-    /// draws the first row of the data table.
+    /// Row index that pd_PrintPage draws from; it moves on one row a page and goes back to 0 when
+    /// a job ends, so each job draws every row of the data table.
     /// </summary>
     int _currentRowId = 0;
     /// <summary>Set once a job has been sent; closing then returns OK to the client.</summary>
@@ -121,6 +121,7 @@ public partial class FilePrinterFrm : AntdUI.Window
 
     private void pd_EndPrint(object? sender, PrintEventArgs e)
     {
+        _currentRowId = 0;
         myResetEvent.Set();
     }
     /// <summary>
@@ -131,7 +132,8 @@ public partial class FilePrinterFrm : AntdUI.Window
     private void pd_QueryPageSettings(object? sender, QueryPageSettingsEventArgs e)
     {
         Margins margins = new Margins(_template.Margin.Left, _template.Margin.Right, _template.Margin.Top, _template.Margin.Bottom);
-        // An empty PrinterName keeps the printer selected in lstPrinters.
+        // An empty PrinterName keeps pd's current printer; the entry selected in lstPrinters is
+        // not applied here.
         if (!string.IsNullOrEmpty(_template.PrinterName))
         {
             e.PageSettings.PrinterSettings.PrinterName = _template.PrinterName;
@@ -145,7 +147,7 @@ public partial class FilePrinterFrm : AntdUI.Window
     /// <summary>
     /// Draws one page for the current row. Item X and Y and the template offsets are millimetre
     /// positions: an item at X 20 with OffsetX 2 is drawn 22 mm in.
-    /// HasMorePages stays false, so each job prints exactly one page.
+    /// HasMorePages stays true while the data table has rows left, so a job prints one page a row.
     /// </summary>
     private void pd_PrintPage(object? sender, PrintPageEventArgs e)
     {
@@ -157,7 +159,7 @@ public partial class FilePrinterFrm : AntdUI.Window
         g.PageUnit = GraphicsUnit.Point;
         const float pointsPerMillimetre = 72F / 25.4F;
 
-        if (_currentRowId < _currentRows.Count)
+        if (_currentRows.Count > 0)
         {
             var tableName = _template.DataTable;
             // Falls back to "sheet1", the key btnTemplatePrint_Click uses when the template names
@@ -216,6 +218,7 @@ public partial class FilePrinterFrm : AntdUI.Window
             }
             // Logs completion once per page and notes whether any item failed.
             LogHelper.WriteErrorLine($"单项作业打印完成{(anyError ? ",但是其中一些发生错误" : "")}.", "");
+            e.HasMorePages = ++_currentRowId < _currentRows[tableName].Count;
         }
         g.Flush();
     }
@@ -369,8 +372,8 @@ public partial class FilePrinterFrm : AntdUI.Window
 
     /// <summary>
     /// Template print. The template file is read again on every click, so edits saved in
-    /// TemplateFrm apply to the next print. Each data file is one print job: every grid row in
-    /// continuous mode, otherwise the double-clicked file.
+    /// TemplateFrm apply to the next print. Data files are read and printed only in continuous
+    /// mode, with one print job per grid row.
     /// </summary>
     private void btnTemplatePrint_Click(object? sender, EventArgs e)
     {
@@ -392,99 +395,101 @@ public partial class FilePrinterFrm : AntdUI.Window
             return;
         }
         var printerName = lstPrinters.SelectedItem.ToString() ?? "";
-        pd.PrinterSettings.PrinterName = printerName;
-        // Continuous mode prints every grid row; otherwise only the file chosen by double-click.
-        var ids = ckbContinue.Checked ? dgv.Rows.Cast<DataGridViewRow>().Select(row => row.Cells["txtID"].Value?.ToString() ?? "") : new[] { _fileInfo?.ID ?? "-" };
-        foreach (var id in ids)
+        if (ckbContinue.Checked)
         {
-            if (!string.IsNullOrEmpty(id))
+            foreach (DataGridViewRow row in dgv.Rows)
             {
-                var myfile = TemporaryData.Instance.SelectedMap.Files.FirstOrDefault(w => w.ID == id);
-                if (myfile != null && File.Exists(myfile.LocalFileName) && (myfile.Ext == ".xlsx" || myfile.Ext == ".csv"))
+                var cells = row.Cells;
+                var id = cells["txtID"].Value.ToString() ?? "";
+                if (!string.IsNullOrEmpty(id))
                 {
-                    // Each file starts from empty tables, so pd_PrintPage and the preview
-                    // always see the last file read.
-                    _currentRows.Clear();
-                    _extendData.Clear();
-                    var excelType = myfile.Ext == ".csv" ? MiniExcelLibs.ExcelType.CSV : MiniExcelLibs.ExcelType.XLSX;
-                    using (var fs = File.OpenRead(myfile.LocalFileName))
+                    var myfile = TemporaryData.Instance.SelectedMap.Files.FirstOrDefault(w => w.ID == id);
+                    if (myfile != null && File.Exists(myfile.LocalFileName) && (myfile.Ext == ".xlsx" || myfile.Ext == ".csv"))
                     {
-                        var names = new List<string>();
-                        if (!string.IsNullOrEmpty(_template.DataTable)) names.Add(_template.DataTable);
-                        if (!string.IsNullOrEmpty(_template.ExtendTableName))
+                        // Each file starts from empty tables, so pd_PrintPage and the preview
+                        // always see the last file read.
+                        _currentRows.Clear();
+                        _extendData.Clear();
+                        var excelType = myfile.Ext == ".csv" ? MiniExcelLibs.ExcelType.CSV : MiniExcelLibs.ExcelType.XLSX;
+                        using (var fs = File.OpenRead(myfile.LocalFileName))
                         {
-                            // ExtendTableName is split on commas without trimming, so "a, b"
-                            // asks for the sheet " b"; getAnyMatchValue splits the same way,
-                            // so its keys still match.
-                            var segments = _template.ExtendTableName.Split(',');
-                            names.AddRange(segments);
-                        }
-                        if (names.Count > 0)
-                        {
-                            foreach (var sheetname in names)
+                            var names = new List<string>();
+                            if (!string.IsNullOrEmpty(_template.DataTable)) names.Add(_template.DataTable);
+                            if (!string.IsNullOrEmpty(_template.ExtendTableName))
                             {
-                                // Each listed sheet is read from the same stream, with its
-                                // first row used as headers. Dictionary.Add throws if a name
-                                // appears twice, for example when DataTable is also listed in
-                                // ExtendTableName.
-                                var sheet = MiniExcelLibs.MiniExcel.Query(fs, true, sheetname, excelType);
-                                _currentRows.Add(sheetname, []);
-                                foreach (var x in sheet)
+                                // ExtendTableName is split on commas without trimming, so "a, b"
+                                // asks for the sheet " b"; getAnyMatchValue splits the same way,
+                                // so its keys still match.
+                                var segments = _template.ExtendTableName.Split(',');
+                                names.AddRange(segments);
+                            }
+                            if (names.Count > 0)
+                            {
+                                foreach (var sheetname in names)
                                 {
-                                    var r = (IDictionary<string, object>)x;
-                                    _currentRows[sheetname].Add(r);
+                                    // Each listed sheet is read from the same stream, with its
+                                    // first row used as headers. Dictionary.Add throws if a name
+                                    // appears twice, for example when DataTable is also listed in
+                                    // ExtendTableName.
+                                    var sheet = MiniExcelLibs.MiniExcel.Query(fs, true, sheetname, excelType);
+                                    _currentRows.Add(sheetname, []);
+                                    foreach (var x in sheet)
+                                    {
+                                        var r = (IDictionary<string, object>)x;
+                                        _currentRows[sheetname].Add(r);
+                                    }
                                 }
-                            }
-                        }
-                        else
-                        {
-                            // With no names, the first sheet is stored under "sheet1", the
-                            // fallback key pd_PrintPage looks up.
-                            _currentRows.Add("sheet1", []);
-                            var sheet = MiniExcelLibs.MiniExcel.Query(fs, true, null, excelType);//查询数据
-                            foreach (var x in sheet)
-                            {
-                                var r = (IDictionary<string, object>)x;
-                                _currentRows["sheet1"].Add(r);
-                            }
-                        }
-
-                        // Each extend item takes its value from DataConvert.GetCommonValue
-                        // when Source is set. Otherwise it takes the first extend-table cell
-                        // found for OptName or for its rule's ValueName, passed through the
-                        // rule.
-                        foreach (var item in _template.ExtendDataItems)
-                        {
-                            var exd = new ExtendDataItem() { OptName = item.OptName, OptValue = item.OptValue, Source = item.Source };
-                            if (!string.IsNullOrEmpty(item.Source))
-                            {
-                                exd.OptValue = DataConvert.GetCommonValue(item.Source);
                             }
                             else
                             {
-                                var rule = new RuleAnalysis(item.OptName);
-                                rule.Do();
-                                var value = getAnyMatchValue(item.OptName, rule.ValueName);
-                                if (!string.IsNullOrWhiteSpace(value))
+                                // With no names, the first sheet is stored under "sheet1", the
+                                // fallback key pd_PrintPage looks up.
+                                _currentRows.Add("sheet1", []);
+                                var sheet = MiniExcelLibs.MiniExcel.Query(fs, true, null, excelType);//查询数据
+                                foreach (var x in sheet)
                                 {
-                                    exd.OptValue = rule.GetRuleValue(0, value);
+                                    var r = (IDictionary<string, object>)x;
+                                    _currentRows["sheet1"].Add(r);
                                 }
                             }
-                            _extendData.Add(exd);
-                        }
 
-                        // Prints this file's data before the loop moves on and clears the
-                        // tables for the next file.
-                        pd.Print();
-                        _printed = true;
+                            // Each extend item takes its value from DataConvert.GetCommonValue
+                            // when Source is set. Otherwise it takes the first extend-table cell
+                            // found for OptName or for its rule's ValueName, passed through the
+                            // rule.
+                            foreach (var item in _template.ExtendDataItems)
+                            {
+                                var exd = new ExtendDataItem() { OptName = item.OptName, OptValue = item.OptValue, Source = item.Source };
+                                if (!string.IsNullOrEmpty(item.Source))
+                                {
+                                    exd.OptValue = DataConvert.GetCommonValue(item.Source);
+                                }
+                                else
+                                {
+                                    var rule = new RuleAnalysis(item.OptName);
+                                    rule.Do();
+                                    var value = getAnyMatchValue(item.OptName, rule.ValueName);
+                                    if (!string.IsNullOrWhiteSpace(value))
+                                    {
+                                        exd.OptValue = rule.GetRuleValue(0, value);
+                                    }
+                                }
+                                _extendData.Add(item);
+                            }
+
+                            // Prints this file's data before the loop moves on and clears the
+                            // tables for the next file.
+                            pd.Print();
+                            _printed = true;
+                        }
                     }
-                }
-                else
-                {
-                    // The first row that is not an existing .xlsx or .csv file ends the batch;
-                    // files before it have already printed.
-                    MessageBox.Show("需要表格文件或者CSV文件", "温馨提醒");
-                    break;
+                    else
+                    {
+                        // The first row that is not an existing .xlsx or .csv file ends the batch;
+                        // files before it have already printed.
+                        MessageBox.Show("需要表格文件或者CSV文件", "温馨提醒");
+                        break;
+                    }
                 }
             }
         }
@@ -493,8 +498,8 @@ public partial class FilePrinterFrm : AntdUI.Window
     /// Resolves a print item's value from one row. The item name is parsed by RuleAnalysis, and the
     /// row is searched first for the whole name, then for the rule's ValueName; the cell text goes
     /// through GetRuleValue. A null cell becomes an empty string, and a missing column returns
-    /// the value of the extend item of that name, else empty, which pd_PrintPage skips. For a row
-    /// {"Amount": 12} and the item "Amount", "12" is passed to GetRuleValue.
+    /// empty, which pd_PrintPage skips. For a row {"Amount": 12} and the item "Amount", "12" is
+    /// passed to GetRuleValue.
     /// </summary>
     private string getDataOption(string name, IDictionary<string, object> row)
     {
@@ -510,8 +515,6 @@ public partial class FilePrinterFrm : AntdUI.Window
             var value = row[rule.ValueName]?.ToString() ?? "";
             return rule.GetRuleValue(0, value);
         }
-        var extend = _extendData.FirstOrDefault(w => w.OptName == name || w.OptName == rule.ValueName);
-        if (extend != null) return rule.GetRuleValue(0, extend.OptValue ?? "");
         return string.Empty;
     }
 
