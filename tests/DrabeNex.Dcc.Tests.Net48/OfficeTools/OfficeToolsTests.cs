@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using DrabeNex.Dcc.Tests.Core;
 using DrabeNex.DccCore;
@@ -155,53 +158,57 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
         {
             using var dir = new TestDirectory();
             using var servers = new DataFile("Data", "AppData", "MultiPersonCollaboration", "servers.dat");
-            var received = new List<string>();
-            using var listener = new LocalHttpServer(context =>
+            // The collaboration server stand-in (stubs/CollaborationServer) on a free port.
+            var url = $"http://127.0.0.1:{LoopbackPort.Free()}/";
+            var testBin = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
+            var standIn = Path.GetFullPath(Path.Combine(testBin, "../../../../../stubs/CollaborationServer/bin", new DirectoryInfo(testBin).Parent.Name, "net10.0"));
+            using var server = Process.Start(new ProcessStartInfo("dotnet", $"CollaborationServer.dll --urls {url}") { WorkingDirectory = standIn, UseShellExecute = false, RedirectStandardOutput = true });
+            using var http = new HttpClient { BaseAddress = new Uri(url) };
+            try
             {
-                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) received.Add(reader.ReadToEnd());
-                var body = Encoding.UTF8.GetBytes("{\"IsError\":false,\"Message\":\"ok\",\"Code\":200}");
-                context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(body, 0, body.Length);
-            });
-            File.WriteAllText(servers.Path, "[" +
-                "{\"ID\":\"MimedexServer\",\"Name\":\"默认服务器\",\"CollaborationUrl\":\"http://127.0.0.1:9/c/{0}/{1}/{2}\",\"UploadUrl\":\"http://127.0.0.1:9/up\"}," +
-                $"{{\"ID\":\"local\",\"Name\":\"本地服务器\",\"CollaborationUrl\":\"{listener.Url}c?u={{0}}&f={{1}}&m={{2}}\",\"UploadUrl\":\"{listener.Url}upload\"}}]");
-            File.WriteAllText(dir.File("模型.ifc"), "ISO-10303-21;");
-            Select(dir.File("模型.ifc"));
-            var file = TemporaryData.Instance.SelectedMap.Files[0];
-            MultiPersonCollaborationFrm frm = null;
-            var links = new List<string>();
-            var run = new ToolRun();
+                SpinWait.SpinUntil(() => { try { http.GetAsync("").Wait(); return true; } catch (AggregateException) { return false; } }, 20000);
+                File.WriteAllText(servers.Path, "[" +
+                    "{\"ID\":\"MimedexServer\",\"Name\":\"默认服务器\",\"CollaborationUrl\":\"http://127.0.0.1:9/c/{0}/{1}/{2}\",\"UploadUrl\":\"http://127.0.0.1:9/up\"}," +
+                    $"{{\"ID\":\"local\",\"Name\":\"本地服务器\",\"CollaborationUrl\":\"{url}collaboration?uid={{0}}&file={{1}}&minutes={{2}}\",\"UploadUrl\":\"{url}upload\"}}]");
+                File.WriteAllText(dir.File("模型.ifc"), "ISO-10303-21;");
+                Select(dir.File("模型.ifc"));
+                var file = TemporaryData.Instance.SelectedMap.Files[0];
+                MultiPersonCollaborationFrm frm = null;
+                var links = new List<string>();
+                var run = new ToolRun();
 
-            var result = run.Show(() => frm = new MultiPersonCollaborationFrm(),
-                () =>
-                {
-                    Field<Control>(frm, "txtValidTime").Text = "30";
-                    return DoubleClickRow(Field<DataGridView>(frm, "dgv"), 0);
-                },
-                () => Field<RichTextBox>(frm, "rtbLinks").Text != "",
-                () =>
-                {
-                    links.Add(Field<RichTextBox>(frm, "rtbLinks").Text);
-                    return Click(Field<Button>(frm, "dpdServerList"));
-                },
-                () =>
-                {
-                    var menu = Field<ContextMenuStrip>(Field(frm, "dpdServerList"), "_menu");
-                    if (menu.Items.Count == 0) return false;
-                    menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "本地服务器").PerformClick();
-                    links.Add(Field<RichTextBox>(frm, "rtbLinks").Text);
-                    return Click(Field<Button>(frm, "btnStart"));
-                },
-                () => !frm.Visible);
+                var result = run.Show(() => frm = new MultiPersonCollaborationFrm(),
+                    () =>
+                    {
+                        Field<Control>(frm, "txtValidTime").Text = "30";
+                        return DoubleClickRow(Field<DataGridView>(frm, "dgv"), 0);
+                    },
+                    () => Field<RichTextBox>(frm, "rtbLinks").Text != "",
+                    () =>
+                    {
+                        links.Add(Field<RichTextBox>(frm, "rtbLinks").Text);
+                        return Click(Field<Button>(frm, "dpdServerList"));
+                    },
+                    () =>
+                    {
+                        var menu = Field<ContextMenuStrip>(Field(frm, "dpdServerList"), "_menu");
+                        if (menu.Items.Count == 0) return false;
+                        menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "本地服务器").PerformClick();
+                        links.Add(Field<RichTextBox>(frm, "rtbLinks").Text);
+                        return Click(Field<Button>(frm, "btnStart"));
+                    },
+                    () => !frm.Visible);
 
-            Assert.Equal(DialogResult.OK, result);
-            Assert.Equal(new[] { $"http://127.0.0.1:9/c/user-7/{file.ID}/30", $"{listener.Url}c?u=user-7&f={file.ID}&m=30" }, links);
-            Assert.Equal(new[] { "协作地址已复制" }, run.Messages);
-            var upload = Assert.Single(received);
-            Assert.Contains("ISO-10303-21;", upload);
-            Assert.Contains(file.ID, upload);
-            Assert.Contains("模型", upload);
+                Assert.Equal(DialogResult.OK, result);
+                Assert.Equal(new[] { $"http://127.0.0.1:9/c/user-7/{file.ID}/30", $"{url}collaboration?uid=user-7&file={file.ID}&minutes=30" }, links);
+                Assert.Equal(new[] { "协作地址已复制" }, run.Messages);
+                // The link serves the uploaded file.
+                Assert.Equal("ISO-10303-21;", http.GetStringAsync(links[1]).Result);
+            }
+            finally
+            {
+                if (!server.HasExited) server.Kill();
+            }
         }
 
         private static void Png(string path, Color color)
@@ -264,9 +271,11 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
             Assert.True(VirtualPrinter.Share(pages[2], 0, 0, 255) > 0.1, "the PDF's blue rectangle");
 
             // Template print: a template made from the shipped default.tpl in the editor, over an
-            // .xlsx and a .csv data file.
-            MiniExcel.SaveAs(dir.File("货物.xlsx"), new[] { new Dictionary<string, object> { ["名称"] = "螺栓", ["数量"] = 1200, ["金额"] = 35.5 } });
-            File.WriteAllText(dir.File("货物.csv"), "名称,数量,金额\n垫片,300,12\n", Encoding.UTF8);
+            // .xlsx and a .csv data file, one job a file and one page a row, in continuous mode
+            // only (the double-clicked file alone prints nothing).
+            MiniExcel.SaveAs(dir.File("货物.xlsx"), new[] { ("螺栓", 1200, 35.5), ("螺母", 800, 8), ("垫圈", 50, 0.25) }
+                .Select(r => new Dictionary<string, object> { ["名称"] = r.Item1, ["数量"] = r.Item2, ["金额"] = r.Item3 }));
+            File.WriteAllText(dir.File("货物.csv"), "名称,数量,金额\n垫片,300,12\n销钉,40,3\n", Encoding.UTF8);
             Select(dir.File("货物.xlsx"), dir.File("货物.csv"));
             printer = new VirtualPrinter();
             var run = new ToolRun();
@@ -288,7 +297,6 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
                 () => Field<Control>(frm, "txtContentFile").Text == dir.File("送货单.tpl"),
                 () =>
                 {
-                    // One chosen file first, then every row.
                     Field<CheckBox>(frm, "ckbContinue").Checked = false;
                     return DoubleClickRow(Field<DataGridView>(frm, "dgv"), 1);
                 },
@@ -297,11 +305,11 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
 
             Assert.Equal(DialogResult.OK, result);
             Assert.Empty(run.Messages);
-            var bills = printer.Printed(3).Select(VirtualPrinter.Text).ToList();
-            var today = DateTime.Today.ToString("yyyy-MM-dd");
-            Assert.Equal(new[] { "垫片", "螺栓", "垫片" }, bills.Select(b => b.Contains("螺栓") ? "螺栓" : b.Contains("垫片") ? "垫片" : b));
-            Assert.Contains(bills, b => b.Contains("螺栓") && b.Contains("1,200") && b.Contains("35.50") && b.Contains(today));
-            Assert.Contains(bills, b => b.Contains("垫片") && b.Contains("300") && b.Contains("12.00") && b.Contains(today));
+            var bills = printer.Printed(2);
+            Assert.Equal(new[] { 3, 2 }, bills.Select(VirtualPrinter.Pages));
+            var text = bills.Select(VirtualPrinter.Text).ToList();
+            foreach (var value in new[] { "螺栓", "1,200", "35.50", "螺母", "8.00", "垫圈", "0.25" }) Assert.Contains(value, text[0]);
+            foreach (var value in new[] { "垫片", "12.00", "销钉", "3.00" }) Assert.Contains(value, text[1]);
             var saved = new TemplateLoader(dir.File("送货单.tpl")).Load();
             Assert.Equal(("送货单", 4), (saved.Name, saved.PrintItems.Count));
         }
