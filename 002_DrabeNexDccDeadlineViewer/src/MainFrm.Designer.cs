@@ -37,6 +37,7 @@ namespace DrabeNex.DccDeadlineViewer {
             this.viewerBox.Location = new System.Drawing.Point(3, 3);
             this.viewerBox.Name = "viewerBox";
             this.viewerBox.Size = new System.Drawing.Size(1000, 589);
+            this.viewerBox.SizeMode = PictureBoxSizeMode.Zoom;
             this.viewerBox.TabIndex = 0;
             this.viewerBox.TabStop = false;
             this.viewerBox.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ViewerBox_MouseDown);

@@ -79,6 +79,18 @@ namespace ViewerProbe
                     var shown = ((PictureBox)Field(frm, "viewerBox")).Image == thumbnail.Image;
                     Console.WriteLine($"click {thumbnail.Controls[0].Text}: {(shown ? "shown" : "not shown")} {thumbnail.Image.Width}x{thumbnail.Image.Height}");
                 }
+                // Five wheel notches up on the shown image; its far corner must then reach the
+                // far corner of the grown viewer (a scaled image), not leave it empty (a cut one).
+                var viewer = (PictureBox)Field(frm, "viewerBox");
+                if (viewer.Image is Bitmap image)
+                {
+                    for (var notch = 0; notch < 5; notch++)
+                        typeof(Control).GetMethod("OnMouseWheel", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(viewer, new object[] { new MouseEventArgs(MouseButtons.None, 0, 5, 5, 120) });
+                    using var drawn = new Bitmap(viewer.Width, viewer.Height);
+                    viewer.DrawToBitmap(drawn, new Rectangle(0, 0, viewer.Width, viewer.Height));
+                    var scaled = drawn.GetPixel(viewer.Width - 2, viewer.Height - 2).ToArgb() == image.GetPixel(image.Width - 1, image.Height - 1).ToArgb();
+                    Console.WriteLine($"wheel: {viewer.Width}x{viewer.Height} {(scaled ? "scaled" : "cut")}");
+                }
                 frm.Close();
             };
             timer.Start();

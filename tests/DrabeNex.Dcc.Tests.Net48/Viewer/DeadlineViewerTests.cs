@@ -57,6 +57,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Viewer
             Assert.Contains("thumbnails: 2", output);
             Assert.Contains("click 第1页: shown 40x30", output);
             Assert.Contains("click 第2页: shown 60x20", output);
+            Assert.Contains("wheel: 96x32 scaled", output);
         }
 
         [Fact]
@@ -87,7 +88,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Viewer
         }
 
         [Fact]
-        public void AMissingFileOrOneWithoutTheMarkerReachesDelSelf()
+        public void AMissingFileOneWithoutTheMarkerOrWithAHeaderThatIsNotJsonReachesDelSelf()
         {
             using (var dir = new TestDirectory())
             {
@@ -98,6 +99,13 @@ namespace DrabeNex.Dcc.Tests.Net48.Viewer
             using (var dir = new TestDirectory())
             {
                 File.WriteAllText(dir.File("source.dat"), "{\"Name\":\"t\"}" + SourceDat.Marker.Substring(1));
+                var output = RunViewer(dir);
+                Assert.Contains("message: 资料文件格式不正确", output);
+                Assert.Contains("error: Win32Exception in delSelf", output);
+            }
+            using (var dir = new TestDirectory())
+            {
+                File.WriteAllText(dir.File("source.dat"), "Name=t;S=0" + SourceDat.Marker);
                 var output = RunViewer(dir);
                 Assert.Contains("message: 资料文件格式不正确", output);
                 Assert.Contains("error: Win32Exception in delSelf", output);
