@@ -25,6 +25,11 @@ namespace System
             public static int ProcessId => Diagnostics.Process.GetCurrentProcess().Id;
         }
 
+        extension(Math)
+        {
+            public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+        }
+
         extension(MD5)
         {
             public static byte[] HashData(IO.Stream stream)
@@ -71,6 +76,34 @@ namespace System
             }
         }
 
+        extension(IO.Path)
+        {
+            /// <summary>True for a path fixed to a drive or share ("C:\a", "\\server\s") or, on Unix, starting at "/".</summary>
+            public static bool IsPathFullyQualified(string path)
+            {
+                if (string.IsNullOrEmpty(path)) return false;
+                if (IO.Path.DirectorySeparatorChar == '/') return path[0] == '/';
+                if (path.Length >= 3 && char.IsLetter(path[0]) && path[1] == ':' && (path[2] == '\\' || path[2] == '/')) return true;
+                return path.Length >= 2 && (path[0] == '\\' || path[0] == '/') && (path[1] == '\\' || path[1] == '/');
+            }
+
+            /// <summary>The path of path relative to relativeTo (a folder), or path itself when they share no root.</summary>
+            public static string GetRelativePath(string relativeTo, string path)
+            {
+                var from = IO.Path.GetFullPath(relativeTo).TrimEnd(IO.Path.DirectorySeparatorChar, IO.Path.AltDirectorySeparatorChar);
+                var to = IO.Path.GetFullPath(path);
+                var comparison = IO.Path.DirectorySeparatorChar == '/' ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+                if (string.Equals(from, to.TrimEnd(IO.Path.DirectorySeparatorChar, IO.Path.AltDirectorySeparatorChar), comparison)) return ".";
+                var fromParts = from.Split(IO.Path.DirectorySeparatorChar, IO.Path.AltDirectorySeparatorChar);
+                var toParts = to.Split(IO.Path.DirectorySeparatorChar, IO.Path.AltDirectorySeparatorChar);
+                var common = 0;
+                while (common < fromParts.Length && common < toParts.Length && string.Equals(fromParts[common], toParts[common], comparison)) common++;
+                if (common == 0) return to;
+                var parts = Enumerable.Repeat("..", fromParts.Length - common).Concat(toParts.Skip(common));
+                return string.Join(IO.Path.DirectorySeparatorChar.ToString(), parts);
+            }
+        }
+
         extension(IO.Stream stream)
         {
             public async Threading.Tasks.ValueTask<int> ReadAsync(Memory<byte> buffer, Threading.CancellationToken cancellationToken = default)
@@ -93,6 +126,18 @@ namespace System
             public Threading.Tasks.Task<IO.Stream> ReadAsStreamAsync(Threading.CancellationToken cancellationToken)
             {
                 return content.ReadAsStreamAsync();
+            }
+
+            public IO.Stream ReadAsStream() => content.ReadAsStreamAsync().GetAwaiter().GetResult();
+        }
+
+        extension<TKey, TValue>(Collections.Generic.Dictionary<TKey, TValue> dictionary)
+        {
+            public bool TryAdd(TKey key, TValue value)
+            {
+                if (dictionary.ContainsKey(key)) return false;
+                dictionary.Add(key, value);
+                return true;
             }
         }
 
