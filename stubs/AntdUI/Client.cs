@@ -431,8 +431,6 @@ namespace AntdUI
             public string Title { get; set; }
             public string Content { get; set; }
             public TType Icon { get; set; }
-            public string OkText { get; set; } = "确定";
-            public string CancelText { get; set; } = "取消";
         }
 
         public static DialogResult open(Config config)
@@ -488,6 +486,5 @@ namespace AntdUI
         public static bool TextRenderingHighQuality { get; set; }
         public static TextRenderingHint TextRenderingHint { get; set; } = TextRenderingHint.SystemDefault;
         public static bool IsDark { get; set; }
-        public static bool IsLight { get => !IsDark; set => IsDark = !value; }
     }
 }

@@ -14,7 +14,7 @@ public class TcpConnectionClientEventArgs : EventArgs
 public class TcpMessageClientEventArgs : EventArgs
 {
     public MessageEventType MessageEventType { get; init; }
-    /// <summary>The frame as UTF-8 text (without the end-of-line); null when OnlyEmitBytes is set.</summary>
+    /// <summary>The frame as UTF-8 text (without the end-of-line).</summary>
     public string? Message { get; init; }
     /// <summary>The frame bytes (without the end-of-line).</summary>
     public byte[] Bytes { get; init; } = [];

@@ -21,12 +21,9 @@ public class ParamsTcpClient
         EndOfLineCharacters = endOfLineCharacters;
         Token = token;
         IsSSL = isSSL;
-        OnlyEmitBytes = onlyEmitBytes;
         UsePingPong = usePingPong;
         PingCharacters = pingCharacters;
         PongCharacters = pongCharacters;
-        UseDisconnectBytes = useDisconnectBytes;
-        DisconnectBytes = disconnectBytes;
     }
 
     public string Host { get; }
@@ -36,15 +33,10 @@ public class ParamsTcpClient
     public string Token { get; }
     /// <summary>When true the stream is wrapped in TLS (SslStream, default certificate validation).</summary>
     public bool IsSSL { get; }
-    /// <summary>When true received frames carry only Bytes; Message is null.</summary>
-    public bool OnlyEmitBytes { get; }
     /// <summary>When true a received frame equal to PingCharacters is answered with PongCharacters and not raised.</summary>
     public bool UsePingPong { get; }
     public string PingCharacters { get; }
     public string PongCharacters { get; }
-    /// <summary>When true DisconnectBytes are sent as a last frame before a local Dispose closes the socket.</summary>
-    public bool UseDisconnectBytes { get; }
-    public byte[]? DisconnectBytes { get; }
 }
 
 public class ConnectionTcpClient

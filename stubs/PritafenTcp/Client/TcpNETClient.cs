@@ -152,7 +152,7 @@ public class TcpNETClient : ITcpNETClient
         Raise(MessageEvent, new TcpMessageClientEventArgs
         {
             MessageEventType = MessageEventType.Sent,
-            Message = _parameters.OnlyEmitBytes ? null : Encoding.UTF8.GetString(data ?? []),
+            Message = Encoding.UTF8.GetString(data ?? []),
             Bytes = data ?? [],
             Connection = connection,
         });
@@ -167,29 +167,6 @@ public class TcpNETClient : ITcpNETClient
         }
 
         var connection = Connection;
-        if (connection != null && _parameters.UseDisconnectBytes && _parameters.DisconnectBytes is { } disconnectBytes)
-        {
-            try
-            {
-                if (connection.WriteLock.Wait(TimeSpan.FromSeconds(1)))
-                {
-                    try
-                    {
-                        connection.Stream.Write(FrameSplitter.Frame(disconnectBytes, _eol));
-                        connection.Stream.Flush();
-                    }
-                    finally
-                    {
-                        connection.WriteLock.Release();
-                    }
-                }
-            }
-            catch (Exception)
-            {
-                // The socket is going away anyway.
-            }
-        }
-
         _disposeCts.Cancel();
         if (connection != null)
         {
@@ -251,7 +228,7 @@ public class TcpNETClient : ITcpNETClient
         Raise(MessageEvent, new TcpMessageClientEventArgs
         {
             MessageEventType = MessageEventType.Receive,
-            Message = _parameters.OnlyEmitBytes ? null : Encoding.UTF8.GetString(frame),
+            Message = Encoding.UTF8.GetString(frame),
             Bytes = frame,
             Connection = connection,
         });

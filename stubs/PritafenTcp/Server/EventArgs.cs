@@ -8,7 +8,7 @@ namespace DrabeNex.DccJobAgent.Utility.TcpUtility.PritafenTcpServer.Events.Args;
 public class TcpMessageServerAuthEventArgs<T> : EventArgs
 {
     public MessageEventType MessageEventType { get; init; }
-    /// <summary>The frame as UTF-8 text (without the end-of-line); null when OnlyEmitBytes is set.</summary>
+    /// <summary>The frame as UTF-8 text (without the end-of-line).</summary>
     public string? Message { get; init; }
     /// <summary>The frame bytes (without the end-of-line).</summary>
     public byte[] Bytes { get; init; } = [];

@@ -20,7 +20,6 @@ public class ParamsTcpServerAuth
         EndOfLineCharacters = endOfLineCharacters;
         ConnectionSuccessString = connectionSuccessString;
         ConnectionUnauthorizedString = connectionUnauthorizedString;
-        OnlyEmitBytes = onlyEmitBytes;
         PingIntervalSec = pingIntervalSec;
         PingCharacters = pingCharacters;
         PongCharacters = pongCharacters;
@@ -32,8 +31,6 @@ public class ParamsTcpServerAuth
     public string ConnectionSuccessString { get; }
     /// <summary>Sent to a client whose token frame failed; the connection is then closed.</summary>
     public string ConnectionUnauthorizedString { get; }
-    /// <summary>When true received frames carry only Bytes; Message is null.</summary>
-    public bool OnlyEmitBytes { get; }
     /// <summary>Above 0: every this many seconds each client gets PingCharacters and must answer PongCharacters before the next ping, or it is dropped.</summary>
     public int PingIntervalSec { get; }
     public string PingCharacters { get; }
@@ -52,8 +49,6 @@ public class IdentityTcpServer<T>
 
     public string ConnectionId { get; } = Guid.NewGuid().ToString();
     public TcpClient TcpClient { get; }
-    /// <summary>The id IUserService.GetIdAsync returned for this client's token.</summary>
-    public T UserId { get; internal set; } = default!;
 
     internal Stream Stream { get; }
     internal SemaphoreSlim WriteLock { get; } = new(1, 1);

@@ -121,7 +121,7 @@ public class TcpNETServerAuth<T> : ITcpNETServerAuth<T>
         Raise(MessageEvent, new TcpMessageServerAuthEventArgs<T>
         {
             MessageEventType = MessageEventType.Sent,
-            Message = _parameters.OnlyEmitBytes ? null : message,
+            Message = message,
             Bytes = bytes,
             Connection = connection,
         });
@@ -206,7 +206,6 @@ public class TcpNETServerAuth<T> : ITcpNETServerAuth<T>
                         return;
                     }
 
-                    connection.UserId = await _userService.GetIdAsync(frame, cancellationToken).ConfigureAwait(false);
                     await WriteFrameAsync(connection, Encoding.UTF8.GetBytes(_parameters.ConnectionSuccessString ?? string.Empty),
                         cancellationToken).ConfigureAwait(false);
                     _connections[connection.ConnectionId] = connection;
@@ -252,7 +251,7 @@ public class TcpNETServerAuth<T> : ITcpNETServerAuth<T>
         Raise(MessageEvent, new TcpMessageServerAuthEventArgs<T>
         {
             MessageEventType = MessageEventType.Receive,
-            Message = _parameters.OnlyEmitBytes ? null : Encoding.UTF8.GetString(frame),
+            Message = Encoding.UTF8.GetString(frame),
             Bytes = frame,
             Connection = connection,
         });

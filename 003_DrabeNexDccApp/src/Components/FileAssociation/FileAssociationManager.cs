@@ -18,8 +18,6 @@ namespace DrabeNex.DccApp.Components.FileAssociation
 
         public static FileAssociationManager Instance { get; } = new FileAssociationManager();
 
-        public IReadOnlyList<IFileAssociationFinder> Finders => _finders;
-
         /// <summary>Registers the registry finders (Windows only).</summary>
         public void Init()
         {
