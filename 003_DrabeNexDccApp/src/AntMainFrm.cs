@@ -7,6 +7,7 @@
  * bound to this form, then refresh the "dcc" view. Startup runs the constructor, then Load; a user
  * close only minimises to the tray, and ExitApp does the real shutdown.
  */
+using GeneralUpdate.ClientCore.Strategys;
 using DrabeNex.DccApp.Components;
 using DrabeNex.DccApp.Components.Cache;
 using DrabeNex.DccApp.Components.RecentlyFile;

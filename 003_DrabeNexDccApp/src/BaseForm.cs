@@ -6,7 +6,9 @@
  */
 using AntdUI;
 
+using GeneralUpdate.Core;
 
+using GeneralUpdate.Core.Report;
 
 using PdfiumViewer;
 

@@ -12,6 +12,7 @@ using System.Drawing.Text;
 using System.Runtime;
 using System.Threading;
 using AntdUI;
+using GeneralUpdate.Common.Shared;
 using Microsoft.Web.WebView2.WinForms;
 using DrabeNex.DccApp.Utility;
 using DrabeNex.DccCore.Logs;

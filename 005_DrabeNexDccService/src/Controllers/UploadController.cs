@@ -306,11 +306,12 @@ namespace DrabeNex.DccService.Controllers
                 }
                 if (!string.IsNullOrEmpty(avatar_data))
                 {
-                    var model = JsonHelper.ToObject<System.Text.Json.JsonElement>(avatar_data);
-                    var x = model.GetProperty("x").ToString();
-                    var y = model.GetProperty("y").ToString();
-                    var height = Convert.ToInt32(model.GetProperty("height").GetDouble());
-                    var width = Convert.ToInt32(model.GetProperty("width").GetDouble());
+                    var model = JsonHelper.ToObject<CropBox>(avatar_data);
+                    var x = (string)model.x;
+                    var y = (string)model.y;
+                    var height = (int)model.height;
+                    var width = (int)model.width;
+                    var rotate = model.rotate;
 
                     if (double.TryParse(x, out double left) && double.TryParse(y, out double top) && height > 0 && width > 0)
                     {
@@ -651,6 +652,16 @@ namespace DrabeNex.DccService.Controllers
                 root += Path.DirectorySeparatorChar;
             }
             return Path.GetFullPath(path).StartsWith(root, StringComparison.Ordinal);
+        }
+
+        /// <summary>The crop box posted as avatar_data.</summary>
+        private sealed class CropBox
+        {
+            public string x { get; set; }
+            public string y { get; set; }
+            public double height { get; set; }
+            public double width { get; set; }
+            public double rotate { get; set; }
         }
 
         #endregion
