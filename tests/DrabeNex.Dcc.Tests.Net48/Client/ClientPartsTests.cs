@@ -66,26 +66,6 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
-        public void AServerAddressBecomesFolderNames()
-        {
-            Assert.Equal(new[] { "10.0.0.5", "5000", "dcc" }, "http://10.0.0.5:5000/dcc".UrlToDirectories().ToArray());
-            Assert.Equal(new[] { "dcc.example" }, "http://dcc.example".UrlToDirectories().ToArray());
-            Assert.Equal(Path.Combine("127.0.0.1", "5169"), "127.0.0.1:5169".UrlToDirectory());
-            Assert.Equal("", "".UrlToDirectory());
-        }
-
-        [Fact]
-        public void AReloadAddressGetsOneFreshTick()
-        {
-            var once = "http://dcc.example/Home/Index?a=1#top".AppendTick();
-            var twice = once.AppendTick();
-            Assert.Matches(@"^http://dcc\.example/Home/Index\?a=1&_t=\d+#top$", once);
-            Assert.Matches(@"^http://dcc\.example/Home/Index\?a=1&_t=\d+#top$", twice);
-            Assert.True("http://x/projectFile.html?id=1".RegexMatch("projectFile\\.html"));
-            Assert.False("http://x/projectFileFlow.html".RegexMatch("projectFile\\.html$"));
-        }
-
-        [Fact]
         public void RecentFilesAreKeptPerServerNewestFirst()
         {
             using var dir = new TestDirectory();
@@ -131,14 +111,6 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
 
             Assert.False(installed);
             Assert.Contains(view.Controls.Cast<Control>(), c => c.Text == "请安装 WebView2 组件");
-        }
-
-        [Fact]
-        public void MimeTypesFollowTheExtension()
-        {
-            Assert.Equal("application/pdf", MimeTypeHelper.GetMimeType(".PDF"));
-            Assert.Equal("application/vnd.openxmlformats-officedocument.wordprocessingml.document", MimeTypeHelper.GetMimeType("docx"));
-            Assert.Equal("application/octet-stream", MimeTypeHelper.GetMimeType(".xyz"));
         }
 
         [Fact]

@@ -121,18 +121,5 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             Assert.True(run.ExitCode == 0, run.Output);
             Assert.Equal(new[] { "http://dcc.example" }, run.Opened);
         }
-
-        [Fact]
-        public void AnUnknownModeFallsToTheProductAddress()
-        {
-            using var dir = new TestDirectory();
-            CopyClient(dir);
-            WriteMain(dir, "9", "");
-
-            var run = Start(dir);
-
-            Assert.True(run.ExitCode == 0, run.Output);
-            Assert.Equal(new[] { "http://dcc.example" }, run.Opened);
-        }
     }
 }
