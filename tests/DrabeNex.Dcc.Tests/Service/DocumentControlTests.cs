@@ -228,6 +228,18 @@ namespace DrabeNex.Dcc.Tests.Service
             File.WriteAllBytes(sealedPath, encrypted);
             new FileEncryptor(file.GetProperty("EncryptKey").GetString()).DecryptFile(sealedPath, openPath);
             Assert.Equal(v1, File.ReadAllBytes(openPath));
+
+            // A check-in over the same version (StayVersion 2): the next encrypted check-out carries the new file.
+            var v2 = Encoding.UTF8.GetBytes("第二版");
+            var upload = await UploadWhole(id, v2);
+            Ok(await Query("WorkProjectFile/WorkProjectFileSign", new
+            {
+                ID = id, CatID = file.GetProperty("CatID").GetString(), Title = title, Ext = ".txt", CheckMD5 = Md5(v2), Length = v2.Length,
+                SavePath = upload.GetProperty("savePath").GetString(), LastSignTime = file.GetProperty("LastSignTime").GetString(), StayVersion = 2
+            }));
+            File.WriteAllBytes(sealedPath, await Download("WorkProjectFile/WorkProjectFileCheckEncryptFile", new { id, down = true }));
+            new FileEncryptor(file.GetProperty("EncryptKey").GetString()).DecryptFile(sealedPath, openPath);
+            Assert.Equal(v2, File.ReadAllBytes(openPath));
         }
 
         [Fact]
