@@ -2,9 +2,8 @@
  * Two hosted services let a controlling process reach the agent: one over a named pipe carrying
  * Base64 text lines, and one over a token-checked TCP server whose events go to the log. The host
  * drives each service through StartAsync and StopAsync. Each service has a SendMessage that pushes
- * bytes outward and raises MessageReceived for the bytes that come in. The pipe service runs a
- * background loop that waits for a client and reads its lines until it disconnects. The TCP service
- * passes token checks to MockUserService.
+ * bytes outward. The pipe service runs a background loop that waits for a client and reads its lines
+ * until it disconnects. The TCP service passes token checks to MockUserService.
  */
 using DrabeNex.DccCore.Logs;
 using DrabeNex.DccJobAgent.Utility.TcpUtility.PritafenTcpBase.Networking.Encryption;
@@ -29,8 +28,6 @@ public class NamePipeVMService : IHostedService
     private NamedPipeServerStream _server;
     private readonly CancellationTokenSource _cts = new();
     private Task _task;
-
-    public event Action<byte[]>? MessageReceived;
 
     public NamePipeVMService(string namePipe)
     {
@@ -58,7 +55,6 @@ public class NamePipeVMService : IHostedService
                         // Every line must be valid Base64; any other text makes FromBase64String
                         // throw a FormatException.
                         byte[] binnary = Convert.FromBase64String(message);
-                        MessageReceived?.Invoke(binnary);
                     }
                 }
                 _server.Disconnect();
@@ -98,12 +94,10 @@ public class TcpVMService : IHostedService
     /// </summary>
     private readonly CancellationTokenSource _ctls = new();
 
-    public event Action<byte[]>? MessageReceived;
-
     /// <summary>
-    /// Listens on the first VM port (26026) with an empty token.
+    /// This constructor leaves _authServer null, so SendMessage sends nothing.
     /// </summary>
-    public TcpVMService() : this(26026, string.Empty)
+    public TcpVMService()
     {
     }
 
@@ -147,7 +141,6 @@ public class TcpVMService : IHostedService
                 break;
             case DrabeNex.DccJobAgent.Utility.TcpUtility.PritafenTcpBase.Networking.Enums.MessageEventType.Receive:
                 LogHelper.WriteDebugLine($"接收到消息:{args.Message}");
-                MessageReceived?.Invoke(args.Bytes);
                 break;
             default:
                 LogHelper.WriteErrorLine($"不可识别", "");

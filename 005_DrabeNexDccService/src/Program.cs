@@ -32,6 +32,9 @@ app.UseAuthorization();
 app.MapControllerRoute("default", "{controller=Home}/{action=Index}/{id?}");
 
 OSRuntime.Init(builder.Configuration.GetSection("OSConfig").Get<OSConfig>() ?? new OSConfig(), app.Lifetime, args);
+// The kernels start (and the agents they start get --hosturi) before the server listens: until then
+// the addresses are the configured ones.
+OSRuntime.Urls = builder.Configuration["urls"]?.Split(';') ?? [];
 app.Lifetime.ApplicationStarted.Register(() => OSRuntime.Urls = app.Urls);
 OSRuntime.Start();
 

@@ -1,21 +1,25 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using DrabeNex.Dcc.Tests.Core;
+using DrabeNex.Dcc.Tests.Service;
 using DrabeNex.DccService.Framework.Contracts;
 using DrabeNex.DccService.Framework.Contracts.UserProcess;
+using DrabeNex.DccService.Framework.Core.DBAccess.Entities;
 using DrabeNex.DccService.Framework.Kernel.VMManager;
 using Xunit;
 
 namespace DrabeNex.Dcc.Tests.Agent
 {
     /// <summary>
-    /// The service's VMContainer starts a throwaway copy of the built job agent under a unique
-    /// program name (the process manager ends agents by name) and talks to it.
+    /// The service's VMContainer (or the service itself) starts a throwaway copy of the built job
+    /// agent under a unique program name (the process manager ends agents by name).
     /// </summary>
     public sealed class AgentTests : IDisposable
     {
@@ -34,29 +38,13 @@ namespace DrabeNex.Dcc.Tests.Agent
             File.Move(_dir.File("DrabeNex.DccJobAgent"), _agent);
         }
 
-        private static string Next(BlockingCollection<string> received)
+        /// <summary>What the agent's TCP server answers a client that sends this token first.</summary>
+        private static string Reply(int port, string token)
         {
-            Assert.True(received.TryTake(out var text, TimeSpan.FromSeconds(10)), "no reply from the agent");
-            return text;
-        }
-
-        [Fact]
-        public void TcpAgentAnswersWithItsTokenAndRefusesAWrongOne()
-        {
-            var config = new VMConfig { Type = (int)InvokeType.LocalProcessAsTcpServer, Enabled = true, Name = "jobs", Provider = _agent, Token = "t-" + Guid.NewGuid().ToString("N"), IP = "127.0.0.1", Port = LoopbackPort.Free() };
-
-            Assert.False(_container.Startup("knl", config).IsError);
-            var client = _container.Clients.OfType<VMTcpClient>().Single();
-            var received = new BlockingCollection<string>();
-            client.OnMessageRecieve += (time, data) => received.Add(Encoding.UTF8.GetString(data));
-            SpinWait.SpinUntil(() => client.Client?.Connection?.TcpClient?.Connected == true, 10000);
-            client.SendMessage(Encoding.UTF8.GetBytes("hello"));
-            Assert.Equal("hello", Next(received));
-
-            using var intruder = new TcpClient("127.0.0.1", config.Port);
-            var stream = intruder.GetStream();
-            var bad = Encoding.UTF8.GetBytes("wrong-token<#end#>");
-            stream.Write(bad, 0, bad.Length);
+            using var client = new TcpClient("127.0.0.1", port);
+            var stream = client.GetStream();
+            var bytes = Encoding.UTF8.GetBytes(token + "<#end#>");
+            stream.Write(bytes, 0, bytes.Length);
             stream.ReadTimeout = 10000;
             var reply = new StringBuilder();
             var buffer = new byte[256];
@@ -66,22 +54,91 @@ namespace DrabeNex.Dcc.Tests.Agent
                 if (read == 0) break;
                 reply.Append(Encoding.UTF8.GetString(buffer, 0, read));
             }
-            Assert.StartsWith("Not authorized", reply.ToString());
+            return reply.ToString();
         }
 
         [Fact]
-        public void PipeAgentKeepsThePipeForEveryLine()
+        public void TcpAgentAdmitsItsTokenAndRefusesAWrongOne()
+        {
+            var config = new VMConfig { Type = (int)InvokeType.LocalProcessAsTcpServer, Enabled = true, Name = "jobs", Provider = _agent, Token = "t-" + Guid.NewGuid().ToString("N"), IP = "127.0.0.1", Port = LoopbackPort.Free() };
+
+            Assert.False(_container.Startup("knl", config).IsError);
+            Assert.Single(_container.Clients.OfType<VMTcpClient>());
+            Assert.StartsWith("Connected Successfully", Reply(config.Port, config.Token));
+            Assert.StartsWith("Not authorized", Reply(config.Port, "wrong-token"));
+        }
+
+        [Fact]
+        public async Task PipeAgentKeepsThePipeForEveryLine()
         {
             var config = new VMConfig { Type = (int)InvokeType.LocalProcessAsNamePiple, Enabled = true, Name = "dccpipe" + Guid.NewGuid().ToString("N"), Provider = _agent, IP = "127.0.0.1" };
 
-            Assert.False(_container.Startup("knl", config).IsError);
-            var client = _container.Clients.OfType<VMNamePipleClient>().Single();
-            var received = new BlockingCollection<string>();
-            client.OnMessageRecieve += (time, data) => received.Add(Encoding.UTF8.GetString(data));
-            client.SendMessage(Encoding.UTF8.GetBytes("first"));
-            Assert.Equal("first", Next(received));
-            client.SendMessage(Encoding.UTF8.GetBytes("second"));
-            Assert.Equal("second", Next(received));
+            // The container's client connects without a time limit.
+            Assert.False((await Task.Run(() => _container.Startup("knl", config)).WaitAsync(TimeSpan.FromSeconds(30))).IsError);
+            var pipe = _container.Clients.OfType<VMNamePipleClient>().Single().Client;
+            // The container's probe and then its client, each line written on the same pipe: a
+            // write fails once the agent has closed it.
+            foreach (var text in new[] { "first", "second", "third" })
+            {
+                var line = Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.UTF8.GetBytes(text)) + "\n");
+                pipe.Write(line, 0, line.Length);
+                pipe.Flush();
+                await Task.Delay(300);
+            }
+        }
+
+        [Fact]
+        public async Task JobsMadeOnTheTaskPageRunOnTheirCronThroughTheAgentTheServiceStarts()
+        {
+            var calls = new BlockingCollection<string>();
+            using var endpoint = new LocalHttpServer(context =>
+            {
+                using var body = new StreamReader(context.Request.InputStream);
+                calls.Add($"{context.Request.HttpMethod} {context.Request.Url!.PathAndQuery} [{body.ReadToEnd()}] {context.Request.Headers["jwt"]}");
+            });
+            using var service = new AdminService();
+            var jobs = new[]
+            {
+                ("down", JobActionType.Get, "/no/such/page"),
+                ("post", JobActionType.Post, endpoint.Url + "hook"),
+                ("get", JobActionType.Get, endpoint.Url + "hook?a=1"),
+            };
+            foreach (var (name, action, url) in jobs)
+            {
+                ServiceReplies.Ok(await ServiceReplies.Post(service.Admin, "/Infrastructure/_TaskInfo", new Dictionary<string, string>
+                {
+                    ["Name"] = name, ["Group"] = "test", ["JobActionType"] = ((int)action).ToString(), ["Url"] = url,
+                    ["Cron"] = "* * * * * ?", ["Parameters"] = "{\"project\":\"p 1\"}", ["Token"] = "tok-" + name, ["Status"] = "1",
+                }));
+            }
+
+            // The main kernel gets the agent, with the script builder that writes the jobs for it.
+            var manifestPath = Path.Combine(service.Host.Folder, "Data", "Kernels", "kernel.manifest.json");
+            var manifest = JsonNode.Parse(File.ReadAllText(manifestPath))!;
+            manifest[0]!["VMS"] = new JsonArray(new JsonObject
+            {
+                ["Type"] = 0, ["Enabled"] = true, ["Name"] = "jobs", ["Provider"] = _agent, ["Token"] = "t", ["IP"] = "127.0.0.1", ["Port"] = LoopbackPort.Free(),
+                ["ScriptBuilder"] = "DrabeNex.DccService.KernelModules.Scripts.AgentJobScriptBuilder,DrabeNex.DccService",
+            });
+            File.WriteAllText(manifestPath, manifest.ToJsonString());
+            service.Host.Restart();
+
+            // Until each hook has been called more than once and the job on the service's own
+            // address (relative URL) has failed there, once the service listens.
+            var seen = new List<string>();
+            var log = "";
+            var until = DateTime.Now.AddSeconds(60);
+            while ((seen.Count(c => c.StartsWith("POST")) < 2 || seen.Count(c => c.StartsWith("GET")) < 2 || !log.Contains("404")) && DateTime.Now < until)
+            {
+                Assert.True(calls.TryTake(out var call, TimeSpan.FromSeconds(30)), "the jobs' calls stopped: " + string.Join(" | ", seen));
+                seen.Add(call);
+                log = string.Concat(Directory.GetFiles(Path.Combine(_dir.Path, "logs")).Select(File.ReadAllText));
+            }
+            Assert.True(seen.Count(c => c.StartsWith("POST")) > 1 && seen.Count(c => c.StartsWith("GET")) > 1, string.Join(" | ", seen));
+            Assert.All(seen, call => Assert.Contains(call, new[] { "POST /hook [project=p+1] tok-post", "GET /hook?a=1&project=p+1 [] tok-get" }));
+            // The failing job is logged, and tried again on its next times.
+            Assert.Contains("作业[down]调用失败:Response status code does not indicate success: 404", log);
+            Assert.True(log.Split("作业[down]调用失败").Length > 2, log);
         }
 
         public void Dispose()

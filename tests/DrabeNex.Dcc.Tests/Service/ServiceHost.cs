@@ -17,7 +17,8 @@ namespace DrabeNex.Dcc.Tests.Service
     public sealed class ServiceHost : IDisposable
     {
         private readonly TestDirectory _dir = new TestDirectory();
-        private readonly Process _process;
+        private readonly ProcessStartInfo _start;
+        private Process _process;
 
         public ServiceHost(IDictionary<string, string> environment = null)
         {
@@ -29,16 +30,21 @@ namespace DrabeNex.Dcc.Tests.Service
             var port = LoopbackPort.Free();
             BaseAddress = new Uri($"http://127.0.0.1:{port}/");
 
-            var start = new ProcessStartInfo("dotnet", $"DrabeNex.DccService.dll --urls {BaseAddress}")
+            _start = new ProcessStartInfo("dotnet", $"DrabeNex.DccService.dll --urls {BaseAddress}")
             {
                 WorkingDirectory = _dir.Path,
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
             };
-            start.Environment["OSConfig__VMContainerRoot"] = _dir.Path;
-            foreach (var pair in environment ?? new Dictionary<string, string>()) start.Environment[pair.Key] = pair.Value;
-            _process = Process.Start(start)!;
+            _start.Environment["OSConfig__VMContainerRoot"] = _dir.Path;
+            foreach (var pair in environment ?? new Dictionary<string, string>()) _start.Environment[pair.Key] = pair.Value;
+            Start();
+        }
+
+        private void Start()
+        {
+            _process = Process.Start(_start)!;
             _process.OutputDataReceived += (s, e) => { };
             _process.ErrorDataReceived += (s, e) => { };
             _process.BeginOutputReadLine();
@@ -83,7 +89,14 @@ namespace DrabeNex.Dcc.Tests.Service
             }
         }
 
-        public void Dispose()
+        /// <summary>Ends the service and starts it again on the same folder and port.</summary>
+        public void Restart()
+        {
+            Stop();
+            Start();
+        }
+
+        private void Stop()
         {
 #if NETFRAMEWORK
             try { _process.Kill(); _process.WaitForExit(10000); } catch (InvalidOperationException) { }
@@ -91,6 +104,11 @@ namespace DrabeNex.Dcc.Tests.Service
             try { _process.Kill(true); _process.WaitForExit(10000); } catch (InvalidOperationException) { }
 #endif
             _process.Dispose();
+        }
+
+        public void Dispose()
+        {
+            Stop();
             _dir.Dispose();
         }
     }

@@ -125,6 +125,8 @@ public class VMContainer
                 p = new Process();
                 p.StartInfo.FileName = path;
                 p.StartInfo.Arguments = vmArgs ?? "";
+                // The agent runs in this service's folder, where the script builder writes its jobs.
+                p.StartInfo.WorkingDirectory = AppContext.BaseDirectory;
                 p.StartInfo.UseShellExecute = false;
                 // Standard output lines reach the log through Process_OutputDataReceived once
                 // BeginOutputReadLine starts reading.
