@@ -107,10 +107,10 @@ namespace DrabeNex.Dcc.Tests.Service
             var code = (await NewProject()).GetProperty("Code").GetString();
             var summary = Unique("外部工时");
             using var anonymous = _service.Host.CreateClient();
-            // A new system has no token yet (SysInfo.SysAuth.Token is stored empty and read back null).
+            // A new system has no token yet (SysInfo.SysAuth.Token is stored empty).
             Ok(await Query("WorkProjectCosting/OperateSubmit", new
             {
-                AccessToken = (string)null, UserId = "admin", ProjectId = code, Title = "外部工时", OperateContent = summary, OperateType = 1,
+                AccessToken = "", UserId = "admin", ProjectId = code, Title = "外部工时", OperateContent = summary, OperateType = 1,
                 CostHour = 3, PreCostHour = 4, Begin = "2025-04-01T08:30:00", End = "2025-04-01T17:30:00"
             }, "QueryAnon", anonymous));
 
