@@ -185,6 +185,11 @@ namespace DrabeNex.DccApp
                     httpContent.Headers.Add("uid", acs.UserId);
                     httpContent.Headers.Add("jwt", acs.JWTToken);
                     HttpResponseMessage httpResponseMessage = await http.PostAsync(url, httpContent);
+                    // The service answers an error as JSON (AjaxResult) in place of the file.
+                    if (httpResponseMessage.Content.Headers.ContentType?.MediaType == "application/json")
+                    {
+                        return JsonHelper.ToObject<AjaxResult>(await httpResponseMessage.Content.ReadAsStringAsync()) ?? AjaxResult.Error("服务端响应失败");
+                    }
                     if (httpResponseMessage.IsSuccessStatusCode)
                     {
                         // Reads the body as a stream so large files never need to fit in memory.

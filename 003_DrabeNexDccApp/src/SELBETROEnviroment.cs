@@ -181,10 +181,10 @@ namespace DrabeNex.DccApp
         /// <returns></returns>
         public static AppEnviroment GetAppConfig(string name)
         {
-            AppConfigSection.TryGetValue(name, out var appConfig);
-            // For an unknown name a new empty AppEnviroment is returned but not stored in
-            // AppConfigSection. Changes to it persist only when it is passed to SaveAppConfig.
-            return appConfig ?? new AppEnviroment();
+            // For an unknown name a new empty AppEnviroment is stored in AppConfigSection, so
+            // later reads see its values; they are written to disk only by SaveAppConfig.
+            if (!AppConfigSection.TryGetValue(name, out var appConfig)) AppConfigSection[name] = appConfig = new AppEnviroment();
+            return appConfig;
         }
 
         /// <summary>

@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Security.AccessControl;
 using System.Security.Cryptography;
 using System.Text;
@@ -341,6 +342,7 @@ namespace DrabeNex.DccCore.Utility
             {
                 // 设置文件为可读写
                 File.SetAttributes(filePath, FileAttributes.Normal);
+                if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows)) return; // 文件访问控制(ACL)仅 Windows 支持
 
                 // 增加写入权限
                 FileSecurity accessControl = fileInfo.GetAccessControl();
@@ -353,6 +355,7 @@ namespace DrabeNex.DccCore.Utility
             {
                 // 设置文件为只读
                 File.SetAttributes(filePath, FileAttributes.ReadOnly);
+                if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows)) return; // 文件访问控制(ACL)仅 Windows 支持
 
                 // 增加读取权限
                 FileSecurity accessControl = fileInfo.GetAccessControl();

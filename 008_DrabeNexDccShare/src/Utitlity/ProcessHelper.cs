@@ -1,5 +1,6 @@
 using DrabeNex.DccShare.Logs;
 using System.Diagnostics;
+using System.Runtime.InteropServices;
 
 namespace DrabeNex.DccCore.Utility
 {
@@ -102,7 +103,9 @@ namespace DrabeNex.DccCore.Utility
                 StartInfo =
                 {
                     FileName = fileName,
-                    WorkingDirectory = AppContext.BaseDirectory,
+                    // The program's own folder (a symbolic link followed to where the program is),
+                    // so a program that reads its settings from its working directory finds them.
+                    WorkingDirectory = Path.GetDirectoryName(RealPath(fileName)),
                     Arguments = arguments,
                     UseShellExecute = false,
                     CreateNoWindow = noWindow,
@@ -129,6 +132,22 @@ namespace DrabeNex.DccCore.Utility
             Process.BeginErrorReadLine();
             return Process;
         }
+        /// <summary>The path with its symbolic links followed (realpath); as given on Windows or when it cannot be resolved.</summary>
+        private static string RealPath(string path)
+        {
+            if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows)) return path;
+            var real = realpath(path, IntPtr.Zero);
+            if (real == IntPtr.Zero) return path;
+            try { return Marshal.PtrToStringAnsi(real) ?? path; }
+            finally { free(real); }
+        }
+
+        [DllImport("libc")]
+        private static extern IntPtr realpath(string path, IntPtr resolved);
+
+        [DllImport("libc")]
+        private static extern void free(IntPtr pointer);
+
         public static System.Diagnostics.Process? StartProcess(string tag, string processDirectory, string processName, string processArguments)
         {
             var fullPath = Path.Combine(processDirectory, processName);

@@ -420,6 +420,21 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         private static bool Post(AntMainFrm main, string handler, params object[] args) =>
             main.BeginInvoke(new Action(() => typeof(AntMainFrm).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, args))) != null;
 
+        /// <summary>
+        /// Sets the program for .txt to one that copies the file it opens into the returned folder
+        /// (keeping both of two same-named files), so a test sees what it was given.
+        /// </summary>
+        private static string CopyOpenedFiles(ClientSetup client)
+        {
+            var opened = client.Work.File("opened");
+            Directory.CreateDirectory(opened);
+            SELBETROEnviroment.MainConfig.FileAssociationSettings = new List<FileAssociationSetting>
+            {
+                new FileAssociationSetting { Name = "复制", Ext = ".txt", ExecutePath = "/bin/cp", Arguments = "--backup=numbered {0} " + opened + "/" }
+            };
+            return opened;
+        }
+
         /// <summary>Stops the main window's server poll and disposes it.</summary>
         private static void CloseMainWindow(AntMainFrm main)
         {
@@ -435,14 +450,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             var (previewId, modifyId) = (_service.NewFile(catalogId, previewTitle, "预览"), _service.NewFile(catalogId, modifyTitle, "修改"));
             using var recent = new ToolRun.DataFile("Data", "recent.dat");
             using var client = new ClientSetup(_service, new MainConfig { FileOpenTaskType = 1 });
-            // The program set for .txt copies the file it opens (keeping both of two same-named
-            // files), so the test sees what it was given.
-            var opened = client.Work.File("opened");
-            Directory.CreateDirectory(opened);
-            SELBETROEnviroment.MainConfig.FileAssociationSettings = new List<FileAssociationSetting>
-            {
-                new FileAssociationSetting { Name = "复制", Ext = ".txt", ExecutePath = "/bin/cp", Arguments = "--backup=numbered {0} " + opened + "/" }
-            };
+            var opened = CopyOpenedFiles(client);
             using var server = AppInitializer.StartModuleServer().Open();
             AntMainFrm main = null;
             Task<string> preview = null, modify = null;
@@ -663,6 +671,123 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         }
 
         [Fact]
+        public void TheFirstStartKeepsTheDefaultWorkFolderWhichTheResetEmpties()
+        {
+            using var recent = new ToolRun.DataFile("Data", "recent.dat");
+            using var apps = new ToolRun.DataFile("Data", "apps", "dcc.manifest.json");
+            using var client = new ClientSetup(_service, new MainConfig());
+            var storage = Path.Combine(AppContext.BaseDirectory, "Storage");
+            var made = !Directory.Exists(storage);
+            // A first start: no "dcc" settings yet; the start sets the default folders.
+            SELBETROEnviroment.AppConfigSection = new Dictionary<string, AppEnviroment>();
+            if (File.Exists(apps.Path)) File.Delete(apps.Path);
+            SELBETROEnviroment.TryDefaultWorkDir();
+            SELBETROEnviroment.TryDefaultReplaceDir();
+            SELBETROEnviroment.TryDefaultCachedDir();
+            var copy = Path.Combine(storage, Unique("副本") + ".txt");
+            Directory.CreateDirectory(storage);
+            File.WriteAllText(copy, "本地");
+            var run = new ToolRun();
+            AntMainFrm main = null;
+            try
+            {
+                run.Show(() =>
+                {
+                    main = MainWindow();
+                    return new Form { Name = "host" };
+                }, () => main.BeginInvoke(new Action(() => ToolRun.Field<ToolStripMenuItem>(main, "btnResetClient").PerformClick())) != null, () => run.Messages.Count == 2, () =>
+                {
+                    CloseMainWindow(main);
+                    return true;
+                });
+            }
+            finally
+            {
+                if (made) Directory.Delete(storage, true);
+                else File.Delete(copy);
+            }
+
+            var kept = JsonDocument.Parse(File.ReadAllText(apps.Path)).RootElement;
+            Assert.Equal(storage, kept.GetProperty("DCWorkDir").GetString());
+            Assert.Equal(new[] { "DCCacheDir", "DCReplaceDir", "DCWorkDir" }, kept.EnumerateObject().Select(p => p.Name).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Equal("重置成功", run.Messages[1]);
+            Assert.False(File.Exists(copy));
+        }
+
+        [Fact]
+        public void ANewFileAddedAndPushedIsRecordedWithItsMd5AndLeavesNoCopyInTheLocalList()
+        {
+            var (projectId, _, catalogId) = NewCatalog();
+            using var client = new ClientSetup(_service, new MainConfig());
+            using var server = AppInitializer.StartModuleServer().Open();
+            using var outside = new TestDirectory();
+            var source = outside.File(Unique("新图") + ".txt");
+            File.WriteAllText(source, "新增");
+            var storage = new LocalProjectFileStorage(new UIRequestHandler(null));
+            AntMainFrm main = null;
+            Task<string> listed = null;
+            new ToolRun().Show(() =>
+            {
+                main = MainWindow();
+                return new Form { Name = "host" };
+            }, () =>
+            {
+                listed = Task.Run(async () =>
+                {
+                    await Module("select&type=1&pageId=p1&id=" + catalogId);
+                    var added = await storage.AddLocalFile(source, new NewFileDto { AuthType = 1 });
+                    Assert.False(added.IsError, added.Message);
+                    return await Module("listlocalfiles&id=" + catalogId);
+                });
+                return true;
+            }, () => listed.IsCompleted, () =>
+            {
+                CloseMainWindow(main);
+                return true;
+            });
+
+            // The copy pushed from its own folder is not pulled back under its local id.
+            Assert.Empty(JsonDocument.Parse(listed.Result).RootElement.GetProperty("Data").EnumerateArray());
+            var id = _service.Query("WorkProjectFile/WorkProjectFileIndex", new { kw = Path.GetFileNameWithoutExtension(source), catType = 1, projectId, cat = catalogId })
+                .GetProperty("Results").EnumerateArray().Single().GetProperty("ID").GetString();
+            var record = _service.Query("WorkProjectFile/WorkProjectFileDetail", new { id }).GetProperty("Result");
+            using var md5 = System.Security.Cryptography.MD5.Create();
+            Assert.Equal(string.Concat(md5.ComputeHash(File.ReadAllBytes(source)).Select(b => b.ToString("x2"))), record.GetProperty("CheckMD5").GetString(), ignoreCase: true);
+        }
+
+        [Fact]
+        public void AFileModifiedAgainIsDownloadedOntoItsChangedLocalCopy()
+        {
+            var (_, _, catalogId) = NewCatalog();
+            var id = _service.NewFile(catalogId, Unique("计算书"), "修改");
+            using var recent = new ToolRun.DataFile("Data", "recent.dat");
+            // Each request downloads and opens on its own (no task window to reuse).
+            using var client = new ClientSetup(_service, new MainConfig { FileOpenTaskType = 0 });
+            var opened = CopyOpenedFiles(client);
+            using var server = AppInitializer.StartModuleServer().Open();
+            AntMainFrm main = null;
+            Task<string> first = null, second = null;
+            new ToolRun().Show(() =>
+            {
+                main = MainWindow();
+                return new Form { Name = "host" };
+            }, () => (first = Module("modify&id=" + id)) != null,
+            () => first.IsCompleted && Directory.GetFiles(opened).Length == 1, () =>
+            {
+                // Changed here: the next open downloads the server's copy onto it.
+                File.WriteAllText(RecentlyFileManager.Instance.GetCurrentRecentilyFiles().First(f => f.WorkFileId == id).LocalFileName, "本地改动");
+                return (second = Module("modify&id=" + id)) != null;
+            },
+            () => second.IsCompleted && Directory.GetFiles(opened).Length == 2, () =>
+            {
+                CloseMainWindow(main);
+                return true;
+            });
+
+            Assert.Equal(new[] { "修改", "修改" }, Directory.GetFiles(opened).Select(File.ReadAllText));
+        }
+
+        [Fact]
         public void AScreenAnnotatedForAFileIsPassedToThePageAndServedBackAsPng()
         {
             using var client = new ClientSetup(_service, new MainConfig());
@@ -738,12 +863,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             using var recent = new ToolRun.DataFile("Data", "recent.dat");
             using var client = new ClientSetup(_service, new MainConfig());
             SELBETROEnviroment.AccessToken = new AccessToken(_service.Uid, _service.Jwt);
-            var opened = client.Work.File("opened");
-            Directory.CreateDirectory(opened);
-            SELBETROEnviroment.MainConfig.FileAssociationSettings = new List<FileAssociationSetting>
-            {
-                new FileAssociationSetting { Name = "复制", Ext = ".txt", ExecutePath = "/bin/cp", Arguments = "{0} " + opened + "/" }
-            };
+            var opened = CopyOpenedFiles(client);
             RecentlyFileManager.Instance.Reset();
             foreach (var (id, text) in new[] { ("f-1", "说明"), ("f-2", "计算书") })
             {
@@ -757,12 +877,9 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             var run = new ToolRun();
             run.FileAnswers.Enqueue(export);
             DataGridView Grid() => ToolRun.Field<DataGridView>(window, "dgv");
-            // Mono's grid fills designer columns only when it is bound after its source has rows
-            // (on Windows the window's own binding does it): bound again, then the file selected.
+            // The row whose id cell shows the file's id is selected, as a user picks what the grid shows.
             bool Select(string id)
             {
-                Grid().DataSource = null;
-                Grid().DataSource = ToolRun.Field<BindingSource>(window, "bds");
                 Grid().ClearSelection();
                 foreach (DataGridViewRow row in Grid().Rows) row.Selected = (string)row.Cells["txtId"].Value == id;
                 return true;
@@ -827,13 +944,22 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
         public void TheLocalServiceIsStartedFromTheMenuOnlyWhenItIsBesideTheClientAndStoppedWithALogout()
         {
             using var client = new ClientSetup(_service, new MainConfig());
+            // The service's build in its own folder, linked beside the client as Linux runs it.
+            using var build = new TestDirectory();
+            ServiceHost.CopyBuild(build.Path);
             using var service = new ToolRun.DataFile(AppInitializer.ServerName);
-            var started = client.Work.File("started");
             AntMainFrm main = null;
             var signIn = 0;
             var run = new ToolRun();
             bool Menu() => Post(main, "RestartDcc_Click");
             string Label() => ((AntdUI.SelectItem)ToolRun.Field<AntdUI.Dropdown>(main, "btnMenus").Items.Cast<object>().Single(i => ((AntdUI.SelectItem)i).Tag as string == "RestartDcc")).Text;
+            // The local service's own address (RunServer) answers once it has come up.
+            bool Answers()
+            {
+                using var http = new HttpClient { Timeout = TimeSpan.FromSeconds(2) };
+                try { return http.GetAsync("http://127.0.0.1:5248/Home/Login").Result.IsSuccessStatusCode; }
+                catch (AggregateException) { return false; }
+            }
             try
             {
                 run.Show(() =>
@@ -843,12 +969,10 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 }, Menu,
                 () => run.Messages.Count == 2, () =>
                 {
-                    // The local service beside the client records its arguments and its process.
-                    File.WriteAllText(service.Path, "#!/bin/sh\necho \"$$ $@\" > '" + started + "'\nexec sleep 60\n");
-                    using (var chmod = System.Diagnostics.Process.Start("chmod", "+x \"" + service.Path + "\"")) chmod.WaitForExit();
+                    using (var link = System.Diagnostics.Process.Start("ln", $"-s \"{build.File("DrabeNex.DccService")}\" \"{service.Path}\"")) link.WaitForExit();
                     return Menu();
                 },
-                () => File.Exists(started) && run.Messages.Count == 4 && Label() == "停止本地服务" && Menu(),
+                () => run.Messages.Count == 4 && Label() == "停止本地服务" && Answers() && Menu(),
                 () => run.Messages.Count == 6, () =>
                 {
                     signIn = main.FindWebControl("Login").Length;
@@ -858,11 +982,12 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             }
             finally
             {
-                if (File.Exists(started)) System.Diagnostics.Process.GetProcessById(int.Parse(File.ReadAllText(started).Split(' ')[0])).Kill();
+                // A service a failed step left running: the one started from this client's folder.
+                foreach (var process in System.Diagnostics.Process.GetProcessesByName("DrabeNex.DccService"))
+                    if (File.ReadAllText($"/proc/{process.Id}/cmdline").StartsWith(service.Path)) process.Kill();
             }
 
             Assert.Equal(new[] { "是否确定要启动文控本地服务?", "找不到本地主应用程序，请重新下载客户端", "是否确定要启动文控本地服务?", "文控本地服务启动成功", "是否确定要停止文控本地服务?", "文控本地服务已停止" }, run.Messages);
-            Assert.EndsWith(" --urls=http://127.0.0.1:5248", File.ReadAllText(started).Trim());
             // Logged out: the sign-in page stands in the window.
             Assert.Equal(1, signIn);
             Assert.Equal("开始本地服务", Label());

@@ -21,10 +21,7 @@ namespace DrabeNex.Dcc.Tests.Service
 
         public ServiceHost(IDictionary<string, string> environment = null)
         {
-            var testBin = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
-            var configuration = new DirectoryInfo(testBin).Parent!.Name;
-            var root = Path.GetFullPath(Path.Combine(testBin, "../../../../.."));
-            CopyDirectory(Path.Combine(root, "005_DrabeNexDccService", "bin", configuration, "net10.0"), _dir.Path);
+            CopyBuild(_dir.Path);
 
             var port = LoopbackPort.Free();
             BaseAddress = new Uri($"http://127.0.0.1:{port}/");
@@ -69,6 +66,15 @@ namespace DrabeNex.Dcc.Tests.Service
         {
             var handler = new HttpClientHandler { CookieContainer = cookies ?? new CookieContainer(), AllowAutoRedirect = false };
             return new HttpClient(handler) { BaseAddress = BaseAddress };
+        }
+
+        /// <summary>Copies the service's build output (of the tests' configuration) into the folder to.</summary>
+        internal static void CopyBuild(string to)
+        {
+            var testBin = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
+            var configuration = new DirectoryInfo(testBin).Parent!.Name;
+            var root = Path.GetFullPath(Path.Combine(testBin, "../../../../.."));
+            CopyDirectory(Path.Combine(root, "005_DrabeNexDccService", "bin", configuration, "net10.0"), to);
         }
 
         private static void CopyDirectory(string from, string to)

@@ -270,6 +270,8 @@ public class WorkRecentlyFileFrm : Window
     {
         components = new System.ComponentModel.Container();
         bds = new System.Windows.Forms.BindingSource(components);
+        // Typed from the start: Mono binds the grid's columns to the item type known when the grid is bound.
+        bds.DataSource = typeof(RecentlyFileItem);
         dgv = new System.Windows.Forms.DataGridView();
         sfd = new System.Windows.Forms.SaveFileDialog();
         pnlTitle = new AntdUI.PageHeader();

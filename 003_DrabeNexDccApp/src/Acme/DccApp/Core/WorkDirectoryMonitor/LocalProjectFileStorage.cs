@@ -639,7 +639,7 @@ public class LocalProjectFileStorage : BaseModule
             Title = projectFile.Title,
             Ext = ext,
             LastSignTime = serverFileInfo.LastSignTime,
-            CheckMD5 = serverFileInfo.CheckMD5,
+            CheckMD5 = FileUtility.GenerateFileMD5(fileInfo.FullName),
             MimeType = serverFileInfo.MimeType,
             AuthType = authType,
             Length = fileInfo.Length,
