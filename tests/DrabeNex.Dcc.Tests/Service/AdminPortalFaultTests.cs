@@ -27,21 +27,7 @@ namespace DrabeNex.Dcc.Tests.Service
             _admin = service.Admin;
         }
 
-        private async Task<string> Page(string path)
-        {
-            var response = await _admin.GetAsync(path);
-            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            return WebUtility.HtmlDecode(await response.Content.ReadAsStringAsync());
-        }
-
-        private async Task<JsonElement> Query(string ma, object body) => await Read(await _admin.PostAsync($"/OS/Query?knl=ProjectAdmin&ma=Admin.{ma}",
-            new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json")));
-
-        private static void Refused(JsonElement json, string message)
-        {
-            Assert.True(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            Assert.Contains(message, json.GetProperty("Message").GetString());
-        }
+        private Task<JsonElement> Query(string ma, object body) => Call(_admin, ma, body);
 
         private async Task<string> NewUser(string displayName) =>
             Ok(await Post(_admin, "/Infrastructure/_UserInfo", new() { ["LoginName"] = Unique("u"), ["Password"] = "pw123456", ["DisplayName"] = displayName, ["Status"] = "1" }))
@@ -70,7 +56,7 @@ namespace DrabeNex.Dcc.Tests.Service
 
             var paged = Ok(await Read(await _admin.GetAsync("/OS/PageUsers?kw=" + name))).GetProperty("Results");
             Assert.Equal(new[] { id }, paged.EnumerateArray().Select(u => u.GetProperty("ID").GetString()));
-            Assert.Contains(name, await Page("/Infrastructure/UserIndex?kw=" + name));
+            Assert.Contains(name, await Page(_admin, "/Infrastructure/UserIndex?kw=" + name));
             var app = Ok(await Query("SystemManage/SysuserIndex", new { appId = Unique("app"), kw = name })).GetProperty("Results");
             Assert.Equal(new[] { id }, app.EnumerateArray().Select(u => u.GetProperty("ID").GetString()));
         }
@@ -94,10 +80,10 @@ namespace DrabeNex.Dcc.Tests.Service
             var organ = Ok(await Post(_admin, "/Infrastructure/_OrganInfo", new() { ["Name"] = Unique("org"), ["ParentId"] = "-1" })).GetProperty("ID").GetString();
             var user = await NewUser("组织成员");
             Ok(await Post(_admin, "/Infrastructure/_SetUserOrgan", new() { ["ids"] = organ, ["userid"] = user }));
-            Assert.Contains($"data-id=\"{organ}\"", await Page("/Infrastructure/UserInfo?id=" + user));
+            Assert.Contains($"data-id=\"{organ}\"", await Page(_admin, "/Infrastructure/UserInfo?id=" + user));
 
             Ok(await Post(_admin, "/Infrastructure/_RemoveUserOrgan", new() { ["ids"] = organ, ["userid"] = user }));
-            Assert.DoesNotContain($"data-id=\"{organ}\"", await Page("/Infrastructure/UserInfo?id=" + user));
+            Assert.DoesNotContain($"data-id=\"{organ}\"", await Page(_admin, "/Infrastructure/UserInfo?id=" + user));
         }
 
         [Fact]
@@ -105,10 +91,10 @@ namespace DrabeNex.Dcc.Tests.Service
         {
             var title = Unique("菜单");
             var menu = Ok(await Post(_admin, "/Infrastructure/_ResInfo", new() { ["MenuName"] = Unique("m"), ["MenuTitle"] = title, ["MenuUrl"] = "/Test/Index", ["IsVisible"] = "1" }));
-            Assert.Contains(title, await Page("/Home/Index"));
+            Assert.Contains(title, await Page(_admin, "/Home/Index"));
 
             Ok(await Post(_admin, "/Infrastructure/_ResVisible", new() { ["id"] = menu.GetProperty("ID").GetString(), ["visible"] = "0" }));
-            Assert.DoesNotContain(title, await Page("/Home/Index"));
+            Assert.DoesNotContain(title, await Page(_admin, "/Home/Index"));
         }
 
         [Fact]
@@ -129,7 +115,7 @@ namespace DrabeNex.Dcc.Tests.Service
         [Fact]
         public async Task TheUserPageShowsTheLastSignIn()
         {
-            var page = await Page("/Infrastructure/UserInfo?id=" + _service.AdminId);
+            var page = await Page(_admin, "/Infrastructure/UserInfo?id=" + _service.AdminId);
             Assert.Matches(@"最后登录：\d{4}-\d{2}-\d{2} \d{2}:\d{2}", page);
         }
     }

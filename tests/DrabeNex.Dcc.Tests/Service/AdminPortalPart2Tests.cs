@@ -38,19 +38,6 @@ namespace DrabeNex.Dcc.Tests.Service
 
         private async Task<JsonElement> Post(string path, Dictionary<string, string> form = null) => await ServiceReplies.Post(_admin, path, form);
 
-        private async Task<string> Page(string path)
-        {
-            var response = await _admin.GetAsync(path);
-            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            return WebUtility.HtmlDecode(await response.Content.ReadAsStringAsync());
-        }
-
-        private static void Refused(JsonElement json, string message = null)
-        {
-            Assert.True(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            if (message != null) Assert.Contains(message, json.GetProperty("Message").GetString());
-        }
-
         private static IEnumerable<string> Values(JsonElement list, string name) => list.EnumerateArray().Select(e => e.GetProperty(name).GetString());
 
         private static byte[] Png(int width, int height)
@@ -88,7 +75,7 @@ namespace DrabeNex.Dcc.Tests.Service
             var old = await _admin.GetAsync("/Infrastructure/AppsIndex");
             Assert.Equal(HttpStatusCode.Redirect, old.StatusCode);
             Assert.EndsWith("/Infrastructure/AppIndex", old.Headers.Location!.OriginalString);
-            Assert.Contains(appId, await Page("/Desktop/AppManage?appid=" + appId));
+            Assert.Contains(appId, await Page(_admin, "/Desktop/AppManage?appid=" + appId));
         }
 
         [Fact]
@@ -150,11 +137,11 @@ namespace DrabeNex.Dcc.Tests.Service
             var name = Unique("ai");
             var saved = Ok(await Post("/AI/_DBConfigInfo", new() { ["Name"] = name, ["Code"] = "c1", ["Api"] = $"http://127.0.0.1:{port}/run", ["Parameters"] = "{\"q\":1}", ["Status"] = "1" }));
             var id = saved.GetProperty("ID").GetString();
-            Assert.Contains(name, await Page("/AI/Index?kw=" + name));
+            Assert.Contains(name, await Page(_admin, "/AI/Index?kw=" + name));
 
             Ok(await Post("/AI/_DBConfigStatus", new() { ["id"] = id, ["status"] = "2" }));
-            Assert.Contains(name, await Page($"/AI/Index?status=2&kw={name}"));
-            Assert.DoesNotContain(name, await Page($"/AI/Index?status=1&kw={name}"));
+            Assert.Contains(name, await Page(_admin, $"/AI/Index?status=2&kw={name}"));
+            Assert.DoesNotContain(name, await Page(_admin, $"/AI/Index?status=1&kw={name}"));
 
             Assert.Equal("pong:{\"q\":1}", Ok(await Post("/AI/_Query", new() { ["id"] = id })).GetString());
             await served;

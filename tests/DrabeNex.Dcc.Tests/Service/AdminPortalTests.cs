@@ -29,12 +29,6 @@ namespace DrabeNex.Dcc.Tests.Service
 
         private async Task<JsonElement> Get(string path) => await Read(await _admin.GetAsync(path));
 
-        private static void Refused(JsonElement json, string message = null)
-        {
-            Assert.True(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            if (message != null) Assert.Contains(message, json.GetProperty("Message").GetString());
-        }
-
         private async Task<JsonElement> SubmitLogin(string user, string pwd)
         {
             using var client = _service.Host.CreateClient();

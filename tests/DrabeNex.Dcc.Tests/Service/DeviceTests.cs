@@ -34,19 +34,6 @@ namespace DrabeNex.Dcc.Tests.Service
         private async Task<JsonElement> Post(string path, Dictionary<string, string> form = null) =>
             await Read(await _admin.PostAsync(path, new FormUrlEncodedContent(form ?? new Dictionary<string, string>())));
 
-        private async Task<string> Page(string path)
-        {
-            var response = await _admin.GetAsync(path);
-            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            return WebUtility.HtmlDecode(await response.Content.ReadAsStringAsync());
-        }
-
-        private static void Refused(JsonElement json, string message)
-        {
-            Assert.True(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            Assert.Contains(message, json.GetProperty("Message").GetString());
-        }
-
         private async Task<string> NewCategory(string name, string code, Dictionary<string, string> more = null)
         {
             var form = new Dictionary<string, string> { ["Name"] = name, ["Code"] = code, ["Status"] = "1" };
@@ -64,7 +51,7 @@ namespace DrabeNex.Dcc.Tests.Service
         private async Task<string> NewPointTable(string name, string code)
         {
             Ok(await Post("/Device/DevicePointTableSubmit", new() { ["Name"] = name, ["Code"] = code, ["Locked"] = "false" }));
-            var list = await Page("/Device/DevicePointTableIndex?keywords=" + code);
+            var list = await Page(_admin, "/Device/DevicePointTableIndex?keywords=" + code);
             return Regex.Match(list, @"DevicePointTableBind/([0-9a-f-]{36})").Groups[1].Value;
         }
 
@@ -96,7 +83,7 @@ namespace DrabeNex.Dcc.Tests.Service
 
             Ok(await Post("/Device/_DeviceCategoryStatus", new() { ["id"] = child, ["status"] = "2" }));
             Assert.Equal(2, Ok(await Post("/Device/_GetDeviceCategoryById", new() { ["id"] = child })).GetProperty("Status").GetInt32());
-            var tree = await Page("/Device/DeviceCategoryIndex");
+            var tree = await Page(_admin, "/Device/DeviceCategoryIndex");
             Assert.Contains($"data-id=\"{child}\" data-name=\"子类{code}\" style=\"padding-left:35px\"", tree);
         }
 
@@ -108,12 +95,12 @@ namespace DrabeNex.Dcc.Tests.Service
             var child = await NewMeta("叶轮" + code, code + "-1", parent);
             Refused(await Post("/Device/_MetaInfo", new() { ["Name"] = "重复", ["Code"] = code }), "已存在的编码");
 
-            var under = await Page("/Device/MetaIndex?parentId=" + parent);
+            var under = await Page(_admin, "/Device/MetaIndex?parentId=" + parent);
             Assert.Contains("叶轮" + code, under);
             Assert.Contains($"泵{code}({code})", under);
-            Assert.DoesNotContain("叶轮" + code, await Page("/Device/MetaIndex"));
-            Assert.Contains("暂无元", await Page("/Device/MetaIndex?parentId=" + Unique("gone")));
-            Assert.Contains($"泵{code}({code})", await Page("/Device/MetaInfo?id=" + child));
+            Assert.DoesNotContain("叶轮" + code, await Page(_admin, "/Device/MetaIndex"));
+            Assert.Contains("暂无元", await Page(_admin, "/Device/MetaIndex?parentId=" + Unique("gone")));
+            Assert.Contains($"泵{code}({code})", await Page(_admin, "/Device/MetaInfo?id=" + child));
 
             var paged = Ok(await Post("/Device/_PagedMetaList", new() { ["kw"] = code, ["notContainId"] = parent })).GetProperty("resultList");
             Assert.Equal(0, paged.GetArrayLength());
@@ -127,11 +114,11 @@ namespace DrabeNex.Dcc.Tests.Service
             var code = Unique("P");
             var id = Ok(await Post("/Device/_InstallationPositionInfo", new() { ["Code"] = code, ["Name"] = "机房" + code, ["Status"] = "1" })).GetProperty("ID").GetString();
 
-            Assert.Contains("机房" + code, await Page("/Device/InstallationPositionIndex?kw=" + code));
-            Assert.Contains("机房" + code, await Page("/Device/InstallationPositionInfo?id=" + id));
+            Assert.Contains("机房" + code, await Page(_admin, "/Device/InstallationPositionIndex?kw=" + code));
+            Assert.Contains("机房" + code, await Page(_admin, "/Device/InstallationPositionInfo?id=" + id));
             Ok(await Post("/Device/_InstallationPositionStatus", new() { ["id"] = id, ["status"] = "2" }));
-            Assert.DoesNotContain("机房" + code, await Page($"/Device/InstallationPositionIndex?kw={code}&status=1"));
-            Assert.Contains("机房" + code, await Page($"/Device/InstallationPositionIndex?kw={code}&status=2"));
+            Assert.DoesNotContain("机房" + code, await Page(_admin, $"/Device/InstallationPositionIndex?kw={code}&status=1"));
+            Assert.Contains("机房" + code, await Page(_admin, $"/Device/InstallationPositionIndex?kw={code}&status=2"));
         }
 
         [Fact]
@@ -144,20 +131,20 @@ namespace DrabeNex.Dcc.Tests.Service
             var sn = Unique("SN");
             var id = await NewDevice(new() { ["DeviceCategoryId"] = category, ["SN"] = sn, ["MetaId"] = meta, ["Location"] = code, ["Protocal"] = "modbus", ["ParameterStr"] = "{\"Port\":\"COM3\"}", ["Status"] = "1" });
 
-            var list = await Page("/Device/DeviceIndex?categoryId=" + category);
+            var list = await Page(_admin, "/Device/DeviceIndex?categoryId=" + category);
             Assert.Matches(new Regex($@"<a href=""/Device/DeviceInfo/{id}"">1\d{{5}}</a></td>\s*<td>{sn}</td>\s*<td>水表{code}</td>\s*<td>泵{code}\({code}\)</td>\s*<td>B区{code}</td>"), list);
-            var info = await Page("/Device/DeviceInfo?id=" + id);
+            var info = await Page(_admin, "/Device/DeviceInfo?id=" + id);
             Assert.Contains($"<option value=\"{category}\" data-pid=\"\" selected=\"selected\">水表{code}</option>", info);
             Assert.Contains($"泵{code}({code})", info);
             Assert.Matches(new Regex(@"name=""ParameterStr""[^>]*>\{\s*""Port"":\s*""COM3""\s*\}</textarea>"), info);
 
             var token = Regex.Match(info, "<code>([0-9a-f]*)</code>").Groups[1].Value;
             Ok(await Post("/Device/_ChangeDeviceToken", new() { ["id"] = id }));
-            var changed = Regex.Match(await Page("/Device/DeviceInfo?id=" + id), "<code>([0-9a-f]{32})</code>").Groups[1].Value;
+            var changed = Regex.Match(await Page(_admin, "/Device/DeviceInfo?id=" + id), "<code>([0-9a-f]{32})</code>").Groups[1].Value;
             Assert.NotEqual(token, changed);
 
             Ok(await Post("/Device/_DeviceStatus", new() { ["id"] = id, ["status"] = "2" }));
-            Assert.DoesNotContain(sn, await Page($"/Device/DeviceIndex?categoryId={category}&status=1"));
+            Assert.DoesNotContain(sn, await Page(_admin, $"/Device/DeviceIndex?categoryId={category}&status=1"));
             // In use, the category and the meta cannot be cleared.
             Refused(await Post("/Device/_DeviceCategoryClear"), "活动状态的不允许删除");
             Refused(await Post("/Device/_MetaClear"), "活动状态的不允许删除");
@@ -174,7 +161,7 @@ namespace DrabeNex.Dcc.Tests.Service
             var deviceCode = await DeviceCode(table, sn);
 
             Ok(await Post("/Device/BindSubmitSelect", new() { ["id"] = table, ["codes"] = deviceCode }));
-            Assert.Contains($"data-code=\"{deviceCode}\"", await Page("/Device/DevicePointTableBind?id=" + table));
+            Assert.Contains($"data-code=\"{deviceCode}\"", await Page(_admin, "/Device/DevicePointTableBind?id=" + table));
             var offered = Ok(await Post("/Device/BindGetSelect", new() { ["id"] = table, ["pageSize"] = "50" })).GetProperty("resultList");
             Assert.DoesNotContain(deviceCode, offered.EnumerateArray().Select(d => d.GetProperty("ID").GetString()));
 
@@ -197,9 +184,9 @@ namespace DrabeNex.Dcc.Tests.Service
             Ok(await Post("/Device/DevicePointTableSubmit", new() { ["ID"] = table, ["Name"] = "测点" + code, ["Code"] = code, ["Locked"] = "true" }));
             Assert.Equal(0, Ok(await Anonymous("/OS/DDOut?code=" + code)).GetArrayLength());
             Ok(await Post("/Device/BindDeleteSelect", new() { ["id"] = table, ["code"] = deviceCode }));
-            Assert.DoesNotContain($"data-code=\"{deviceCode}\"", await Page("/Device/DevicePointTableBind?id=" + table));
+            Assert.DoesNotContain($"data-code=\"{deviceCode}\"", await Page(_admin, "/Device/DevicePointTableBind?id=" + table));
             Ok(await Post("/Device/DevicePointTableDelete", new() { ["id"] = table }));
-            Assert.DoesNotContain(code, await Page("/Device/DevicePointTableIndex"));
+            Assert.DoesNotContain(code, await Page(_admin, "/Device/DevicePointTableIndex"));
         }
 
         [Fact]
@@ -209,15 +196,15 @@ namespace DrabeNex.Dcc.Tests.Service
             var id = Ok(await Post("/Device/_DataRecordInfo", new() { ["DeviceCode"] = device, ["Data1"] = "10.5", ["Status"] = "1", ["HasError"] = "2" })).GetProperty("ID").GetString();
 
             Ok(await Post("/Device/_DataRecordInfo", new() { ["ID"] = id, ["DeviceCode"] = device, ["Data1"] = "10.5", ["Data2"] = "改过", ["Status"] = "1", ["HasError"] = "1" }));
-            var info = await Page("/Device/DataRecordInfo?id=" + id);
+            var info = await Page(_admin, "/Device/DataRecordInfo?id=" + id);
             Assert.Contains("name=\"Data2\" value=\"改过\"", info);
             Assert.Contains("<option value=\"1\" selected=\"selected\">是</option>", info);
-            Assert.Matches(new Regex($@">{device}</a></td>\s*<td>10.5</td>\s*<td>改过</td>"), await Page("/Device/DataRecordIndex?kw=" + device));
+            Assert.Matches(new Regex($@">{device}</a></td>\s*<td>10.5</td>\s*<td>改过</td>"), await Page(_admin, "/Device/DataRecordIndex?kw=" + device));
 
             Ok(await Post("/Device/_DataRecordStatus", new() { ["id"] = id, ["status"] = "2" }));
-            Assert.DoesNotContain($">{device}</a>", await Page($"/Device/DataRecordIndex?kw={device}&status=1"));
+            Assert.DoesNotContain($">{device}</a>", await Page(_admin, $"/Device/DataRecordIndex?kw={device}&status=1"));
             Ok(await Post("/Device/_DelDataRecord", new() { ["id"] = id }));
-            Assert.DoesNotContain($">{device}</a>", await Page("/Device/DataRecordIndex?kw=" + device));
+            Assert.DoesNotContain($">{device}</a>", await Page(_admin, "/Device/DataRecordIndex?kw=" + device));
         }
 
         [Fact]
@@ -230,17 +217,17 @@ namespace DrabeNex.Dcc.Tests.Service
             await Task.Delay(20);
             Ok(await Post("/Device/_DataRecordInfo", new() { ["DeviceCode"] = device, ["Data1"] = "newer" }));
 
-            var page = await Page("/Device/DynamicDataList?tableName=DataRecord");
+            var page = await Page(_admin, "/Device/DynamicDataList?tableName=DataRecord");
             Assert.Matches(new Regex(@"<th title=""_id"">主键</th>\s*<th title=""DeviceCode"">设备编码</th>\s*<th title=""Data1"">读数</th>\s*<th title=""AddTime"">上传时间</th>\s*</tr>"), page);
             Assert.Matches(new Regex($@"<td>{device}</td>\s*<td>newer</td>\s*<td>\d{{4}}-\d\d-\d\d \d\d:\d\d:\d\d</td>"), page);
             Assert.True(page.IndexOf("newer", StringComparison.Ordinal) < page.IndexOf("older", StringComparison.Ordinal));
-            Assert.Contains("没有编码为“nothing”", await Page("/Device/DynamicDataList?tableName=nothing"));
+            Assert.Contains("没有编码为“nothing”", await Page(_admin, "/Device/DynamicDataList?tableName=nothing"));
         }
 
         [Fact]
         public async Task TheLocationRecordPageOpensWithItsFilters()
         {
-            var page = await Page("/Device/LocationRecordIndex?deviceCode=X1&sTime=2024-01-01&eTime=2024-01-31");
+            var page = await Page(_admin, "/Device/LocationRecordIndex?deviceCode=X1&sTime=2024-01-01&eTime=2024-01-31");
             Assert.Contains("暂无定位数据", page);
             Assert.Contains("name=\"deviceCode\" class=\"form-control input-sm\" placeholder=\"设备编码\" value=\"X1\"", page);
             Assert.Contains("value=\"2024-01-31\"", page);

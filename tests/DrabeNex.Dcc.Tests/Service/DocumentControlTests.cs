@@ -33,22 +33,6 @@ namespace DrabeNex.Dcc.Tests.Service
             _admin = service.Admin;
         }
 
-        private static HttpRequestMessage Request(string endpoint, string ma, object body) =>
-            new(HttpMethod.Post, $"/OS/{endpoint}?knl=ProjectAdmin&ma=Admin.{ma}")
-            {
-                Content = new StringContent(JsonSerializer.Serialize(body ?? new { }), Encoding.UTF8, "application/json")
-            };
-
-        private static async Task<JsonElement> Json(HttpResponseMessage response)
-        {
-            var text = await response.Content.ReadAsStringAsync();
-            Assert.True(response.StatusCode == HttpStatusCode.OK, $"{(int)response.StatusCode}: {text}");
-            return JsonDocument.Parse(text).RootElement;
-        }
-
-        private static async Task<JsonElement> Call(HttpClient client, string ma, object body = null, string endpoint = "Query") =>
-            await Json(await client.SendAsync(Request(endpoint, ma, body)));
-
         private Task<JsonElement> Query(string ma, object body = null) => Call(_admin, ma, body);
 
         private async Task<byte[]> Download(string ma, object body, HttpClient client = null)
@@ -56,12 +40,6 @@ namespace DrabeNex.Dcc.Tests.Service
             var response = await (client ?? _admin).SendAsync(Request("QueryDownload", ma, body));
             Assert.Equal("application/octet-stream", response.Content.Headers.ContentType?.MediaType);
             return await response.Content.ReadAsByteArrayAsync();
-        }
-
-        private static void Refused(JsonElement json, string message)
-        {
-            Assert.True(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            Assert.Contains(message, json.GetProperty("Message").GetString());
         }
 
         private static string Md5(byte[] bytes) => Convert.ToHexString(MD5.HashData(bytes)).ToLowerInvariant();
@@ -102,17 +80,17 @@ namespace DrabeNex.Dcc.Tests.Service
             foreach (var (chunk, part) in new[] { (0, content[..half]), (1, content[half..]) })
             {
                 using var form = new MultipartFormDataContent { { new StringContent("f1"), "id" }, { new StringContent(md5), "f1md5" }, { new StringContent(chunk.ToString()), "chunk" }, { new ByteArrayContent(part), "file", "drawing.txt" } };
-                Assert.True(Ok(await Json(await _admin.PostAsync("/Upload/UploadChunk", form))).GetProperty("chunked").GetBoolean());
+                Assert.True(Ok(await Read(await _admin.PostAsync("/Upload/UploadChunk", form))).GetProperty("chunked").GetBoolean());
             }
             var merged = await _admin.PostAsync("/Upload/MergeChunk", new FormUrlEncodedContent(new Dictionary<string, string> { ["guid"] = md5, ["ext"] = ".txt" }));
-            return Ok(await Json(merged)).GetProperty("savePath").GetString();
+            return Ok(await Read(merged)).GetProperty("savePath").GetString();
         }
 
         /// <summary>Uploads as the client's FileUploadService does: one part "file", fields id and {id}md5.</summary>
         private async Task<JsonElement> UploadWhole(string id, byte[] content)
         {
             using var form = new MultipartFormDataContent { { new ByteArrayContent(content), "file", "drawing.txt" }, { new StringContent(id), "id" }, { new StringContent(Md5(content)), id + "md5" } };
-            return Ok(await Json(await _admin.PostAsync("/Upload/UploadChunk", form)));
+            return Ok(await Read(await _admin.PostAsync("/Upload/UploadChunk", form)));
         }
 
         /// <summary>A project, a catalog and one file registered through WorkProjectFileUpload after a chunked upload.</summary>

@@ -31,27 +31,7 @@ namespace DrabeNex.Dcc.Tests.Service
             _admin = service.Admin;
         }
 
-        private static HttpRequestMessage Request(string endpoint, string ma, object body) =>
-            new(HttpMethod.Post, $"/OS/{endpoint}?knl=ProjectAdmin&ma=Admin.{ma}")
-            {
-                Content = new StringContent(JsonSerializer.Serialize(body ?? new { }), Encoding.UTF8, "application/json")
-            };
-
-        private static async Task<JsonElement> Call(HttpClient client, string ma, object body = null, string endpoint = "Query")
-        {
-            var response = await client.SendAsync(Request(endpoint, ma, body));
-            var text = await response.Content.ReadAsStringAsync();
-            Assert.True(response.StatusCode == HttpStatusCode.OK, $"{(int)response.StatusCode}: {text}");
-            return JsonDocument.Parse(text).RootElement;
-        }
-
         private Task<JsonElement> Query(string ma, object body = null) => Call(_admin, ma, body);
-
-        private static void Refused(JsonElement json, string message)
-        {
-            Assert.True(json.GetProperty("IsError").GetBoolean(), json.ToString());
-            Assert.Contains(message, json.GetProperty("Message").GetString());
-        }
 
         private static string IdNamed(JsonElement items, string name) =>
             items.EnumerateArray().First(i => i.GetProperty("Name").GetString().StartsWith(name)).GetProperty("ID").GetString();

@@ -29,16 +29,7 @@ namespace DrabeNex.Dcc.Tests.Service
 
         private static StringContent Body(object body) => new(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
 
-        private async Task<JsonElement> Query(string ma, object body, string endpoint = "Query", HttpClient client = null) =>
-            await Read(await (client ?? _admin).PostAsync($"/OS/{endpoint}?knl=ProjectAdmin&ma=Admin.{ma}", Body(body)));
-
-        private async Task<string> Page(string path)
-        {
-            var response = await _admin.GetAsync(path);
-            var text = WebUtility.HtmlDecode(await response.Content.ReadAsStringAsync());
-            Assert.True(response.StatusCode == HttpStatusCode.OK, $"{(int)response.StatusCode}: {text}");
-            return text;
-        }
+        private Task<JsonElement> Query(string ma, object body) => Call(_admin, ma, body);
 
         /// <summary>A project with the admin as its manager and member; its detail.</summary>
         private async Task<JsonElement> NewProject()
@@ -108,11 +99,11 @@ namespace DrabeNex.Dcc.Tests.Service
             var summary = Unique("外部工时");
             using var anonymous = _service.Host.CreateClient();
             // A new system has no token yet (SysInfo.SysAuth.Token is stored empty).
-            Ok(await Query("WorkProjectCosting/OperateSubmit", new
+            Ok(await Call(anonymous, "WorkProjectCosting/OperateSubmit", new
             {
                 AccessToken = "", UserId = "admin", ProjectId = code, Title = "外部工时", OperateContent = summary, OperateType = 1,
                 CostHour = 3, PreCostHour = 4, Begin = "2025-04-01T08:30:00", End = "2025-04-01T17:30:00"
-            }, "QueryAnon", anonymous));
+            }, "QueryAnon"));
 
             var log = Ok(await Query("WorkProjectCosting/OperateList", new { kw = summary })).GetProperty("Results").EnumerateArray().Single();
             Assert.Equal((_service.AdminId, 2), (log.GetProperty("UserId").GetString(), log.GetProperty("Status").GetInt32()));
@@ -121,18 +112,18 @@ namespace DrabeNex.Dcc.Tests.Service
         [Fact]
         public async Task AnAiDataSourceIsEditedOnItsPageAndGoneFromTheListWhenDeleted()
         {
-            var form = await Page("/AI/DBConfigInfo");
+            var form = await Page(_admin, "/AI/DBConfigInfo");
             foreach (var field in new[] { "ID", "Name", "Code", "Api", "Impl", "Parameters", "Status" })
                 Assert.Contains($"name=\"{field}\"", form);
 
             var name = Unique("ai");
             var id = Ok(await Post(_admin, "/AI/_DBConfigInfo", new() { ["Name"] = name, ["Code"] = "c1", ["Api"] = "http://127.0.0.1:1/run", ["Status"] = "1" })).GetProperty("ID").GetString();
-            Assert.Contains($"value=\"{name}\"", await Page("/AI/DBConfigInfo?id=" + id));
+            Assert.Contains($"value=\"{name}\"", await Page(_admin, "/AI/DBConfigInfo?id=" + id));
 
             // The list page's row checkboxes carry the ids; its delete posts del 2.
-            Assert.Contains($"value=\"{id}\"", await Page("/AI/Index?kw=" + name));
+            Assert.Contains($"value=\"{id}\"", await Page(_admin, "/AI/Index?kw=" + name));
             Ok(await Post(_admin, "/AI/_DBConfiglogicDel", new() { ["id"] = id, ["del"] = "2" }));
-            Assert.DoesNotContain($"value=\"{id}\"", await Page("/AI/Index?kw=" + name));
+            Assert.DoesNotContain($"value=\"{id}\"", await Page(_admin, "/AI/Index?kw=" + name));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Xunit;
@@ -28,6 +29,33 @@ namespace DrabeNex.Dcc.Tests.Service
         {
             Assert.False(json.GetProperty("IsError").GetBoolean(), json.ToString());
             return json.GetProperty("Data");
+        }
+
+        /// <summary>POST /OS/{endpoint}?knl=ProjectAdmin&amp;ma=Admin.{ma} with the body as JSON.</summary>
+        public static HttpRequestMessage Request(string endpoint, string ma, object body) =>
+            new(HttpMethod.Post, $"/OS/{endpoint}?knl=ProjectAdmin&ma=Admin.{ma}")
+            {
+                Content = new StringContent(JsonSerializer.Serialize(body ?? new { }), Encoding.UTF8, "application/json")
+            };
+
+        /// <summary>A kernel module call (see Request); returns the whole reply.</summary>
+        public static async Task<JsonElement> Call(HttpClient client, string ma, object body = null, string endpoint = "Query") =>
+            await Read(await client.SendAsync(Request(endpoint, ma, body)));
+
+        /// <summary>Asserts a refusal, whose message holds message where one is given.</summary>
+        public static void Refused(JsonElement json, string message = null)
+        {
+            Assert.True(json.GetProperty("IsError").GetBoolean(), json.ToString());
+            if (message != null) Assert.Contains(message, json.GetProperty("Message").GetString());
+        }
+
+        /// <summary>A page's HTML, decoded, after asserting 200.</summary>
+        public static async Task<string> Page(HttpClient client, string path)
+        {
+            var response = await client.GetAsync(path);
+            var text = WebUtility.HtmlDecode(await response.Content.ReadAsStringAsync());
+            Assert.True(response.StatusCode == HttpStatusCode.OK, $"{(int)response.StatusCode}: {text}");
+            return text;
         }
     }
 }
