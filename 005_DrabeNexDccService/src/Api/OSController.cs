@@ -697,7 +697,10 @@ namespace DrabeNex.DccService.Api
                     allList.AddRange(list.Select(w => w.UserId));
                 }
             }
-            var result = ServiceFinder.GetService<UserService>().PageUserList(output.Pager, status, kw);
+            // A role or organisation without users gives an empty page (an empty id list would mean no filter).
+            var result = (!string.IsNullOrEmpty(roleId) || !string.IsNullOrEmpty(organId)) && allList.Count == 0
+                ? new List<Sys_User>()
+                : ServiceFinder.GetService<UserService>().PageUserList(output.Pager, status, kw, null, allList.Count > 0 ? allList.ToArray() : null);
             foreach (var item in result)
             {
                 output.Results.Add(new UserDto()

@@ -307,8 +307,8 @@ namespace DrabeNex.DccService.Controllers
                 if (!string.IsNullOrEmpty(avatar_data))
                 {
                     var model = JsonHelper.ToObject<CropBox>(avatar_data);
-                    var x = (string)model.x;
-                    var y = (string)model.y;
+                    var x = model.x.ToString();
+                    var y = model.y.ToString();
                     var height = (int)model.height;
                     var width = (int)model.width;
                     var rotate = model.rotate;
@@ -657,8 +657,8 @@ namespace DrabeNex.DccService.Controllers
         /// <summary>The crop box posted as avatar_data.</summary>
         private sealed class CropBox
         {
-            public string x { get; set; }
-            public string y { get; set; }
+            public double x { get; set; }
+            public double y { get; set; }
             public double height { get; set; }
             public double width { get; set; }
             public double rotate { get; set; }

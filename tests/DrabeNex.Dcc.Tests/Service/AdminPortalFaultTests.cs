@@ -48,17 +48,42 @@ namespace DrabeNex.Dcc.Tests.Service
         }
 
         [Fact]
-        public async Task AKeywordFindsUsersAmongUsersWithoutEmailOrPhone()
+        public async Task AKeywordFindsUsersAmongUsersWithoutNameEmailOrPhone()
         {
             var name = Unique("查找");
             var id = await NewUser(name);
             await NewUser(Unique("其他"));
+
+            // A user who signs in and clears their own name is stored without one.
+            var login = Unique("u");
+            var nameless = Ok(await Post(_admin, "/Infrastructure/_UserInfo", new() { ["LoginName"] = login, ["Password"] = "pw123456", ["DisplayName"] = "无名", ["Status"] = "1" })).GetProperty("ID").GetString();
+            var appId = Unique("app");
+            Ok(await Post(_admin, "/Infrastructure/_AppInfo", new() { ["AppName"] = appId, ["AppDesc"] = "应用", ["IsCore"] = "0", ["AppID"] = appId }));
+            Ok(await Post(_admin, "/Infrastructure/_AppUserInfo", new() { ["appId"] = appId, ["userids"] = nameless }));
+            var (user, _, signIn) = await SignInTests.SignIn(_service.Host, login, "pw123456");
+            Ok(signIn);
+            using (user) Ok(await Post(user, "/OS/ModifyPersonalInfo?displayName="));
 
             var paged = Ok(await Read(await _admin.GetAsync("/OS/PageUsers?kw=" + name))).GetProperty("Results");
             Assert.Equal(new[] { id }, paged.EnumerateArray().Select(u => u.GetProperty("ID").GetString()));
             Assert.Contains(name, await Page(_admin, "/Infrastructure/UserIndex?kw=" + name));
             var app = Ok(await Query("SystemManage/SysuserIndex", new { appId = Unique("app"), kw = name })).GetProperty("Results");
             Assert.Equal(new[] { id }, app.EnumerateArray().Select(u => u.GetProperty("ID").GetString()));
+        }
+
+        [Fact]
+        public async Task UsersArePagedByRoleAndARoleWithoutUsersGivesAnEmptyPage()
+        {
+            var id = await NewUser(Unique("角色"));
+            await NewUser(Unique("其他"));
+            var role = Ok(await Post(_admin, "/Infrastructure/_RoleInfo", new() { ["Name"] = Unique("role"), ["Desc"] = "d" })).GetProperty("ID").GetString();
+            var empty = Ok(await Post(_admin, "/Infrastructure/_RoleInfo", new() { ["Name"] = Unique("role"), ["Desc"] = "d" })).GetProperty("ID").GetString();
+            Ok(await Post(_admin, "/Infrastructure/_SetUserRole", new() { ["ids"] = role, ["userid"] = id }));
+
+            async Task<IEnumerable<string>> Paged(string roleId) =>
+                Ok(await Read(await _admin.GetAsync("/OS/PageUsers?pageSize=50&roleId=" + roleId))).GetProperty("Results").EnumerateArray().Select(u => u.GetProperty("ID").GetString());
+            Assert.Equal(new[] { id }, await Paged(role));
+            Assert.Empty(await Paged(empty));
         }
 
         [Fact]

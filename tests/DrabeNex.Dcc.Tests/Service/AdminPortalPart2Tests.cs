@@ -161,7 +161,7 @@ namespace DrabeNex.Dcc.Tests.Service
             using var crop = new MultipartFormDataContent
             {
                 { new ByteArrayContent(png), "avatar_file", "dot.png" },
-                { new StringContent("{\"x\":\"1\",\"y\":\"1\",\"width\":3,\"height\":2,\"rotate\":0}"), "avatar_data" },
+                { new StringContent("{\"x\":1,\"y\":1,\"width\":3,\"height\":2,\"rotate\":0}"), "avatar_data" },
             };
             var cropped = await Read(await _admin.PostAsync("/Upload/_UploadAndCropImage", crop));
             Assert.Equal(200, cropped.GetProperty("state").GetInt32());

@@ -128,7 +128,7 @@ public class SysUserAccess : BaseAccess<Sys_User>
         if (!string.IsNullOrEmpty(kw))
         {
             specification = specification.And(Specification<Sys_User>.Create(u =>
-                u.DisplayName.Contains(kw) || u.LoginName.Contains(kw) || u.JobNumber != null && u.JobNumber.Contains(kw) ||
+                u.DisplayName != null && u.DisplayName.Contains(kw) || u.LoginName.Contains(kw) || u.JobNumber != null && u.JobNumber.Contains(kw) ||
                 u.Email != null && u.Email.Contains(kw) || u.HandleTel != null && u.HandleTel.Contains(kw)));
         }
 
@@ -155,7 +155,7 @@ public class SysUserAccess : BaseAccess<Sys_User>
         if (!string.IsNullOrEmpty(kw))
         {
             specification = specification.And(Specification<Sys_User>.Create(u =>
-                u.LoginName.Contains(kw) || u.DisplayName.Contains(kw) || u.Email != null && u.Email.Contains(kw) ||
+                u.LoginName.Contains(kw) || u.DisplayName != null && u.DisplayName.Contains(kw) || u.Email != null && u.Email.Contains(kw) ||
                 u.HandleTel != null && u.HandleTel.Contains(kw)));
         }
 
@@ -232,7 +232,7 @@ public class SysUserAccess : BaseAccess<Sys_User>
         if (!string.IsNullOrEmpty(kw))
         {
             specification = specification.And(Specification<Sys_User>.Create(u =>
-                u.LoginName.Contains(kw) || u.DisplayName.Contains(kw) || u.Email != null && u.Email.Contains(kw) ||
+                u.LoginName.Contains(kw) || u.DisplayName != null && u.DisplayName.Contains(kw) || u.Email != null && u.Email.Contains(kw) ||
                 u.HandleTel != null && u.HandleTel.Contains(kw)));
         }
 
