@@ -474,7 +474,7 @@ public partial class FilePrinterFrm : AntdUI.Window
                                         exd.OptValue = rule.GetRuleValue(0, value);
                                     }
                                 }
-                                _extendData.Add(item);
+                                _extendData.Add(exd);
                             }
 
                             // Prints this file's data before the loop moves on and clears the
@@ -498,8 +498,8 @@ public partial class FilePrinterFrm : AntdUI.Window
     /// Resolves a print item's value from one row. The item name is parsed by RuleAnalysis, and the
     /// row is searched first for the whole name, then for the rule's ValueName; the cell text goes
     /// through GetRuleValue. A null cell becomes an empty string, and a missing column returns
-    /// empty, which pd_PrintPage skips. For a row {"Amount": 12} and the item "Amount", "12" is
-    /// passed to GetRuleValue.
+    /// the value of the extend item of that name, else empty, which pd_PrintPage skips. For a row
+    /// {"Amount": 12} and the item "Amount", "12" is passed to GetRuleValue.
     /// </summary>
     private string getDataOption(string name, IDictionary<string, object> row)
     {
@@ -515,6 +515,8 @@ public partial class FilePrinterFrm : AntdUI.Window
             var value = row[rule.ValueName]?.ToString() ?? "";
             return rule.GetRuleValue(0, value);
         }
+        var extend = _extendData.FirstOrDefault(w => w.OptName == name || w.OptName == rule.ValueName);
+        if (extend != null) return rule.GetRuleValue(0, extend.OptValue ?? "");
         return string.Empty;
     }
 

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using DrabeNex.Dcc.Tests.Core;
@@ -310,6 +311,8 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
             var text = bills.Select(VirtualPrinter.Text).ToList();
             foreach (var value in new[] { "螺栓", "1,200", "35.50", "螺母", "8.00", "垫圈", "0.25" }) Assert.Contains(value, text[0]);
             foreach (var value in new[] { "垫片", "12.00", "销钉", "3.00" }) Assert.Contains(value, text[1]);
+            // Every page carries the print date from the template's Today extend item.
+            Assert.Equal(new[] { 3, 2 }, text.Select(t => Regex.Matches(t, DateTime.Today.ToString("yyyy-MM-dd")).Count));
             var saved = new TemplateLoader(dir.File("送货单.tpl")).Load();
             Assert.Equal(("送货单", 4), (saved.Name, saved.PrintItems.Count));
         }
