@@ -700,7 +700,7 @@ namespace DrabeNex.DccService.Api
             // A role or organisation without users gives an empty page (an empty id list would mean no filter).
             var result = (!string.IsNullOrEmpty(roleId) || !string.IsNullOrEmpty(organId)) && allList.Count == 0
                 ? new List<Sys_User>()
-                : ServiceFinder.GetService<UserService>().PageUserList(output.Pager, status, kw, null, allList.Count > 0 ? allList.ToArray() : null);
+                : ServiceFinder.GetService<UserService>().PageUserList(output.Pager, status, kw, null, allList.ToArray());
             foreach (var item in result)
             {
                 output.Results.Add(new UserDto()
