@@ -67,6 +67,12 @@ namespace DrabeNex.DccApp
         static IntPtr _hookID = IntPtr.Zero;
 
         /// <summary>
+        /// Set by ExitApp just before it closes the form, so that close is not turned into a
+        /// minimise.
+        /// </summary>
+        private bool _exiting;
+
+        /// <summary>
         /// 构造函数
         /// 初始化主窗体及相关组件
         /// </summary>
@@ -571,7 +577,7 @@ namespace DrabeNex.DccApp
         /// <summary>
         /// 推送按钮点击事件处理程序
         /// </summary>
-        private void Push_Click(object sender, EventArgs e)
+        private async void Push_Click(object sender, EventArgs e)
         {
             // Push requires a token, an existing DCC view and at least one selected file before
             // anything else happens.
@@ -607,10 +613,9 @@ namespace DrabeNex.DccApp
                     return;
                 }
 
-                // The lambda is async, so Invoke returns once it reaches its first await; the
-                // remaining pushes, the result message and the refresh then continue on the UI
-                // thread after this method has moved on.
-                Invoke(new Action(async () =>
+                // The lambda is awaited here, so the pushes, the result message and the refresh
+                // finish on the UI thread before the finally hides the progress bar.
+                await new Func<Task>(async () =>
                 {
                     progressBar.Visible = true; // 显示进度条
 
@@ -646,7 +651,7 @@ namespace DrabeNex.DccApp
                     }
                     // The DCC view is refreshed whether or not any push failed.
                     app.RefreshApp(); // 刷新应用界面
-                }));
+                }).Invoke();
             }
             catch (Exception ex)
             {
@@ -933,6 +938,7 @@ namespace DrabeNex.DccApp
             // The Close call below raises FormClosed, whose handler calls AppInitializer.Close as
             // well.
             AppInitializer.Close(); // 关闭应用程序
+            _exiting = true;
             Close(); // 关闭窗体
             // Application.Exit closes remaining forms with CloseReason.ApplicationExitCall, which
             // takes the non-user branch of MainFrm_FormClosing that cancels _cts and stops the
@@ -1012,7 +1018,7 @@ namespace DrabeNex.DccApp
                 // ignores case, so a configured Code of "OpenTools" finds the "opentools" action.
                 if (fastkey != null && fastkey.Enabled && _fkCaller.TryGetValue(fastkey.Code, out var fAct))
                 {
-                    fAct?.Invoke();
+                    if (fAct != null) BeginInvoke(fAct);
                 }
             }
             // The key is always passed on to the next hook, so a shortcut never swallows the
@@ -1199,7 +1205,7 @@ namespace DrabeNex.DccApp
             // A user close, such as the title-bar button or Alt+F4, is cancelled and turned into a
             // minimise, which MainFrm_Resize then hides to the tray. Any other close reason
             // cancels _cts and stops and disposes the timer.
-            if (e.CloseReason == CloseReason.UserClosing)
+            if (e.CloseReason == CloseReason.UserClosing && !_exiting)
             {
                 e.Cancel = true; // 取消窗体关闭
                 WindowState = FormWindowState.Minimized; // 最小化窗体
@@ -2064,7 +2070,7 @@ namespace DrabeNex.DccApp
                 return;
             }
             //判断当前选中目录是否为空
-            if (string.IsNullOrEmpty(TemporaryData.Instance.SelectedMap.ProjectFileCatalog.ID))
+            if (string.IsNullOrEmpty(TemporaryData.Instance.SelectedMap.ProjectFileCatalog?.ID))
             {
                 MessageBox.Show("请先选中目录", "温馨提醒");
                 return;
@@ -2158,7 +2164,7 @@ namespace DrabeNex.DccApp
                 return;
             }
             //判断当前选中目录是否为空
-            if (string.IsNullOrEmpty(TemporaryData.Instance.SelectedMap.ProjectFileCatalog.ID))
+            if (string.IsNullOrEmpty(TemporaryData.Instance.SelectedMap.ProjectFileCatalog?.ID))
             {
                 MessageBox.Show("请先选中目录", "温馨提醒");
                 return;
@@ -2264,7 +2270,7 @@ namespace DrabeNex.DccApp
                 return;
             }
             //判断当前选中目录是否为空
-            if (string.IsNullOrEmpty(TemporaryData.Instance.SelectedMap.ProjectFileCatalog.ID))
+            if (string.IsNullOrEmpty(TemporaryData.Instance.SelectedMap.ProjectFileCatalog?.ID))
             {
                 MessageBox.Show("请先选中目录", "温馨提醒");
                 return;
@@ -2322,7 +2328,7 @@ namespace DrabeNex.DccApp
                 return;
             }
             //判断当前选中目录是否为空
-            if (string.IsNullOrEmpty(TemporaryData.Instance.SelectedMap.ProjectFileCatalog.ID))
+            if (string.IsNullOrEmpty(TemporaryData.Instance.SelectedMap.ProjectFileCatalog?.ID))
             {
                 MessageBox.Show("请先选中目录", "温馨提醒");
                 return;
