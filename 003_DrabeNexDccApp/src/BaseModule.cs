@@ -170,10 +170,11 @@ namespace DrabeNex.DccApp
         /// </summary>
         public async Task<AjaxResult> DownloadFile(AccessToken acs, string url, string filePath, dynamic reqJson, Action<long, long> processCall)
         {
+            string tempPath = filePath + ".download";
             try
             {
                 // An existing file has its attributes set through FileHelper before
-                // FileMode.Create below truncates and rewrites it.
+                // the completed download below replaces it.
                 if (File.Exists(filePath))
                 {
                     FileHelper.SetFileAttributes(filePath, true);
@@ -184,7 +185,7 @@ namespace DrabeNex.DccApp
                     HttpContent httpContent = new StringContent(JsonHelper.ToJson(reqJson), Encoding.UTF8, "application/json");
                     httpContent.Headers.Add("uid", acs.UserId);
                     httpContent.Headers.Add("jwt", acs.JWTToken);
-                    HttpResponseMessage httpResponseMessage = await http.PostAsync(url, httpContent);
+                    HttpResponseMessage httpResponseMessage = await http.SendAsync(new HttpRequestMessage(HttpMethod.Post, url) { Content = httpContent }, HttpCompletionOption.ResponseHeadersRead);
                     // The service answers an error as JSON (AjaxResult) in place of the file.
                     if (httpResponseMessage.Content.Headers.ContentType?.MediaType == "application/json")
                     {
@@ -200,7 +201,7 @@ namespace DrabeNex.DccApp
                         // totalBytes is -1 when the server sends no Content-Length, so callers
                         // computing a percentage must treat a negative total as unknown.
                         long totalBytes = httpResponseMessage.Content.Headers.ContentLength ?? -1;
-                        using (var fileStream = new FileStream(filePath, FileMode.Create, System.IO.FileAccess.Write, FileShare.None, 8192, true))
+                        using (var fileStream = new FileStream(tempPath, FileMode.Create, System.IO.FileAccess.Write, FileShare.None, 8192, true))
                         {
                             int bytesRead;
                             // Reads can return fewer than 8192 bytes. For a 20000-byte body,
@@ -217,6 +218,7 @@ namespace DrabeNex.DccApp
                             }
                             fileStream.Close();
                             st.Close();
+                            File.Move(tempPath, filePath, true);
                             return await Task.FromResult(AjaxResult.Success("ok"));
                         }
                     }
@@ -228,6 +230,7 @@ namespace DrabeNex.DccApp
             }
             catch (Exception e)
             {
+                try { File.Delete(tempPath); } catch { }
                 return await Task.FromResult(AjaxResult.Error(e.Message ?? ""));
             }
         }
