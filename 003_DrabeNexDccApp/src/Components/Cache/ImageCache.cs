@@ -22,6 +22,8 @@ namespace DrabeNex.DccApp.Components.Cache
 
         private Dictionary<string, List<CacheImageItem>> _images = new Dictionary<string, List<CacheImageItem>>(StringComparer.OrdinalIgnoreCase);
 
+        private readonly object _lock = new object();
+
         public ImageCache()
         {
             // The timer is created stopped, and nothing expires until Start is called.
@@ -38,19 +40,25 @@ namespace DrabeNex.DccApp.Components.Cache
         public void AddImage(string key, System.Drawing.Image img)
         {
             // Adding under an existing key appends, so a key collects images across calls.
-            if (!_images.ContainsKey(key))
+            lock (_lock)
             {
-                _images.Add(key, new List<CacheImageItem>());
-            }
+                if (!_images.ContainsKey(key))
+                {
+                    _images.Add(key, new List<CacheImageItem>());
+                }
 
-            _images[key].Add(new CacheImageItem(img));
+                _images[key].Add(new CacheImageItem(img));
+            }
         }
 
         public List<string> GetKeyIds(string key)
         {
-            if (_images.TryGetValue(key, out var objs))
-                return objs.Select(w => w.Id).ToList();
-            return new List<string>();
+            lock (_lock)
+            {
+                if (_images.TryGetValue(key, out var objs))
+                    return objs.Select(w => w.Id).ToList();
+                return new List<string>();
+            }
         }
 
         /// <summary>
@@ -59,6 +67,7 @@ namespace DrabeNex.DccApp.Components.Cache
         /// </summary>
         public System.Drawing.Image GetImage(string id)
         {
+            lock (_lock)
             foreach (var kv in _images)
             {
                 var img = kv.Value.FirstOrDefault(w => w.Id == id);
@@ -70,23 +79,26 @@ namespace DrabeNex.DccApp.Components.Cache
 
         public void AddImages(string key, List<System.Drawing.Image> imgs)
         {
-            if (!_images.ContainsKey(key))
-            {
-                _images.Add(key, new List<CacheImageItem>());
-            }
-
             var temps = new List<CacheImageItem>();
             foreach (var img in imgs)
             {
                 temps.Add(new CacheImageItem(img));
             }
 
-            _images[key].AddRange(temps);
+            lock (_lock)
+            {
+                if (!_images.ContainsKey(key))
+                {
+                    _images.Add(key, new List<CacheImageItem>());
+                }
+
+                _images[key].AddRange(temps);
+            }
         }
 
         public void RemoveKey(string key)
         {
-            _images.Remove(key);
+            lock (_lock) _images.Remove(key);
         }
 
         public void Dispose()
@@ -95,11 +107,12 @@ namespace DrabeNex.DccApp.Components.Cache
             // disposed here.
             _timer.Stop();
             _timer.Dispose();
-            _images.Clear();
+            lock (_lock) _images.Clear();
         }
 
         private void Timer_Elapsed(object? sender, System.Timers.ElapsedEventArgs e)
         {
+            lock (_lock)
             foreach (var kv in _images)
             {
                 //全部过期的缓存数据
