@@ -11,15 +11,16 @@ namespace DrabeNex.DccApp.Components.FileAssociation.Impls
     {
         public string GetExecutePath()
         {
-            var localMachine64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-
-            var key = localMachine64.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\App Paths\Winword.exe");
-            if (key != null)
+            using (var localMachine64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            using (var key = localMachine64.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\App Paths\Winword.exe"))
             {
-                var value = key.GetValue("Path");
-                // No separator is added, so a Path of C:\Office\ gives C:\Office\WINWORD.EXE.
-                if (value != null)
-                    return value.ToString() + "WINWORD.EXE";
+                if (key != null)
+                {
+                    var value = key.GetValue("Path");
+                    // No separator is added, so a Path of C:\Office\ gives C:\Office\WINWORD.EXE.
+                    if (value != null)
+                        return value.ToString() + "WINWORD.EXE";
+                }
             }
 
             return string.Empty;
