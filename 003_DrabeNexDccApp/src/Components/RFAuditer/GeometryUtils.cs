@@ -19,8 +19,7 @@ namespace DrabeNex.DccApp.Components.RFAuditer
             var simplified = new List<Point>();
             DouglasPeuckerRecursive(points, 0, points.Count - 1, epsilon, simplified);
 
-            // 按原始顺序排列
-            simplified.Sort((a, b) => points.IndexOf(a).CompareTo(points.IndexOf(b)));
+            // 递归按原始顺序依次加入，无需再排序
             return simplified;
         }
 
@@ -28,8 +27,8 @@ namespace DrabeNex.DccApp.Components.RFAuditer
         {
             if (end <= start + 1)
             {
-                if (!simplified.Contains(points[start])) simplified.Add(points[start]);
-                if (!simplified.Contains(points[end])) simplified.Add(points[end]);
+                if (simplified.Count == 0 || simplified[simplified.Count - 1] != points[start]) simplified.Add(points[start]);
+                if (simplified.Count == 0 || simplified[simplified.Count - 1] != points[end]) simplified.Add(points[end]);
                 return;
             }
 
@@ -55,8 +54,8 @@ namespace DrabeNex.DccApp.Components.RFAuditer
                 return;
             }
 
-            if (!simplified.Contains(first)) simplified.Add(first);
-            if (!simplified.Contains(last)) simplified.Add(last);
+            if (simplified.Count == 0 || simplified[simplified.Count - 1] != first) simplified.Add(first);
+            if (simplified.Count == 0 || simplified[simplified.Count - 1] != last) simplified.Add(last);
         }
 
         /// <summary>
