@@ -27,6 +27,7 @@ namespace DrabeNex.DccApp.Components.RFAuditer
             _width = Math.Max(1f, width);
             _opacity = Math.Clamp(opacity, 0.1f, 1f);
             _minDistanceSq = minDistance * minDistance;
+            _simplifyEpsilon = simplifyEpsilon;
         }
 
         public void AddPoint(Point currentPoint)
