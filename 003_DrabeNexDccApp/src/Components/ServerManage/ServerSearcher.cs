@@ -90,7 +90,11 @@ namespace DrabeNex.DccApp.Components.ServerManage
             get
             {
                 List<OSInfo> t1 = _osHistoryList;
-                List<OSInfo> t2 = _osList;
+                List<OSInfo> t2;
+                lock (_osList)
+                {
+                    t2 = _osList.ToList();
+                }
                 int totalCount = t1.Count + t2.Count;
                 List<OSInfo> combined = new(totalCount);
                 CollectionsMarshal.SetCount(combined, totalCount); // 预分配
@@ -183,7 +187,7 @@ namespace DrabeNex.DccApp.Components.ServerManage
                     content.Headers.Add("uid", SELBETROEnviroment.AccessToken?.UserId);
                     content.Headers.Add("jwt", SELBETROEnviroment.AccessToken?.JWTToken);
                     content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-                    return await http.PostAsync(url, content).Result.Content.ReadAsStringAsync();
+                    return await (await http.PostAsync(url, content)).Content.ReadAsStringAsync();
                 }
             }
             catch (Exception ex)
@@ -245,19 +249,26 @@ namespace DrabeNex.DccApp.Components.ServerManage
             if (!_running)
             {
                 _running = true;
-                _udpClient = new UdpClient(new IPEndPoint(IPAddress.Any, 9050));
+                if (_cts.IsCancellationRequested)
+                {
+                    _cts = new CancellationTokenSource();
+                }
+
+                var cts = _cts;
+                var udpClient = new UdpClient(new IPEndPoint(IPAddress.Any, 9050));
+                _udpClient = udpClient;
                 _udpClient.Client.ReceiveTimeout = 60000;
                 _task = Task.Run(() =>
                 {
-                    while (!_cts.IsCancellationRequested)
+                    while (!cts.IsCancellationRequested)
                     {
                         Recieve();
                         System.Threading.Thread.Sleep(500);
                     }
 
-                    _udpClient.Close();
-                    _udpClient.Dispose();
-                }, _cts.Token);
+                    udpClient.Close();
+                    udpClient.Dispose();
+                }, cts.Token);
             }
         }
 
@@ -265,6 +276,7 @@ namespace DrabeNex.DccApp.Components.ServerManage
         {
             _running = false;
             _cts.Cancel();
+            _udpClient?.Close();
         }
 
         private void Recieve()
@@ -281,20 +293,26 @@ namespace DrabeNex.DccApp.Components.ServerManage
                     var os = json.ToObject<OSInfo>();
                     if (os != null)
                     {
-                        var item = _osList.FirstOrDefault(w => w.Host == os.Host);
-                        if (item != null)
+                        List<OSInfo> snapshot;
+                        lock (_osList)
                         {
-                            item.Version = os.Version;
-                            item.Host = os.Host;
-                            item.DeviceId = os.DeviceId;
-                            item.Name = os.Name;
-                        }
-                        else
-                        {
-                            _osList.Add(os);
+                            var item = _osList.FirstOrDefault(w => w.Host == os.Host);
+                            if (item != null)
+                            {
+                                item.Version = os.Version;
+                                item.Host = os.Host;
+                                item.DeviceId = os.DeviceId;
+                                item.Name = os.Name;
+                            }
+                            else
+                            {
+                                _osList.Add(os);
+                            }
+
+                            snapshot = _osList.ToList();
                         }
 
-                        this.OnOSDetected?.Invoke(this._osList);
+                        this.OnOSDetected?.Invoke(snapshot);
                     }
                 }
             }
