@@ -214,7 +214,7 @@ namespace DrabeNex.DccApp.Components.WorkDirectoryMonitor
                             {
                                 if (fileInfo.Directory != null)
                                 {
-                                    System.IO.Directory.Delete(fileInfo.Directory.FullName);
+                                    System.IO.Directory.Delete(fileInfo.Directory.FullName, true);
                                 }
                                 await this.Pull(projectFile, form, progressBar);
                             }
@@ -337,8 +337,8 @@ namespace DrabeNex.DccApp.Components.WorkDirectoryMonitor
                             {
                                 Directory.CreateDirectory(dir);
                             }
-                            // Copy failures are ignored. The download below runs whether or not
-                            // the export worked or the dialog was cancelled, so declining the
+                            // A copy failure stops the pull. The download below runs once the
+                            // export worked or the dialog was cancelled, so declining the
                             // export still discards the local edits.
                             try
                             {
@@ -346,7 +346,7 @@ namespace DrabeNex.DccApp.Components.WorkDirectoryMonitor
                             }
                             catch (Exception ex)
                             {
-
+                                return await Task.FromResult(AjaxResult.Error("导出文件失败:" + ex.Message, 500));
                             }
                         }
                     }
