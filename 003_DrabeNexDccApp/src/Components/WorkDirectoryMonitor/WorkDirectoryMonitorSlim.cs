@@ -155,18 +155,18 @@ public class WorkDirectoryMonitorSlim
             return;
         }
 
-        // 仅处理文件，忽略文件夹
-        if (!FileHelper.IsFilePath(e.FullPath))
+        // 仅处理文件，忽略文件夹；删除事件的路径已不存在，直接放行
+        if (changeState != 3 && !FileHelper.IsFilePath(e.FullPath))
         {
             return;
         }
 
-        // An event for a path within 300 ms of the last accepted one is dropped, and the time is
+        // An event other than a delete for a path within 300 ms of the last accepted one is dropped, and the time is
         // updated only when an event is accepted. For example, with events at 0, 120 and 400 ms,
         // the one at 120 is dropped and the one at 400 passes. A change right after a create is
         // dropped, so the entry stays at 1.
         string absPath = NormalizePath(e.FullPath);
-        if (_lastEventTime.TryGetValue(absPath, out var lastTime))
+        if (changeState != 3 && _lastEventTime.TryGetValue(absPath, out var lastTime))
         {
             if ((DateTime.Now - lastTime).TotalMilliseconds < DEBOUNCE_INTERVAL)
             {
@@ -197,6 +197,11 @@ public class WorkDirectoryMonitorSlim
         // entry it had. The new path is recorded as changed (2), never as created.
         string oldRel = NormalizePath(e.OldFullPath);
         string newRel = NormalizePath(e.FullPath);
+        // 仅处理文件，忽略文件夹
+        if (!FileHelper.IsFilePath(e.FullPath))
+        {
+            return;
+        }
         // 如果新文件在 .metadata 里，只记录旧文件删除
         if (IsMetadataOrSubPath(newRel))
         {
