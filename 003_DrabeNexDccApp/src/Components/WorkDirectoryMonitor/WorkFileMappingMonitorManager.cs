@@ -68,6 +68,7 @@ namespace DrabeNex.DccApp.Components.WorkDirectoryMonitor
             if (autoStartMonitor)
             {
                 WorkDirectoryMonitorSlim monitor = new(mapping);
+                monitor.OnMappingChanged += this.Slim_OnMappingChanged;
                 _monitors.Add(monitor);
             }
              
@@ -149,7 +150,7 @@ namespace DrabeNex.DccApp.Components.WorkDirectoryMonitor
         /// <returns></returns>
         public string SimpleName(string path)
         {
-            return path.Replace(_DCWorkDir, "");
+            return string.IsNullOrEmpty(_DCWorkDir) ? path : path.Replace(_DCWorkDir, "");
         }
         /// <summary>
         /// 监听当前主机共享目录
