@@ -89,10 +89,11 @@ namespace DrabeNex.DccApp.Components.WorkTasks.Impls
                             }
                         }
                     }
-                    // A successful pull resets the consecutive-error count but keeps
+                    // A successful pull resets the consecutive-error count and
                     // _failureCycle. It also stamps _lastErrorTime, which the cool-down check
                     // measures from.
                     _errorCount = 0;
+                    _failureCycle = 0;
                     _lastErrorTime = now;
                     return AjaxResult.Success("");
                 }
