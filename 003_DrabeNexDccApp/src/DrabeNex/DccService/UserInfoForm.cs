@@ -18,8 +18,8 @@ namespace DrabeNex.DccService
     public partial class UserInfoForm : AntdUI.Window
     {
         /// <summary>
-        /// _are stays unset until setup succeeds, so clicks made earlier wait instead of navigating
-        /// a null CoreWebView2.
+        /// _are stays unset until setup finishes or fails, or the form is disposed, so clicks made
+        /// earlier wait instead of navigating a null CoreWebView2.
         /// </summary>
         bool _isInitialized = false; ManualResetEventSlim _are = new ManualResetEventSlim(false);
         string _mainAppUri = "";
@@ -64,6 +64,7 @@ namespace DrabeNex.DccService
             }
             catch (Exception ex)
             {
+                _are.Set();
                 MessageBox.Show("初始化失败: " + ex.Message, "温馨提醒");
             }
         }
@@ -104,6 +105,7 @@ namespace DrabeNex.DccService
         {
             if (disposing)
             {
+                _are.Set();
                 components?.Dispose();
 
                 // 清理 CoreWebView2 对象
