@@ -67,6 +67,7 @@ namespace DrabeNex.DccApp.Modules
                                     if (item != null && item.ID == id)
                                     {
                                         Directory.Delete(directory, true);
+                                        break;
                                     }
                                 }
 
