@@ -76,14 +76,10 @@ namespace DrabeNex.DccApp.Views.EAudit
         {
             _fileId = fileId;
 
-            // This is the only place the send buttons change state, and they are only ever
-            // disabled. Once a call passes an empty id, the form cannot send even if a later call
-            // supplies one.
-            if (string.IsNullOrEmpty(_fileId))
-            {
-                this.btnPass.Enabled = false;
-                this.btnUnPass.Enabled = false;
-            }
+            // This is the only place the send buttons change state. They are disabled while the
+            // id is empty and enabled again when a later call supplies one.
+            this.btnPass.Enabled = !string.IsNullOrEmpty(_fileId);
+            this.btnUnPass.Enabled = !string.IsNullOrEmpty(_fileId);
         }
 
 
@@ -91,8 +87,11 @@ namespace DrabeNex.DccApp.Views.EAudit
         {
             if (MessageBox.Show("是否确定要清空所有的批注图片？", "确认", MessageBoxButtons.YesNo) == DialogResult.Yes)
             {
-                // Removes the item panels from picPanel without disposing them.
+                // Removes the item panels from picPanel and disposes them.
+                var items = new Control[this.picPanel.Controls.Count];
+                this.picPanel.Controls.CopyTo(items, 0);
                 this.picPanel.Controls.Clear();
+                foreach (var item in items) item.Dispose();
             }
         }
 
