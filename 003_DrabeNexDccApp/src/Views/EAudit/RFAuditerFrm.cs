@@ -367,6 +367,8 @@ public class RFAuditerFrm : Window
     /// </summary>
     private void EnterAuditMode(Bitmap bitmap)
     {
+        if (!ReferenceEquals(AuditBitmap, bitmap))
+            AuditBitmap?.Dispose();
         AuditBitmap = bitmap;
         // Clearing both stacks keeps undo and redo from reaching commands made on an earlier
         // capture.
@@ -488,7 +490,8 @@ public class RFAuditerFrm : Window
 
         // Polls every 200 ms so the undo and redo buttons follow stack changes that do not call
         // UpdateButtons, such as MouseUp and PushUndo.
-        var timer = new System.Windows.Forms.Timer { Interval = 200 };
+        components ??= new Container();
+        var timer = new System.Windows.Forms.Timer(components) { Interval = 200 };
         timer.Tick += (_, _) => { UpdateButtons(); };
         timer.Start();
 
