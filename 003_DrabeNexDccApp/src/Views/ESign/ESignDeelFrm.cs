@@ -133,7 +133,7 @@ namespace DrabeNex.DccApp.Views.ESign
                     _filePath = localPath;
                     // Only .pdf paths are opened; anything else closes the form before any
                     // download is tried.
-                    if (Path.GetExtension(localPath) != ".pdf")
+                    if (!string.Equals(Path.GetExtension(localPath), ".pdf", StringComparison.OrdinalIgnoreCase))
                     {
                         MessageBox.Show("仅支持PDF", "温馨提醒");
                         this.Close();
@@ -173,7 +173,8 @@ namespace DrabeNex.DccApp.Views.ESign
                 using var ms = new MemoryStream();
                 bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                 ms.Position = 0;
-                return System.Drawing.Image.FromStream(ms);
+                using var decoded = System.Drawing.Image.FromStream(ms);
+                return new Bitmap(decoded);
             }
             catch (Exception ex)
             {
@@ -209,6 +210,12 @@ namespace DrabeNex.DccApp.Views.ESign
             typeof(PictureBox).GetProperty("DoubleBuffered",
                 BindingFlags.Instance | BindingFlags.NonPublic)?
                 .SetValue(movablePictureBox, true, null);
+
+            if (splitContainer.Panel1.Controls.Contains(movablePictureBox))
+            {
+                movablePictureBox.BringToFront();
+                return;
+            }
 
             // 鼠标事件
             movablePictureBox.MouseDown += (s, e) =>
@@ -368,7 +375,10 @@ namespace DrabeNex.DccApp.Views.ESign
                     {
                         // Only an image from a signature that passed verification reaches the
                         // picture box; the bitmap is decoded from the stored image bytes.
-                        movablePictureBox.Image = ConvertToTransparentImage(new Bitmap(ms));
+                        using var sourceBitmap = new Bitmap(ms);
+                        var previousImage = movablePictureBox.Image;
+                        movablePictureBox.Image = ConvertToTransparentImage(sourceBitmap);
+                        previousImage?.Dispose();
                     }
                     // SetupSmoothUI reads the new image's size, so it must run after the image is
                     // set.
@@ -525,6 +535,7 @@ namespace DrabeNex.DccApp.Views.ESign
         {
             // The viewer is disposed here, apart from the components container that Dispose
             // handles.
+            _taskTokenSource.Cancel();
             this.pdfViewer.Dispose();
         }
 
@@ -585,7 +596,7 @@ namespace DrabeNex.DccApp.Views.ESign
             txtPage.TabIndex = 4;
             txtPage.Text = "1";
             txtPage.Value = 1m;
-            txtPage.KeyDown += Page_KeyDown;
+            txtPage.KeyUp += Page_KeyDown;
             // 
             // btnInsertEsign
             // 
