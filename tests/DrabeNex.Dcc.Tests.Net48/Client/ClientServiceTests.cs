@@ -1066,7 +1066,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                     InStore(StoreName.My, true);
                     return Click("btnInsertEsign");
                 },
-                () => Told("加载签章时出错"), () =>
+                () => run.Messages.Count(m => m == "警告: 签章验证失败") == 2, () =>
                 {
                     Run("cert-sync", "--user " + Key("cert.pem"));
                     trusted = true;
@@ -1097,8 +1097,9 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
                 InStore(StoreName.My, false);
                 InStore(StoreName.Root, false);
                 // cert-sync also writes the certificate under its subject hash for Mono's TLS.
-                foreach (var file in Directory.GetFiles(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust")))
-                    if (trusted && new X509Certificate2(file).Thumbprint == certificate.Thumbprint) File.Delete(file);
+                if (trusted)
+                    foreach (var file in Directory.GetFiles(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust")))
+                        if (new X509Certificate2(file).Thumbprint == certificate.Thumbprint) File.Delete(file);
             }
 
             Assert.False(open.Result.ToObject<AjaxResult>().IsError, open.Result);

@@ -84,11 +84,19 @@ namespace DrabeNex.DccApp.Views.ESign
 
 
             // 查找证书
-            var cert = GetCertificateByThumbprint(document.CertificateThumbprint);
+            X509Certificate2 cert;
+            try
+            {
+                cert = GetCertificateByThumbprint(document.CertificateThumbprint);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
 
             // GetCertificateByThumbprint throws instead of returning null when the thumbprint is
-            // blank or nothing matches. Those cases therefore reach the caller as exceptions from
-            // this method.
+            // blank or nothing matches. Those cases are caught above and make this method return
+            // false.
             if (cert == null)
                 return false;
 
