@@ -135,7 +135,7 @@ public class WebViewApp : ShareLayer
                 Font = new System.Drawing.Font("Microsoft YaHei", 12F, System.Drawing.FontStyle.Regular),
                 ForeColor = System.Drawing.Color.Gray,
                 Text = "请安装 WebView2 组件",
-                Visible = false
+                Visible = true
             };
             Controls.Add(label);
             return;
@@ -218,6 +218,10 @@ public class WebViewApp : ShareLayer
             }
             '刷新成功!';
         ";
+        if (webBrowser.CoreWebView2 == null)
+        {
+            return;
+        }
         await webBrowser.CoreWebView2.ExecuteScriptAsync(script);
     }
 
