@@ -76,14 +76,14 @@ namespace DrabeNex.DccApp.Views.Settings
 
             foreach (DataGridViewRow row in dgv.SelectedRows)
             {
-                // The row's extension cell is the key back into the configuration list, so the
-                // entry is found by Ext and not by row position.
+                // Rows without an extension are skipped; the entry is found by row position, which
+                // matches the configuration list the grid is bound to.
                 var ext = row.Cells["txtExt"].Value?.ToString();
                 if (ext != null)
                 {
-                    // When several entries share an extension, the first one is edited; when none
-                    // match, the dialog gets null.
-                    var item = SELBETROEnviroment.MainConfig.FileAssociationSettings.FirstOrDefault(w => w.Ext == ext);
+                    // Entries that share an extension are still told apart by position; when no
+                    // entry is at that position, the dialog gets null.
+                    var item = SELBETROEnviroment.MainConfig.FileAssociationSettings.ElementAtOrDefault(row.Index);
                     var ctl = new CTLOpenTypeFrm(item);
                     ctl.TopMost = true;
                     if (ctl.ShowDialog() == DialogResult.OK)
