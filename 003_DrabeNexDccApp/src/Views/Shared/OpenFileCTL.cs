@@ -250,9 +250,9 @@ namespace DrabeNex.DccApp.Views.Shared
                         }
 
                         //默认映射名字为myfiles
-                        string filePath = _module.RenderLocalPath(_hostMapping, "myfiles");
-                        // fileName from the parameters plays no part in the local path; only the
-                        // mapping and the fixed name decide it.
+                        string filePath = _module.RenderLocalPath(_hostMapping, Path.Combine("myfiles", fileName));
+                        // The local path is the mapped myfiles folder joined with fileName from the
+                        // parameters, checked to stay inside the work folder.
                         _filePath = filePath;//保存打开路径
                         var pathName = Path.GetDirectoryName(filePath);
                         if (!string.IsNullOrEmpty(pathName) && !Directory.Exists(pathName))
@@ -477,8 +477,8 @@ namespace DrabeNex.DccApp.Views.Shared
             //对比文件是否需要下载
             if (CompareFileNeedDownload(filePath, projectFile))
             {
-                //设置只读属性
-                SetFileAttributes(filePath, false);
+                //设置可写属性
+                SetFileAttributes(filePath, true);
                 // Set before the await so that the public OpenFile refuses to open the file during
                 // the transfer.
                 _openFileStatus = OpenFileStatus.Downloading;
@@ -747,11 +747,17 @@ namespace DrabeNex.DccApp.Views.Shared
                 fileInfo.SetAccessControl(fileSecurity);
             }
         }
+        /// <summary>
+        /// 取消正在进行的下载
+        /// </summary>
+        public void CancelDownload() => _taskTokenSource.Cancel();
         #endregion 方法
         #region 事件
         private void Cancel_Click(object sender, EventArgs e)
         {
-            // Removes the row from its parent container; a row with no parent is left where it is.
+            // Cancels the running download, then removes the row from its parent container; a row
+            // with no parent is left where it is.
+            CancelDownload();
             Parent?.Controls.Remove(this);
         }
 
