@@ -201,7 +201,7 @@ namespace DrabeNex.DccApp.Views.Tools
                 var openFileCtl = this.AddOpenFile(id, type, parameters, readOnly, autoOpen, started);
                 this.Hide();
                 openFileCtl.DownloadAndOpen([]);
-                this.Controls.Remove(openFileCtl);
+                this.panel1.Controls.Remove(openFileCtl);
                 return;
             }
             // An existing row with the same id and type, in any status, is opened again instead of
@@ -291,7 +291,11 @@ namespace DrabeNex.DccApp.Views.Tools
         {
             if (MessageBox.Show("确定要清空当前所有的项吗?", "温馨提醒", MessageBoxButtons.OKCancel) == DialogResult.OK)
             {
-                //清空
+                //清空，并取消各项仍在进行的下载
+                foreach (var file in this.panel1.Controls.OfType<OpenFileCTL>())
+                {
+                    file.CancelDownload();
+                }
                 this.panel1.Controls.Clear();
                 // Queued ids stay in _taskIds after clearing; when NextDo dequeues them it finds
                 // no waiting row and discards them.
@@ -312,6 +316,7 @@ namespace DrabeNex.DccApp.Views.Tools
                 // enumerating it would change the collection mid-loop.
                 foreach (var file in this.panel1.Controls.OfType<OpenFileCTL>().Where(c => c.Selected).ToList())
                 {
+                    file.CancelDownload();
                     this.panel1.Controls.Remove(file);
                 }
             }
