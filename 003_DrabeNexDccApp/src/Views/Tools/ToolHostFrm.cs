@@ -42,7 +42,6 @@ namespace DrabeNex.DccApp.Views.Tools
                 this.ShowIcon = false;
             }
             this.AutoSize = false;
-            this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterScreen;
             switch (_toolConfig.ViewType)
@@ -53,7 +52,7 @@ namespace DrabeNex.DccApp.Views.Tools
                         if (!string.IsNullOrEmpty(_toolConfig.StartView))
                         {
                             //检查依赖的程序集先进行加载
-                            var classStr = toolConfig.StartView.Split(',');
+                            var classStr = toolConfig.StartView.Split(',').Select(s => s.Trim()).ToArray();
                             // StartView is split on commas and the second part is taken as an
                             // assembly name; for Ns.ToolView,ToolLib it tries ToolLib.dll in the
                             // tool's AppId folder under Tools, then in Tools/OfficialTools, and
