@@ -153,7 +153,7 @@ public class WorkRecentlyFileFrm : Window
         var selectRows = dgv.SelectedRows;
         if (selectRows != null && selectRows.Count > 0)
         {
-            var id = selectRows[0].Cells["txtId"].Value.ToString();
+            var id = selectRows[0].Cells["txtId"].Value?.ToString() ?? "";
             var filePath = selectRows[0].Cells["txtFilePath"].Value?.ToString() ?? "";
             if (!string.IsNullOrEmpty(filePath))
             {
