@@ -38,7 +38,7 @@ namespace DrabeNex.DccOfficialTools.AdvanceReplacer
         /// </summary>
         private List<WorkProjectFileServerInfo> _customerFiles = new();
         /// <summary>
-        /// Set to the file of the last double-clicked grid row, or null when no project file has
+        /// Set to the file of the last double-clicked grid row, or null when no listed file has
         /// that ID.
         /// </summary>
         private WorkProjectFileServerInfo _fileInfo;
@@ -74,13 +74,13 @@ namespace DrabeNex.DccOfficialTools.AdvanceReplacer
             {
                 dgv.Rows[e.RowIndex].Selected = true;
                 DataGridViewCellCollection rowCells = dgv.Rows[e.RowIndex].Cells;
-                var id = rowCells["txtId"].Value.ToString() ?? "";
+                var id = rowCells["txtId"].Value?.ToString() ?? "";
                 if (!string.IsNullOrEmpty(id))
                 {
-                    // Looks the row up in the project's file list by the hidden txtId column. A
-                    // row that came from _customerFiles is not in that list, so it ends up as "not
-                    // found".
-                    _fileInfo = TemporaryData.Instance.SelectedMap.Files.FirstOrDefault(w => w.ID == id);
+                    // Looks the row up in the project's file list by the hidden txtId column, and
+                    // then in _customerFiles for a file picked on load.
+                    _fileInfo = TemporaryData.Instance.SelectedMap.Files.FirstOrDefault(w => w.ID == id)
+                        ?? _customerFiles.FirstOrDefault(w => w.ID == id);
                     if (_fileInfo == null || !File.Exists(_fileInfo.LocalFileName))
                     {
                         MessageBox.Show("文件不存在", "温馨提醒");
@@ -134,7 +134,7 @@ namespace DrabeNex.DccOfficialTools.AdvanceReplacer
             }
             catch (Exception)
             {
-
+                throw;
             }
             finally
             {
@@ -142,8 +142,8 @@ namespace DrabeNex.DccOfficialTools.AdvanceReplacer
                     fileStream.Close();
             }
 
-            // On an unreadable or missing file, this returns an empty list, which btnSave_Click
-            // reports as missing replacement content.
+            // On an unreadable or missing file, or a row that can't be read, the exception
+            // reaches btnSave_Click, which reports it.
             return result;
         }
 
@@ -200,14 +200,29 @@ namespace DrabeNex.DccOfficialTools.AdvanceReplacer
                     foreach (var file in files)
                     {
 
-                        var ext = file.Extension;
+                        var ext = file.Extension.ToLowerInvariant();
                         //只有特定类型的才进行替换
                         if (ext == ".txt" || ext == ".json" || ext == ".xml" || ext == ".csv" || ext == ".html")
                         {
 
                             try
                             {
-                                var content = File.ReadAllText(file.FullName);
+                                string content;
+                                Encoding encoding;
+                                try
+                                {
+                                    using (var reader = new StreamReader(file.FullName, new UTF8Encoding(false, true), true))
+                                    {
+                                        content = reader.ReadToEnd();
+                                        encoding = reader.CurrentEncoding;
+                                    }
+                                }
+                                catch (DecoderFallbackException)
+                                {
+                                    // 无BOM且非UTF-8：按系统ANSI编码（中文系统为GBK）读写
+                                    encoding = Encoding.Default;
+                                    content = File.ReadAllText(file.FullName, encoding);
+                                }
                                 // Each rule runs on the output of the one before, so order
                                 // matters: with rules A→B then B→C, an original "A" ends as "C".
                                 foreach (var item in changeList)
@@ -230,13 +245,14 @@ namespace DrabeNex.DccOfficialTools.AdvanceReplacer
                                     }
 
                                 }
-                                // ReadAllText detects the encoding from a byte-order mark,
-                                // defaulting to UTF-8, while WriteAllText writes UTF-8 without a
-                                // mark.
-                                File.WriteAllText(file.FullName, content);
+                                // The encoding is detected from a byte-order mark, defaulting to
+                                // strict UTF-8 and else the system's ANSI code page, and the file
+                                // is written back in that same encoding.
+                                File.WriteAllText(file.FullName, content, encoding);
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
+                                MessageBox.Show("替换文件失败:" + file.FullName + "\n" + ex.Message, "温馨提醒");
                             }
                         }
                         else
@@ -254,9 +270,9 @@ namespace DrabeNex.DccOfficialTools.AdvanceReplacer
                                 }
                                 File.WriteAllBytes(file.FullName, src);
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
-
+                                MessageBox.Show("替换文件失败:" + file.FullName + "\n" + ex.Message, "温馨提醒");
                             }
                         }
                         current++;
