@@ -22,6 +22,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
         /// </summary>
         List<DeliveryHistoryInfo> _deliveryHistorys=new List<DeliveryHistoryInfo>();      
         string deliveryHistoryFile = "";
+        bool _historyLoadFailed = false;
         public DeliveryHistory()
         {
             InitializeComponent();
@@ -43,12 +44,15 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                 try
                 {
                     var text = File.ReadAllText(deliveryHistoryFile, Encoding.UTF8);
-                    // A JSON null becomes an empty list; any read or parse error is swallowed and
-                    // the list stays empty.
-                    _deliveryHistorys = text.ToObject<List<DeliveryHistoryInfo>>() ?? new List<DeliveryHistoryInfo>();               
+                    // ToObject also gives null for text it can't parse; only a blank file, "[]"
+                    // or "null" is an empty history, anything else blocks Save.
+                    var list = text.ToObject<List<DeliveryHistoryInfo>>();
+                    _historyLoadFailed = list == null && text.Trim() is not ("" or "[]" or "null");
+                    _deliveryHistorys = list ?? new List<DeliveryHistoryInfo>();               
                 }
                 catch
                 {
+                    _historyLoadFailed = true;
                 }
 
             }
@@ -71,6 +75,11 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
 
         public void Save()
         {
+            if (_historyLoadFailed)
+            {
+                MessageBox.Show("保存失败:历史记录文件读取失败", "温馨提醒");
+                return;
+            }
             try
             {
                 var text = _deliveryHistorys.ToJson();
