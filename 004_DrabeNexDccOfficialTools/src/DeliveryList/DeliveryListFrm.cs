@@ -223,8 +223,13 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
 
                         // Files are staged in Temp under a folder named after the transmittal and
                         // the UTC day, such as "T01_yyyyMMdd". A second send on the same day
-                        // reuses that folder.
+                        // empties that folder before reusing it.
                         var DownLoadPath= PathHelper.CombineDirectory(AppDomain.CurrentDomain.BaseDirectory,"Temp", $"{sendInfo.Name}_{DateTime.UtcNow:yyyyMMdd}");
+                        if (Directory.Exists(DownLoadPath))
+                        {
+                            Directory.Delete(DownLoadPath, true);
+                        }
+                        Directory.CreateDirectory(DownLoadPath);
 						// The filled sheet is named after the transmittal, such as T01.xlsx inside
 						// the staging folder, so it is zipped with the files.
 						var filePath = DownLoadPath + "/" + sendInfo.Name + ".xlsx";
@@ -242,8 +247,9 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                         DialogResult = DialogResult.OK;
                     }
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					MessageBox.Show(ex.Message, "温馨提醒");
 				}
 			}
 			else
