@@ -72,7 +72,14 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
         /// </summary>
         public void Render()
         {
+            var oldCards = flowPanel.Controls.Cast<Control>().ToList();
             flowPanel.Controls.Clear();
+            foreach (var card in oldCards)
+            {
+                var fonts = card.Controls.OfType<Label>().Select(l => l.Font).ToList();
+                card.Dispose();
+                fonts.ForEach(f => f.Dispose());
+            }
             var index = 0;
             foreach (var item in _deliveryLists)
             {
@@ -172,8 +179,8 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
             if (sender is not Control item) return;
             DeliveryListInfo? info = item.Tag as DeliveryListInfo;
             if (info is null) return;
-            // Before opening, at most one file from the current map that the list lacks (matched
-            // by ID) is appended, because the loop breaks after the first addition. The change
+            // Before opening, every file from the current map that the list lacks (matched
+            // by ID) is appended. The change
             // stays in memory until something calls Save.
             if(TemporaryData.Instance.SelectedMap.Files.Count > 0)
             {
@@ -183,7 +190,6 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                     if (!find)
                     {
                         info.Files.Add(fileInfo);
-                        break;
                     }
                 }
             }            
