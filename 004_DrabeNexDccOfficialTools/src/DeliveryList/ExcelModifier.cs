@@ -69,7 +69,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                 using (var fileStream = File.Open(_filePath, FileMode.Open, FileAccess.ReadWrite))
                 {
                     // 读取数据
-                    var dataTable = fileStream.QueryAsDataTable(true, sheetName, ExcelType.UNKNOWN, "A1", config);
+                    var dataTable = fileStream.QueryAsDataTable(false, sheetName, ExcelType.UNKNOWN, "A1", config);
 
                     // 解析单元格地址
                     var (row, col) = ParseCellAddress(cellAddress);
@@ -85,7 +85,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                         fileStream.SetLength(0);
                         // After SetLength(0) the stream holds a workbook written solely from this
                         // DataTable under sheetName.
-                        fileStream.SaveAs(dataTable, sheetName: sheetName);
+                        fileStream.SaveAs(dataTable, printHeader: false, sheetName: sheetName);
 
                         return true;
                     }
@@ -275,6 +275,8 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
             // rows plus newItem as the last row.
             try
             {
+                BackupFile();
+
                 // 读取现有数据
                 var data = MiniExcel.Query<T>(_filePath, sheetName, ExcelType.UNKNOWN, "A1", null, true)
                     .ToList();
@@ -282,8 +284,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                 // 添加新项
                 data.Add(newItem);
 
-                // 备份并保存
-                BackupFile();
+                // 保存
                 MiniExcel.SaveAs(_filePath, data, true, sheetName, overwriteFile: true);
             }
             catch (Exception ex)
