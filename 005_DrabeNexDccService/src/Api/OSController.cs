@@ -427,7 +427,7 @@ namespace DrabeNex.DccService.Api
                         //情况三：优先使用邮箱验证
                         else if (!string.IsNullOrEmpty(m.Email) && !string.IsNullOrEmpty(SysInfo.Email.Server))
                         {
-                            var value = Authorization.GetLoginValidator(LoginValidatorType.Image).CheckCode(requestid, m.LoginName, code);
+                            var value = Authorization.GetLoginValidator(LoginValidatorType.Email).CheckCode(requestid, m.LoginName, code);
                             if (value.IsError)
                             {
                                 return value;
@@ -754,7 +754,7 @@ namespace DrabeNex.DccService.Api
             }
 
             var model = ServiceFinder.GetService<UserService>().GetUserById(userId);
-            if (!FixedTimeStringEquals(Password.Trim().ToMD5(), model.Password))
+            if (!FixedTimeStringEquals((Password ?? string.Empty).Trim().ToMD5(), model.Password))
             {
                 return Json(AjaxResult.Error("原始密码输入错误", 500));
             }
@@ -783,7 +783,11 @@ namespace DrabeNex.DccService.Api
             model.HandleTel = handleTel;
             model.Email = email;
             RenderInputBaseModel(model, true);
-            ServiceFinder.GetService<UserService>().UpdateUser(model);
+            var value = ServiceFinder.GetService<UserService>().UpdateUser(model);
+            if (!value.CheckSuccess("Success"))
+            {
+                return Json(AjaxResult.ByDto(value));
+            }
             return Json(AjaxResult.Success("修改成功"));
         }
 
@@ -796,7 +800,7 @@ namespace DrabeNex.DccService.Api
         public JsonResult CheckWechatScan(string bindKey)
         {
             var obj = Cached.StringGet<dynamic>("wechatBind_" + bindKey);
-            if (obj.scaned)
+            if (obj != null && (bool)obj.scaned)
             {
                 string openId = obj.openId;
                 string nickName = obj.nickName;
@@ -820,7 +824,7 @@ namespace DrabeNex.DccService.Api
                 return Json(AjaxResult.Success(openId, "当前账号与该微信号已绑定，无需重复绑定"));
             }
 
-            model = ServiceFinder.GetService<UserService>().SingleThirdParty("wx", userId, "");
+            model = ServiceFinder.GetService<UserService>().SingleThirdParty(thirdType, userId, "");
             if (model == null)
             {
                 model = new Sys_User_ThirdParty
