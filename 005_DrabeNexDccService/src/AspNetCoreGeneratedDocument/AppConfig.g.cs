@@ -117,7 +117,7 @@ ViewBag.Title = "应用配置";
 
                 var cur = $(insertHtml);
                 cur.insertBefore(btnContaner);
-                btnContaner.autoHeight();
+                cur.find(""textarea"").autoHeight();
             });
         });
 
@@ -174,7 +174,7 @@ ViewBag.Title = "应用配置";
                             configs+="";""
                         }
 
-                        configs += key + ""$"" + val;
+                        configs += encodeURIComponent(key) + ""$"" + encodeURIComponent(val);
                     }
                 });
 
