@@ -300,7 +300,7 @@ namespace AspNetCoreGeneratedDocument
             WriteLiteral("条记录，当前");
             Write((Model.Pager.PageSize * (Model.Pager.PageIndex - 1)) + 1);
             WriteLiteral(" - ");
-            Write(Model.Pager.PageSize * Model.Pager.PageIndex);
+            Write(Math.Min(Model.Pager.PageSize * Model.Pager.PageIndex, Model.Pager.Total));
             WriteLiteral(@"</small>
 
             </div>
