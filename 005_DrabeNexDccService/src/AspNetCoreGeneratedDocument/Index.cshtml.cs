@@ -836,6 +836,10 @@ namespace AspNetCoreGeneratedDocument
      function htmlEncode(value) {
          return String(value == null ? '' : value).replace(/&/g, '&amp;').replace(/</g, '&lt;').replace(/>/g, '&gt;').replace(/""/g, '&quot;').replace(/'/g, '&#39;');
      }
+     function safeUrl(value) {
+         var s = String(value == null ? '' : value);
+         return /^(javascript|vbscript|data):/i.test(s.replace(/[\u0000-\u0020]/g, '')) ? '#' : s;
+     }
      function timestampToTime(timestamp) {
              var date = new Date(timestamp * 1000);//时间戳为10位需*1000，时间戳为13位的话不需乘1000
              Y = date.getFullYear() + '-';
@@ -1079,8 +1083,8 @@ namespace AspNetCoreGeneratedDocument
                          for (var k in msg.files) {
                              var file = msg.files[k];
                              html.push('            <ul class=""list-inline"">');
-                             html.push('                <li class=""list-inline-item""><a href=""' + htmlEncode(file.url) + '"">[' + htmlEncode(file.name) + ']下载 <i class=""text-muted small"">(' + htmlEncode(file.size) + ')</i></a></li>');
-                             html.push('                <li class=""list-inline-item""><a href=""' + htmlEncode(file.url) + '"">在线浏览</a></li>');
+                             html.push('                <li class=""list-inline-item""><a href=""' + htmlEncode(safeUrl(file.url)) + '"">[' + htmlEncode(file.name) + ']下载 <i class=""text-muted small"">(' + htmlEncode(file.size) + ')</i></a></li>');
+                             html.push('                <li class=""list-inline-item""><a href=""' + htmlEncode(safeUrl(file.url)) + '"">在线浏览</a></li>');
                              html.push('            </ul>');
                          }
 
