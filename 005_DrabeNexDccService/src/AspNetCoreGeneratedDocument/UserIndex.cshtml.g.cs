@@ -540,7 +540,7 @@ WriteAttributeValue("", 8795, Url.Action("UserInfo", "Infrastructure", new { id 
             WriteLiteral("条记录，当前");
 #nullable restore
 #line 220 "D:\_Code\DCC_AWS\DrabeNex.DccService\Views\Infrastructure\UserIndex.cshtml"
-                                                                                       Write(Model.Pager.PageSize * (Model.Pager.PageIndex - 1) + 1);
+                                                                                       Write(global::System.Math.Min(Model.Pager.PageSize * (Model.Pager.PageIndex - 1) + 1, Model.Pager.Total));
 
 #line default
 #line hidden
@@ -548,7 +548,7 @@ WriteAttributeValue("", 8795, Url.Action("UserInfo", "Infrastructure", new { id 
             WriteLiteral(" - ");
 #nullable restore
 #line 220 "D:\_Code\DCC_AWS\DrabeNex.DccService\Views\Infrastructure\UserIndex.cshtml"
-                                                                                                                                                     Write(Model.Pager.PageSize * Model.Pager.PageIndex);
+                                                                                                                                                     Write(global::System.Math.Min(Model.Pager.PageSize * Model.Pager.PageIndex, Model.Pager.Total));
 
 #line default
 #line hidden
