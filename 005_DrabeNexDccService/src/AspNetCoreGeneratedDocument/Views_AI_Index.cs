@@ -690,10 +690,10 @@ WriteAttributeValue("", 10350, Url.Action("DBConfigInfo", new { id = item.Entity
             WriteLiteral(" - ");
 #nullable restore
 #line 265 "/root/project/DCCService/xWeb/Views/AI/Index.cshtml"
-                                                                                                                                                 // Last record number is PageSize times PageIndex;
+                                                                                                                                                 // Last record number is PageSize times PageIndex, capped at Total;
                                                                                                                                                  // with PageSize 20 on page 3 that is 60, giving the
-                                                                                                                                                 // range 41 - 60.
-                                                                                                                                                 Write(Model.Pager.PageSize * Model.Pager.PageIndex);
+                                                                                                                                                 // range 41 - 60 when Total is at least 60.
+                                                                                                                                                 Write(global::System.Math.Min(Model.Pager.PageSize * Model.Pager.PageIndex, Model.Pager.Total));
 
 #line default
 #line hidden
