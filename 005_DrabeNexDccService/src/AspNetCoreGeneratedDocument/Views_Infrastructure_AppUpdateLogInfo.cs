@@ -208,7 +208,7 @@ using DrabeNex.DccService.Models.Infrastructure;
 #line 47 "Views/Infrastructure/AppUpdateLogInfo.cshtml"
                                    // The cancel button navigates to BackUrl without saving
                                    // anything.
-                                   Write(Model.BackUrl);
+                                   Write(Html.Raw(global::System.Text.Encodings.Web.JavaScriptEncoder.Default.Encode(Model.BackUrl ?? "")));
 
 #line default
 #line hidden
@@ -246,7 +246,7 @@ using DrabeNex.DccService.Models.Infrastructure;
                 WriteLiteral("\', frmData, function (data) {\r\n                        if (data) {\r\n                            if (data.IsError) {\r\n                                iDialog.alert(data.Message);\r\n                                return false;\r\n                            } else {\r\n                                window.location.href = \"");
 #nullable restore
 #line 81 "Views/Infrastructure/AppUpdateLogInfo.cshtml"
-                                                   Write(Model.BackUrl);
+                                                   Write(Html.Raw(global::System.Text.Encodings.Web.JavaScriptEncoder.Default.Encode(Model.BackUrl ?? "")));
 
 #line default
 #line hidden
