@@ -49,7 +49,7 @@ namespace DrabeNex.DccService.Controllers
             Sys_User user = ds.GetUserById(userId);
 
             //校验密码
-            if (user.Password != Password.Trim().ToMD5("utf-8"))
+            if (user.Password != (Password ?? String.Empty).Trim().ToMD5("utf-8"))
             {
                 return Json(AjaxResult.Error("原始密码输入错误"));
             }
@@ -75,7 +75,7 @@ namespace DrabeNex.DccService.Controllers
         public JsonResult _CheckWechatScan(string bindKey)
         {
             dynamic bindInfo = Kernel.Cached.StringGet<dynamic>("wechatBind_" + bindKey);
-            if ((bool)bindInfo.scaned)
+            if (bindInfo != null && (bool)bindInfo.scaned)
             {
                 string openId = (string)bindInfo.openId;
                 string nickName = (string)bindInfo.nickName;
@@ -100,7 +100,7 @@ namespace DrabeNex.DccService.Controllers
             }
 
             //获取微信绑定账户，用于更新
-            thirdParty = Kernel.ServiceFinder.GetService<UserService>().SingleThirdParty("wx", userId, "");
+            thirdParty = Kernel.ServiceFinder.GetService<UserService>().SingleThirdParty(thirdType, userId, "");
 
             if (thirdParty == null)
             {
@@ -185,7 +185,7 @@ namespace DrabeNex.DccService.Controllers
                 return Json(AjaxResult.Error("该微信号已绑定本系统中用户，如需更换请先解绑"));
             }
             //获取绑定账户
-            thirdParty = Kernel.ServiceFinder.GetService<UserService>().SingleThirdParty("wx", userId, "");
+            thirdParty = Kernel.ServiceFinder.GetService<UserService>().SingleThirdParty(type, userId, "");
             //判断是否绑定过
             if (thirdParty == null)
             {
