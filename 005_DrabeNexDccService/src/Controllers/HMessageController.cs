@@ -118,8 +118,9 @@ namespace DrabeNex.DccService.Controllers
                 {
                     model.Triggers.Add(trigger);
                 }
-                // Only the trigger list is written back, and no cache key is deleted on this path.
+                // Only the trigger list is written back, and the template's cache key is dropped.
                 Kernel.ServiceFinder.GetService<MessageService>().UpdateMessageTemplateTrigger(model);
+                Kernel.Cached.KeyDelete("messagetemplate_" + model.Code);
                 return Json(AjaxResult.Success("保存成功"));
             }
             else
