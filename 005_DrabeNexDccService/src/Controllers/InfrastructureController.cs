@@ -312,6 +312,7 @@ namespace DrabeNex.DccService.Controllers
             }
             else
             {
+                if (string.IsNullOrWhiteSpace(model.Password)) return Json(AjaxResult.Error("缺少登录密码", 500));
                 model.Password = model.Password.Trim();
                 RenderInputBaseModel(model, true);
                 if (!string.IsNullOrEmpty(model.JobNumber) && Kernel.ServiceFinder.GetService<UserService>().IsExistsUserJobNumber(model.JobNumber, "")) return Json(AjaxResult.Error("用户工号已存在,请更换", 500));
@@ -571,7 +572,7 @@ namespace DrabeNex.DccService.Controllers
 
             EntityBase curLog = RenderInputBaseModel();
             var result = Kernel.ServiceFinder.GetService<UserService>().SetRoleRes(id, menuids.Split(',').ToArray(), curLog);
-            if (result.CheckSuccess("200")) LogAct("角色管理", "Sys_Role", "edit", curLog.ID, "设置角色的菜单资源");
+            if (result.CheckSuccess("200")) LogAct("角色管理", "Sys_Role", "edit", id, "设置角色的菜单资源");
             return DTOResult(result);
         }
 
@@ -594,7 +595,7 @@ namespace DrabeNex.DccService.Controllers
 
             EntityBase curLog = RenderInputBaseModel();
             var result = Kernel.ServiceFinder.GetService<UserService>().DelRolePermissionResource(id, resource, curLog);
-            if (result.CheckSuccess("200")) LogAct("角色管理", "Sys_Role", "edit", curLog.ID, "移除角色的请求资源");
+            if (result.CheckSuccess("200")) LogAct("角色管理", "Sys_Role", "edit", id, "移除角色的请求资源");
             return DTOResult(result);
         }
 
@@ -617,7 +618,7 @@ namespace DrabeNex.DccService.Controllers
 
             EntityBase curLog = RenderInputBaseModel();
             var result = Kernel.ServiceFinder.GetService<UserService>().SetRolePermissionResource(id, resource, curLog);
-            if (result.CheckSuccess("200")) LogAct("角色管理", "Sys_Role", "edit", curLog.ID, "修改角色的请求资源");
+            if (result.CheckSuccess("200")) LogAct("角色管理", "Sys_Role", "edit", id, "修改角色的请求资源");
             return DTOResult(result);
         }
 
@@ -642,7 +643,7 @@ namespace DrabeNex.DccService.Controllers
 
             EntityBase curLog = RenderInputBaseModel();
             AnyDTO result = Kernel.ServiceFinder.GetService<UserService>().SetRoleDataAreaCodes(id, areaCodes, curLog);
-            if (result.CheckSuccess("200")) LogAct("角色管理", "Sys_Role", "edit", curLog.ID, "修改角色数据访问区域");
+            if (result.CheckSuccess("200")) LogAct("角色管理", "Sys_Role", "edit", id, "修改角色数据访问区域");
             return DTOResult(result);
         }
 
@@ -678,7 +679,7 @@ namespace DrabeNex.DccService.Controllers
 
             EntityBase curLog = RenderInputBaseModel();
             var result = Kernel.ServiceFinder.GetService<UserService>().ChangeRoleStatus(id, status, curLog);
-            if (result.CheckSuccess(AjaxReturnValueEnum.Success.ToString())) LogAct("角色管理", "Sys_Role", "edit", curLog.ID, "修改角色使用状态");
+            if (result.CheckSuccess(AjaxReturnValueEnum.Success.ToString())) LogAct("角色管理", "Sys_Role", "edit", id, "修改角色使用状态");
             return DTOResult(result);
         }
 
@@ -929,6 +930,7 @@ namespace DrabeNex.DccService.Controllers
             if (string.IsNullOrEmpty(id)) return Json(AjaxResult.Error("缺少部门id", 500));
 
             var result = Kernel.ServiceFinder.GetService<UserService>().SingleOrgan(id.Trim());
+            if (result == null) return Json(AjaxResult.Error("部门不存在,或已被删除", 500));
 
             string parentOldName = "顶级目录";
             if (result.ParentId != "-1" && !string.IsNullOrEmpty(result.ParentId))
@@ -1156,12 +1158,15 @@ namespace DrabeNex.DccService.Controllers
                 return DTOResult(result_one);
             }
 
+            var failed = new List<string>();
             foreach (var item in ids)
             {
-                Kernel.ServiceFinder.GetService<FrameService>().DeleteMenu(item);
+                var result = Kernel.ServiceFinder.GetService<FrameService>().DeleteMenu(item);
+                if (!result.CheckSuccess("200")) failed.Add(result.Message);
             }
 
             LogAct("资源管理", "Sys_Menu", "del", id, "删除资源【菜单】");
+            if (failed.Count > 0) return Json(AjaxResult.Error(string.Join(";", failed.Distinct()), 500));
             return Json(AjaxResult.Success("删除成功"));
         }
 
@@ -1180,7 +1185,7 @@ namespace DrabeNex.DccService.Controllers
 
             EntityBase curLog = RenderInputBaseModel();
             var result = Kernel.ServiceFinder.GetService<FrameService>().SetMenuVisible(id, visible, curLog);
-            if (result.CheckSuccess(AjaxReturnValueEnum.Success.ToString())) LogAct("资源管理", "Sys_Menu", "edit", curLog.ID, "修改资源【菜单】的可见状态");
+            if (result.CheckSuccess(AjaxReturnValueEnum.Success.ToString())) LogAct("资源管理", "Sys_Menu", "edit", id, "修改资源【菜单】的可见状态");
             return DTOResult(result);
         }
 
@@ -1353,7 +1358,8 @@ namespace DrabeNex.DccService.Controllers
             else
             {
                 model.Status = 2;
-                Kernel.ServiceFinder.GetService<AppService>().AddApp(model);
+                var result = Kernel.ServiceFinder.GetService<AppService>().AddApp(model);
+                if (!result.CheckSuccess("Success")) return Json(AjaxResult.Error(result.Message, 500));
                 return Json(AjaxResult.Success("保存成功!"));
             }
         }
@@ -2012,7 +2018,7 @@ namespace DrabeNex.DccService.Controllers
                         string value = lineStr.Remove(0, aSplit[0].Length);
                         if (!string.IsNullOrEmpty(value))
                         {
-                            value = value.Trim().Trim('=');
+                            value = value.Substring(1).Trim();
                         }
 
                         if (!model.Parameters.ContainsKey(key))
@@ -2108,7 +2114,7 @@ namespace DrabeNex.DccService.Controllers
                     var find = Kernel.ServiceFinder.GetService<FrameService>().SingleParameters(item.ID);
                     if (find != null)
                     {
-                        Kernel.ServiceFinder.GetService<FrameService>().UpdateParameters(find, false);
+                        Kernel.ServiceFinder.GetService<FrameService>().UpdateParameters(item, true);
                     }
                     else
                     {
