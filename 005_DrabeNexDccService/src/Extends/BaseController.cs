@@ -151,12 +151,15 @@ namespace DrabeNex.DccService.Extends
         /// 当前请求是否已登录认证
         /// </summary>
         protected bool IsAuthenticated {
-            // Reads only the cookies, so a request that carries its tokens only in headers is
-            // reported as not authenticated here, even though CurOnline resolves it. The lookup
+            // Reads the cookies first and falls back to the headers as CurOnline does. The lookup
             // result replaces _user.
             get {
                 var uid = HttpContext.Request.Cookies["uid"]; ;
                 var jwt = HttpContext.Request.Cookies["jwt"];
+                if (string.IsNullOrEmpty(jwt) || string.IsNullOrEmpty(uid)) {
+                    uid = HttpContext.Request.Headers["uid"];
+                    jwt = HttpContext.Request.Headers["jwt"];
+                }
                 if (uid != null && jwt != null) {
                     _user = Kernel.Authorization?.GetSession(jwt.ToString());
                     return _user != null;
@@ -203,14 +206,14 @@ namespace DrabeNex.DccService.Extends
 
             //当前允许用户菜单
             model.CurOnline = new Session() { DisplayName = "亲" };
-            // Guests get placeholder models. model.CurUser keeps this placeholder even after
-            // sign-in, because only CurOnline is replaced below.
+            // Guests get placeholder models. Both are replaced below after sign-in.
             model.CurUser = new Sys_User() { DisplayName = "亲" };
 
             // IsAuthenticated refreshes _user from the cookie first, so the CurOnline read that
             // follows returns that fresh session.
             if (this.IsAuthenticated&&this.CurOnline!=null) {
                 model.CurOnline = CurOnline;
+                model.CurUser = CurUser ?? model.CurUser;
 
                 // Falls back to an empty role list when Authorization is absent, so views can
                 // enumerate it without a null check.
@@ -469,10 +472,10 @@ namespace DrabeNex.DccService.Extends
                     // a prefix match: "3301" matches "330102#edit".
                     if (role.DataAreaCodes.Where(w => w.StartsWith(dataAreaCode)).Count() > 0) {
                         foreach (var tr in targetRights) {
-                            // Looks for "#" plus the right in any code of the qualifying role. For
-                            // example, codes ["330102#edit"], area "3301" and rights ["edit"] give
-                            // true.
-                            if (role.DataAreaCodes.Where(w => w.Contains("#" + tr)).Count() > 0) {
+                            // Looks for "#" plus the right in the codes of the role that match the
+                            // area. For example, codes ["330102#edit"], area "3301" and rights
+                            // ["edit"] give true.
+                            if (role.DataAreaCodes.Where(w => w.StartsWith(dataAreaCode) && w.Contains("#" + tr)).Count() > 0) {
                                 return true;
                             }
                         }
@@ -664,9 +667,9 @@ namespace DrabeNex.DccService.Extends
             //平板
             Regex agentbig = new Regex(@"(android|bb\d+|meego).+tablet|ipad|playbook|silk", RegexOptions.IgnoreCase | RegexOptions.Multiline);
 
-            // Returns true when either the phone pattern or the tablet pattern matches. The static
-            // Regex.IsMatch throws on a null userAgent, so callers must pass a string.
-            if (Regex.IsMatch(userAgent, agentLittle.ToString()) || Regex.IsMatch(userAgent, agentbig.ToString())) {
+            // Returns true when either the phone pattern or the tablet pattern matches. IsMatch
+            // throws on a null userAgent, so callers must pass a string.
+            if (agentLittle.IsMatch(userAgent) || agentbig.IsMatch(userAgent)) {
                 return true;
             }
             #endregion
@@ -692,6 +695,8 @@ namespace DrabeNex.DccService.Extends
 
         #region 公众号接口
 
+        private static readonly HttpClient _mpClient = new HttpClient(new HttpClientHandler() { AutomaticDecompression = DecompressionMethods.None });
+
         /// <summary>
         /// 以JSON方式请求公众号接口
         /// </summary>
@@ -702,9 +707,8 @@ namespace DrabeNex.DccService.Extends
             // The address is appended directly, so the configured base must end with '/' for
             // addresses like "ThirdPart/UserGetLoginQRCode" to form a valid URL.
             string url = Framework.OSRuntime.Config.HMBOSMPApi + address;
-            var handler = new HttpClientHandler();
-            handler.AutomaticDecompression = DecompressionMethods.None;
-            using (var client = new HttpClient(handler)) {
+            var client = _mpClient;
+            {
                 // The body is the ToJson serialization of postData, sent with a JSON content type.
                 var content = new StringContent(postData.ToJson<object>());
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
