@@ -50,9 +50,8 @@ namespace DrabeNex.DccService.Framework.AI.TemplateBuilder.Convert
                 head = head + tex.ToString() + "|";
 
             }
-            // This trim removes the trailing separator, but it also strips any pipe at the start
-            // of the first cell's text or the end of the last cell's text.
-            head = head.Trim('|');
+            // Only the trailing separator is removed, so pipes in the cells' own text stay.
+            if (head.Length > 0) head = head.Substring(0, head.Length - 1);
             _output.WriteLine("|" + head + "|");
             // Each dash run is two shorter than its header text, with a minimum of three: "Name"
             // gives three dashes and "Description" gives nine.
@@ -68,9 +67,9 @@ namespace DrabeNex.DccService.Framework.AI.TemplateBuilder.Convert
                     content = content + tex.ToString() + "|";
 
                 }
-                // Rows are joined and trimmed the same way as the header, with no check that their
-                // cell count matches it.
-                content = content.Trim('|');
+                // Rows are joined the same way as the header, but only the final separator is
+                // removed, with no check that their cell count matches it.
+                if (content.Length > 0) content = content.Substring(0, content.Length - 1);
                 _output.WriteLine("|" + content + "|");
             }
         }
@@ -101,9 +100,9 @@ namespace DrabeNex.DccService.Framework.AI.TemplateBuilder.Convert
 
         public void AddXML(string xml)
         {
-            _output.Write("\n\n``xml");
+            _output.Write("\n\n```xml\n");
             _output.Write(xml);
-            _output.Write("\n\n``");
+            _output.Write("\n```");
         }
 
         public override string ToString()
