@@ -329,7 +329,10 @@ namespace DrabeNex.DccService.Framework.Authorization
                 foreach (var item in userRoles)
                 {
                     var role = accessForRole.Single(item.RoleId);
-                    rsRole.Add(role);
+                    if (role != null)
+                    {
+                        rsRole.Add(role);
+                    }
                 }
             }
             return rsRole;
@@ -478,11 +481,11 @@ namespace DrabeNex.DccService.Framework.Authorization
                 AddTime= DateTime.Now,
                 AddId= "system",
                 AddName= "system",
-                LoginIp= ser.IP,
-                Nation= ser.IPAddress.Nation,
-                Prov = ser.IPAddress.Prov,
-                City=ser.IPAddress.City,
-                Address=ser.IPAddress.Address,
+                LoginIp= ser?.IP,
+                Nation= ser?.IPAddress?.Nation,
+                Prov = ser?.IPAddress?.Prov,
+                City=ser?.IPAddress?.City,
+                Address=ser?.IPAddress?.Address,
                 IsSuccess= lr.LoginStatus==LoginStatus.Success?1:2,
                 Message= lr.Message,
                 UserId=user?.ID??""
@@ -550,7 +553,7 @@ namespace DrabeNex.DccService.Framework.Authorization
             {
                 foreach (var rule in _rules)
                 {
-                    rule.Update(lr.LoginStatus, user?.LoginName??"", "", ip);
+                    rule.Update(lr.LoginStatus, userId, "", ip);
                 }
             }
 
