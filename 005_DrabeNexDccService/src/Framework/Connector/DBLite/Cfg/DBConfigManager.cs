@@ -127,9 +127,8 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.Cfg
             // 剥去可能的 JSONC 注释
             var cleanedLines = json.Split('\n').Select(l =>
             {
-                // Cuts each line at its first "//", wherever that occurs in the line, including
-                // inside a string value.
-                var ci = l.IndexOf("//", StringComparison.Ordinal);
+                // Cuts each line at its first "//" that lies outside a string value.
+                var ci = IndexOfLineComment(l);
                 return ci < 0 ? l : l[..ci];
             });
             var cleaned = string.Join('\n', cleanedLines);
@@ -175,6 +174,23 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.Cfg
                 conf.Configure("kernel", dbType, connStr);
                 _configPool.TryAdd("kernel", conf);
             }
+        }
+
+        private static int IndexOfLineComment(string line)
+        {
+            var inString = false;
+            for (var i = 0; i < line.Length - 1; i++)
+            {
+                var c = line[i];
+                if (inString)
+                {
+                    if (c == '\\') i++;
+                    else if (c == '"') inString = false;
+                }
+                else if (c == '"') inString = true;
+                else if (c == '/' && line[i + 1] == '/') return i;
+            }
+            return -1;
         }
 
         private async Task<string> DownloadAsync(string url)
