@@ -50,7 +50,12 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite
         {
             // The second check inside the lock below keeps Add from throwing on a duplicate key
             // when two callers load the same key at once.
-            if (!_pool.ContainsKey(key))
+            bool cachedAlready;
+            lock (lockhelper)
+            {
+                cachedAlready = _pool.ContainsKey(key);
+            }
+            if (!cachedAlready)
             {
                 switch (dbst)
                 {
@@ -83,7 +88,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite
                        
                             if (assemblies == null)
                             {
-                                assemblies = Assembly.Load(_baseDir);
+                                assemblies = Assembly.Load(_assemblyName);
                                
                             }
                             if (assemblies != null)
@@ -92,7 +97,11 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite
                                 // gives a null stream, and the StreamReader then throws
                                 // ArgumentNullException instead of the not-found exception.
                                 var s = assemblies.GetManifestResourceStream(key);
-                                var str = (new StreamReader(s)).ReadToEnd();
+                                string str;
+                                using (var reader = new StreamReader(s))
+                                {
+                                    str = reader.ReadToEnd();
+                                }
                                 if (!string.IsNullOrEmpty(str))
                                 {
                                     lock (lockhelper)
@@ -108,9 +117,15 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite
                         }
                 }
             }
-            if (_pool.ContainsKey(key))
+            string cached;
+            bool found;
+            lock (lockhelper)
             {
-                var sql = _pool[key];
+                found = _pool.TryGetValue(key, out cached);
+            }
+            if (found)
+            {
+                var sql = cached;
                 if (parameters != null)
                 {
                     foreach (var p in parameters)
