@@ -19,7 +19,7 @@ public class ExpressionUpdater
 
         if (member?.Member is PropertyInfo prop)
         {
-            prop.SetValue(entity, Convert.ChangeType(value, prop.PropertyType));
+            prop.SetValue(entity, Convert.ChangeType(value, Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType));
         }
     }
 }    
