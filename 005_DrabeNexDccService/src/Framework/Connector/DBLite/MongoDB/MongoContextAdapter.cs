@@ -38,6 +38,8 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
         /// </summary>
         private bool _inTransaction;
 
+        private bool UseSession => _inTransaction && _session != null;
+
         public MongoContextAdapter(DB db)
         {
             _db = db ?? throw new ArgumentNullException(nameof(db));
@@ -113,7 +115,8 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
                 throw new Exception(errmsg);
             }
             IMongoCollection<TAggregateRoot> _col = GetCol<TAggregateRoot>(collectionName);
-            _col.InsertOne(entity);
+            if (UseSession) _col.InsertOne(_session, entity);
+            else _col.InsertOne(entity);
             return entity.ID;
         }
 
@@ -132,7 +135,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
                 throw new Exception(errmsg);
             }
             IMongoCollection<TAggregateRoot> _col = GetCol<TAggregateRoot>(collectionName);
-            await _col.InsertOneAsync(entity);
+            await (UseSession ? _col.InsertOneAsync(_session, entity) : _col.InsertOneAsync(entity));
             return entity.ID;
         }
 
@@ -151,7 +154,8 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
             }
 
             IMongoCollection<TAggregateRoot> _col = GetCol<TAggregateRoot>(collectionName);
-            _col.InsertMany(entities);
+            if (UseSession) _col.InsertMany(_session, entities);
+            else _col.InsertMany(entities);
         }
 
         /// <summary>
@@ -167,7 +171,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
                 }
             }
             IMongoCollection<TAggregateRoot> _col = GetCol<TAggregateRoot>(collectionName);
-            await _col.InsertManyAsync(entities);
+            await (UseSession ? _col.InsertManyAsync(_session, entities) : _col.InsertManyAsync(entities));
         }
 
         /// <summary>
@@ -189,7 +193,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
             }
             IMongoCollection<TAggregateRoot> _col = GetCol<TAggregateRoot>(collectionName);
             FilterDefinition<TAggregateRoot> filter = Builders<TAggregateRoot>.Filter.Eq("_id", entity.ID);
-            ReplaceOneResult result = _col.ReplaceOne(filter, entity, new ReplaceOptions { IsUpsert = upsert });
+            ReplaceOneResult result = UseSession ? _col.ReplaceOne(_session, filter, entity, new ReplaceOptions { IsUpsert = upsert }) : _col.ReplaceOne(filter, entity, new ReplaceOptions { IsUpsert = upsert });
             return result.ModifiedCount + ((result.UpsertedId != null) ? 1 : 0);
         }
 
@@ -212,7 +216,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
             // => x.Name: "a", x => x.Age: 3} produces two $set operations in one update.
             List<UpdateDefinition<TAggregateRoot>> updateList = updates.Select(kvp => Builders<TAggregateRoot>.Update.Set(kvp.Key, kvp.Value)).ToList();
             UpdateDefinition<TAggregateRoot> update = Builders<TAggregateRoot>.Update.Combine(updateList);
-            return _col.UpdateMany(filter, update, new UpdateOptions { IsUpsert = upsert }).ModifiedCount;
+            return (UseSession ? _col.UpdateMany(_session, filter, update, new UpdateOptions { IsUpsert = upsert }) : _col.UpdateMany(filter, update, new UpdateOptions { IsUpsert = upsert })).ModifiedCount;
         }
 
         /// <summary>
@@ -226,7 +230,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
             }
             IMongoCollection<TAggregateRoot> _col = GetCol<TAggregateRoot>(collectionName);
             FilterDefinition<TAggregateRoot> filter = Builders<TAggregateRoot>.Filter.Eq("_id", entity.ID);
-            await _col.ReplaceOneAsync(filter, entity, new ReplaceOptions { IsUpsert = upsert });
+            await (UseSession ? _col.ReplaceOneAsync(_session, filter, entity, new ReplaceOptions { IsUpsert = upsert }) : _col.ReplaceOneAsync(filter, entity, new ReplaceOptions { IsUpsert = upsert }));
         }
 
         /// <summary>
@@ -243,7 +247,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
             FilterDefinition<TAggregateRoot> filter = Builders<TAggregateRoot>.Filter.Where(specification.SatisfiedBy());
             List<UpdateDefinition<TAggregateRoot>> updateList = updates.Select(kvp => Builders<TAggregateRoot>.Update.Set(kvp.Key, kvp.Value)).ToList();
             UpdateDefinition<TAggregateRoot> update = Builders<TAggregateRoot>.Update.Combine(updateList);
-            await _col.UpdateManyAsync(filter, update, new UpdateOptions { IsUpsert = upsert });
+            await (UseSession ? _col.UpdateManyAsync(_session, filter, update, new UpdateOptions { IsUpsert = upsert }) : _col.UpdateManyAsync(filter, update, new UpdateOptions { IsUpsert = upsert }));
         }
         /// <summary>
         /// Replaces each entity by its own _id, one ReplaceOne call per item, in list order. Valid
@@ -260,7 +264,8 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
             foreach (var upd in updates)
             {
                 FilterDefinition<TAggregateRoot> filter = Builders<TAggregateRoot>.Filter.Eq("_id", upd.ID);
-                _col.ReplaceOne(filter, upd, new ReplaceOptions { IsUpsert = upsert });
+                if (UseSession) _col.ReplaceOne(_session, filter, upd, new ReplaceOptions { IsUpsert = upsert });
+                else _col.ReplaceOne(filter, upd, new ReplaceOptions { IsUpsert = upsert });
             }
         }
         /// <summary>
@@ -277,7 +282,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
             FilterDefinition<TAggregateRoot> filter = Builders<TAggregateRoot>.Filter.Where(specification.SatisfiedBy());
             List<UpdateDefinition<TAggregateRoot>> updateList = updates.Select(kvp => Builders<TAggregateRoot>.Update.Set(kvp.Key, kvp.Value)).ToList();
             UpdateDefinition<TAggregateRoot> update = Builders<TAggregateRoot>.Update.Combine(updateList);
-            UpdateResult result = _col.UpdateMany(filter, update, new UpdateOptions { IsUpsert = upsert });
+            UpdateResult result = UseSession ? _col.UpdateMany(_session, filter, update, new UpdateOptions { IsUpsert = upsert }) : _col.UpdateMany(filter, update, new UpdateOptions { IsUpsert = upsert });
             return result.ModifiedCount;
         }
 
@@ -295,7 +300,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
             FilterDefinition<TAggregateRoot> filter = Builders<TAggregateRoot>.Filter.Where(specification.SatisfiedBy());
             List<UpdateDefinition<TAggregateRoot>> updateList = updates.Select(kvp => Builders<TAggregateRoot>.Update.Set(kvp.Key, kvp.Value)).ToList();
             UpdateDefinition<TAggregateRoot> update = Builders<TAggregateRoot>.Update.Combine(updateList);
-            await _col.UpdateManyAsync(filter, update, new UpdateOptions { IsUpsert = upsert });
+            await (UseSession ? _col.UpdateManyAsync(_session, filter, update, new UpdateOptions { IsUpsert = upsert }) : _col.UpdateManyAsync(filter, update, new UpdateOptions { IsUpsert = upsert }));
         }
 
         /// <summary>
@@ -310,7 +315,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
             }
             IMongoCollection<TAggregateRoot> _col = GetCol<TAggregateRoot>(collectionName);
             var filter = Builders<TAggregateRoot>.Filter.Eq("_id", entity.ID);
-            var result = _col.DeleteOne(filter);
+            var result = UseSession ? _col.DeleteOne(_session, filter) : _col.DeleteOne(filter);
             return result.DeletedCount;
         }
 
@@ -326,7 +331,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
             }
             IMongoCollection<TAggregateRoot> _col = GetCol<TAggregateRoot>(collectionName);
             var filter = Builders<TAggregateRoot>.Filter.Eq("_id", entity.ID);
-            await _col.DeleteOneAsync(filter);
+            await (UseSession ? _col.DeleteOneAsync(_session, filter) : _col.DeleteOneAsync(filter));
         }
 
         /// <summary>
@@ -347,7 +352,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
             // "_id" field.
             var id_p = entities.Select<TAggregateRoot, object>(e => e.ID).ToList();
             var filter = Builders<TAggregateRoot>.Filter.In("_id", id_p);
-            var result = _col.DeleteMany(filter);
+            var result = UseSession ? _col.DeleteMany(_session, filter) : _col.DeleteMany(filter);
             return result.DeletedCount;
         }
 
@@ -359,7 +364,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
         {
             IMongoCollection<TAggregateRoot> _col = GetCol<TAggregateRoot>(collectionName);
             var filter = Builders<TAggregateRoot>.Filter.Where(specification.SatisfiedBy());
-            await _col.DeleteManyAsync(filter);
+            await (UseSession ? _col.DeleteManyAsync(_session, filter) : _col.DeleteManyAsync(filter));
         }
         #endregion
 
@@ -596,28 +601,19 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
 
         /// <summary>
         /// Reads the Increments document whose Key equals keyname. When none exists, it creates one
-        /// with Index set to init and returns init; otherwise it adds step, replaces the document
-        /// and returns the new value. Example: init 100 and step 5 return 100, 105 and 110 on three
+        /// with Index set to init and returns init; otherwise it adds step to the stored value in
+        /// one server-side update and returns the new value. Example: init 100 and step 5 return 100, 105 and 110 on three
         /// calls.
         /// </summary>
         public int GetNextIncrement(string keyname, int init = 1, int step = 1)
         {
             var spec = Specification<Increments>.Create(o => o.Key == keyname);
-            var res = Get<Increments>(spec);
-            if (res == null)
-            {
-                //如果不存在，则增加一个
-                Add<Increments>(new Increments { Index = init, Key = keyname });
-                return init;
-            }
-            else
-            {
-                res.Index += step;
-                // Goes through the entity overload of Update, so the counter document is validated
-                // and replaced by its ID.
-                Update(res);
-                return res.Index;
-            }
+            IMongoCollection<Increments> _col = GetCol<Increments>("");
+            FilterDefinition<Increments> filter = Builders<Increments>.Filter.Where(spec.SatisfiedBy());
+            //如果不存在，则增加一个
+            _col.UpdateOne(filter, Builders<Increments>.Update.SetOnInsert(o => o.ID, ObjectId.GenerateNewId().ToString()).SetOnInsert(o => o.Index, init - step), new UpdateOptions { IsUpsert = true });
+            var res = _col.FindOneAndUpdate(filter, Builders<Increments>.Update.Inc(o => o.Index, step), new FindOneAndUpdateOptions<Increments> { ReturnDocument = ReturnDocument.After });
+            return res.Index;
         }
 
         /// <summary>
@@ -655,6 +651,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
         public void BeginTransaction()
         {
             IMongoClient client = _db.Database().Client;
+            _session?.Dispose();
             _session = client.StartSession();
             _session.StartTransaction();
             _inTransaction = true;
