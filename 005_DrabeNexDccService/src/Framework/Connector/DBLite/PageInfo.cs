@@ -48,16 +48,16 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite
         }
         public string GetNext()
         {
-            // On the last page, the next page is the last page itself.
-            if (this.PageIndex == this.PageCount)
-                return PageCount.ToString();
+            // On or past the last page, the next page is the last page itself (at least 1).
+            if (this.PageIndex >= this.PageCount)
+                return Math.Max(PageCount, 1).ToString();
             return (this.PageIndex + 1).ToString();
         }
 
         public int GetNextNumber()
         {
-            if (this.PageIndex == this.PageCount)
-                return PageCount;
+            if (this.PageIndex >= this.PageCount)
+                return Math.Max(PageCount, 1);
             return (this.PageIndex + 1);
         }
     }
