@@ -115,6 +115,11 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
             return _redisAvailable ? _redisCache : _memoryCache;
         }
 
+        private ICached GetOtherCache(ICached active)
+        {
+            return ReferenceEquals(active, _redisCache) ? _memoryCache : _redisCache;
+        }
+
         /// <summary>
         /// 根据Key存储对象
         /// </summary>
@@ -1139,10 +1144,19 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
         /// <returns></returns>
         public bool LockRelease(string key, RedisValue value)
         {
-            // The release is routed by the flag at call time, not by where the lock was taken. If
-            // routing switched between LockTake and this call, the release goes to the store that
-            // does not hold the lock.
-            return GetActiveCache().LockRelease(key, value);
+            // The release goes to the active store and then to the other one, so the lock is
+            // released wherever it was taken even if routing switched since LockTake.
+            var active = GetActiveCache();
+            bool released = active.LockRelease(key, value);
+            try
+            {
+                released = GetOtherCache(active).LockRelease(key, value) || released;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Warn($"LockRelease 失败：{ex.Message}");
+            }
+            return released;
         }
 
         /// <summary>
@@ -1175,9 +1189,18 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
         /// <param name="channel"></param>
         public void Unsubscribe(string channel)
         {
-            // Routed at call time, so after a switch this targets the store that does not hold a
-            // subscription made earlier.
-            GetActiveCache().Unsubscribe(channel);
+            // Sent to the active store and then to the other one, so a subscription made before a
+            // switch is removed as well.
+            var active = GetActiveCache();
+            active.Unsubscribe(channel);
+            try
+            {
+                GetOtherCache(active).Unsubscribe(channel);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Warn($"Unsubscribe 失败：{ex.Message}");
+            }
         }
 
         /// <summary>
@@ -1185,7 +1208,16 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
         /// </summary>
         public void UnsubscribeAll()
         {
-            GetActiveCache().UnsubscribeAll();
+            var active = GetActiveCache();
+            active.UnsubscribeAll();
+            try
+            {
+                GetOtherCache(active).UnsubscribeAll();
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Warn($"UnsubscribeAll 失败：{ex.Message}");
+            }
         }
 
         /// <summary>
