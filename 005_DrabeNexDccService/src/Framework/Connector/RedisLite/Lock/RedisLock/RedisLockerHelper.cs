@@ -1,7 +1,7 @@
 /*
  * Runs a caller's action under a named Redis lock. After checking the name and expiry, it takes
- * the lock through the cache context with the current thread id as the value, runs the action, and
- * in a finally block releases the lock if Redis still holds that id.
+ * the lock through the cache context with a new unique token as the value, runs the action, and
+ * in a finally block releases the lock if Redis still holds that token.
  */
 using DrabeNex.DccCore.Logs;
 using StackExchange.Redis;
@@ -33,14 +33,13 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite.Lock.RedisLock
             {
                 throw new RedisLockerException("锁名称不能为空");
             }
-            else if (lockConfig.lockExpireTime <= 0)
+            else if (!lockConfig.lockExpireTime.HasValue || lockConfig.lockExpireTime <= 0)
             {
-                // A null lockExpireTime compares false and passes; the .Value read below then
-                // throws InvalidOperationException.
+                // A null lockExpireTime is rejected here too, before the .Value read below.
                 throw new RedisLockerException("锁过期时间必须大于0");
             }
 
-            string requestId = Environment.CurrentManagedThreadId.ToString();
+            string requestId = Guid.NewGuid().ToString();
             using (var factory = new RedisProviderFactory(_config, -1))
             {
                 //1.尝试获取锁
