@@ -199,10 +199,13 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
             try
             {
                 key = AppendPrefix(key);
-                var currentValue = _cache.Get<double?>(key) ?? 0;
-                var newValue = currentValue + val;
-                _cache.Set(key, newValue);
-                return newValue;
+                lock (_lockObject)
+                {
+                    var currentValue = _cache.Get<double?>(key) ?? 0;
+                    var newValue = currentValue + val;
+                    _cache.Set(key, newValue);
+                    return newValue;
+                }
             }
             catch (Exception ex)
             {
@@ -219,10 +222,13 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
             try
             {
                 key = AppendPrefix(key);
-                var currentValue = _cache.Get<double?>(key) ?? 0;
-                var newValue = currentValue - val;
-                _cache.Set(key, newValue);
-                return newValue;
+                lock (_lockObject)
+                {
+                    var currentValue = _cache.Get<double?>(key) ?? 0;
+                    var newValue = currentValue - val;
+                    _cache.Set(key, newValue);
+                    return newValue;
+                }
             }
             catch (Exception ex)
             {
@@ -279,7 +285,10 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
                 {
                     if (structure is Dictionary<string, object> dict)
                     {
-                        return dict.ContainsKey(dataKey);
+                        lock (_lockObject)
+                        {
+                            return dict.ContainsKey(dataKey);
+                        }
                     }
                 }
                 return false;
@@ -397,9 +406,12 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
                 {
                     if (structure is Dictionary<string, object> dict)
                     {
-                        if (dict.TryGetValue(dataKey, out var value))
+                        lock (_lockObject)
                         {
-                            return JsonHelper.ToObject<T>(JsonHelper.ToJson(value))!;
+                            if (dict.TryGetValue(dataKey, out var value))
+                            {
+                                return JsonHelper.ToObject<T>(JsonHelper.ToJson(value))!;
+                            }
                         }
                     }
                 }
@@ -521,9 +533,12 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
                 {
                     if (structure is Dictionary<string, object> dict)
                     {
-                        foreach (var dataKey in dict.Keys)
+                        lock (_lockObject)
                         {
-                            result.Add(JsonHelper.ToObject<T>(JsonHelper.ToJson(dataKey))!);
+                            foreach (var dataKey in dict.Keys)
+                            {
+                                result.Add(JsonHelper.ToObject<T>(JsonHelper.ToJson(dataKey))!);
+                            }
                         }
                     }
                 }
@@ -550,9 +565,12 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
                 {
                     if (structure is Dictionary<string, object> dict)
                     {
-                        foreach (var value in dict.Values)
+                        lock (_lockObject)
                         {
-                            result.Add(JsonHelper.ToObject<T>(JsonHelper.ToJson(value))!);
+                            foreach (var value in dict.Values)
+                            {
+                                result.Add(JsonHelper.ToObject<T>(JsonHelper.ToJson(value))!);
+                            }
                         }
                     }
                 }
@@ -634,9 +652,12 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
                 {
                     if (structure is List<object> list)
                     {
-                        foreach (var item in list)
+                        lock (_lockObject)
                         {
-                            result.Add(JsonHelper.ToObject<T>(JsonHelper.ToJson(item))!);
+                            foreach (var item in list)
+                            {
+                                result.Add(JsonHelper.ToObject<T>(JsonHelper.ToJson(item))!);
+                            }
                         }
                     }
                 }
@@ -876,7 +897,10 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
                 {
                     if (structure is HashSet<string> set)
                     {
-                        return set.Select(x => new RedisValue(x)).ToArray();
+                        lock (_lockObject)
+                        {
+                            return set.Select(x => new RedisValue(x)).ToArray();
+                        }
                     }
                 }
                 return Array.Empty<RedisValue>();
@@ -938,10 +962,10 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
                         lock (_lockObject)
                         {
                             var jsonValue = JsonHelper.ToJson(value);
-                            var scoreToRemove = dict.FirstOrDefault(x => JsonHelper.ToJson(x.Value) == jsonValue).Key;
-                            if (scoreToRemove != 0 || dict.ContainsKey(scoreToRemove))
+                            var scoreToRemove = dict.Where(x => JsonHelper.ToJson(x.Value) == jsonValue).Select(x => (double?)x.Key).FirstOrDefault();
+                            if (scoreToRemove.HasValue)
                             {
-                                return dict.Remove(scoreToRemove);
+                                return dict.Remove(scoreToRemove.Value);
                             }
                         }
                     }
@@ -968,9 +992,12 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
                 {
                     if (structure is SortedDictionary<double, object> dict)
                     {
-                        foreach (var value in dict.Values)
+                        lock (_lockObject)
                         {
-                            result.Add(JsonHelper.ToObject<T>(JsonHelper.ToJson(value))!);
+                            foreach (var value in dict.Values)
+                            {
+                                result.Add(JsonHelper.ToObject<T>(JsonHelper.ToJson(value))!);
+                            }
                         }
                     }
                 }
@@ -1100,7 +1127,7 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
                 
                 if (_complexStructures.TryRemove(key, out var structure))
                 {
-                    _complexStructures.TryAdd(newKey, structure);
+                    _complexStructures[newKey] = structure;
                     return true;
                 }
                 
