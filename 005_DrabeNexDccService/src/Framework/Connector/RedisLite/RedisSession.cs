@@ -57,7 +57,10 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
             var key = GetConfigKey(config);
             if (_connectionCache.TryRemove(key, out var lazyConnection))
             {
-                lazyConnection.Value?.Close();
+                if (lazyConnection.IsValueCreated)
+                {
+                    lazyConnection.Value?.Close();
+                }
             }
         }
 
