@@ -81,7 +81,15 @@ namespace DrabeNex.DccService.Framework.Contracts
                 if (item.IsDefined(typeof(ValidateAttribute), true))
                 {
                     var value = (item.GetValue(dto));
-                    // Null values are skipped, so a null property passes whatever its rule is.
+                    // Null values pass unless the property's rule sets AllowNull to false.
+                    if (value == null)
+                    {
+                        ValidateAttribute nullRule = item.GetCustomAttribute(typeof(ValidateAttribute)) as ValidateAttribute;
+                        if (nullRule != null && !nullRule.AllowNull)
+                        {
+                            return AjaxResult.Error(nullRule.Description);
+                        }
+                    }
                     if (value != null)
                     {
                         ValidateAttribute attribute = item.GetCustomAttribute(typeof(ValidateAttribute)) as ValidateAttribute;
