@@ -188,7 +188,7 @@ namespace DrabeNex.DccService.Framework.Contracts
                 _datas = _viewDataThunk();
             }
 
-            return _datas.Remove(item.Key);
+            return ((ICollection<KeyValuePair<string, object>>)_datas).Remove(item);
         }
 
         /// <summary>
