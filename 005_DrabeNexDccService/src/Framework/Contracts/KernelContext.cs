@@ -95,14 +95,20 @@ namespace DrabeNex.DccService.Framework.Contracts
                     }
                     catch
                     {
-                        string sv = obj[key]?.GetValue<string>();
+                        string sv = obj[key] is JsonValue jv && jv.TryGetValue<string>(out var s) ? s : null;
                         if (!string.IsNullOrEmpty(sv) && typeof(T).IsValueType)
                         {
                             // Example: reading {"n":"42"} as int makes GetValue<int> throw because
                             // the node holds a string. sv is then "42", and Int32Converter turns
                             // it into 42. For a reference type T, no conversion is done and the
                             // result is default(T).
-                            return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(sv);
+                            try
+                            {
+                                return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(sv);
+                            }
+                            catch
+                            {
+                            }
                         }
                     }
                 }
@@ -122,10 +128,16 @@ namespace DrabeNex.DccService.Framework.Contracts
             }
             catch
             {
-                string sv = node.GetValue<string>();
-                if (typeof(T).IsValueType)
+                string sv = node is JsonValue jv && jv.TryGetValue<string>(out var s) ? s : null;
+                if (sv != null && typeof(T).IsValueType)
                 {
-                    return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(sv);
+                    try
+                    {
+                        return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(sv);
+                    }
+                    catch
+                    {
+                    }
                 }
             }
             return default(T);
