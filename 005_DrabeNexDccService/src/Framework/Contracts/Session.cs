@@ -121,9 +121,9 @@ namespace DrabeNex.DccService.Framework.Contracts
             {
                 return String.Empty;
             }
-            // Pairs are written as they are; for example, {a: 1, b: 2} gives "a=1&b=2". A null or
+            // Keys and values are percent-encoded; for example, {a: 1, b: 2} gives "a=1&b=2". A null or
             // empty dictionary writes an empty line.
-            IEnumerable<string> pairs = dictionary.Select(kvp => kvp.Key + "=" + kvp.Value);
+            IEnumerable<string> pairs = dictionary.Select(kvp => Uri.EscapeDataString(kvp.Key) + "=" + Uri.EscapeDataString(kvp.Value ?? ""));
             return string.Join("&", pairs);
         }
         public void Deserialize(string data)
@@ -168,7 +168,7 @@ namespace DrabeNex.DccService.Framework.Contracts
             if (list.Count >= 7)
             {
                 // Convert.ToInt32 throws FormatException for any entry that is not an integer.
-                this.UserType = list[6].Split(',').Select(w => Convert.ToInt32(w)).ToList();
+                this.UserType = list[6].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(w => Convert.ToInt32(w)).ToList();
             }
             if (list.Count >= 8)
             {
@@ -188,16 +188,16 @@ namespace DrabeNex.DccService.Framework.Contracts
             }
             if (list.Count >= 12)
             {
-                this.Roles = list[11].Split(',').ToList();
+                this.Roles = list[11].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             }
             if (list.Count >= 13)
             {
                 string sdata = list[12];
                 // ParseQuery decodes the pairs and joins repeated keys with a comma, so "a=1&a=2"
-                // gives a = "1,2". The new dictionary uses the default case-sensitive comparer,
-                // not the constructor's case-insensitive one.
+                // gives a = "1,2". The new dictionary uses the same case-insensitive comparer
+                // as the constructor.
                 this.Data = QueryHelpers.ParseQuery(sdata).ToDictionary(
-                    kvp => kvp.Key, kvp => kvp.Value.ToString());
+                    kvp => kvp.Key, kvp => kvp.Value.ToString(), StringComparer.OrdinalIgnoreCase);
             }
         }
     }
