@@ -32,8 +32,8 @@ namespace DrabeNex.DccService.Framework.Contracts.UserProcess
             var newProcess = new Process();
             newProcess.StartInfo.FileName = command;
             // Example: command "dotnet", directory "/opt/k", name "K1.dll" and arguments "--port
-            // 9000" give the command line dotnet /opt/k/K1.dll --port 9000.
-            newProcess.StartInfo.Arguments = ProcessArguments + " " + processArguments;
+            // 9000" give the command line dotnet "/opt/k/K1.dll" --port 9000.
+            newProcess.StartInfo.Arguments = "\"" + ProcessArguments + "\" " + processArguments;
             // Redirection requires UseShellExecute to be false. Without the redirects, the data
             // events below would never fire.
             newProcess.StartInfo.UseShellExecute = false;
@@ -83,7 +83,7 @@ namespace DrabeNex.DccService.Framework.Contracts.UserProcess
             //启动新进程
             var newProcess = new Process();
             newProcess.StartInfo.FileName = endpoint.Command;
-            newProcess.StartInfo.Arguments = ProcessArguments + " " + endpoint.ProcessArguments;
+            newProcess.StartInfo.Arguments = "\"" + ProcessArguments + "\" " + endpoint.ProcessArguments;
             newProcess.StartInfo.UseShellExecute = false;
             newProcess.StartInfo.RedirectStandardOutput = true;
             newProcess.StartInfo.RedirectStandardError  = true;
@@ -174,6 +174,7 @@ namespace DrabeNex.DccService.Framework.Contracts.UserProcess
             p.Start();
             p.WaitForExit();
             string output = p.StandardOutput.ReadToEnd();
+            p.Dispose();
             if (!string.IsNullOrWhiteSpace(output))
             {
                 char[] delimiters = { '\n', '\r' };
@@ -195,6 +196,7 @@ namespace DrabeNex.DccService.Framework.Contracts.UserProcess
                     p.Start();
                     p.WaitForExit();
                     string killOutput = p.StandardOutput.ReadToEnd();
+                    p.Dispose();
                 }
             }
         }
