@@ -40,7 +40,7 @@ namespace DrabeNex.DccService.Framework.Contracts.UserProcess
             var result = new Dictionary<string, string>();
             // Splits on single spaces, so a quoted value that contains spaces is cut into separate
             // tokens.
-            var tokens = ProcessArguments.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var tokens = (ProcessArguments ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < tokens.Length; i++)
             {
                 // A token becomes a key only if it starts with "--" and has a following token.
