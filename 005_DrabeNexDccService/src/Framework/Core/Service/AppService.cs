@@ -81,6 +81,10 @@ namespace DrabeNex.DccService.Framework.Core.Service
             AppAccess access = new AppAccess(DBFactory.KernelFactory.Value.Context);
             AppMenuAccess menu = new AppMenuAccess(DBFactory.KernelFactory.Value.Context);
             AppUpdateLogAccess log = new AppUpdateLogAccess(DBFactory.KernelFactory.Value.Context);
+            if (ids.Any(i => access.Single(i)?.IsCore == 1))
+            {
+                return AnyDTO.Error("核心应用不可删除");
+            }
             //遍历每一个应用，清理菜单和更新日志
             foreach (var item in ids)
             {
@@ -141,11 +145,14 @@ namespace DrabeNex.DccService.Framework.Core.Service
                 {
                     return OutError<App>("已存在的", mod);
                 }
+                if (model.IsCore == 1 && access.SingleCore() != null)
+                {
+                    return AnyDTO<App>.Error("核心应用只允许存在一个", "");
+                }
             }
             else
             {      //判断是否已经存在
-                // The one-core-app check sits in this branch, so it runs only when the AppID is
-                // generated here.
+                // The one-core-app check is made here and in the supplied-AppID branch above.
                 if (model.IsCore == 1 && access.SingleCore() != null)
                 {
                     return AnyDTO<App>.Error("核心应用只允许存在一个", "");
@@ -353,6 +360,10 @@ namespace DrabeNex.DccService.Framework.Core.Service
             var mod = access.Single(model.ID);
             if (mod != null)
             {
+                if ((mod.MenuName != model.MenuName || mod.AppId != model.AppId) && access.HasMenuOfName(model.AppId, model.MenuName))
+                {
+                    return OutError<App_Menu>("已存在的名称");
+                }
                 // MenuParentId, IsLeaf, IsVisible and the URL fields are not copied here; the
                 // parent, visibility and URLs change through MoveMenu, SetMenuVisible and
                 // UpdateMenuAction.
@@ -459,19 +470,34 @@ namespace DrabeNex.DccService.Framework.Core.Service
         public AnyDTO MoveMenu(string resId, string targetResId)
         {
             AppMenuAccess access = new AppMenuAccess(DBFactory.KernelFactory.Value.Context);
-            // Both menus must exist; only the moved menu's MenuParentId changes, and neither
-            // menu's IsLeaf flag is touched.
+            // Both menus must exist; the moved menu's MenuParentId changes, the target becomes a
+            // branch and an old parent left without children becomes a leaf.
             var resItem = access.Single(resId);
             var targetResItem = access.Single(targetResId);
             if (resItem != null && targetResItem != null)
             {
+                var oldParentId = resItem.MenuParentId;
                 resItem.MenuParentId = targetResId;
                 access.Update(resItem);
+                if (targetResItem.IsLeaf == 1)
+                {
+                    targetResItem.IsLeaf = 0;
+                    access.Update(targetResItem);
+                }
+                if (!string.IsNullOrEmpty(oldParentId) && oldParentId != targetResId && !access.HasMenuOfChild(oldParentId))
+                {
+                    var oldParent = access.Single(oldParentId);
+                    if (oldParent != null)
+                    {
+                        oldParent.IsLeaf = 1;
+                        access.Update(oldParent);
+                    }
+                }
                 return OutSuccess("更新成功"); ;
             }
             else
             {
-                return OutSuccess("记录不存在，或者已被删除"); ;
+                return OutError("记录不存在，或者已被删除"); ;
             }
         }
         /// <summary>
@@ -640,6 +666,11 @@ namespace DrabeNex.DccService.Framework.Core.Service
             {
                 // Every editable field, version included, is copied over the stored log before
                 // RenderEBUI and the save.
+                var dup = access.SingleByVersion(model.AppId, model.version);
+                if (dup != null && dup.ID != mod.ID)
+                {
+                    return AnyDTO<App_UpdateLog>.Error("已存在的编码", "");
+                }
                 mod.AppId = model.AppId;
                 mod.changelog = model.changelog;
                 mod.url = model.url;
