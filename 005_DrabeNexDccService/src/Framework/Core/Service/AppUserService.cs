@@ -380,6 +380,10 @@ namespace DrabeNex.DccService.Framework.Core.Service
             {
                 return Contracts.AnyDTO.Error("缺少用户密码");
             }
+            if (string.IsNullOrWhiteSpace(password))
+            {
+                return Contracts.AnyDTO.Error("缺少新密码");
+            }
             var sysUserAccess = new DBAccess.SysUserAccess(DBFactory.KernelFactory.Value.Context);
             var oldUser = sysUserAccess.Single(model.ID);
             if (oldUser == null)
