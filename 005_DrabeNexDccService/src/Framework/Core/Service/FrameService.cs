@@ -298,7 +298,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
         {
             var menuAccess = new SysMenuAccess(DBFactory.KernelFactory.Value.Context);
             var sysResA = menuAccess.Single(resId);
-            var sysResB = menuAccess.Single(resId);
+            var sysResB = string.IsNullOrEmpty(targetResId) ? sysResA : menuAccess.Single(targetResId);
             if (sysResA != null && sysResB != null)
             {
                 // Only MenuParentId of the record at resId is rewritten, to targetResId as given.
@@ -307,7 +307,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
                 menuAccess.Update(sysResA, false);
                 return OutSuccess("更新成功");
             }
-            return OutSuccess("记录不存在，或者已被删除");
+            return OutError("记录不存在，或者已被删除");
         }
         /// <summary>
         /// 删除功能菜单
