@@ -451,6 +451,11 @@ namespace DrabeNex.DccService.Framework.Core.Service
             var businessTrigger = access.Single(model.ID);
             if (businessTrigger != null)
             {
+                var sameCode = access.SingleBusinessTriggerByCode(model.Code);
+                if (sameCode != null && sameCode.ID != businessTrigger.ID)
+                {
+                    return AnyDTO<BusinessTrigger>.Error("已存在的编码");
+                }
                 businessTrigger.Name = model.Name;
                 businessTrigger.Code = model.Code;
                 businessTrigger.Remark = model.Remark;
@@ -576,6 +581,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
                     UserId = model.UserId
                 };
                 RenderEBII(log, model);
+                logAccess.Insert(log, false);
             });
 
             //更改会话未读状态
