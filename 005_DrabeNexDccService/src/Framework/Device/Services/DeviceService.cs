@@ -101,7 +101,8 @@ namespace DrabeNex.DccService.Framework.Device.Services
         }
 
         /// <summary>
-        /// Refuses when GetListByMetaId returns any device for this id, before anything is deleted.
+        /// Refuses when GetListByMetaId returns any device for this id, or with deleteChild true for
+        /// any descendant, before anything is deleted.
         /// Otherwise, with deleteChild true the whole subtree goes; with false only this tag goes,
         /// and its direct children are lifted to the root.
         /// </summary>
@@ -123,6 +124,13 @@ namespace DrabeNex.DccService.Framework.Device.Services
                 // Example: with A above B and B above C, deleting A collects [B, C]; both are
                 // deleted, then A itself.
                 GetCurrentChildren(all, id, ref childs);
+                foreach (var child in childs)
+                {
+                    if (devAccess.GetListByMetaId(child.ID).Count > 0)
+                    {
+                        return AnyDTO.Error("活动状态的不允许删除");
+                    }
+                }
                 foreach (var child in childs)
                 {
                     access.Delete(child);
@@ -457,13 +465,17 @@ namespace DrabeNex.DccService.Framework.Device.Services
         /// <summary>
         /// With deleteChild true, the category and every descendant are checked for devices first,
         /// and any hit returns an error before a single delete, so the subtree is removed whole or
-        /// not at all. With deleteChild false the block is skipped and only the record with this id
-        /// is deleted.
+        /// not at all. With deleteChild false only this id is checked; the record is deleted and
+        /// its direct children are lifted to the root.
         /// </summary>
         public AnyDTO DeleteDeviceCategory(string id, bool deleteChild = true)
         {
             var access = new DeviceCategoryAccess(DBFactory.KernelFactory.Value.Context);
             var devAccess = new DeviceInfoAccess(DBFactory.KernelFactory.Value.Context);
+            if (devAccess.HasDeviceOfDeviceCategoryId(id))
+            {
+                return AnyDTO.Error("活动状态的不允许删除");
+            }
             if (deleteChild)
             {
                 //同步删除子目录
@@ -485,6 +497,14 @@ namespace DrabeNex.DccService.Framework.Device.Services
                 foreach (var child in childs)
                 {
                     access.Delete(child);
+                }
+            }
+            else
+            {
+                foreach (var child in access.GetCategorygListByParentId(id, null))
+                {
+                    child.ParentId = null;
+                    access.Update(child);
                 }
             }
             // Runs on both paths; when deleteChild is true it comes after the descendants are
