@@ -28,7 +28,9 @@ public static class ObjectExtension
     public static object? ChangeType(this object value, Type type)
     {
         // Boxed values are never Nullable<T>, so typeSource is the runtime type. A null value
-        // throws NullReferenceException here, before any DBNull test.
+        // gives the target type's default.
+        if (value == null)
+            return type.DefaultForType();
         var typeSource = Nullable.GetUnderlyingType(value.GetType()) ?? value.GetType();
         // The target is unwrapped first, so converting to int? converts to int and returns a boxed
         // int.
@@ -59,11 +61,8 @@ public static class ObjectExtension
         if (type.IsArray && typeSource.IsArray)
         {
             var length = ((Array)value).Length;
-            // The element type comes from the full name with its brackets trimmed, for example
-            // "System.Int32[]" becomes "System.Int32". Type.GetType with such a name resolves only
-            // core-library types or types from this assembly. Any other name gives null, and
-            // CreateInstance then throws ArgumentNullException.
-            var newType = Type.GetType(type.FullName!.Trim(new[] { '[', ']' }))!;
+            // The element type is taken from the array type, so System.Int32[] gives System.Int32.
+            var newType = type.GetElementType()!;
             var target = Array.CreateInstance(newType, length);
             for (var i = 0; i < length; i++)
             {
@@ -297,8 +296,8 @@ public static class ObjectExtension
                 {
                     return true;
                 }
-                // 233.0.0.0 及以上
-                if (ipBytes[0] >= 233)
+                // 224.0.0.0 及以上
+                if (ipBytes[0] >= 224)
                 {
                     return true;
                 }
