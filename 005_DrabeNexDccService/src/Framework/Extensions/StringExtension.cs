@@ -226,7 +226,8 @@ namespace DrabeNex.DccService.Framework.Extensions
         {
             // The 16-byte hash is written as two lowercase hex digits per byte, giving a
             // 32-character string.
-            var bytes = MD5.Create().ComputeHash(encoding.GetBytes(value));
+            using var md5 = MD5.Create();
+            var bytes = md5.ComputeHash(encoding.GetBytes(value));
             var sb = new StringBuilder();
             foreach (var b in bytes)
                 sb.Append(b.ToString("x2"));
@@ -625,13 +626,13 @@ $",
         /// <returns></returns>
         public static string ToFullAngle(this string input)
         {
-            // A space becomes U+3000 (12288), and every other character below 127 is shifted up by
-            // 65248, so 'A' (65) becomes 'Ａ' (65313).
+            // A space becomes U+3000 (12288), and every character from 33 to 126 is shifted up by
+            // 65248, so 'A' (65) becomes 'Ａ' (65313); control characters are kept.
             var c = input.ToCharArray();
             for (var i = 0; i < c.Length; i++)
                 if (c[i] == ' ')
                     c[i] = (char)12288;
-                else if (c[i] < 127)
+                else if (c[i] > 32 && c[i] < 127)
                     c[i] += (char)65248;
 
             return new string(c);
