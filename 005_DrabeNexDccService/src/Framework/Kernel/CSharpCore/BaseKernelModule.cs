@@ -32,6 +32,11 @@ public class BaseKernelModule : IKernelModule
     private TopicInfo? _topic;
 
     /// <summary>
+    /// 主题创建锁
+    /// </summary>
+    private static readonly object _topicLock = new();
+
+    /// <summary>
     /// 构造函数
     /// </summary>
     public BaseKernelModule()
@@ -100,18 +105,21 @@ public class BaseKernelModule : IKernelModule
         {
             // The lookup is by scene code, so all module types that use the same scene code share
             // one topic. Whichever one is configured first creates it with a new GUID.
-            var topicInfo = _kernel.ServiceFinder.GetService<MessageService>().SingleTopicInfoByScene(_topic.SenceCode);
-            if (topicInfo == null) //如果还没有创建过房间，就先创建一个
+            lock (_topicLock)
             {
-                _topic.ID = Guid.NewGuid().ToString();
-                // When called from the mapping, Context is still its default here, because the
-                // request context is assigned only after Configurate.
-                RenderInputBaseModel(_topic);
-                _kernel.ServiceFinder.GetService<MessageService>().AddTopicInfo(_topic);
-            }
-            else
-            {
-                _topic.ID = topicInfo.ID;
+                var topicInfo = _kernel.ServiceFinder.GetService<MessageService>().SingleTopicInfoByScene(_topic.SenceCode);
+                if (topicInfo == null) //如果还没有创建过房间，就先创建一个
+                {
+                    _topic.ID = Guid.NewGuid().ToString();
+                    // When called from the mapping, Context is still its default here, because the
+                    // request context is assigned only after Configurate.
+                    RenderInputBaseModel(_topic);
+                    _kernel.ServiceFinder.GetService<MessageService>().AddTopicInfo(_topic);
+                }
+                else
+                {
+                    _topic.ID = topicInfo.ID;
+                }
             }
         }
     }
