@@ -149,9 +149,9 @@ public class KernelModuleMapping
                                         }
                                         else if (param.ParameterType == typeof(string))
                                         {
-                                            // JsonNode.GetValue<string> requires the node to hold
-                                            // a JSON string.
-                                            paramVals.Add(val.GetValue<string>());
+                                            // A JSON string is taken as is; numbers and booleans
+                                            // are passed as their text.
+                                            paramVals.Add(val is JsonValue jsonValue && jsonValue.TryGetValue<string>(out var strVal) ? strVal : val.ToString());
                                         }
                                         else if (param.ParameterType == typeof(bool))
                                         {
@@ -172,9 +172,9 @@ public class KernelModuleMapping
                                         else
                                         {
                                             // Other value types, such as long, decimal, Guid or
-                                            // enums, get the node's value from GetValue<object>,
-                                            // with no conversion to the parameter type.
-                                            paramVals.Add(val.GetValue<object>());
+                                            // enums, are deserialized from the node to the
+                                            // parameter type.
+                                            paramVals.Add(JsonSerializer.Deserialize(val, param.ParameterType, JsonHelper.DefaultOptions));
                                         }
                                     }
                                     else
