@@ -1,7 +1,7 @@
 /*
  * Routes each request to a module handler. Process looks up the context's MA in ModuleMap, checks
  * the session's user types against the handler's allowed types, and then runs the handler and
- * returns its AjaxResult. ModuleMap must be set before Process runs. KernelFactory sets it when it
+ * returns its AjaxResult. ModuleMap must be set before Process can route a request. KernelFactory sets it when it
  * builds a kernel from a provider type. Dispose, Startup and Stop are empty virtual hooks that
  * subclasses may override.
  */
@@ -55,7 +55,7 @@ public class CSharpKernel : Ikernel, IDisposable
     public virtual AjaxResult Process(KernelContext context)
     {
         //处理module模块
-        MappingItem? map = ModuleMap.GetMapping(context.MA!);
+        MappingItem? map = ModuleMap?.GetMapping(context.MA!);
         if (map != null)
         {
             if (map.Excute != null)
