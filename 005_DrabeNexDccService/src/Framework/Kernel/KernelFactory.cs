@@ -31,6 +31,7 @@ public class KernelFactory
     private VMContainer _vmContainer = new VMContainer();
     private Microsoft.Extensions.Hosting.IHostApplicationLifetime _appLifetime = default!;
     private readonly object _lock = new object();
+    private readonly object _buildLock = new object();
     public List<IVMClient> VMClients { get { return _vmContainer.Clients; } }
     public IVMClient? GetVMClient(string mainModule)
     {
@@ -105,6 +106,9 @@ public class KernelFactory
 
         ArgumentNullException.ThrowIfNull(config, nameof(config));
 
+        lock (_buildLock)
+        {
+
         Ikernel? kernel = null;
         if (config.RunMode == KernelRunMode.SingleTon)
         {
@@ -139,7 +143,7 @@ public class KernelFactory
                         var providers = config.Provider.Split(',');
                         if (providers.Length > 1)
                         {
-                            AssemblyLoadContext.Default.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, providers[1] + ".dll"));
+                            AssemblyLoadContext.Default.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, providers[1].Trim() + ".dll"));
                         }
 
                         var instaceType1 = ReflectionUtility.FindType(config.Provider, true);
@@ -210,6 +214,7 @@ public class KernelFactory
 
         // The result is null when the code type matched no case or the provider type was rejected.
         return kernel!;
+        }
     }
 
     public int NextId()
