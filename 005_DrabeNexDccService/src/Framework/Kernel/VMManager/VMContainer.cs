@@ -96,7 +96,7 @@ public class VMContainer
                     var builders = config.ScriptBuilder.Split(",");
                     if (builders.Length > 1)
                     {
-                        AssemblyLoadContext.Default.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, builders[1] + ".dll"));
+                        AssemblyLoadContext.Default.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, builders[1].Trim() + ".dll"));
                     }
 
                     var instaceType = ReflectionUtility.FindType(config.ScriptBuilder, true);
@@ -135,9 +135,11 @@ public class VMContainer
                 p.StartInfo.CreateNoWindow = false;
                 p.EnableRaisingEvents = true;
                 p.OutputDataReceived += Process_OutputDataReceived;
+                p.ErrorDataReceived += Process_OutputDataReceived;
                 bool startRet = p.Start();
                 LogHelper.WriteInfoLine($"VM Process [{p.Id}] Start Result：{startRet}");
                 p.BeginOutputReadLine();
+                p.BeginErrorReadLine();
 
 
                 // Records the process with ProcessManager, whose CloseAll KernelFactory calls at
@@ -217,7 +219,7 @@ public class VMContainer
                                     // This probe only proves that the pipe server accepts
                                     // connections. It is closed before the real client opens its
                                     // own connection.
-                                    npClient.Connect();
+                                    npClient.Connect((int)new TimeSpan(0, 0, 5).TotalMilliseconds);
                                     npClient.Close();
                                     npClient.Dispose();
                                 }
