@@ -38,14 +38,14 @@ public class VMNamePipleClient : IVMClient
     {
         _name = knl;
         _pipeName = pipeName;
-        _npClient = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut, PipeOptions.None);
+        _npClient = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut, PipeOptions.Asynchronous);
     }
 
     public void Connect(string token,bool ssl)
     {
         if (_npClient != null)
         {
-            _npClient.Connect();
+            _npClient.Connect(5000);
 
             
             _recieveTask = System.Threading. Tasks.Task.Run(async () =>
@@ -57,8 +57,12 @@ public class VMNamePipleClient : IVMClient
                     {
                         // 读取消息直到换行符
                         var message = await reader.ReadLineAsync();
-                        // A null or empty line, including the null returned at the end of the
-                        // stream, is logged as a warning, and the loop keeps going.
+                        // The null returned at the end of the stream ends the loop. An empty
+                        // line is logged as a warning, and the loop keeps going.
+                        if (message == null)
+                        {
+                            break;
+                        }
                         if (!string.IsNullOrEmpty(message))
                         {
                             // A line that is not valid Base64 throws here and ends the receive
@@ -90,10 +94,17 @@ public class VMNamePipleClient : IVMClient
     {
         if (_npClient != null )
         {
-            using (var writer = new StreamWriter(_npClient, leaveOpen: true))
+            try
             {
-                await writer.WriteLineAsync(Convert.ToBase64String(data));
-                await writer.FlushAsync(); // 确保数据立即被发送
+                using (var writer = new StreamWriter(_npClient, leaveOpen: true))
+                {
+                    await writer.WriteLineAsync(Convert.ToBase64String(data));
+                    await writer.FlushAsync(); // 确保数据立即被发送
+                }
+            }
+            catch (Exception ex) when (ex is IOException || ex is InvalidOperationException || ex is ObjectDisposedException)
+            {
+                LogHelper.Warn($"向虚拟机发送消息失败: {ex.Message}");
             }
 
         }
