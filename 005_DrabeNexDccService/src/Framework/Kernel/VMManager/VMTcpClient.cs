@@ -42,6 +42,13 @@ public class VMTcpClient : IVMClient
     private TcpNETClient? _tckClient;
 
     /// <summary>
+    /// 最近一次连接的Token与ssl，断开后重建客户端时使用
+    /// </summary>
+    private string? _token;
+    private bool _ssl;
+
+
+    /// <summary>
     /// 创建时间
     /// </summary>
     private DateTime _createTime = DateTime.Now;
@@ -123,8 +130,10 @@ public class VMTcpClient : IVMClient
     /// <param name="ssl"></param>
     public void Connect(string token, bool ssl)
     {
-        // The client and its handlers are created once, so the token and ssl values from the first
-        // Connect call stay in use for all later calls.
+        // The client and its handlers are created when none exists, so the token and ssl values from
+        // the Connect call that created it stay in use until it disconnects.
+        _token = token;
+        _ssl = ssl;
         if (_tckClient == null)
         {
             _tckClient = new TcpNETClient(new ParamsTcpClient(_ip, _port, "<#end#>", token, ssl, false, true, "ping", "pong", false, null));
@@ -141,7 +150,8 @@ public class VMTcpClient : IVMClient
     /// </summary>
     private void TryConnect()
     {
-        if (_tckClient != null)
+        var tckClient = _tckClient;
+        if (tckClient != null)
         {
             // The connect runs on a thread-pool task that is not awaited, so Connect and
             // SendMessage return before the connection is established.
@@ -149,9 +159,9 @@ public class VMTcpClient : IVMClient
             {
                 // A null Connection or TcpClient counts as not connected, so a fresh client always
                 // attempts ConnectAsync.
-                if (_tckClient.Connection?.TcpClient?.Connected != true)
+                if (tckClient.Connection?.TcpClient?.Connected != true)
                 {
-                    await _tckClient.ConnectAsync();
+                    await tckClient.ConnectAsync();
                 }
             });
         }
@@ -190,6 +200,7 @@ public class VMTcpClient : IVMClient
                 client.MessageEvent -= OnMessageEvent;
                 client.ErrorEvent -= OnErrorEvent;
                 client.Dispose();
+                Interlocked.CompareExchange(ref _tckClient, null, client as TcpNETClient);
                 LogHelper.Debug("已断开虚拟机链接!");
                 break;
             }
@@ -241,13 +252,19 @@ public class VMTcpClient : IVMClient
     /// <param name="data"></param>
     public async void SendMessage(byte[] data)
     {
-        // This is a no-op until Connect has created the client. Because TryConnect does not wait,
-        // the send can start before a reconnect attempt has finished.
-        if (_tckClient != null)
+        // This is a no-op until Connect has run; after a disconnect the client is built again
+        // from the last token. Because TryConnect does not wait, the send can start before a
+        // reconnect attempt has finished.
+        if (_tckClient == null && _token != null)
+        {
+            Connect(_token, _ssl);
+        }
+        var tckClient = _tckClient;
+        if (tckClient != null)
         {
             TryConnect();
 
-            await _tckClient.SendAsync(data, _cancellationTokenSource.Token);
+            await tckClient.SendAsync(data, _cancellationTokenSource.Token);
         }
     }
 }
