@@ -35,16 +35,16 @@ namespace DrabeNex.DccService.Framework
             target.Add("0");
             target.Add("0");
             target.Add("0");
-            if (hi[3] == "0") { target[3] = "255"; }
-            if (hi[2] == "0") { target[2] = "255"; }
-            if (hi[1] == "0") { target[1] = "255"; }
-            if (hi[0] == "0") { target[0] = "255"; }
+            target[3] = (int.Parse(hi2[3]) | (~int.Parse(hi[3]) & 255)).ToString();
+            target[2] = (int.Parse(hi2[2]) | (~int.Parse(hi[2]) & 255)).ToString();
+            target[1] = (int.Parse(hi2[1]) | (~int.Parse(hi[1]) & 255)).ToString();
+            target[0] = (int.Parse(hi2[0]) | (~int.Parse(hi[0]) & 255)).ToString();
             if (target[0] == "0") { target[0] = hi2[0]; }
             if (target[1] == "0") { target[1] = hi2[1]; }
             if (target[2] == "0") { target[2] = hi2[2]; }
             if (target[3] == "0") { target[3] = hi2[3]; }
             IPAddress address = IPAddress.Parse($"{target[0]}.{target[1]}.{target[2]}.{target[3]}");
-            Ping ping = new Ping();              //创建Ping对象
+            using Ping ping = new Ping();              //创建Ping对象
             ping.PingCompleted += new PingCompletedEventHandler(p_PingCompleted);
             // Synchronous with a 100 millisecond timeout, and finished before the ARP table is
             // read.
