@@ -92,7 +92,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                 return AjaxResult.Error("模版名称必填", 500);
             }
 
-            var nameData = ServiceFinder.GetService<CatalogService>().SingleCatalogTemplateByName(model.Name);
+            var nameData = ServiceFinder.GetService<CatalogService>().SingleCatalogTemplateByName(model.Name.Trim());
             if (nameData != null && nameData.ID != model.ID)
             {
                 return AjaxResult.Error("模版名称重复", 500);
@@ -120,7 +120,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
         {
             if (string.IsNullOrWhiteSpace(ids))
             {
-                return AjaxResult.Success("参数错误");
+                return AjaxResult.Error("参数错误", 500);
             }
 
             var idsa = ids.Split(',').ToArray();
@@ -653,6 +653,10 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
         {
             var userId = Context.Session?.UserId ?? "";
             var fileData = ServiceFinder.GetService<WorkProjectFileService>().SingleWorkProjectFile(id);
+            if (fileData == null)
+            {
+                return AjaxResult.Error("未找到文件记录", 500);
+            }
 
             var teamData =
                 ServiceFinder.GetService<ProjectService>()
@@ -699,9 +703,9 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                 UpdateName = fileData.UpdateName,
                 UpdateTime = fileData.UpdateTime?.ToString("yyyy-MM-dd HH:mm:ss") ?? "",
                 CatName = string.Join("/", pathCache.Select(t => t.Name)),
-                ViewPermissions = string.Join(',', teamData.Where(t => fileData.ViewPermissions.Contains(t.UserId))
+                ViewPermissions = string.Join(',', teamData.Where(t => fileData.ViewPermissions.Split(',').Contains(t.UserId))
                     .Select(t => t.Name)),
-                EditPermissions = string.Join(',', teamData.Where(t => fileData.EditPermissions.Contains(t.UserId))
+                EditPermissions = string.Join(',', teamData.Where(t => fileData.EditPermissions.Split(',').Contains(t.UserId))
                     .Select(t => t.Name)),
                 ProjectName = pathTree.Name,
                 projectMembers = string.Join(',', teamData.Select(t => t.Name)),
@@ -798,12 +802,12 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
                 if (!string.IsNullOrWhiteSpace(file.ViewPermissions) ||
                     !string.IsNullOrWhiteSpace(file.EditPermissions))
                 {
-                    if (!file.ViewPermissions.Contains(userId))
+                    if (!file.ViewPermissions.Split(',').Contains(userId))
                     {
                         file.ViewPermissions = file.ViewPermissions + "," + userId;
                     }
 
-                    if (!file.EditPermissions.Contains(userId))
+                    if (!file.EditPermissions.Split(',').Contains(userId))
                     {
                         file.EditPermissions = file.EditPermissions + "," + userId;
                     }
@@ -1058,12 +1062,13 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
 
             foreach (var workProjectFile in sourceData)
             {
-                if (pathTree?.Single(workProjectFile.CatID) == null)
+                var fileCatalogNode = pathTree?.Single(workProjectFile.CatID);
+                if (fileCatalogNode == null)
                 {
                     return AjaxResult.Error("文件目录权限获取失败", 500);
                 }
 
-                if (!UACHelper.FileCanAccess(userId, workProjectFile, currentCatalogNode))
+                if (!UACHelper.FileCanAccess(userId, workProjectFile, fileCatalogNode))
                 {
                     return AjaxResult.Error("选择的文件中包含您无权维护的文件，请联系项目负责人解决", 500);
                 }
@@ -2203,7 +2208,9 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
             var storePath = Path.IsPathRooted(setting.StorageDir)
                 ? setting.StorageDir
                 : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, setting.StorageDir);
-            var backPath = setting.PlaceonPath;
+            var backPath = Path.IsPathRooted(setting.PlaceonPath)
+                ? setting.PlaceonPath
+                : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, setting.PlaceonPath);
 
             var tasks = ServiceFinder.GetService<WorkProjectFileService>().BackAll();
             foreach (var item in tasks)
@@ -2263,7 +2270,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
 
             var pathDest = Path.Combine(backPath, pathDestRelative);
             var targetFile = Path.Combine(backPath, fileDestRelative);
-            if (string.IsNullOrWhiteSpace(pathDest))
+            if (string.IsNullOrWhiteSpace(pathDestRelative))
             {
                 back.Status = 2;
                 back.Remark = "未找到文件备份路径";
@@ -2299,7 +2306,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
 
             var pathDest = Path.Combine(backPath, pathDestRelative);
             var targetFile = Path.Combine(backPath, fileDestRelative);
-            if (string.IsNullOrWhiteSpace(pathDest))
+            if (string.IsNullOrWhiteSpace(pathDestRelative))
             {
                 back.Status = 2;
                 back.Remark = "未找到文件备份路径";
@@ -2370,7 +2377,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
 
             var targetTarget = ToTarget(fileId: back.FileID, originFilePath: back.TargetFilePath);
             var targetDest = Path.Combine(backPath, targetTarget.Item1);
-            if (string.IsNullOrWhiteSpace(originDest) || string.IsNullOrWhiteSpace(targetDest))
+            if (string.IsNullOrWhiteSpace(originTarget.Item1) || string.IsNullOrWhiteSpace(targetTarget.Item1))
             {
                 back.Status = 2;
                 back.Remark = "未找到文件原始或者目标备份路径";
@@ -2443,7 +2450,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
 
             var pathDest = Path.Combine(backPath, pathDestRelative);
             var targetFile = Path.Combine(backPath, fileDestRelative);
-            if (string.IsNullOrWhiteSpace(pathDest))
+            if (string.IsNullOrWhiteSpace(pathDestRelative))
             {
                 back.Status = 2;
                 back.Remark = "未找到文件备份路径";
