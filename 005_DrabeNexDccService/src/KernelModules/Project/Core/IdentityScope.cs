@@ -25,7 +25,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core
         [DllImport("kernel32.dll", CharSet = CharSet.Auto)]
         private static extern bool CloseHandle(IntPtr handle);
 
-        [DllImport("Advapi32.DLL")]
+        [DllImport("Advapi32.DLL", SetLastError = true)]
         private static extern bool ImpersonateLoggedOnUser(IntPtr hToken);
 
         [DllImport("Advapi32.DLL")]
