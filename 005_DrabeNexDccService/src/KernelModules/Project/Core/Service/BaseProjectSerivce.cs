@@ -163,7 +163,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service
             {
                 return "PDF";
             }
-            if (ext == "ppt")
+            if (ext == "ppt" || ext == "pptx")
             {
                 return "PPT";
             }
@@ -223,7 +223,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service
                 }
                 else
                 {
-                    canEdit = item.EditPermissions.Contains(userId);
+                    canEdit = (item.EditPermissions ?? "").Split(',').Any(p => p.Trim() == userId);
                 }
             }
             return new
