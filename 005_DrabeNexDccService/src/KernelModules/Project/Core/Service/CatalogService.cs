@@ -42,6 +42,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service
                 string[] projectIDs = [.. wpNoYear.Select(t => t.ID)];
                 string[] categoryIDs = [.. wpNoYear.Select(t => t.FileCategoryId)];
                 WorkProject_FileSetting setting = wp_set.Single();
+                if (setting == null) return result;
                 var allTeamUsers = wpu.GetAllByProjectID(projectIDs).GroupBy(t => t.ProjectID).ToDictionary(g => g.Key, g => g.ToList());
                 var cats = wpf.GetCatalogList(categoryIDs);
                 foreach (var wrp in wpNoYear)
@@ -116,6 +117,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service
                             ProjectID = catInfo.ProjectID,
                             IsVersion = catInfo.IsVersion,
                             IsEncryption = catInfo.IsEncryption,
+                            IsCostingMonitor = catInfo.IsCostingMonitor,
                             ViewType = catInfo.ViewType,
                             ViewPermissions = catInfo.ViewPermissions,
                             EditType = catInfo.EditType,
@@ -336,13 +338,13 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service
             model.EditPermissions ??= "";
             if (model.EditType == 0)
                 model.EditPermissions = "";
-            else if (!model.EditPermissions.Contains(model.UpdateId))
+            else if (!model.EditPermissions.Split(',').Contains(model.UpdateId))
                 model.EditPermissions = model.EditPermissions + "," + model.UpdateId;
 
             model.ViewPermissions ??= "";
             if (model.ViewType == 0)
                 model.ViewPermissions = "";
-            else if (!model.ViewPermissions.Contains(model.UpdateId))
+            else if (!model.ViewPermissions.Split(',').Contains(model.UpdateId))
                 model.ViewPermissions = model.ViewPermissions + "," + model.UpdateId;
 
             model.CatalogManagers ??= "";
@@ -393,13 +395,13 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service
             model.EditPermissions ??= "";
             if (model.EditType == 0)
                 model.EditPermissions = "";
-            else if (!model.EditPermissions.Contains(model.UpdateId))
+            else if (!model.EditPermissions.Split(',').Contains(model.UpdateId))
                 model.EditPermissions = model.EditPermissions + "," + model.UpdateId;
 
             model.ViewPermissions ??= "";
             if (model.ViewType == 0)
                 model.ViewPermissions = "";
-            else if (!model.ViewPermissions.Contains(model.UpdateId))
+            else if (!model.ViewPermissions.Split(',').Contains(model.UpdateId))
                 model.ViewPermissions = model.ViewPermissions + "," + model.UpdateId;
 
             model.CatalogManagers ??= "";
