@@ -242,7 +242,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
 
             // CanAccess is derived from the resolved editor string just computed, before the
             // viewer list is built.
-            node.CanAccess = editPermissions.Contains(currentUserId);
+            node.CanAccess = editPermissions.Split(',').Contains(currentUserId);
 
             //浏览权限
             var viewPermissions = "";
@@ -270,7 +270,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
 
             // Read is granted through edit access or through the viewer list, so an editor can
             // read even when an inherited viewer list leaves them out.
-            node.CanRead = node.CanAccess || viewPermissions.Contains(currentUserId);
+            node.CanRead = node.CanAccess || viewPermissions.Split(',').Contains(currentUserId);
 
 
 
@@ -295,7 +295,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
             }
             node.CatalogManagers = catalogPermissions;
 
-            node.CanCatalogAccess = catalogPermissions.Contains(currentUserId);
+            node.CanCatalogAccess = catalogPermissions.Split(',').Contains(currentUserId);
 
             //加密继承
             node.IsEncryption = node.IsEncryption == 0 ? parentNode?.IsEncryption ?? isEncryption : node.IsEncryption;
@@ -597,7 +597,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
                 EditType = catalog.EditType,
                 EditPermissions = catalog.EditPermissions,
                 CatalogManagersType = catalog.CatalogManagersType,
-                CatalogManagers = catalog.EditPermissions,
+                CatalogManagers = catalog.CatalogManagers,
             };
         }
         #endregion
@@ -780,7 +780,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
             }
             catch (Exception ex)
             {
-                LogHelper.Error(ex, $"移除项目[projectId]相关的UAC缓存出错");
+                LogHelper.Error(ex, $"移除项目[{projectId}]相关的UAC缓存出错");
             }
             finally { _rwLock.ExitWriteLock(); }
         }
@@ -810,7 +810,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
             UAC uac = null;
             try
             {
-                _rwLock.EnterReadLock();
+                _rwLock.EnterWriteLock();
                 var cache = getCacheByUserId(userId);
                 // projectId defaults to empty, which matches only records whose ProjectId is
                 // empty. The result stays null when nothing matches or when an error is logged.
@@ -819,9 +819,9 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
             }
             catch (Exception ex)
             {
-                LogHelper.Error(ex, $"移除项目[projectId]相关的UAC缓存出错");
+                LogHelper.Error(ex, $"移除项目[{projectId}]相关的UAC缓存出错");
             }
-            finally { _rwLock.ExitReadLock(); }
+            finally { _rwLock.ExitWriteLock(); }
             return uac;
         }
 
@@ -830,7 +830,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
             List<UAC> uacs = new List<UAC>();
             try
             {
-                _rwLock.EnterReadLock();
+                _rwLock.EnterWriteLock();
                 var cache = getCacheByUserId(userId);
                 if (projectIds != null && projectIds.Length > 0)
                 {
@@ -840,16 +840,15 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
                 }
                 else
                 {
-                    // Without project IDs, the user's own cached list is returned rather than a
-                    // copy.
-                    uacs = cache?.UACList ?? new();
+                    // Without project IDs, a copy of the user's whole cached list is returned.
+                    uacs = cache?.UACList?.ToList() ?? new();
                 }
             }
             catch (Exception ex)
             {
-                LogHelper.Error(ex, $"移除项目[projectId]相关的UAC缓存出错");
+                LogHelper.Error(ex, $"移除项目[{string.Join(",", projectIds ?? [])}]相关的UAC缓存出错");
             }
-            finally { _rwLock.ExitReadLock(); }
+            finally { _rwLock.ExitWriteLock(); }
             return uacs;
         }
     }
