@@ -141,8 +141,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
                 return itemCatalogNode.ViewPermissions;
             }
 
-            var list = item.EditPermissions.Split(',').ToList();
-            foreach (var i in item.ViewPermissions.Split(',').ToList())
+            var list = item.EditPermissions?.Split(',').ToList() ?? new List<string>();
+            foreach (var i in item.ViewPermissions?.Split(',').ToList() ?? new List<string>())
             {
                 if (!list.Contains(i))
                 { 
