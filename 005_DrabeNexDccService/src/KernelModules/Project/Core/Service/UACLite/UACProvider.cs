@@ -265,17 +265,17 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
                 // 父节点权限开启之后，子节点权限只能更严格，不能变成开放（一）
                 result.CanAccess = node.EditType == (int)PermissionMode.Inherit
                     ? parentPerms?.CanAccess ?? true
-                    : node.EditPermissions.Contains(userId);
+                    : node.EditPermissions.Split(',').Contains(userId);
                 // When inherited, read is granted if access was just granted or the parent could
                 // read; an inheriting root can always read.
                 result.CanRead = node.ViewType == (int)PermissionMode.Inherit
                     ? result.CanAccess || (parentPerms?.CanRead ?? true)
-                    : node.Permissions.CanAccess || node.ViewPermissions.Contains(userId);
+                    : result.CanAccess || node.ViewPermissions.Split(',').Contains(userId);
                 // Unlike the other two flags, an inheriting root yields false, because a null
                 // parent does not compare equal to true.
                 result.CanCatalogAccess = node.CatalogManagersType == (int)PermissionMode.Inherit
                     ? parentPerms?.CanCatalogAccess == true // 取消管理员之后默认没有目录管理权限
-                    : node.CatalogManagers.Contains(userId);
+                    : node.CatalogManagers.Split(',').Contains(userId);
             }
 
             // 子节点附件权限特殊处理：编辑文件即可查看附件（具有查看、编辑权限可查看附件）（二）
@@ -285,7 +285,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
             if (result.CanAttachRead == false)
             {
                 // 查看、编辑权限同时继承父节点目录（禁止开启循环目录权限），附件的权限会失效。此时附件权限处于开放状态。（三）
-                result.CanAttachRead = files.Any(t => t.CatID == node.ID && (t.EditPermissions.Contains(userId) || t.ViewPermissions.Contains(userId)));
+                result.CanAttachRead = files.Any(t => t.CatID == node.ID && (t.EditPermissions.Split(',').Contains(userId) || t.ViewPermissions.Split(',').Contains(userId)));
             }
             _permissionCache[node.ID] = result;
             return result;
@@ -390,7 +390,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
                         {
                             if (node.Permissions.CanAccess)
                             {
-                                forFiles = forFiles.Where(t => (string.IsNullOrWhiteSpace(t.ViewPermissions) && string.IsNullOrWhiteSpace(t.EditPermissions)) || (!string.IsNullOrWhiteSpace(t.EditPermissions) && t.EditPermissions.Contains(userId))).ToList();
+                                forFiles = forFiles.Where(t => (string.IsNullOrWhiteSpace(t.ViewPermissions) && string.IsNullOrWhiteSpace(t.EditPermissions)) || (!string.IsNullOrWhiteSpace(t.EditPermissions) && t.EditPermissions.Split(',').Contains(userId))).ToList();
                                 if (forFiles.Count > 0)
                                 {
                                     results.AddRange(forFiles);
@@ -404,7 +404,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
                                 // Because && binds tighter than ||, a file is kept if it has no
                                 // lists at all, or its view list holds the user, or its edit list
                                 // holds the user.
-                                forFiles = forFiles.Where(t => (string.IsNullOrWhiteSpace(t.ViewPermissions) && string.IsNullOrWhiteSpace(t.EditPermissions)) || (!string.IsNullOrWhiteSpace(t.ViewPermissions) && t.ViewPermissions.Contains(userId) || !string.IsNullOrWhiteSpace(t.EditPermissions) && t.EditPermissions.Contains(userId))).ToList();
+                                forFiles = forFiles.Where(t => (string.IsNullOrWhiteSpace(t.ViewPermissions) && string.IsNullOrWhiteSpace(t.EditPermissions)) || (!string.IsNullOrWhiteSpace(t.ViewPermissions) && t.ViewPermissions.Split(',').Contains(userId) || !string.IsNullOrWhiteSpace(t.EditPermissions) && t.EditPermissions.Split(',').Contains(userId))).ToList();
                                 if (forFiles.Count > 0)
                                 {
                                     results.AddRange(forFiles);
@@ -417,7 +417,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
                                 // here.
                                 if (node.Permissions.CanAttachRead)
                                 {
-                                    forFiles = forFiles.Where(t => (!string.IsNullOrWhiteSpace(t.ViewPermissions) && t.ViewPermissions.Contains(userId)) || (!string.IsNullOrWhiteSpace(t.EditPermissions) && t.EditPermissions.Contains(userId))).ToList();
+                                    forFiles = forFiles.Where(t => (!string.IsNullOrWhiteSpace(t.ViewPermissions) && t.ViewPermissions.Split(',').Contains(userId)) || (!string.IsNullOrWhiteSpace(t.EditPermissions) && t.EditPermissions.Split(',').Contains(userId))).ToList();
                                     if (forFiles.Count > 0)
                                     {
                                         results.AddRange(forFiles);
