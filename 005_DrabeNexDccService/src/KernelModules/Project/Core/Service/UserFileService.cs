@@ -146,15 +146,15 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service
 
                 string userPath = Path.Combine(AppContext.BaseDirectory, "MyStorages", userId);
                 string catalogPath = Path.Combine(userPath, name); //用户存放目录
-                if (!IsWithin(userPath, catalogPath)) return AjaxResult.Success("未找到当前文件");
-                if (!Directory.Exists(catalogPath)) return AjaxResult.Success("未找到当前文件");
+                if (!IsWithin(userPath, catalogPath)) return AjaxResult.Error("未找到当前文件");
+                if (!Directory.Exists(catalogPath)) return AjaxResult.Error("未找到当前文件");
 
                 string FilePath = Path.Combine(catalogPath, fileName);
-                if (!IsWithin(catalogPath, FilePath)) return AjaxResult.Success("未找到当前文件");
-                if (!System.IO.File.Exists(FilePath)) return AjaxResult.Success("未找到当前文件");
+                if (!IsWithin(catalogPath, FilePath)) return AjaxResult.Error("未找到当前文件");
+                if (!System.IO.File.Exists(FilePath)) return AjaxResult.Error("未找到当前文件");
 
                 // With down false the call only confirms that the file exists and returns an empty
-                // Success, which differs from the not-found results only by message. With down
+                // Success, while the not-found results return an error. With down
                 // true the model carries the full resolved path and the caller's fileName as
                 // given.
                 if (down)
