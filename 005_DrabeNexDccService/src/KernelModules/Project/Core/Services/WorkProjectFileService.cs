@@ -717,11 +717,11 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
                 string userId = model.UpdateId!;
                 if (!string.IsNullOrWhiteSpace(userId))
                 {
-                    if (!model.ViewPermissions.Contains(userId))
+                    if (!model.ViewPermissions.Split(',').Contains(userId))
                     {
                         model.ViewPermissions += "," + userId;
                     }
-                    if (!model.EditPermissions.Contains(userId))
+                    if (!model.EditPermissions.Split(',').Contains(userId))
                     {
                         model.EditPermissions += "," + userId;
                     }
@@ -1707,15 +1707,18 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
 
                 fileFlow.IsBack = 1;
                 // A send-back by one step sets CurrentStep to that previous step. A return to
-                // editing sets CurrentStep to 2 while the file's Status becomes 1.
-                fileFlow.CurrentStep = flowRecordModel.HandleStatus == 2 ? prevStep : 2;
+                // editing sets CurrentStep to 1, matching the file's Status of 1.
+                fileFlow.CurrentStep = flowRecordModel.HandleStatus == 2 ? prevStep : 1;
                 RenderEBUI(fileFlow, flowRecordModel);
                 access2.Update(fileFlow);
                 flowRecordModel.ID = Guid.NewGuid().ToString();
                 flowRecordModel.FileID = fileEntity.ID;
                 flowRecordModel.FlowID = fileFlow.ID;
                 flowRecordModel.Description = $"{action}文件：" + actionResult;
-                flowRecordModel.HandleRemark = Regex.Replace(flowRecordModel.HandleRemark, @"(src=""https?://[^/]+)(/.*?"")", "$1$2");
+                if (flowRecordModel.HandleRemark != null)
+                {
+                    flowRecordModel.HandleRemark = Regex.Replace(flowRecordModel.HandleRemark, @"(src=""https?://[^/]+)(/.*?"")", "$1$2");
+                }
                 access3.Insert(flowRecordModel);
 
                 // This is the verb for the step before the decided one: deciding at step 3 gives
@@ -2182,7 +2185,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
                     ID = Guid.NewGuid().ToString(),
                     FileID = entity.ID,
                     ModuleName = "DeleteVersion",
-                    Description = $"删除版本文件,删除版本号{entity.BigVersion}.{entity.Version:D2}"
+                    Description = $"删除版本文件,删除版本号{currentVersionLog.BigVersion}.{currentVersionLog.Version:D2}"
                 };
                 RenderEBII(entity7, model);
                 RenderEBUI(entity7, model);
@@ -2209,15 +2212,14 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Services
             }
 
             MessageAccess access5 = new MessageAccess(DBFactory.KernelFactory.Value.Context);
-            // The notice shows the version the row holds after the change and links to the project
-            // ID.
+            // The notice shows the deleted version and links to the project ID.
             Message message = new Message()
             {
                 SourceKernel = (int)DccKernel.Project,
                 Type = (int)MessageType.Tip,
                 Level = (int)MessageLevel.Urgent,
                 Title = messageTitle,
-                Content = $"{entity.Title}{entity.Ext}(版本号{entity.BigVersion}.{entity.Version:D2})已删除，操作人：{model.AddName}。",
+                Content = $"{entity.Title}{entity.Ext}(版本号{currentVersionLog.BigVersion}.{currentVersionLog.Version:D2})已删除，操作人：{model.AddName}。",
                 ViewType = (int)SearchType.Person,
                 ViewUsers = messageViewUsers,
                 RelationID = entity.ProjectID
