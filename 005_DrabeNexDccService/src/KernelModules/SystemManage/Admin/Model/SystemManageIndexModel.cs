@@ -13,12 +13,12 @@ namespace DrabeNex.DccService.KernelModules.SystemManage.Admin.Model
         public SystemManageIndexModel() { }
 
         /// <summary>
-        /// A null or negative page index becomes 1, and zero is kept. A null page size, or one
+        /// A null, zero or negative page index becomes 1. A null page size, or one
         /// outside 2–100, becomes 20, so both 1 and 150 give 20.
         /// </summary>
         public SystemManageIndexModel(int? pageIndex, int? pageSize)
         {
-            if (pageIndex == null || pageIndex < 0)
+            if (pageIndex == null || pageIndex < 1)
             {
                 pageIndex = 1;
             }
