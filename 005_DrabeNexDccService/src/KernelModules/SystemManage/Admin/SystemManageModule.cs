@@ -61,6 +61,10 @@ namespace DrabeNex.DccService.KernelModules.SystemManage.Admin
             }
 
             var user = Kernel.ServiceFinder.GetService<UserService>().GetUserById(id);
+            if (user == null)
+            {
+                return AjaxResult.Error("缺少用户信息");
+            }
             var appUserRole = Kernel.ServiceFinder.GetService<AppUserService>().GetAppRoleUserList(appId, id);
             var orgList = Kernel.ServiceFinder.GetService<UserService>().GetOrganListByUserId(id);
             return AjaxResult.Success(new
@@ -417,7 +421,8 @@ namespace DrabeNex.DccService.KernelModules.SystemManage.Admin
             var total = Kernel.ServiceFinder.GetService<MessageService>().GetMessageCount(userId,
                 sourceKernel, null, topNumber);
 
-            var readTotal = Kernel.ServiceFinder.GetService<MessageService>().CountMessageLogByUserId(userId);
+            var readTotal = Kernel.ServiceFinder.GetService<MessageService>().GetListTop(userId, sourceKernel, null, total)
+                .Count(t => Kernel.ServiceFinder.GetService<MessageService>().SingleByUserIdAndMessageId(t.ID, userId) != null);
             return AjaxResult.Success(new
             {
                 Total = total,
