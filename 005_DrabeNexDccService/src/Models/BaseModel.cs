@@ -295,8 +295,8 @@ namespace DrabeNex.DccService.Models
         public bool HasDataAreaRightOfCurrUser(string dataAreaCode, string[] targetRights)
         {
             // Each role gets two checks. First, some entry in its DataAreaCodes must start with
-            // dataAreaCode. Second, some entry of that same role, not necessarily the one that
-            // matched the prefix, must contain "#" plus one of targetRights. The first role that
+            // dataAreaCode. Second, some entry of that same role that starts with dataAreaCode
+            // must contain "#" plus one of targetRights. The first role that
             // passes both returns true. Roles with null DataAreaCodes are skipped, and no match or
             // an empty targetRights gives false. Example: codes ["f010101001#fU"] with
             // dataAreaCode "f010101" give false for rights ["fN","fW"] and true for ["fU"].
@@ -311,7 +311,7 @@ namespace DrabeNex.DccService.Models
                     {
                         foreach (var tr in targetRights)
                         {
-                            w = role.DataAreaCodes.Count(w => w.Contains("#" + tr));
+                            w = role.DataAreaCodes.Count(w => w.StartsWith(dataAreaCode) && w.Contains("#" + tr));
                             if (w > 0) return true;
                         }
                     }    
@@ -328,10 +328,10 @@ namespace DrabeNex.DccService.Models
         public bool IsImage(string fileName)
         {
             // A null or empty name gives false; otherwise the extension from Path.GetExtension,
-            // dot included, must equal one of the six listed values exactly.
+            // dot included, must equal one of the six listed values, ignoring case.
             if (!string.IsNullOrEmpty(fileName))
             {
-                string ext = System.IO.Path.GetExtension(fileName);
+                string ext = System.IO.Path.GetExtension(fileName).ToLowerInvariant();
                 if (ext == ".jpg" || ext == ".jpeg" || ext == ".png" || ext == ".bmp" || ext == ".gif" || ext == ".tiff")
                 {
                     return true;
