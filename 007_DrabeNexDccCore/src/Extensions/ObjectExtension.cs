@@ -28,6 +28,8 @@ namespace DrabeNex.DccCore.Extensions
         {
             // A boxed Nullable<T> is already its T, so sType is in practice the value's own
             // runtime type.
+            if (value == null)
+                return type.DefaultForType();
             var sType = Nullable.GetUnderlyingType(value.GetType()) ?? value.GetType();
             // The target is unwrapped so that, for example, int? is handled as int.
             type = Nullable.GetUnderlyingType(type) ?? type;
@@ -63,9 +65,9 @@ namespace DrabeNex.DccCore.Extensions
             if (type.IsArray && sType.IsArray)
             {
                 int length = ((Array)value).Length;
-                // The element type is found by taking the brackets off the full type name, so
-                // System.Int32[] becomes System.Int32.
-                var t = Type.GetType(type.FullName.Trim(new char[] { '[', ']' })); //数组元素类型
+                // The element type is taken from the array type, so System.Int32[] gives
+                // System.Int32.
+                var t = type.GetElementType(); //数组元素类型
                 Array array = Array.CreateInstance(t, length);
                 for (int i = 0; i < length; i++)
                 {
@@ -258,8 +260,8 @@ namespace DrabeNex.DccCore.Extensions
                     // 203.0.113.0/24
                     if (bytes[0] == 203 && bytes[1] == 0 && bytes[2] == 113) return true;
 
-                    // 233.0.0.0 及以上
-                    if (bytes[0] >= 233) return true;
+                    // 224.0.0.0 及以上
+                    if (bytes[0] >= 224) return true;
 
                     // An IPv4 address that matches none of the ranges falls out here and returns
                     // false.
