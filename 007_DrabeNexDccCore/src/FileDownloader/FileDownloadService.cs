@@ -236,7 +236,7 @@ namespace DrabeNex.DccCore.FileDownloader
                     await fileStream.WriteAsync(buffer.AsMemory(0, bytesRead), cancellationToken);
                     totalReadBytes += bytesRead;
 
-                    progress?.Report((double)totalReadBytes / totalBytes * 100);
+                    progress?.Report(totalBytes > 0 ? (double)totalReadBytes / totalBytes * 100 : 0);
                 }
 
                 // true means the stream ended; the final size is not compared with the expected
