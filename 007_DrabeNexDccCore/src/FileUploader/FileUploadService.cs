@@ -4,8 +4,8 @@
  * request in 80 KB blocks and reports bytes sent. UploadFileWithProgressAsync reports Starting
  * before the POST, Uploading reports while HttpClient serializes the body, then Completed, Error
  * or Cancelled. Results never throw: every outcome, including exceptions, is returned as an
- * UploadResult. One HttpClient and one CancellationTokenSource serve every upload made on an
- * instance until Dispose.
+ * UploadResult. One HttpClient serves every upload made on an instance until Dispose; the
+ * CancellationTokenSource is replaced each time an upload is cancelled.
  */
 using DrabeNex.DccCore.Logs;
 using DrabeNex.DccShare;
@@ -29,8 +29,8 @@ namespace DrabeNex.DccCore.FileUploader
         /// </summary>
         private readonly HttpClient _httpClient;
         /// <summary>
-        /// Created once in the constructor and never replaced, so CancelUpload affects the current
-        /// upload and every upload started on this instance afterwards.
+        /// Created in the constructor and replaced by CancelUpload, so a cancel affects only the
+        /// uploads running at that moment.
         /// </summary>
         private CancellationTokenSource _cancellationTokenSource;
         /// <summary>
@@ -53,7 +53,9 @@ namespace DrabeNex.DccCore.FileUploader
         {
             // This only signals the token; the running PostAsync stops and the upload method
             // returns its cancelled result.
-            _cancellationTokenSource?.Cancel();
+            var cancelled = _cancellationTokenSource;
+            _cancellationTokenSource = new CancellationTokenSource();
+            cancelled?.Cancel();
         }
         /// <summary>
         /// 释放资源
