@@ -296,15 +296,15 @@ namespace DrabeNex.DccCore.Logs
             Write(() =>
             {
                 if (exception == null)
-                    this.Log.Error(message);
+                    this.Log.Warn(message);
 
                 else if (string.IsNullOrWhiteSpace(message))
-                    this.Log.Error(exception);
+                    this.Log.Warn(exception);
 
                 else
-                    this.Log.Error(exception, message);
+                    this.Log.Warn(exception, message);
 
-            }, LogLevel.Error, message, exception);
+            }, LogLevel.Warn, message, exception);
         }
 
         /// <summary>
