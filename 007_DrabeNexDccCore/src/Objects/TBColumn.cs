@@ -148,13 +148,13 @@ public class TBColumn
     public double Width { get; set; }
 
     /// <summary>
-    /// Finds the first column whose FieldName is not a key of values, ignoring case. If there is
-    /// none, or that column's FieldName is blank, returns true; otherwise logs the missing name and
+    /// Finds the first column with a non-blank FieldName that is not a key of values, ignoring case.
+    /// If there is none, returns true; otherwise logs the missing name and
     /// returns false.
     /// </summary>
     public static bool ExistFieldName<TColumn>(List<TColumn> columns, Dictionary<string, object> values) where TColumn : TBColumn
     {
-        var column = columns.FirstOrDefault(t => !values.Keys.Contains(t.FieldName, StringComparer.OrdinalIgnoreCase)); if (string.IsNullOrWhiteSpace(column?.FieldName)) return true;
+        var column = columns.FirstOrDefault(t => !string.IsNullOrWhiteSpace(t.FieldName) && !values.Keys.Contains(t.FieldName, StringComparer.OrdinalIgnoreCase)); if (string.IsNullOrWhiteSpace(column?.FieldName)) return true;
         LogHelper.Error("字段" + column?.FieldName + "不在数据表中");
         return false;
 
