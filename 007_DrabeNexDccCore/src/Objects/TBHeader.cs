@@ -108,7 +108,7 @@ public class TBHeader
     {
         // Blank results are dropped before joining, so empty header rows add no separator.
         var values = column.Cells?.ConvertAll(t => SetPattern( t?.Range?.Value)).FindAll(t => !string.IsNullOrWhiteSpace(t));
-        column.Caption = string.Join (JoinKeyChar, values);
+        column.Caption = string.Join (JoinKeyChar, values ?? new List<string>());
 
     }
 }
