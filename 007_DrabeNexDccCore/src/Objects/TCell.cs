@@ -170,12 +170,16 @@ public class TBCell
         {
             PatternName = "";
             PatternValue = "";
+            _PatternValue = "";
+            Patterns = null;
             return;
         }
         if (value.EndsWith("."))
         {
             PatternName = "";
             PatternValue = "";
+            _PatternValue = "";
+            Patterns = null;
             if (Column != null) Column.OwerName = value.TrimEnd('.');
             return;
         }
