@@ -126,7 +126,7 @@ namespace DrabeNex.DccCore.Utility
         /// <param name="expValue">异常值</param>
         public static T Debug<T>(Func<T> action, T expValue, string error = "")
         {
-            return Debug(action, null, null, expValue, error);
+            return Debug(action, (Func<Exception, T>)null, null, expValue, error);
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace DrabeNex.DccCore.Utility
         {
             // The fallback is default(T), which is null for reference types and 0 for numbers, so
             // callers cannot tell a failure from a genuine default result.
-            return Debug(action, null, null, default(T), error);
+            return Debug(action, (Func<Exception, T>)null, null, default(T), error);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace DrabeNex.DccCore.Utility
         /// <param name="expValue">异常值</param>
         public static T Debug<T>(Func<T> action, Action finallyAction, T expValue = default(T), string error = "")
         {
-            return Debug(action, null, finallyAction, expValue, error);
+            return Debug(action, (Func<Exception, T>)null, finallyAction, expValue, error);
         }
 
         /// <summary>
@@ -379,7 +379,7 @@ namespace DrabeNex.DccCore.Utility
         /// <param name="expValue">异常值</param>
         public static T Invoke<T>(Func<T> action, T expValue, string error = "")
         {
-            return Invoke(action, null, null, expValue, error);
+            return Invoke(action, (Func<Exception, T>)null, null, expValue, error);
         }
 
         /// <summary>
@@ -391,7 +391,7 @@ namespace DrabeNex.DccCore.Utility
         {
             // The fallback is default(T), so a failure and a default result look alike to the
             // caller.
-            return Invoke(action, null, null, default(T), error);
+            return Invoke(action, (Func<Exception, T>)null, null, default(T), error);
         }
 
         /// <summary>
@@ -405,7 +405,7 @@ namespace DrabeNex.DccCore.Utility
         {
             // Has no exception callback, so the error log is the only trace of a failure and
             // expValue is returned.
-            return Invoke(action, null, finallyAction, expValue, error);
+            return Invoke(action, (Func<Exception, T>)null, finallyAction, expValue, error);
         }
 
         /// <summary>
