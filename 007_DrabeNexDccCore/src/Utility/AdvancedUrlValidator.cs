@@ -3,9 +3,10 @@
  * HttpClient and reads the status, Content-Type, Content-Disposition, Content-Length and
  * Accept-Ranges into an HttpValidationResult. Failures of any kind, including timeouts and
  * cancellation, are recorded as error strings on the result rather than thrown. IsDomainBlocked is
- * a separate synchronous check against a fixed host set and private IPv4 ranges;
- * ValidateByHttpHeadersAsync does not consult it, so callers decide whether to run it first. The
- * validator owns the HttpClient and releases it in Dispose.
+ * a separate synchronous check against a fixed host set and private, loopback, link-local and
+ * local IPv6 address ranges;
+ * ValidateByHttpHeadersAsync consults it only for redirect targets, so callers decide whether to
+ * run it first. The validator owns the HttpClient and releases it in Dispose.
  */
 using System;
 using System.Collections.Generic;
@@ -32,11 +33,11 @@ namespace DrabeNex.DccCore.Utility
 
         public AdvancedUrlValidator()
         {
-            // Redirects are followed for up to five hops, so the reported status and headers
-            // belong to the final target.
+            // Redirects are followed by hand for up to five hops, each target checked against the
+            // block list, so the reported status and headers belong to the final target.
             _httpClient = new HttpClient(new HttpClientHandler
             {
-                AllowAutoRedirect = true,
+                AllowAutoRedirect = false,
                 MaxAutomaticRedirections = 5
             })
             {
@@ -63,10 +64,9 @@ namespace DrabeNex.DccCore.Utility
             try
             {
                 // 发送HEAD请求获取头部信息
-                using var request = new HttpRequestMessage(HttpMethod.Head, url);
                 // ResponseHeadersRead returns as soon as the headers arrive, and the using
                 // declarations dispose the request and response on every path.
-                using var response = await _httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
+                using var response = await SendHeadFollowingRedirectsAsync(url, cancellationToken);
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -97,7 +97,7 @@ namespace DrabeNex.DccCore.Utility
                 var contentDisposition = response.Content.Headers.ContentDisposition;
                 if (contentDisposition != null)
                 {
-                    result.FileName = contentDisposition.FileName;
+                    result.FileName = (contentDisposition.FileNameStar ?? contentDisposition.FileName)?.Trim('"');
                     result.IsAttachment = contentDisposition.DispositionType.Equals("attachment", StringComparison.OrdinalIgnoreCase);
 
                     if (result.IsAttachment)
@@ -154,7 +154,7 @@ namespace DrabeNex.DccCore.Utility
             try
             {
                 // new Uri throws on relative or malformed input, and the catch below then returns
-                // false, so an unparsable URL counts as not blocked.
+                // true, so an unparsable URL counts as blocked.
                 var uri = new Uri(url);
                 var host = uri.Host;
 
@@ -176,11 +176,35 @@ namespace DrabeNex.DccCore.Utility
             }
             catch
             {
-                return false;
+                return true;
             }
         }
 
         #region 私有方法
+
+        private async Task<HttpResponseMessage> SendHeadFollowingRedirectsAsync(string url, CancellationToken cancellationToken)
+        {
+            var current = new Uri(url);
+            for (var i = 0; ; i++)
+            {
+                using var request = new HttpRequestMessage(HttpMethod.Head, current);
+                var response = await _httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
+                var isRedirect = response.StatusCode is HttpStatusCode.MultipleChoices or HttpStatusCode.MovedPermanently
+                    or HttpStatusCode.Found or HttpStatusCode.SeeOther or HttpStatusCode.TemporaryRedirect
+                    or (HttpStatusCode)308;
+                if (!isRedirect || response.Headers.Location == null || i >= 5)
+                    return response;
+
+                var next = new Uri(current, response.Headers.Location);
+                if (current.Scheme == Uri.UriSchemeHttps && next.Scheme == Uri.UriSchemeHttp)
+                    return response;
+
+                response.Dispose();
+                if (IsDomainBlocked(next.AbsoluteUri))
+                    throw new HttpRequestException("重定向目标地址被阻止: " + next.Host);
+                current = next;
+            }
+        }
 
         /// <summary>
         /// 检查是否为私有IP地址
@@ -189,9 +213,29 @@ namespace DrabeNex.DccCore.Utility
         {
             // Host names that are not IP literals fail TryParse and return false without any DNS
             // lookup.
-            if (IPAddress.TryParse(host, out var ipAddress))
+            if (IPAddress.TryParse(host.Trim('[', ']'), out var ipAddress))
             {
+                if (ipAddress.IsIPv4MappedToIPv6)
+                {
+                    ipAddress = ipAddress.MapToIPv4();
+                }
+
+                if (IPAddress.IsLoopback(ipAddress) || ipAddress.IsIPv6LinkLocal || ipAddress.IsIPv6SiteLocal)
+                {
+                    return true;
+                }
+
                 var bytes = ipAddress.GetAddressBytes();
+
+                if (bytes.Length == 16)
+                {
+                    return (bytes[0] & 0xfe) == 0xfc; // fc00::/7
+                }
+
+                if (bytes[0] == 169 && bytes[1] == 254) // 169.254.0.0/16
+                {
+                    return true;
+                }
 
                 // 检查IPv4私有地址范围
                 if (bytes[0] == 10) // 10.0.0.0/8
