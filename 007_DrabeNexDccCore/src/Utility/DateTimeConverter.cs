@@ -21,7 +21,7 @@ namespace DrabeNex.DccCore.Utility
         {
             if (reader.TokenType == JsonTokenType.String)
             {
-                // An empty or null string returns default(DateTime), not the current time used for
+                // An empty or null string returns default(DateTime), not the error raised for
                 // unreadable input at the end.
                 var value = reader.GetString();
 
@@ -71,9 +71,8 @@ namespace DrabeNex.DccCore.Utility
                 return dt.AddMilliseconds(timestamp).ToLocalTime();
             }
 
-            // Any other token, or a string that neither pattern accepts, silently becomes the
-            // current UTC time.
-            return DateTime.UtcNow;
+            // Any other token, or a string that neither pattern accepts, is rejected.
+            throw new JsonException($"Unable to convert token {reader.TokenType} to DateTime.");
         }
 
         public override void Write(Utf8JsonWriter writer, DateTime value, JsonSerializerOptions options)
