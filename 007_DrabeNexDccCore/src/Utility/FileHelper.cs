@@ -126,32 +126,44 @@ namespace DrabeNex.DccCore.Utility
         /// </summary>
         /// <param name="filePath">文件路径</param>
         /// <returns>32位小写十六进制MD5字符串（文件无效时返回空）</returns>
-        public static string ComputeFileMd5(string filePath) =>
-            ComputeFileHash(filePath, MD5.Create());
+        public static string ComputeFileMd5(string filePath)
+        {
+            using var md5 = MD5.Create();
+            return ComputeFileHash(filePath, md5);
+        }
 
         /// <summary>
         /// 异步计算文件MD5值（支持取消）
         /// </summary>
-        public static Task<string> ComputeFileMd5Async(
+        public static async Task<string> ComputeFileMd5Async(
             string filePath,
-            CancellationToken ct = default) =>
-            ComputeFileHashAsync(filePath, MD5.Create(), ct);
+            CancellationToken ct = default)
+        {
+            using var md5 = MD5.Create();
+            return await ComputeFileHashAsync(filePath, md5, ct).ConfigureAwait(false);
+        }
 
         /// <summary>
         /// 计算文件SHA256值
         /// </summary>
         /// <param name="filePath">文件路径</param>
         /// <returns>64位小写十六进制SHA256字符串</returns>
-        public static string ComputeFileSha256(string filePath) =>
-            ComputeFileHash(filePath, SHA256.Create());
+        public static string ComputeFileSha256(string filePath)
+        {
+            using var sha256 = SHA256.Create();
+            return ComputeFileHash(filePath, sha256);
+        }
 
         /// <summary>
         /// 异步计算文件SHA256值（支持取消）
         /// </summary>
-        public static Task<string> ComputeFileSha256Async(
+        public static async Task<string> ComputeFileSha256Async(
             string filePath,
-            CancellationToken ct = default) =>
-            ComputeFileHashAsync(filePath, SHA256.Create(), ct);
+            CancellationToken ct = default)
+        {
+            using var sha256 = SHA256.Create();
+            return await ComputeFileHashAsync(filePath, sha256, ct).ConfigureAwait(false);
+        }
 
         /// <summary>
         /// 复制文件（带覆盖选项）
@@ -455,7 +467,7 @@ namespace DrabeNex.DccCore.Utility
         /// </summary>
         public static void WriteFile(string fullname, byte[] data)
         {
-            using (var fs = new FileStream(fullname, FileMode.OpenOrCreate))
+            using (var fs = new FileStream(fullname, FileMode.Create))
             using (var bw = new BinaryWriter(fs))
             {
                 bw.Write(data, 0, data.Length);
