@@ -1,3 +1,5 @@
+using System.Linq;
+
 /*
  * Keeps an INI file in memory as a map of sections to key/value pairs, with both levels matched
  * without regard to case. The constructor reads the file only if it already exists, so a new path
@@ -78,11 +80,11 @@ namespace DrabeNex.DccCore.Utility
         public void Save()
         {
             // Opening a StreamWriter on the path replaces the file's content, so comments and
-            // blank lines skipped by Load are lost. Sections come out in the dictionary's
-            // enumeration order.
+            // blank lines skipped by Load are lost. The empty-string section comes out first, and
+            // the rest follow in the dictionary's enumeration order.
             using (var writer = new StreamWriter(Path))
             {
-                foreach (var sectionPair in _sections)
+                foreach (var sectionPair in _sections.OrderBy(p => p.Key != ""))
                 {
                     // The empty-string section holds keys that came before any header, so it is
                     // written with no "[...]" line, in the same shape Load read it.
