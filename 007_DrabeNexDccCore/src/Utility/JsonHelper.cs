@@ -240,7 +240,9 @@ namespace DrabeNex.DccCore.Utility
         {
             // File.Create empties any existing file before writing. If obj is null, WriteAsync
             // writes nothing and an empty file is left behind.
-            Directory.CreateDirectory(Path.GetDirectoryName(filePath)!);
+            var dir = Path.GetDirectoryName(filePath);
+            if (!string.IsNullOrEmpty(dir))
+                Directory.CreateDirectory(dir);
             using var stream = File.Create(filePath);
             await WriteAsync(stream, obj, options, ct).ConfigureAwait(false);
         }
