@@ -214,9 +214,12 @@ namespace DrabeNex.DccCore.Utility
                 if (string.IsNullOrWhiteSpace(p))
                     continue;
 
-                // Each piece is split on both slash kinds with empty entries dropped, so "A//B\\C"
-                // contributes A, B and C.
-                var parts = p.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
+                // A root on the first piece is kept as its own segment. Each piece is then split on
+                // both slash kinds with empty entries dropped, so "A//B\\C" contributes A, B and C.
+                var root = segments.Count == 0 ? Path.GetPathRoot(p) : null;
+                if (!string.IsNullOrEmpty(root))
+                    segments.Add(root);
+                var parts = p.Substring(root?.Length ?? 0).Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
                 // The pieces are then joined with Path.Combine. If every piece was blank the join
                 // is empty and GetDirectoryName gives null, so nothing is created and an empty
                 // string returns. Output goes through NormalizePath, so ("A", "B\\C") gives
