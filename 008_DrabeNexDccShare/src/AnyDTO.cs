@@ -382,12 +382,11 @@ public class AnyDTO<T, C> where T : class, new() where C : class, new()
     /// <returns></returns>
     public static AnyDTO<T> Error(Tuple<string, int> message, string code = "")
     {
-        // The code argument is checked but never used; the code comes from the tuple's number
-        // instead.
+        // An empty or null code falls back to the tuple's number.
         if (string.IsNullOrEmpty(code))
         {
-            code = "error";
+            code = message.Item2.ToString();
         }
-        return new AnyDTO<T>(message.Item2.ToString(), null, message.Item1);
+        return new AnyDTO<T>(code, null, message.Item1);
     }
 }
