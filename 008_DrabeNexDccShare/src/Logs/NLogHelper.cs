@@ -170,26 +170,26 @@ namespace DrabeNex.DccShare.Logs
             this.Warn(log?.GetMessage() ?? "");
         }
         /// <summary>
-        /// Warn entries are written at Error level, both in the lambda and in the level passed to
-        /// Write, so they appear as errors in NLog output.
+        /// Warn entries are written at Warn level, both in the lambda and in the level passed to
+        /// Write, so they appear as warnings in NLog output.
         /// </summary>
         public void Warn(Exception exception, string message = "")
         {
             this.Write(() =>
             {
                 if (exception == null)
-                    Log.Error(message);
+                    Log.Warn(message);
                 else
                 {
                     if (string.IsNullOrWhiteSpace(message))
                     {
-                        Log.Error(exception);
+                        Log.Warn(exception);
                         return;
                     }
 
-                    Log.Error(exception, message);
+                    Log.Warn(exception, message);
                 }
-            }, NLog.LogLevel.Error, message, exception);
+            }, NLog.LogLevel.Warn, message, exception);
         }
         public void Warn<T>(Exception exception, T log) where T : ILogInfo
         {
