@@ -162,12 +162,16 @@ public class TBCell
         {
             PatternName = "";
             PatternValue = "";
+            _PatternValue = "";
+            Patterns = [];
             return;
         }
         else if (value.EndsWith('.'))
         {
             PatternName = "";
             PatternValue = "";
+            _PatternValue = "";
+            Patterns = [];
 
             if (Column != null)
             {
