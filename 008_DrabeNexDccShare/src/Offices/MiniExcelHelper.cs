@@ -165,7 +165,7 @@ namespace DrabeNex.DccShare.Offices
           sheetName: sheetName, excelType: MiniExcelLibs.ExcelType.XLSX);
             // Line breaks inside header cells are removed so a wrapped header like "Unit\r\nPrice"
             // compares as "UnitPrice".
-            return names?.Select(item => item.Replace("\r\n", "")).ToList();
+            return names?.Select(item => item.Replace("\r\n", "").Replace("\n", "").Replace("\r", "")).ToList();
         }
         public IEnumerable<T> GetEnumerable<T>(string fileName, string sheetName = null) where T : class, new()
         {
