@@ -87,9 +87,8 @@ namespace DrabeNex.DccShare.Offices
             {
                 return IndexNames.FirstOrDefault(t => t.Value == value).Key;
             }
-            // The pattern is not anchored, so a value like "A1" passes, and its digit counts as a
-            // letter value in the sum below.
-            if (!System.Text.RegularExpressions.Regex.IsMatch(value, "[A-Z]+"))
+            // The pattern is anchored, so only a value made of letters alone reaches the sum below.
+            if (!System.Text.RegularExpressions.Regex.IsMatch(value, "^[A-Z]+$"))
             {
                 return 0;
             }
