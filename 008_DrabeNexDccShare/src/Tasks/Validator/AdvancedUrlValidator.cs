@@ -18,7 +18,7 @@ public class AdvancedUrlValidator : IDisposable
     {
         _httpClient = new HttpClient(new HttpClientHandler
         {
-            AllowAutoRedirect = true,
+            AllowAutoRedirect = false,
             MaxAutomaticRedirections = 5
         });
         _httpClient.Timeout = TimeSpan.FromSeconds(10);
@@ -41,9 +41,7 @@ public class AdvancedUrlValidator : IDisposable
 
         try
         {
-            using var request = new HttpRequestMessage(HttpMethod.Head, url);
-            using var response = await _httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead,
-                cancellationToken);
+            using var response = await SendHeadFollowingRedirectsAsync(url, cancellationToken);
 
             if (!response.IsSuccessStatusCode)
             {
@@ -68,7 +66,7 @@ public class AdvancedUrlValidator : IDisposable
             var contentDisposition = response.Content.Headers.ContentDisposition;
             if (contentDisposition != null)
             {
-                result.FileName = contentDisposition.FileName;
+                result.FileName = (contentDisposition.FileNameStar ?? contentDisposition.FileName)?.Trim('"');
                 result.IsAttachment = contentDisposition.DispositionType.Equals("attachment",
                     StringComparison.OrdinalIgnoreCase);
                 if (result.IsAttachment) result.IsDownloadable = true;
@@ -127,7 +125,33 @@ public class AdvancedUrlValidator : IDisposable
         }
         catch
         {
-            return false;
+            return true;
+        }
+    }
+
+    private async Task<HttpResponseMessage> SendHeadFollowingRedirectsAsync(string url,
+        CancellationToken cancellationToken)
+    {
+        var current = new Uri(url);
+        for (var i = 0; ; i++)
+        {
+            using var request = new HttpRequestMessage(HttpMethod.Head, current);
+            var response = await _httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead,
+                cancellationToken);
+            var isRedirect = response.StatusCode is HttpStatusCode.MultipleChoices or HttpStatusCode.MovedPermanently
+                or HttpStatusCode.Found or HttpStatusCode.SeeOther or HttpStatusCode.TemporaryRedirect
+                or (HttpStatusCode)308;
+            if (!isRedirect || response.Headers.Location == null || i >= 5)
+                return response;
+
+            var next = new Uri(current, response.Headers.Location);
+            if (current.Scheme == Uri.UriSchemeHttps && next.Scheme == Uri.UriSchemeHttp)
+                return response;
+
+            response.Dispose();
+            if (IsDomainBlocked(next.AbsoluteUri))
+                throw new HttpRequestException("重定向目标地址被阻止: " + next.Host);
+            current = next;
         }
     }
 
