@@ -107,7 +107,7 @@ public class TokenClient
     {
         // 发送 GET 请求：api/token/verify?tokenId={tokenId}&issuer={expectedIssuer}&subject={expectedSubject}
         HttpResponseMessage response = await _httpClient.GetAsync(
-            $"api/token/verify?tokenId={tokenId}&issuer={expectedIssuer}&subject={expectedSubject}");
+            $"api/token/verify?tokenId={Uri.EscapeDataString(tokenId ?? "")}&issuer={Uri.EscapeDataString(expectedIssuer ?? "")}&subject={Uri.EscapeDataString(expectedSubject ?? "")}");
 
         // 如果后端 Controller 会话验证通过返回 Ok，就是真的；如果假冒返回 BadRequest/NotFound，就是假的！
         return response.IsSuccessStatusCode;
