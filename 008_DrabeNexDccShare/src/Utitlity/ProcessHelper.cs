@@ -21,6 +21,7 @@ namespace DrabeNex.DccCore.Utility
                 var currentProcessId = Environment.ProcessId;
                 foreach (var proc in localByName)
                 {
+                    using var ownedProc = proc;
                     // ✅ 排除自身进程
                     if (excludeSelf && proc.Id == currentProcessId)
                         continue;
