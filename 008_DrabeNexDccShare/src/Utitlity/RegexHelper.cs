@@ -73,14 +73,9 @@ namespace DrabeNex.DccShare.Utitlity
             if (list == null || list.Count == 0)
                 return list;
             var sa = list.Distinct().ToList();
-            var index = 0;
-            foreach (var s in sa)
-            {
-                // Example: "x{a}y{a}" with M_SE_DKHEN gives ["{a}"] and newFormat "x{0}y{0}". A
-                // match that is a substring of a later one can corrupt the replacement.
-                newFormat = newFormat.Replace(s, "{" + index + "}");
-                index++;
-            }
+            // Example: "x{a}y{a}" with M_SE_DKHEN gives ["{a}"] and newFormat "x{0}y{0}". Each
+            // match is replaced once, in a single pass, by the index of its distinct value.
+            newFormat = Regex.Replace(format, regex, m => "{" + sa.IndexOf(m.Value) + "}");
             return sa;
         }
     }
