@@ -10,17 +10,16 @@ namespace DrabeNex.DccShare.Utitlity
         {
             if (reader.TokenType == JsonTokenType.Number)
             {
-                // FromUnixTimeSeconds throws if the number is outside its range. The result has
-                // Kind Unspecified and is treated as local by ToUniversalTime, which shifts it by
-                // the local offset.
-                return DateTimeOffset.FromUnixTimeSeconds(reader.GetInt64()).DateTime.ToUniversalTime();
+                // FromUnixTimeSeconds throws if the number is outside its range. The result is
+                // returned as UTC with Kind Utc.
+                return DateTimeOffset.FromUnixTimeSeconds(reader.GetInt64()).UtcDateTime;
             }
             else if (reader.TokenType == JsonTokenType.String)
             {
                 string? str = reader.GetString();
                 if (long.TryParse(str, out long unixTimestamp))
                 {
-                    return DateTimeOffset.FromUnixTimeSeconds(unixTimestamp).DateTime.ToUniversalTime();
+                    return DateTimeOffset.FromUnixTimeSeconds(unixTimestamp).UtcDateTime;
                 }
                 else if (DateTime.TryParse(str, out DateTime result))
                 {
