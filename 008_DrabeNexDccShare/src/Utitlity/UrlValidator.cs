@@ -201,7 +201,7 @@ namespace DrabeNex.DccCore.Utility
             {
                 ".exe", ".bat", ".cmd", ".ps1", ".sh", ".vbs", ".js", ".jse", 
                 ".wsf", ".hta", ".scr", ".pif", ".com", ".jar", ".app", ".dmg",
-                ".iso", ".img", ".vb", ".vbe", ".wsc", ".wsh", ".msc",
+                ".iso", ".img", ".vb", ".vbe", ".wsc", ".wsh", ".msc", ".msi",
                 ".msp", ".mst", ".reg", ".inf", ".lnk", ".url", ".scf"
             };
 
