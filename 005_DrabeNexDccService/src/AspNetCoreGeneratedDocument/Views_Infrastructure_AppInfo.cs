@@ -221,7 +221,7 @@ namespace AspNetCoreGeneratedDocument
                                     // Cancel goes to the model's BackUrl, while the header's back
                                     // link always goes to AppIndex, so the two can lead to
                                     // different pages.
-                                    Write(Model.BackUrl);
+                                    Write(Html.Raw(global::System.Text.Encodings.Web.JavaScriptEncoder.Default.Encode(Model.BackUrl ?? "")));
 
 #line default
 #line hidden
