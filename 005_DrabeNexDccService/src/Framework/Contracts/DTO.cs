@@ -274,13 +274,13 @@ namespace DrabeNex.DccService.Framework.Contracts
         }
 
         /// <summary>
-        /// Also returns AnyDTO&lt;T&gt;, with Code taken from the tuple's Item2 and no data: ("bad
-        /// input", 400) gives "400", and a null tuple throws.
+        /// Also returns AnyDTO&lt;T&gt;, with no data and Code taken from code, or else from the
+        /// tuple's Item2: ("bad input", 400) gives "400", and a null tuple throws.
         /// </summary>
         public static AnyDTO<T> Error(Tuple<string, int> message, string code = "")
         {
-            if (string.IsNullOrEmpty(code)) code = "error";
-            return new AnyDTO<T>(message.Item2.ToString(), null, message.Item1);
+            if (string.IsNullOrEmpty(code)) code = message.Item2.ToString();
+            return new AnyDTO<T>(code, null, message.Item1);
         }
     }
     /// <summary>
