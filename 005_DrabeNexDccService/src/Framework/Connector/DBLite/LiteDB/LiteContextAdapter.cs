@@ -27,6 +27,11 @@ public class LiteContextAdapter : IDBContextAdapter
         /// </summary>
         private readonly LiteDatabase _session;
 
+        /// <summary>
+        /// 计数器读取与写回的锁，保证并发请求不会取到同一个编号
+        /// </summary>
+        private static readonly object _incrementLock = new object();
+
         public LiteContextAdapter(LiteDatabase session)
         {
             _session = session ?? throw new ArgumentNullException("session");
@@ -607,20 +612,23 @@ public class LiteContextAdapter : IDBContextAdapter
         /// </summary>
         public int GetNextIncrement(string keyname, int init = 1, int step = 1)
         {
-            var specification = Specification<Increments>.Create(o => o.Key == keyname);
-            var entity = this.Get(specification);
-            if (entity == null)
+            lock (_incrementLock)
             {
-                // Goes through Add, so the new counter record gets a Guid ID and passes Valid
-                // before it is stored.
-                Add(new Increments() { Index = init, Key = keyname });
-                return init;
-            }
-            else
-            {
-                entity.Index += step;
-                Update(entity);
-                return entity.Index;
+                var specification = Specification<Increments>.Create(o => o.Key == keyname);
+                var entity = this.Get(specification);
+                if (entity == null)
+                {
+                    // Goes through Add, so the new counter record gets a Guid ID and passes Valid
+                    // before it is stored.
+                    Add(new Increments() { Index = init, Key = keyname });
+                    return init;
+                }
+                else
+                {
+                    entity.Index += step;
+                    Update(entity);
+                    return entity.Index;
+                }
             }
         }
 
