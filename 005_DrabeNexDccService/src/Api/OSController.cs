@@ -1142,7 +1142,7 @@ namespace DrabeNex.DccService.Api
         public JsonResult PageTopicMessage(string topicId = "", int? isRead = null, int? isMarked = null, int pageIndex = 1, int pageSize = 10)
         {
             PageInfo pager = new PageInfo();
-            if (pageIndex < 0)
+            if (pageIndex < 1)
             {
                 pageIndex = 1;
             }
@@ -1169,7 +1169,7 @@ namespace DrabeNex.DccService.Api
         public JsonResult PageTopicMessageWithReadFlag(int isRead, string topicId = "", int pageIndex = 1, int pageSize = 10)
         {
             PageInfo pager = new PageInfo();
-            if (pageIndex < 0)
+            if (pageIndex < 1)
             {
                 pageIndex = 1;
             }
@@ -1196,7 +1196,7 @@ namespace DrabeNex.DccService.Api
         public JsonResult PageTopicMessageWithMarkFlag(int isMarked, string topicId = "", int pageIndex = 1, int pageSize = 10)
         {
             PageInfo pager = new PageInfo();
-            if (pageIndex < 0)
+            if (pageIndex < 1)
             {
                 pageIndex = 1;
             }
@@ -1222,7 +1222,7 @@ namespace DrabeNex.DccService.Api
         public JsonResult PageTopicMessageWithTagFlag(string topicId = "", int pageIndex = 1, int pageSize = 10)
         {
             PageInfo pager = new PageInfo();
-            if (pageIndex < 0)
+            if (pageIndex < 1)
             {
                 pageIndex = 1;
             }
@@ -1247,7 +1247,7 @@ namespace DrabeNex.DccService.Api
         public JsonResult PageTopicMessageWithTalkFlag(string topicId = "", int pageIndex = 1, int pageSize = 10)
         {
             PageInfo pager = new PageInfo();
-            if (pageIndex < 0)
+            if (pageIndex < 1)
             {
                 pageIndex = 1;
             }

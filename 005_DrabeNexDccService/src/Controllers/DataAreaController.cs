@@ -306,7 +306,7 @@ namespace DrabeNex.DccService.Controllers
             };
             // A missing or negative index becomes 1. Zero passes this check and is sent on
             // unchanged.
-            if (pageIndex == null || pageIndex < 0)
+            if (pageIndex == null || pageIndex < 1)
             {
                 pageIndex = 1;
             }
@@ -332,7 +332,7 @@ namespace DrabeNex.DccService.Controllers
             };
             // Same normalisation as _PageDataAreaList: a missing or negative index becomes 1, and
             // any size outside 2 to 50 becomes 20.
-            if (pageIndex == null || pageIndex < 0)
+            if (pageIndex == null || pageIndex < 1)
             {
                 pageIndex = 1;
             }

@@ -695,7 +695,7 @@ namespace DrabeNex.DccService.Controllers
         public ActionResult _GetRoleList(string kw, Int32? pageIndex, Int32? pageSize)
         {
             PageInfo pageInfo = new PageInfo();
-            if (!pageIndex.HasValue || pageIndex < 0) pageIndex = 1;
+            if (!pageIndex.HasValue || pageIndex < 1) pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50) pageSize = 20;
             pageInfo.PageIndex = pageIndex.Value;
             pageInfo.PageSize = pageSize.Value;
@@ -726,7 +726,7 @@ namespace DrabeNex.DccService.Controllers
         public ActionResult _GetAllUsers(string kw, Int32? pageIndex, Int32? pageSize)
         {
             PageInfo pageInfo = new PageInfo();
-            if (!pageIndex.HasValue || pageIndex < 0) pageIndex = 1;
+            if (!pageIndex.HasValue || pageIndex < 1) pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50) pageSize = 20;
             pageInfo.PageIndex = pageIndex.Value;
             pageInfo.PageSize = pageSize.Value;
@@ -899,7 +899,7 @@ namespace DrabeNex.DccService.Controllers
         public ActionResult _GetOrganList(string kw, Int32? pageIndex, Int32? pageSize)
         {
             PageInfo pageInfo = new PageInfo();
-            if (!pageIndex.HasValue || pageIndex < 0) pageIndex = 1;
+            if (!pageIndex.HasValue || pageIndex < 1) pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50) pageSize = 10;
             pageInfo.PageIndex = pageIndex.Value;
             pageInfo.PageSize = pageSize.Value;

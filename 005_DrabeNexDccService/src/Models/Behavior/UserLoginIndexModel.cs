@@ -21,7 +21,7 @@ namespace DrabeNex.DccService.Models.Behavior
             this.StartTime = startTime;
             this.EndTime = endTime;
             this.UserName = userName;
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;

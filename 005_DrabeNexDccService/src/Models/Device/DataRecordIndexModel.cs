@@ -18,7 +18,7 @@ namespace DrabeNex.DccService.Models.Device
         public DataRecordIndexModel(int? pageIndex, int? pageSize)
         {
             this.Results = new List<VM<DataRecord>>();
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;

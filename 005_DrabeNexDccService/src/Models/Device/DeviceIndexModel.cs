@@ -31,7 +31,7 @@ namespace DrabeNex.DccService.Models.Device
             this.Categories = new List<DeviceCategory>();
             this.Metas = new List<Meta>();
             this.Positions = new List<InstallationPosition>();
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;

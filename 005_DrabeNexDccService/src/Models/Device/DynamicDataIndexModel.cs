@@ -23,7 +23,7 @@ namespace DrabeNex.DccService.Models.Device
         {
             this.Results = new List<Dictionary<string, string>>();
             this.Columns = new Dictionary<string, string>();
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;

@@ -13,7 +13,7 @@ namespace DrabeNex.DccService.Models.Device
         {
             this.Results = new List<VM<LocationRecord>>();
             // A missing or negative index becomes 1; a size of 0, 1, or above 50 becomes 20.
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;

@@ -22,7 +22,7 @@ namespace DrabeNex.DccService.Models.Device
         {
             this.Parents = new List<Meta>();
             this.Results = new List<VM<Meta>>();
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;

@@ -16,7 +16,7 @@ namespace DrabeNex.DccService.Models.HMessage
         public MessageTemplateIndexModel(string kw, int? pageIndex, int? pageSize)
         {
             this.Keyword = kw;
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;

@@ -22,9 +22,9 @@ namespace DrabeNex.DccService.Models.Home
         {
             this.Results = new List<VM<Sys_Notice>>();
             this.Keyword = kw;
-            // Page index null or -1 becomes 1, and 0 is kept as is; page size null, 0 or 100
+            // Page index null, 0 or -1 becomes 1; page size null, 0 or 100
             // becomes 20, while 2 through 50 pass through.
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;

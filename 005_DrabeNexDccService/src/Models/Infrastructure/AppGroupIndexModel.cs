@@ -24,7 +24,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
             // A null or negative index becomes 1, and a size that is null, below 2 or above 50
             // becomes 20; so (pageIndex -2, pageSize 100) gives page 1 of 20, while (3, 30) is
             // kept.
-            pageIndex = (pageIndex == null || pageIndex < 0) ? 1 : pageIndex;
+            pageIndex = (pageIndex == null || pageIndex < 1) ? 1 : pageIndex;
             pageSize = (pageSize == null || pageSize < 2 || pageSize > 50) ? 20 : pageSize;
             Pager.PageIndex = pageIndex.Value;
             Pager.PageSize = pageSize.Value;            

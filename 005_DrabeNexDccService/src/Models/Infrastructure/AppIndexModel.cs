@@ -18,7 +18,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
             Keyword = kw;
             // The page defaults to 1 when missing or negative; a size that is missing or outside 2
             // to 50 falls back to 20, so a requested size of 1 becomes 20.
-            pageIndex = (pageIndex == null || pageIndex < 0) ? 1 : pageIndex;
+            pageIndex = (pageIndex == null || pageIndex < 1) ? 1 : pageIndex;
             pageSize = (pageSize == null || pageSize < 2 || pageSize > 50) ? 20 : pageSize;
             Pager.PageIndex = pageIndex.Value;
             Pager.PageSize = pageSize.Value;

@@ -19,7 +19,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
             this.Keyword = kw;
             // Paging follows the same rule as the other list pages: negative or missing index
             // becomes 1, and a size outside 2 to 50 becomes 20; for example, size 51 becomes 20.
-            pageIndex = (pageIndex == null || pageIndex < 0) ? 1 : pageIndex;
+            pageIndex = (pageIndex == null || pageIndex < 1) ? 1 : pageIndex;
             pageSize = (pageSize == null || pageSize < 2 || pageSize > 50) ? 20 : pageSize;
             Pager.PageIndex = pageIndex.Value;
             Pager.PageSize = pageSize.Value;

@@ -24,7 +24,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
         public AppUserIndexModel(string kw, int? pageIndex, int? pageSize)
         {
             this.Keyword = kw;
-            pageIndex = (pageIndex == null || pageIndex < 0) ? 1 : pageIndex;
+            pageIndex = (pageIndex == null || pageIndex < 1) ? 1 : pageIndex;
             // Same clamp as the other list pages: for example (null, 80) becomes page 1 with size
             // 20, while (4, 10) is kept.
             pageSize = (pageSize == null || pageSize < 2 || pageSize.Value > 50) ? 20 : pageSize;

@@ -17,7 +17,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
         {
             // A missing or negative index becomes 1; a size outside 2 to 50 becomes 20, so size 0
             // becomes 20.
-            pageIndex = (pageIndex == null || pageIndex < 0) ? 1 : pageIndex;
+            pageIndex = (pageIndex == null || pageIndex < 1) ? 1 : pageIndex;
             pageSize = (pageSize == null || pageSize < 2 || pageSize > 50) ? 20 : pageSize;
             Pager.PageIndex = pageIndex.Value;
             Pager.PageSize = pageSize.Value;

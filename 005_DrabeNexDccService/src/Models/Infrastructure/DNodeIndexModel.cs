@@ -18,7 +18,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
         public KernelIndexModel(string kw, int? pageIndex, int? pageSize)
         {
             this.Keyword = kw;
-            pageIndex = (pageIndex == null || pageIndex < 0) ? 1 : pageIndex;
+            pageIndex = (pageIndex == null || pageIndex < 1) ? 1 : pageIndex;
             // A missing or negative index becomes 1; a size outside 2 to 50 becomes 20.
             pageSize = (pageSize == null || pageSize < 2 || pageSize > 50) ? 20 : pageSize;
             Pager.PageIndex = pageIndex.Value;

@@ -19,7 +19,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
             this.Keyword = kw;
             // Index and size are clamped before being copied into Pager: for example (-1, 100)
             // becomes page 1 with size 20.
-            pageIndex = (pageIndex == null || pageIndex < 0) ? 1 : pageIndex;
+            pageIndex = (pageIndex == null || pageIndex < 1) ? 1 : pageIndex;
             pageSize = (pageSize == null || pageSize < 2 || pageSize > 50) ? 20 : pageSize;
             Pager.PageIndex = pageIndex.Value;
             Pager.PageSize = pageSize.Value;

@@ -15,7 +15,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
             this.Results = new List<Sys_Menu>();
             this.Keyword = kw;
             // A missing or negative page index becomes 1, while zero passes through unchanged.
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;

@@ -15,7 +15,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
         {
             this.Results = new List<Sys_Role>();
             this.Keyword = kw;
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             // A missing page size, or one outside 2 to 50, falls back to 20; for example 1 and 60
             // both become 20, while 50 is kept.

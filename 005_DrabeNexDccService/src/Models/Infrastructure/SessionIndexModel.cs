@@ -15,7 +15,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
         {
             this.Results = new List<Session>();
             this.Keyword = kw;
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             // For example, a page size of 1 or 51 is replaced by 20.
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)

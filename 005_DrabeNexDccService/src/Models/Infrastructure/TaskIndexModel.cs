@@ -15,7 +15,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
         /// </summary>
         public TaskIndexModel(int? pageIndex, int? pageSize)
         {
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;

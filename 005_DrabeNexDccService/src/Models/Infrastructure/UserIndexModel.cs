@@ -27,7 +27,7 @@ namespace DrabeNex.DccService.Models.Infrastructure
             // Organ and Role stay null until they are assigned.
             this.Organ = null;
             this.Role = null;
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;

@@ -26,13 +26,13 @@ namespace DrabeNex.DccService.KernelModules.Project.Models
         public List<VData<HookModuleSetting>> Results { get; set; }
 
         /// <summary>
-        /// A null or negative page index becomes 1, and zero is kept. A null page size, or one
+        /// A null, zero or negative page index becomes 1. A null page size, or one
         /// outside 2–50, becomes 20, so 80 gives 20.
         /// </summary>
         public HookModuleSettingIndexModel(int? pageIndex, int? pageSize)
         {
             Results = new List<VData<HookModuleSetting>>();
-            if (pageIndex == null || pageIndex < 0)
+            if (pageIndex == null || pageIndex < 1)
             {
                 pageIndex = 1;
             }

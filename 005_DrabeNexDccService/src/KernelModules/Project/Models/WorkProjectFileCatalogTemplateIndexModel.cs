@@ -13,12 +13,12 @@ namespace DrabeNex.DccService.KernelModules.Project.Models
         public List<VData<WorkProject_FileCatalogTemplate>> Results { get; set; }
 
         /// <summary>
-        /// A null or negative page index becomes 1, and zero is kept. A null page size, or one
+        /// A null, zero or negative page index becomes 1. A null page size, or one
         /// outside 2–50, becomes 20, so a size of 1 gives 20.
         /// </summary>
         public WorkProjectFileCatalogTemplateIndexModel(int? pageIndex, int? pageSize)
         {
-            if (pageIndex == null || pageIndex < 0)
+            if (pageIndex == null || pageIndex < 1)
             {
                 pageIndex = 1;
             }

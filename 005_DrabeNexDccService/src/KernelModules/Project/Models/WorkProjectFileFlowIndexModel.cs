@@ -12,12 +12,12 @@ namespace DrabeNex.DccService.KernelModules.Project.Models
         public List<VData<WorkProject_File>> Results { get; set; } = new List<VData<WorkProject_File>>();
 
         /// <summary>
-        /// A null or negative page index becomes 1, and zero is kept. A null page size, or one
+        /// A null, zero or negative page index becomes 1. A null page size, or one
         /// outside 2–50, becomes 20.
         /// </summary>
         public WorkProjectFileFlowIndexModel(int? pageIndex, int? pageSize)
         {
-            if (pageIndex == null || pageIndex < 0)
+            if (pageIndex == null || pageIndex < 1)
             {
                 pageIndex = 1;
             }

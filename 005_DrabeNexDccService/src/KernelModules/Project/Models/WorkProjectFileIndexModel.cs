@@ -16,12 +16,12 @@ namespace DrabeNex.DccService.KernelModules.Project.Models
         /// </summary>
         public WorkProjectFileIndexModel() { }
         /// <summary>
-        /// A null or negative page index becomes 1, and zero is kept. A null page size, or one
+        /// A null, zero or negative page index becomes 1. A null page size, or one
         /// outside 2–90, becomes 20, so 90 is kept and 91 gives 20.
         /// </summary>
         public WorkProjectFileIndexModel(int? pageIndex, int? pageSize)
         {
-            if (pageIndex == null || pageIndex < 0)
+            if (pageIndex == null || pageIndex < 1)
             {
                 pageIndex = 1;
             }

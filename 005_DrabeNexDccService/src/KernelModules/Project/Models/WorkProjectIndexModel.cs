@@ -16,12 +16,12 @@ namespace DrabeNex.DccService.KernelModules.Project.Models
         public WorkProjectIndexModel() { }
 
         /// <summary>
-        /// A null or negative page index becomes 1, and zero is kept. A null page size, or one
+        /// A null, zero or negative page index becomes 1. A null page size, or one
         /// outside 2–100, becomes 20, so 100 is kept and 101 gives 20.
         /// </summary>
         public WorkProjectIndexModel(int? pageIndex, int? pageSize)
         {
-            if (pageIndex == null || pageIndex < 0)
+            if (pageIndex == null || pageIndex < 1)
             {
                 pageIndex = 1;
             }

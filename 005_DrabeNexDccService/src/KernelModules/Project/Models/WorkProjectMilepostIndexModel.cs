@@ -12,9 +12,9 @@ namespace DrabeNex.DccService.KernelModules.Project.Models
     {
         public WorkProjectMilepostIndexModel(int? pageIndex, int? pageSize)
         {
-            // A null or negative page index becomes 1, but 0 is kept. A size outside 2 to 50
-            // becomes 20, so (0, 80) gives index 0 and size 20.
-            if (!pageIndex.HasValue || pageIndex < 0)
+            // A null, zero or negative page index becomes 1. A size outside 2 to 50
+            // becomes 20, so (0, 80) gives index 1 and size 20.
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;//默认为20条

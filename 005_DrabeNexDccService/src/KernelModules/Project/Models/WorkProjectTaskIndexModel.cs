@@ -12,10 +12,10 @@ namespace DrabeNex.DccService.KernelModules.Project.Models
     {
         public WorkProjectTaskIndexModel(int? pageIndex, int? pageSize)
         {
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             // A size that is missing, below 2 or above 50 falls back to 20, so asking for 1 row
-            // per page gives 20. An index of 0 is kept, because only negative values are reset.
+            // per page gives 20. An index of 0 or below becomes 1.
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)
                 pageSize = 20;//默认为20条
             this.Pager.PageIndex = pageIndex.Value;

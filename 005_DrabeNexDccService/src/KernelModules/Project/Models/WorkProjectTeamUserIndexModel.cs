@@ -16,7 +16,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Models
         }
         public WorkProjectTeamUserIndexModel(int? pageIndex, int? pageSize)
         {
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             // A size of 1 or 51 becomes 20, and a null or negative index becomes 1.
             if (!pageSize.HasValue || pageSize < 2 || pageSize > 50)

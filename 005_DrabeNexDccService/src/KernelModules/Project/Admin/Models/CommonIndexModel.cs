@@ -32,7 +32,7 @@ public class CommonIndexModel : ListBaseModel
     /// </summary>
     public CommonIndexModel(int? pageIndex, int? pageSize)
     {
-        if (!pageIndex.HasValue || pageIndex < 0)
+        if (!pageIndex.HasValue || pageIndex < 1)
         {
             pageIndex = 1;
         }

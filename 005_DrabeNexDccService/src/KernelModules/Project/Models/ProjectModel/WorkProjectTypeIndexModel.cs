@@ -13,7 +13,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Models.ProjectModel
 
         public WorkProjectTypeIndexModel(int? pageIndex, int? pageSize)
         {
-            if (!pageIndex.HasValue || pageIndex < 0)
+            if (!pageIndex.HasValue || pageIndex < 1)
                 pageIndex = 1;
             // The upper limit here is 100, not 50 as in the other list models, so a size of 80 is
             // kept while 101 falls back to 20.

@@ -506,7 +506,7 @@ namespace ZalvaRia.OV.Plugin.Device.Controllers
         public JsonResult _PagedMetaList(string? kw, string? notContainId, int? pageIndex, int? pageSize)
         {
             // A missing or negative page index falls back to 1, so -3 becomes 1.
-            if (pageIndex == null || pageIndex < 0)
+            if (pageIndex == null || pageIndex < 1)
             {
                 pageIndex = 1;
             }
