@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using DrabeNex.DccApp;
+using DrabeNex.DccApp.Components.WorkTasks.Impls;
 using DrabeNex.DccApp.Views.Tools;
 using DrabeNex.DccShare;
 using DrabeNex.Dcc.Tests.Core;
@@ -89,6 +90,32 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             }
 
             Assert.Equal("/OS/UserState/userstate", seen);
+        }
+
+        [Fact]
+        public void AUserStatePullThatSucceedsAfterACoolDownEndsTheCoolDown()
+        {
+            var task = new UserStatePullTask();
+            void Set(string field, object value) => typeof(UserStatePullTask).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(task, value);
+            // One failure cycle ended four minutes ago, so its three-minute cool-down is over.
+            Set("_failureCycle", 1);
+            Set("_lastErrorTime", DateTime.Now.AddMinutes(-4));
+            var prefix = FreePrefix();
+            var (config, token) = (SELBETROEnviroment.MainConfig, SELBETROEnviroment.AccessToken);
+            SELBETROEnviroment.MainConfig = new MainConfig { RFServerUri = prefix.TrimEnd('/') };
+            SELBETROEnviroment.AccessToken = new AccessToken { UserId = "u1", JWTToken = "t1" };
+            try
+            {
+                using (Answer(prefix, 200, "{\"IsError\":false,\"Data\":[]}", _ => { }))
+                    Assert.False(task.Do().Result.IsError);
+                // Nothing listens any more: the next pull reaches for the service instead of cooling down.
+                Assert.DoesNotContain("冷却", task.Do().Result.Message);
+            }
+            finally
+            {
+                SELBETROEnviroment.MainConfig = config;
+                SELBETROEnviroment.AccessToken = token;
+            }
         }
 
         [Fact]

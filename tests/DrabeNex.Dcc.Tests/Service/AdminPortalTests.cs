@@ -121,13 +121,13 @@ namespace DrabeNex.Dcc.Tests.Service
         [Fact]
         public async Task ADictionaryEntryKeepsItsParsedParametersAndIsDeleted()
         {
-            var dict = Ok(await Post(_admin, "/Infrastructure/_DictInfo", new() { ["Tag"] = Unique("tag"), ["Text"] = "测试字典", ["Parameters"] = "alpha=1\r\nbeta=x=y\r\n" }));
+            var dict = Ok(await Post(_admin, "/Infrastructure/_DictInfo", new() { ["Tag"] = Unique("tag"), ["Text"] = "测试字典", ["Parameters"] = "alpha=1\r\nbeta=x=y\r\ngamma=YWJjZA==\r\n" }));
             var id = dict.GetProperty("ID").GetString();
 
             var read = Ok(await Post(_admin, "/Infrastructure/_DictStatus", new() { ["id"] = id, ["status"] = "2" }));
             var parameters = read.GetProperty("Parameters");
-            Assert.Equal(("测试字典", 2, "1", "x=y"), (read.GetProperty("Text").GetString(), read.GetProperty("Status").GetInt32(),
-                parameters.GetProperty("alpha").GetString(), parameters.GetProperty("beta").GetString()));
+            Assert.Equal(("测试字典", 2, "1", "x=y", "YWJjZA=="), (read.GetProperty("Text").GetString(), read.GetProperty("Status").GetInt32(),
+                parameters.GetProperty("alpha").GetString(), parameters.GetProperty("beta").GetString(), parameters.GetProperty("gamma").GetString()));
 
             Ok(await Post(_admin, "/Infrastructure/_DictDel", new() { ["id"] = id }));
             Refused(await Post(_admin, "/Infrastructure/_DictStatus", new() { ["id"] = id, ["status"] = "1" }));

@@ -145,9 +145,11 @@ namespace DrabeNex.Dcc.Tests.Service
 
             Ok(await Post("/Device/_DeviceStatus", new() { ["id"] = id, ["status"] = "2" }));
             Assert.DoesNotContain(sn, await Page(_admin, $"/Device/DeviceIndex?categoryId={category}&status=1"));
-            // In use, the category and the meta cannot be cleared.
+            // In use, the category and the meta cannot be cleared, nor the category deleted.
             Refused(await Post("/Device/_DeviceCategoryClear"), "活动状态的不允许删除");
             Refused(await Post("/Device/_MetaClear"), "活动状态的不允许删除");
+            Ok(await Post("/Device/_DeviceCategoryDel", new() { ["id"] = category }));
+            Assert.Equal(code, Ok(await Post("/Device/_GetDeviceCategoryById", new() { ["id"] = category })).GetProperty("Code").GetString());
         }
 
         [Fact]

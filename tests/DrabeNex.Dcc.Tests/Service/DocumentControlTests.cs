@@ -177,6 +177,17 @@ namespace DrabeNex.Dcc.Tests.Service
         }
 
         [Fact]
+        public async Task AFileReturnedToEditingNeedsASecondSubmitBeforeTheCheckerCanPassIt()
+        {
+            var (_, _, _, id, _, _) = await NewFile();
+            Ok(await Query("WorkProjectFile/WorkProjectFileFlowSubmit", new { id, Checkers = _service.AdminId, Auditors = _service.AdminId }));
+            Ok(await Query("WorkProjectFile/WorkProjectFileFlowAudit", new { id, Step = 2, HandleStatus = 3, HandleRemark = "退回修改" }));
+            Assert.Equal(1, Ok(await Query("WorkProjectFile/WorkProjectFileDetail", new { id })).GetProperty("Result").GetProperty("Status").GetInt32());
+            Refused(await Query("WorkProjectFile/WorkProjectFileFlowAudit", new { id, Step = 2, HandleStatus = 1, HandleRemark = "同意" }), "审批流程出错");
+            Assert.Equal(1, Ok(await Query("WorkProjectFile/WorkProjectFileDetail", new { id })).GetProperty("Result").GetProperty("Status").GetInt32());
+        }
+
+        [Fact]
         public async Task ReadsNeedPermissionCheckInsNeedAnUploadAndEncryptedCheckOutsDecrypt()
         {
             var (_, _, _, id, title, v1) = await NewFile();

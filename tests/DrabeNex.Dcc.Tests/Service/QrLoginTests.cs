@@ -36,6 +36,9 @@ namespace DrabeNex.Dcc.Tests.Service
                 var (admin, _, _) = await SignInTests.SignIn(host, "admin", "123456");
                 var bound = await admin.PostAsync("/Account/_BindWechat", new FormUrlEncodedContent(new Dictionary<string, string> { ["openId"] = "wx-admin", ["nickName"] = "管理员" }));
                 Assert.Equal("绑定成功", JsonDocument.Parse(await bound.Content.ReadAsStringAsync()).RootElement.GetProperty("Message").GetString());
+                // A binding of another kind is kept apart and leaves the WeChat one as it is.
+                bound = await admin.PostAsync("/Account/_BindWechat", new FormUrlEncodedContent(new Dictionary<string, string> { ["openId"] = "qq-admin", ["nickName"] = "管理员", ["thirdType"] = "qq" }));
+                Assert.Equal("绑定成功", JsonDocument.Parse(await bound.Content.ReadAsStringAsync()).RootElement.GetProperty("Message").GetString());
 
                 var cookies = new CookieContainer();
                 using var visitor = host.CreateClient(cookies);

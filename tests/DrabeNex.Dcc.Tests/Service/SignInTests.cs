@@ -114,6 +114,19 @@ namespace DrabeNex.Dcc.Tests.Service
             Assert.Equal(HttpStatusCode.Redirect, page.StatusCode);
             Assert.StartsWith("/Home/Error", page.Headers.Location!.OriginalString);
         }
+
+        [Fact]
+        public async Task ATokenGivesBackItsSessionDataAsWrittenAndNoRoleWhereThereWasNone()
+        {
+            var host = File.ReadAllText(Path.Combine(_host.Folder, "Config", "Data", "main.el")).ToObject<TokenHost>();
+            var session = new Session { UserId = "u-test", Username = "tester", ClientId = "7", Status = 1, Timeout = 60, Time = FormatUtility.DateTimeToInt(DateTime.Now) };
+            session.Data["HandleTel"] = "+86 13800000000";
+            var reply = await WithToken("/OS/GetCurrentSession", new TokenGenerator(host, EncryptionMode.RSA).GetToken(session), HttpMethod.Post);
+
+            var read = JsonDocument.Parse(await reply.Content.ReadAsStringAsync()).RootElement.GetProperty("Data");
+            Assert.Equal("+86 13800000000", read.GetProperty("Data").GetProperty("HandleTel").GetString());
+            Assert.Equal(0, read.GetProperty("Roles").GetArrayLength());
+        }
     }
 
     public class RedisModeTests
