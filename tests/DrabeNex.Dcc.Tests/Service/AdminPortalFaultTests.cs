@@ -15,7 +15,7 @@ namespace DrabeNex.Dcc.Tests.Service
     /// <summary>One service for the admin portal fault tests, signed in as the seeded admin.</summary>
     public sealed class AdminPortalFaultService : AdminService { }
 
-    /// <summary>Admin-portal faults seen in use (issue 20), each through the page's own requests to the running service.</summary>
+    /// <summary>Admin-portal faults seen in use, each through the page's own requests to the running service.</summary>
     public class AdminPortalFaultTests : IClassFixture<AdminPortalFaultService>
     {
         private readonly AdminPortalFaultService _service;

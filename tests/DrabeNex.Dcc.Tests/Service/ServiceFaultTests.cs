@@ -12,10 +12,10 @@ using static DrabeNex.Dcc.Tests.Service.ServiceReplies;
 
 namespace DrabeNex.Dcc.Tests.Service
 {
-    /// <summary>One service for the fault tests of issue 21, signed in as the seeded admin (it makes the one core app).</summary>
+    /// <summary>One service for the fault tests, signed in as the seeded admin (it makes the one core app).</summary>
     public sealed class ServiceFaultService : AdminService { }
 
-    /// <summary>Faults seen in use (issue 21): project members, topics, inbox dates, external work hours, AI data sources.</summary>
+    /// <summary>Faults seen in use: project members, topics, inbox dates, external work hours, AI data sources.</summary>
     public class ServiceFaultTests : IClassFixture<ServiceFaultService>
     {
         private readonly ServiceFaultService _service;
