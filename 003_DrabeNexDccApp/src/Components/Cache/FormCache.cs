@@ -1,6 +1,6 @@
 /*
- * Holds at most one form of a given type. ShowDialog always builds a new one, while ShowSingle2
- * reuses the held form until it is disposed and then builds another. ShowSingle wraps ShowSingle2
+ * Holds at most one form of a given type. ShowDialog always builds a new one, while ShowSingleWithNewFlag
+ * reuses the held form until it is disposed and then builds another. ShowSingle wraps ShowSingleWithNewFlag
  * and drops the is-new flag.
  */
 using System;
@@ -30,13 +30,13 @@ namespace DrabeNex.DccApp.Components.Cache
 
 		public void ShowSingle(IWin32Window? owner = null, Action<TForm>? initAction = null)
 		{
-			ShowSingle2(owner, (frm, isNew) =>
+			ShowSingleWithNewFlag(owner, (frm, isNew) =>
 			{
 				initAction?.Invoke(frm);
 			});
 		}
 
-		public void ShowSingle2(IWin32Window? owner = null, Action<TForm, bool>? initAction = null)
+		public void ShowSingleWithNewFlag(IWin32Window? owner = null, Action<TForm, bool>? initAction = null)
 		{
 			bool isNew = false;
 			if (Instance == null || Instance.IsDisposed)

@@ -54,7 +54,7 @@ namespace DrabeNex.DccApp.Components.Cache
         public static void Show<TForm>(IWin32Window? owner = null, Action<TForm, bool>? initAction = null) where TForm : Form, new()
         {
             FormCache<TForm> cache = new FormCache<TForm>();
-            cache.ShowSingle2(owner, initAction);
+            cache.ShowSingleWithNewFlag(owner, initAction);
         }
 
         public static DialogResult ShowDialog<TForm>(IWin32Window? owner = null, Action<TForm>? initAction = null) where TForm : Form, new()
@@ -85,7 +85,7 @@ namespace DrabeNex.DccApp.Components.Cache
             // Keys compare without case. If a key already holds a cache for another form type, the
             // cast fails and nothing is shown.
             if (cl is IFormCache<TForm> cache)
-                cache.ShowSingle2(owner, initAction);
+                cache.ShowSingleWithNewFlag(owner, initAction);
         }
 
         #endregion

@@ -12,6 +12,6 @@ namespace DrabeNex.DccApp.Components.Cache
         DialogResult ShowDialog(IWin32Window? owner = null, Action<TForm>? initAction = null);
 
         void ShowSingle(IWin32Window? owner = null, Action<TForm>? initAction = null);
-        void ShowSingle2(IWin32Window? owner = null, Action<TForm, bool>? initAction = null);
+        void ShowSingleWithNewFlag(IWin32Window? owner = null, Action<TForm, bool>? initAction = null);
     }
 }
