@@ -1269,8 +1269,8 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
         /// <param name="customKey"></param>
         public void SetSysPrefix(string customKey)
         {
-            // Only the active store receives the new prefix and the other keeps its own. After a
-            // switch, keys can be written under a different prefix unless this is called again.
+            // Both stores were built on the one RedisConfig, so the prefix set through the active
+            // store holds for the other as well.
             GetActiveCache().SetSysPrefix(customKey);
         }
     }
