@@ -11,8 +11,8 @@ using System.Threading.Tasks;
 namespace DrabeNex.DccShare.FileUploader
 {
     /// <summary>
-    /// One instance owns one cancellation source, so once CancelUpload has been called every later
-    /// upload on the same instance is cancelled at once.
+    /// CancelUpload cancels the uploads running at that moment and gives the instance a new
+    /// cancellation source for later uploads.
     /// </summary>
     public class FileUploadService : IDisposable
     {
@@ -34,7 +34,9 @@ namespace DrabeNex.DccShare.FileUploader
 
         public void CancelUpload()
         {
-            _cancellationTokenSource?.Cancel();
+            var cancelled = _cancellationTokenSource;
+            _cancellationTokenSource = new CancellationTokenSource();
+            cancelled?.Cancel();
         }
 
         /// <summary>
