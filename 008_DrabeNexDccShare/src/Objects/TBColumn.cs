@@ -95,9 +95,9 @@ public class TBColumn
     /// <returns></returns>
     public static bool ExistFieldName<TColumn>(List<TColumn> columns, Dictionary<string, object> values) where TColumn : TBColumn
     {
-        // Finds the first column whose field name is not a key of values, comparing
-        // case-insensitively. A missing column, or one with a blank field name, counts as success.
-        var column = columns.FirstOrDefault(t => !values.Keys.Contains(t.FieldName, StringComparer.OrdinalIgnoreCase));
+        // Finds the first column with a non-blank field name that is not a key of values,
+        // comparing case-insensitively. No such column counts as success.
+        var column = columns.FirstOrDefault(t => !string.IsNullOrWhiteSpace(t.FieldName) && !values.Keys.Contains(t.FieldName, StringComparer.OrdinalIgnoreCase));
 
         if (string.IsNullOrWhiteSpace(column?.FieldName))
         {
