@@ -15,6 +15,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Utility
 {
     public class HttpClientService
     {
+        private static readonly HttpClient _client = new HttpClient(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.None });
+
         /// <summary>
         /// Serializes postData with JsonHelper and returns the response body as text, whatever the
         /// status code. An empty string means the request itself failed.
@@ -23,12 +25,8 @@ namespace DrabeNex.DccService.KernelModules.Project.Utility
         {
             try
             {
-                var httpHandler = new HttpClientHandler { AutomaticDecompression = DecompressionMethods.None };
-
-                using var client = new HttpClient(httpHandler);
-
                 var data = new StringContent(JsonHelper.ToJson(postData), Encoding.UTF8, "application/json");
-                var text = client.PostAsync(url, data).Result.Content.ReadAsStringAsync().Result;
+                var text = _client.PostAsync(url, data).Result.Content.ReadAsStringAsync().Result;
                 return text;
             }
             catch (HttpRequestException ex)
