@@ -82,52 +82,30 @@ namespace DrabeNex.DccService.Framework.Contracts
             if (obj == null)
                 obj = JsonHelper.ToObject<JsonObject>(Body);
 
-            if (obj != null)
+            if (obj != null && obj.ContainsKey(key))
             {
-                if (obj.ContainsKey(key))
-                {
-                    try
-                    {
-                        // A JSON null makes this call throw on the null node and lands in the
-                        // catch. There the null-conditional read leaves sv empty, so the result is
-                        // default(T).
-                        return obj[key].GetValue<T>();
-                    }
-                    catch
-                    {
-                        string sv = obj[key] is JsonValue jv && jv.TryGetValue<string>(out var s) ? s : null;
-                        if (!string.IsNullOrEmpty(sv) && typeof(T).IsValueType)
-                        {
-                            // Example: reading {"n":"42"} as int makes GetValue<int> throw because
-                            // the node holds a string. sv is then "42", and Int32Converter turns
-                            // it into 42. For a reference type T, no conversion is done and the
-                            // result is default(T).
-                            try
-                            {
-                                return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(sv);
-                            }
-                            catch
-                            {
-                            }
-                        }
-                    }
-                }
+                return TryGetValue<T>(obj[key]);
             }
             return default(T);
         }
 
         /// <summary>
-        /// Applies the same string fallback to a node the caller already holds, such as one
-        /// returned by the first overload.
+        /// Applies the string fallback to a node the caller already holds, such as one returned by
+        /// the first overload.
         /// </summary>
         public T TryGetValue<T>(JsonNode node)
         {
             try
             {
+                // A JSON null makes this call throw on the null node and lands in the catch, where
+                // sv stays null, so the result is default(T).
                 return node.GetValue<T>();
             }
             catch
             {
+                // Example: reading {"n":"42"} as int makes GetValue<int> throw because the node
+                // holds a string. sv is then "42", and Int32Converter turns it into 42. For a
+                // reference type T, or text the converter refuses, the result is default(T).
                 string sv = node is JsonValue jv && jv.TryGetValue<string>(out var s) ? s : null;
                 if (sv != null && typeof(T).IsValueType)
                 {
