@@ -121,6 +121,21 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
         }
 
         /// <summary>
+        /// Runs the action on the store that is not active; a failure there is only logged.
+        /// </summary>
+        private void OnOtherCache(ICached active, string name, Action<ICached> action)
+        {
+            try
+            {
+                action(GetOtherCache(active));
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Warn($"{name} 失败：{ex.Message}");
+            }
+        }
+
+        /// <summary>
         /// 根据Key存储对象
         /// </summary>
         /// <param name="key">Key</param>
@@ -1148,14 +1163,7 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
             // released wherever it was taken even if routing switched since LockTake.
             var active = GetActiveCache();
             bool released = active.LockRelease(key, value);
-            try
-            {
-                released = GetOtherCache(active).LockRelease(key, value) || released;
-            }
-            catch (Exception ex)
-            {
-                LogHelper.Warn($"LockRelease 失败：{ex.Message}");
-            }
+            OnOtherCache(active, "LockRelease", other => released = other.LockRelease(key, value) || released);
             return released;
         }
 
@@ -1193,14 +1201,7 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
             // switch is removed as well.
             var active = GetActiveCache();
             active.Unsubscribe(channel);
-            try
-            {
-                GetOtherCache(active).Unsubscribe(channel);
-            }
-            catch (Exception ex)
-            {
-                LogHelper.Warn($"Unsubscribe 失败：{ex.Message}");
-            }
+            OnOtherCache(active, "Unsubscribe", other => other.Unsubscribe(channel));
         }
 
         /// <summary>
@@ -1210,14 +1211,7 @@ namespace DrabeNex.DccService.Framework.Connector.RedisLite
         {
             var active = GetActiveCache();
             active.UnsubscribeAll();
-            try
-            {
-                GetOtherCache(active).UnsubscribeAll();
-            }
-            catch (Exception ex)
-            {
-                LogHelper.Warn($"UnsubscribeAll 失败：{ex.Message}");
-            }
+            OnOtherCache(active, "UnsubscribeAll", other => other.UnsubscribeAll());
         }
 
         /// <summary>
