@@ -223,7 +223,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service
                 }
                 else
                 {
-                    canEdit = (item.EditPermissions ?? "").Split(',').Any(p => p.Trim() == userId);
+                    canEdit = UACHelper.HasUser(item.EditPermissions, userId);
                 }
             }
             return new

@@ -73,7 +73,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Core.Service.UACLite
         /// Trims each comma-separated entry and compares it exactly with the user ID, so "u1, u2"
         /// contains "u2"; a null list grants nothing.
         /// </summary>
-        private static bool HasUser(string permissions, string userId)
+        public static bool HasUser(string permissions, string userId)
         {
             if (permissions == null)
             {
