@@ -219,7 +219,7 @@ public class VMContainer
                                     // This probe only proves that the pipe server accepts
                                     // connections. It is closed before the real client opens its
                                     // own connection.
-                                    npClient.Connect((int)new TimeSpan(0, 0, 5).TotalMilliseconds);
+                                    npClient.Connect(5000);
                                     npClient.Close();
                                     npClient.Dispose();
                                 }
