@@ -230,7 +230,7 @@ namespace DrabeNex.DccService.Controllers
                 return Json(AjaxResult.Error("参数错误"));
             }
             string[] dellist = ids.Split(',').ToArray();
-            var dto= Kernel.ServiceFinder.GetService<UserService>().DeleteThirdPartyInfo(dellist);
+            var dto= Kernel.ServiceFinder.GetService<UserService>().DeleteThirdPartyInfo(CurUser.ID, dellist);
             return Json(AjaxResult.ByDto(dto));
 
         }

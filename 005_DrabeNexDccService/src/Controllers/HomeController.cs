@@ -54,6 +54,14 @@ namespace DrabeNex.DccService.Controllers
             {
                 return Content("用户未登录，或者用户登录已过期");
             }
+            // The signed user id goes back only to this site or to the host of the app's domain,
+            // address or home page.
+            var hosts = new[] { Request.Host.Host, su.Domain, su.BaseUrl, su.HomePage }.Where(a => !string.IsNullOrWhiteSpace(a))
+                .Select(a => Uri.TryCreate(a, UriKind.Absolute, out var own) ? own.Host : a.Trim());
+            if (!Url.IsLocalUrl(url) && !(Uri.TryCreate(url, UriKind.Absolute, out var target) && hosts.Contains(target.Host, StringComparer.OrdinalIgnoreCase)))
+            {
+                return Content("跳转地址不属于该应用");
+            }
             var token = Kernel.Authorization.GetAuthoToken(userId);
             int t = FormatUtility.DateTimeToInt(DateTime.Now);
             var sign = SecurityUtility.ToMD5($"{appId}|{su.AppSecurityKey}|{this.CurOnline?.UserId}|{token}|{t}");

@@ -266,7 +266,9 @@ namespace DrabeNex.DccService.Framework.Core.Service
 					DisplayName = user.DisplayName,
 					Email = user.Email,
 					HandleTel = user.HandleTel,
-					Password = "123456".ToMD5(),
+					// A random password, as a reset gives; the admin resets it on the copy's page to
+					// learn one.
+					Password = Guid.NewGuid().ToString().Substring(0, 8).ToMD5(),
 					Sex = user.Sex,
 					Status = user.Status,
 					UserOrder = user.UserOrder,
@@ -482,10 +484,11 @@ namespace DrabeNex.DccService.Framework.Core.Service
 		/// </summary>
 		/// <param name="ids"></param>
 		/// <returns></returns>
-		public AnyDTO DeleteThirdPartyInfo(string[] ids)
+		public AnyDTO DeleteThirdPartyInfo(string userId, string[] ids)
 		{
 			var access = new SysUserThirdPartyAccess(DBFactory.KernelFactory.Value.Context);
-			access.MultipleDelete(ids);
+			// Only the user's own bindings are deleted; ids of other users' bindings are passed over.
+			access.MultipleDelete(access.GetAllByUserId(userId).Select(t => t.ID).Intersect(ids).ToArray());
 			return AnyDTO.Success("删除成功");
 		}
 
