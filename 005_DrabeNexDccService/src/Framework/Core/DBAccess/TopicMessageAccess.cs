@@ -116,7 +116,7 @@ namespace DrabeNex.DccService.Framework.Core.DBAccess
         /// <returns></returns>
         public TopicMessage SingleByUrl(string userId, string typecode, string url)
         {
-            var spec = Specification<TopicMessage>.Create(p => p.UserId == userId);
+            var spec = Specification<TopicMessage>.Create(p => p.UserId == userId && p.TemplateCode == typecode && p.Url == url);
             return Single(spec, o => o.AddTime, SortOrder.Descending);
         }
 

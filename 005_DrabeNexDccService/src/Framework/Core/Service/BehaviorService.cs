@@ -74,8 +74,14 @@ public class BehaviorService : BaseService
         SMSLog data = sa.Single(model.ID);
         if (data != null)
         {
-            // Only the update audit fields come from model here. All other stored fields keep the
-            // values already in the database.
+            // The record's own fields and the update audit fields come from model.
+            data.Mobile = model.Mobile;
+            data.SMSType = model.SMSType;
+            data.Content = model.Content;
+            data.Parameters = model.Parameters;
+            data.MemberId = model.MemberId;
+            data.ErrorTimes = model.ErrorTimes;
+            data.Status = model.Status;
             this.RenderEBUI(data, model);
             sa.Update(data);
             return AnyDTO<SMSLog>.Success("更新成功", data);

@@ -80,7 +80,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.Adapters
 
         void AddMany<TAggregateRoot>(List<TAggregateRoot> entities, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new();
 
-        void AddManyAsync<TAggregateRoot>(List<TAggregateRoot> entities, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new();
+        Task AddManyAsync<TAggregateRoot>(List<TAggregateRoot> entities, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new();
 
 
         /// <summary>
@@ -105,9 +105,9 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.Adapters
 
         long Update<TAggregateRoot>(TAggregateRoot entity, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new();
 
-        void UpdateAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new();
+        Task UpdateAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new();
 
-        void UpdateAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new();
+        Task UpdateAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new();
 
         /// <summary>
         /// UpdateMany with a specification returns a long, while the list overload below returns
@@ -117,19 +117,19 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.Adapters
 
         void UpdateMany<TAggregateRoot>(List<TAggregateRoot> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new();
 
-        void UpdateManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new();
+        Task UpdateManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new();
 
 
         long Remove<TAggregateRoot>(TAggregateRoot entity, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new();
 
-        void RemoveAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new();
+        Task RemoveAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new();
 
         long RemoveMany<TAggregateRoot>(List<TAggregateRoot> entities, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new();
 
         /// <summary>
         /// RemoveManyAsync selects by specification, whereas RemoveMany takes a list of entities.
         /// </summary>
-        void RemoveManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new();
+        Task RemoveManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new();
 
         void Rollback();
 

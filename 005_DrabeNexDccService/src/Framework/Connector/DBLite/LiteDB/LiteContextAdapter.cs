@@ -135,7 +135,7 @@ public class LiteContextAdapter : IDBContextAdapter
         /// <summary>
         /// Same per-entity insert loop as AddMany, run on the thread pool.
         /// </summary>
-        public async void AddManyAsync<TAggregateRoot>(List<TAggregateRoot> entities, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task AddManyAsync<TAggregateRoot>(List<TAggregateRoot> entities, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
         {
             await Task.Run(() =>
             {
@@ -204,7 +204,7 @@ public class LiteContextAdapter : IDBContextAdapter
         /// The ID check runs before the work moves to the thread pool; the entity is written as-is,
         /// without a Valid check.
         /// </summary>
-        public async void UpdateAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task UpdateAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
         {
             if (string.IsNullOrEmpty(entity.ID)) throw new Exception("缺少标识");
             await Task.Run(() =>
@@ -225,7 +225,7 @@ public class LiteContextAdapter : IDBContextAdapter
         /// Thread-pool version of the specification update: matches are loaded, the updates are
         /// applied in memory and each entity is written back, with no count returned.
         /// </summary>
-        public async void UpdateAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task UpdateAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
         {
             if (updates.Count == 0) throw new Exception("缺少更新内容");
             await Task.Run(() =>
@@ -303,7 +303,7 @@ public class LiteContextAdapter : IDBContextAdapter
         /// <summary>
         /// Thread-pool version of UpdateMany by specification, with no count returned.
         /// </summary>
-        public async void UpdateManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task UpdateManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
         {
             if (updates.Count == 0) throw new Exception("缺少更新内容");
             await Task.Run(() =>
@@ -342,7 +342,7 @@ public class LiteContextAdapter : IDBContextAdapter
         /// <summary>
         /// The blank-ID check runs before the delete moves to the thread pool.
         /// </summary>
-        public async void RemoveAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task RemoveAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
         {
             if (string.IsNullOrWhiteSpace(entity.ID)) throw new Exception("缺少标识");
             await Task.Run(() =>
@@ -372,7 +372,7 @@ public class LiteContextAdapter : IDBContextAdapter
         /// Matches are loaded into a list before deleting, so the deletes never modify the
         /// collection while it is still being read.
         /// </summary>
-        public async void RemoveManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task RemoveManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
         {
             await Task.Run(() =>
             {

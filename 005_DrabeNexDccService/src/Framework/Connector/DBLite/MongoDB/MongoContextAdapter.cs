@@ -161,7 +161,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
         /// <summary>
         /// Fills in IDs the same way as AddMany, then inserts the list with InsertManyAsync.
         /// </summary>
-        public async void AddManyAsync<TAggregateRoot>(List<TAggregateRoot> entities, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task AddManyAsync<TAggregateRoot>(List<TAggregateRoot> entities, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
         {
             foreach (var item in entities)
             {
@@ -222,7 +222,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
         /// <summary>
         /// Replaces by _id like Update but does not call Valid, and no count is returned.
         /// </summary>
-        public async void UpdateAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task UpdateAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
         {
             if (string.IsNullOrEmpty(entity.ID))
             {
@@ -237,7 +237,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
         /// Same filter and combined $set as the specification overload of Update, run with
         /// UpdateManyAsync; no count is returned.
         /// </summary>
-        public async void UpdateAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task UpdateAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
         {
             if (updates.Count == 0)
             {
@@ -290,7 +290,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
         /// Asynchronous form of the specification-based UpdateMany; the modified count is not
         /// returned.
         /// </summary>
-        public async void UpdateManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task UpdateManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, Dictionary<Expression<Func<TAggregateRoot, object>>, object> updates, string collectionName = "", bool upsert = false) where TAggregateRoot : class, IAggregateRoot, new()
         {
             if (updates.Count == 0)
             {
@@ -323,7 +323,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
         /// Same ID check and filter as Remove, run with DeleteOneAsync; the deleted count is not
         /// returned.
         /// </summary>
-        public async void RemoveAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task RemoveAsync<TAggregateRoot>(TAggregateRoot entity, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
         {
             if (string.IsNullOrWhiteSpace(entity.ID))
             {
@@ -360,7 +360,7 @@ namespace DrabeNex.DccService.Framework.Connector.DBLite.MongoDB
         /// Deletes every document the specification's expression matches; the deleted count is not
         /// returned.
         /// </summary>
-        public async void RemoveManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
+        public async Task RemoveManyAsync<TAggregateRoot>(ISpecification<TAggregateRoot> specification, string collectionName = "") where TAggregateRoot : class, IAggregateRoot, new()
         {
             IMongoCollection<TAggregateRoot> _col = GetCol<TAggregateRoot>(collectionName);
             var filter = Builders<TAggregateRoot>.Filter.Where(specification.SatisfiedBy());
