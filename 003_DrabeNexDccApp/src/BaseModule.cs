@@ -104,19 +104,20 @@ namespace DrabeNex.DccApp
         }
 
         /// <summary>
-        /// Asks the server about a user-file record with down=false and returns whatever AjaxResult
-        /// it sends back. Unlike the Get* helpers, it does not inspect IsError, so the caller must.
+        /// Asks the server whether the user's file fileName stands in the storage folder name, with
+        /// down=false, and returns whatever AjaxResult it sends back. Unlike the Get* helpers, it
+        /// does not inspect IsError, so the caller must.
         /// An unparseable body or a non-success status becomes an error AjaxResult; it never
         /// returns null.
         /// </summary>
-        public AjaxResult CheckMyFilePysicalFile(string id, AccessToken acs)
+        public AjaxResult CheckMyFilePysicalFile(string name, string fileName, AccessToken acs)
         {
             var RFServerUri = SELBETROEnviroment.MainConfig.RFServerUri;
             using (var httpClientHandler = new HttpClientHandler { AutomaticDecompression = DecompressionMethods.None })
             using (var httpClient = new HttpClient(httpClientHandler))
             {
                 HttpContent httpContent = new StringContent(
-                    JsonHelper.ToJson(new { id, down = false }));
+                    JsonHelper.ToJson(new { name, fileName, down = false }));
 
                 // Every server call except CallModule and the form-data path sends the same uid
                 // and jwt header pair.
@@ -136,8 +137,8 @@ namespace DrabeNex.DccApp
         }
 
         /// <summary>
-        /// Same request shape and failure handling as CheckMyFilePysicalFile, but aimed at the
-        /// project-file download check.
+        /// Same failure handling as CheckMyFilePysicalFile, but aimed at the project-file download
+        /// check, which names the file by id.
         /// </summary>
         public AjaxResult CheckProjectFilePysicalFile(string id, AccessToken acs)
         {
@@ -679,6 +680,7 @@ namespace DrabeNex.DccApp
             {
                 var fileInfo = new FileInfo(filePath);
                 using (FileUploadService fileUploadService = new FileUploadService())
+                using (cancellationToken.Register(fileUploadService.CancelUpload))
                 {
                     // Progress<T> captures the current synchronization context when it is built.
                     // Started from the WinForms UI thread, processCall runs on that thread and may

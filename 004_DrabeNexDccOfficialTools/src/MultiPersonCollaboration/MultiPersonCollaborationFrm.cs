@@ -241,6 +241,7 @@ namespace DrabeNex.DccOfficialTools.MultiPersonCollaboration
             {
                 fileInfo = new FileInfo(filePath);
                 using (var fileUploader = new FileUploadService())
+                using (cancellationToken.Register(fileUploader.CancelUpload))
                 {
                     // Progress<T> posts each report to the context it was created on. Because this
                     // is called from the button handler, that context is the UI thread, which is

@@ -452,8 +452,12 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             using var client = new ClientSetup(_service, new MainConfig { FileOpenTaskType = 1 });
             var opened = CopyOpenedFiles(client);
             using var server = AppInitializer.StartModuleServer().Open();
+            // A personal file, named by its storage folder and file name.
+            var mine = Path.Combine(_service.Folder, "MyStorages", _service.Uid, "data");
+            Directory.CreateDirectory(mine);
+            File.WriteAllText(Path.Combine(mine, "个人.txt"), "个人");
             AntMainFrm main = null;
-            Task<string> preview = null, modify = null;
+            Task<string> preview = null, modify = null, personal = null;
             new ToolRun().Show(() =>
             {
                 main = MainWindow();
@@ -461,7 +465,9 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             }, () => (preview = Module("preview&id=" + previewId)) != null,
             () => preview.IsCompleted && RecentlyFileManager.Instance.Files.Count == 1,
             () => (modify = Module("modify&id=" + modifyId)) != null,
-            () => modify.IsCompleted && RecentlyFileManager.Instance.Files.Count == 2 && Directory.GetFiles(opened).Length == 2, () =>
+            () => modify.IsCompleted && RecentlyFileManager.Instance.Files.Count == 2 && Directory.GetFiles(opened).Length == 2,
+            () => (personal = Module("preview&type=my&name=data&fileName=" + Uri.EscapeDataString("个人.txt"))) != null,
+            () => personal.IsCompleted && Directory.GetFiles(opened).Length == 3, () =>
             {
                 CloseMainWindow(main);
                 return true;
@@ -472,7 +478,7 @@ namespace DrabeNex.Dcc.Tests.Net48.Client
             Assert.Equal(new[] { (modifyId, modifyTitle), (previewId, previewTitle) }, files.Select(f => (f.WorkFileId, f.Title)));
             Assert.Equal(new[] { "修改", "预览" }, files.Select(f => File.ReadAllText(f.LocalFileName)));
             Assert.All(files, f => Assert.StartsWith(client.Work.Path, f.LocalFileName));
-            Assert.Equal(new[] { "修改", "预览" }, Directory.GetFiles(opened).Select(File.ReadAllText).OrderBy(t => t == "预览"));
+            Assert.Equal(new[] { "个人", "修改", "预览" }, Directory.GetFiles(opened).Select(File.ReadAllText).OrderBy(t => t == "预览").ThenBy(t => t == "修改"));
             Assert.Equal(FileAttributes.ReadOnly, File.GetAttributes(files[1].LocalFileName) & FileAttributes.ReadOnly);
             Assert.Equal((FileAttributes)0, File.GetAttributes(files[0].LocalFileName) & FileAttributes.ReadOnly);
         }

@@ -109,9 +109,8 @@ namespace DrabeNex.DccApp.Views.Home
             }
             if (string.IsNullOrWhiteSpace(mainAppUri))
             {
-                // The fallback address also feeds _loginOrigin. If GetOrigin cannot parse it as an
-                // absolute URI, the origin is null and every navigation removes the host object.
-                mainAppUri = "http://*:5106";
+                // The fallback is the service on this machine; it also feeds _loginOrigin.
+                mainAppUri = "http://localhost:5106";
             }
             _loginOrigin = GetOrigin(mainAppUri);
             if (!_isInitialized)

@@ -261,7 +261,7 @@ namespace DrabeNex.DccApp.Views.Shared
                         }
 
                         //进行文件存储的判断
-                        if (_module.CheckMyFilePysicalFile(_id, SELBETROEnviroment.AccessToken).IsError)
+                        if (_module.CheckMyFilePysicalFile(name, fileName, SELBETROEnviroment.AccessToken).IsError)
                         {
                             SetMessage("服务端存储文件不存在，或已被删除", TType.Error);
                             SetProcessValue(0, false);

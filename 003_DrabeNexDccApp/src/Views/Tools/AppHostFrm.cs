@@ -37,7 +37,7 @@ namespace DrabeNex.DccApp.Views.Tools
             if (string.IsNullOrEmpty(_mainAppUri))
             {
                 // Used when no main address is given, so relative base URLs still get a prefix.
-                _mainAppUri = "http://*:5106";
+                _mainAppUri = "http://localhost:5106";
             }
             InitializeComponent();
 

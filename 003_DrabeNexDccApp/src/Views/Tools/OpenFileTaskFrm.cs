@@ -379,10 +379,11 @@ namespace DrabeNex.DccApp.Views.Tools
             {
                 string id = item.Item1;
                 string type = item.Item2;
-                if (!string.IsNullOrEmpty(id))
+                if (!string.IsNullOrEmpty(id) || !string.IsNullOrEmpty(type))
                 {
-                    // An empty id or a missing waiting row leaves the entry consumed without
-                    // starting anything, and the next entry then waits for another completion.
+                    // A personal file has a type and no id. An entry with neither, or a missing
+                    // waiting row, is consumed without starting anything, and the next entry then
+                    // waits for another completion.
                     this.GetByFileIdAndType(id, type)?.DownloadAndOpen([]);
                 }
             }
