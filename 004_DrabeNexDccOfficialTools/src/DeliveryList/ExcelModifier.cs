@@ -1,8 +1,9 @@
 /*
  * Edits one workbook file in place through MiniExcel, taking a timestamped copy before each
  * change. Each edit method backs up the file, reads the named sheet with its first row as headers
- * into a DataTable or a list of T, and changes the data in memory. It then writes the sheet back
- * over the file. Any exception restores the newest backup and is rethrown as ApplicationException
+ * into a DataTable or a list of T, and changes the data in memory. It then writes the workbook
+ * back over the file, with this sheet changed and every other sheet's values as read. Any
+ * exception restores the newest backup and is rethrown as ApplicationException
  * with the original as InnerException. Instances hold only the path, so every call rereads the
  * file from disk, and Dispose trims the backups to the three newest.
  */
@@ -81,11 +82,10 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                         // 修改值（注意DataTable索引从0开始）
                         dataTable.Rows[row][col] = newValue;
 
+                        var sheets = WithOtherSheets(fileStream, sheetName, dataTable, false);
                         // 清空文件并重写
                         fileStream.SetLength(0);
-                        // After SetLength(0) the stream holds a workbook written solely from this
-                        // DataTable under sheetName.
-                        fileStream.SaveAs(dataTable, printHeader: false, sheetName: sheetName);
+                        fileStream.SaveAs(sheets, printHeader: false, sheetName: sheetName);
 
                         return true;
                     }
@@ -134,7 +134,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                 if (modifiedCount > 0)
                 {
                     // 写回文件
-                    MiniExcel.SaveAs(_filePath, data, true, sheetName, overwriteFile: true);
+                    MiniExcel.SaveAs(_filePath, WithOtherSheets(_filePath, sheetName, data, true), true, sheetName, overwriteFile: true);
                 }
 
                 return modifiedCount;
@@ -176,9 +176,10 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                             }
                         }
 
+                        var sheets = WithOtherSheets(fileStream, sheetName, dataTable, true);
                         // 重写文件
                         fileStream.SetLength(0);
-                        fileStream.SaveAs(dataTable, sheetName: sheetName);
+                        fileStream.SaveAs(sheets, sheetName: sheetName);
 
                         return true;
                     }
@@ -248,8 +249,9 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
 
                     if (replaceCount > 0)
                     {
+                        var sheets = WithOtherSheets(fileStream, sheetName, dataTable, true);
                         fileStream.SetLength(0);
-                        fileStream.SaveAs(dataTable, sheetName: sheetName);
+                        fileStream.SaveAs(sheets, sheetName: sheetName);
                     }
 
                     return replaceCount;
@@ -285,7 +287,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                 data.Add(newItem);
 
                 // 保存
-                MiniExcel.SaveAs(_filePath, data, true, sheetName, overwriteFile: true);
+                MiniExcel.SaveAs(_filePath, WithOtherSheets(_filePath, sheetName, data, true), true, sheetName, overwriteFile: true);
             }
             catch (Exception ex)
             {
@@ -313,9 +315,10 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                     {
                         dataTable.Rows.RemoveAt(rowIndex);
 
+                        var sheets = WithOtherSheets(fileStream, sheetName, dataTable, true);
                         // 重写文件
                         fileStream.SetLength(0);
-                        fileStream.SaveAs(dataTable, sheetName: sheetName);
+                        fileStream.SaveAs(sheets, sheetName: sheetName);
 
                         return true;
                     }
@@ -341,7 +344,7 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
 
                 // Replaces the sheet's contents with exactly updatedData, with a header row
                 // written from T's members; nothing from the old sheet is merged in.
-                MiniExcel.SaveAs(_filePath, updatedData, true, sheetName, overwriteFile: true);
+                MiniExcel.SaveAs(_filePath, WithOtherSheets(_filePath, sheetName, updatedData, true), true, sheetName, overwriteFile: true);
             }
             catch (Exception ex)
             {
@@ -389,8 +392,9 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
 
                     if (updateCount > 0)
                     {
+                        var sheets = WithOtherSheets(fileStream, sheetName, dataTable, true);
                         fileStream.SetLength(0);
-                        fileStream.SaveAs(dataTable, sheetName: sheetName);
+                        fileStream.SaveAs(sheets, sheetName: sheetName);
                     }
 
                     return updateCount;
@@ -435,6 +439,29 @@ namespace DrabeNex.DccOfficialTools.DeliveryList
                 // descending text order is the newest backup.
                 var latestBackup = backupFiles.OrderByDescending(f => f).First();
                 File.Copy(latestBackup, _filePath, true);
+            }
+        }
+
+        /// <summary>
+        /// The sheets to write back: sheet under sheetName and every other sheet of the workbook in
+        /// its order, read with the same header setting, so saving one sheet keeps the others.
+        /// </summary>
+        private static Dictionary<string, object> WithOtherSheets(Stream stream, string sheetName, object sheet, bool useHeaderRow)
+        {
+            var sheets = new Dictionary<string, object>();
+            foreach (var name in stream.GetSheetNames())
+            {
+                sheets[name] = name == sheetName ? sheet : stream.QueryAsDataTable(useHeaderRow, name, ExcelType.UNKNOWN, "A1", null);
+            }
+            sheets[sheetName] = sheet;
+            return sheets;
+        }
+
+        private static Dictionary<string, object> WithOtherSheets(string path, string sheetName, object sheet, bool useHeaderRow)
+        {
+            using (var stream = File.OpenRead(path))
+            {
+                return WithOtherSheets(stream, sheetName, sheet, useHeaderRow);
             }
         }
 
