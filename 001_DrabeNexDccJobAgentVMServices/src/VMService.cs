@@ -52,9 +52,16 @@ public class NamePipeVMService : IHostedService
                 {
                     if (!string.IsNullOrEmpty(message))
                     {
-                        // Every line must be valid Base64; any other text makes FromBase64String
-                        // throw a FormatException.
-                        byte[] binnary = Convert.FromBase64String(message);
+                        // Every line must be valid Base64; any other line is logged and passed
+                        // over, and the loop reads on.
+                        try
+                        {
+                            byte[] binnary = Convert.FromBase64String(message);
+                        }
+                        catch (FormatException)
+                        {
+                            LogHelper.WriteErrorLine($"客户端消息不是Base64：{message}", "");
+                        }
                     }
                 }
                 _server.Disconnect();

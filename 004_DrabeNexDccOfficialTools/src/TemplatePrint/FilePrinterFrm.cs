@@ -132,8 +132,7 @@ public partial class FilePrinterFrm : AntdUI.Window
     private void pd_QueryPageSettings(object? sender, QueryPageSettingsEventArgs e)
     {
         Margins margins = new Margins(_template.Margin.Left, _template.Margin.Right, _template.Margin.Top, _template.Margin.Bottom);
-        // An empty PrinterName keeps pd's current printer; the entry selected in lstPrinters is
-        // not applied here.
+        // An empty PrinterName keeps pd's current printer, the entry selected in lstPrinters.
         if (!string.IsNullOrEmpty(_template.PrinterName))
         {
             e.PageSettings.PrinterSettings.PrinterName = _template.PrinterName;
@@ -395,6 +394,7 @@ public partial class FilePrinterFrm : AntdUI.Window
             return;
         }
         var printerName = lstPrinters.SelectedItem.ToString() ?? "";
+        pd.PrinterSettings.PrinterName = printerName;
         if (ckbContinue.Checked)
         {
             foreach (DataGridViewRow row in dgv.Rows)

@@ -238,7 +238,7 @@ namespace DrabeNex.DccService.Controllers
             {
                 var validRays = Kernel.Authorization.GetLoginValidator(LoginValidatorType.SMS).SendCode(userInfo.HandleTel, 6, (c) =>
                 {
-                    Kernel.MessageGarden.SendMessage(OVMessage.BuildWith(""));
+                    Kernel.MessageGarden.SendMessage(OVMessage.BuildWith(c));
                 });
                 if (validRays.IsError)
                 {
@@ -253,7 +253,7 @@ namespace DrabeNex.DccService.Controllers
             {
                 var validRays = Kernel.Authorization.GetLoginValidator(LoginValidatorType.Email).SendCode(userInfo.LoginName, 6, (c) =>
                   {
-                      Kernel.MessageGarden.SendMessage(OVMessage.BuildWith(""));
+                      Kernel.MessageGarden.SendMessage(OVMessage.BuildWith(c));
                   });
                 if (validRays.IsError)
                 {
@@ -497,9 +497,10 @@ namespace DrabeNex.DccService.Controllers
                 try
                 {
                     client.Connect(3000);
-                    var req = new HGetProtocal();
-                    var errData = JsonHelper.ToJson(req, null);
-                    using (StreamWriter writer = new StreamWriter(client))
+                    var req = new HGetProtocal() { Cmd = cmd, Code = code };
+                    // One line: the default options would indent the JSON over several lines.
+                    var errData = JsonHelper.ToJson(req, new System.Text.Json.JsonSerializerOptions());
+                    using (StreamWriter writer = new StreamWriter(client, leaveOpen: true))
                     {
                         await writer.WriteLineAsync(errData);
                         await writer.FlushAsync();

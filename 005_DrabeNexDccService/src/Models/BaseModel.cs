@@ -187,17 +187,16 @@ namespace DrabeNex.DccService.Models
         }
 
         /// <summary>
-        /// 是否可用字符
+        /// 是否含特殊字符
         /// </summary>
         /// <param name="source">源字符串</param>
         /// <returns></returns>
         public bool IsHasSpecialChar(string source)
         {
-            // The pattern is unanchored, so IsMatch is true as soon as source holds one character
-            // outside the listed punctuation set; an empty string, or one made only of those
-            // characters, gives false.
+            // IsMatch is true as soon as source holds one character of the listed punctuation set;
+            // an empty string, or one without those characters, gives false.
             Regex rex =
-            new Regex(@"[^%&',;=?$\x22]+");
+            new Regex(@"[%&',;=?$\x22]");
             return rex.IsMatch(source);
         }
 

@@ -245,9 +245,9 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
             File.WriteAllText(path, pdf.ToString(), Encoding.ASCII);
         }
 
-        private static bool ChoosePrinter(FilePrinterFrm frm)
+        private static bool ChoosePrinter(FilePrinterFrm frm, string name = VirtualPrinter.Name)
         {
-            Field<ListBox>(frm, "lstPrinters").SelectedItem = VirtualPrinter.Name;
+            Field<ListBox>(frm, "lstPrinters").SelectedItem = name;
             return true;
         }
 
@@ -273,7 +273,8 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
 
             // Template print: a template made from the shipped default.tpl in the editor, over an
             // .xlsx and a .csv data file, one job a file and one page a row, in continuous mode
-            // only (the double-clicked file alone prints nothing).
+            // only (the double-clicked file alone prints nothing), on the printer chosen in the list
+            // rather than the default.
             MiniExcel.SaveAs(dir.File("货物.xlsx"), new[] { ("螺栓", 1200, 35.5), ("螺母", 800, 8), ("垫圈", 50, 0.25) }
                 .Select(r => new Dictionary<string, object> { ["名称"] = r.Item1, ["数量"] = r.Item2, ["金额"] = r.Item3 }));
             File.WriteAllText(dir.File("货物.csv"), "名称,数量,金额\n垫片,300,12\n销钉,40,3\n", Encoding.UTF8);
@@ -285,7 +286,7 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
             TemplateFrm editor = null;
 
             result = run.Show(() => frm = new FilePrinterFrm(),
-                () => ChoosePrinter(frm),
+                () => ChoosePrinter(frm, VirtualPrinter.Other),
                 () => ClickLink(Field<LinkLabel>(frm, "btnCreateTemplate")),
                 () => (editor = Window<TemplateFrm>()) != null,
                 () =>
@@ -308,6 +309,7 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
             Assert.Empty(run.Messages);
             var bills = printer.Printed(2);
             Assert.Equal(new[] { 3, 2 }, bills.Select(VirtualPrinter.Pages));
+            Assert.Equal(new[] { VirtualPrinter.Other, VirtualPrinter.Other }, bills.Select(VirtualPrinter.Queue));
             var text = bills.Select(VirtualPrinter.Text).ToList();
             foreach (var value in new[] { "螺栓", "1,200", "35.50", "螺母", "8.00", "垫圈", "0.25" }) Assert.Contains(value, text[0]);
             foreach (var value in new[] { "垫片", "12.00", "销钉", "3.00" }) Assert.Contains(value, text[1]);

@@ -18,6 +18,8 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
     public sealed class VirtualPrinter
     {
         public const string Name = "PDF";
+        /// <summary>A second cups-pdf queue (set up by .ci/run), not the default, writing to the same folder.</summary>
+        public const string Other = "PDF2";
 
         private readonly string _folder = Environment.GetEnvironmentVariable("CUPS_PDF_OUT")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
@@ -86,6 +88,15 @@ namespace DrabeNex.Dcc.Tests.Net48.OfficeTools
             for (var i = 0; i < bgra.Length; i += 4)
                 if (bgra[i + 3] > 200 && Math.Abs(bgra[i] - b) < 60 && Math.Abs(bgra[i + 1] - g) < 60 && Math.Abs(bgra[i + 2] - r) < 60) hits++;
             return hits / (bgra.Length / 4.0);
+        }
+
+        /// <summary>The queue that printed the job: CUPS lists finished jobs as "PDF2-12  root …".</summary>
+        public static string Queue(string pdf)
+        {
+            var lpstat = Process.Start(new ProcessStartInfo("lpstat", "-W completed -o") { RedirectStandardOutput = true, UseShellExecute = false });
+            var jobs = lpstat.StandardOutput.ReadToEnd();
+            lpstat.WaitForExit();
+            return Regex.Match(jobs, $@"^(\S+)-{Job(pdf)}\s", RegexOptions.Multiline).Groups[1].Value;
         }
 
         public static int Pages(string pdf)

@@ -85,6 +85,17 @@ namespace DrabeNex.Dcc.Tests.Agent
                 pipe.Flush();
                 await Task.Delay(300);
             }
+
+            // A line that is not Base64 is passed over: when the client then leaves, the agent
+            // waits for the next one (after the probe and the client, its third wait).
+            var notBase64 = Encoding.UTF8.GetBytes("不是Base64\n");
+            pipe.Write(notBase64, 0, notBase64.Length);
+            pipe.Flush();
+            pipe.Dispose();
+            var waits = 0;
+            for (var until = DateTime.Now.AddSeconds(10); waits < 3 && DateTime.Now < until; await Task.Delay(200))
+                waits = Directory.GetFiles(Path.Combine(_dir.Path, "logs")).Sum(f => File.ReadAllText(f).Split("等待客户端连接").Length - 1);
+            Assert.Equal(3, waits);
         }
 
         [Fact]

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Pipes;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -72,10 +74,11 @@ namespace DrabeNex.Dcc.Tests.Service
         }
 
         [Fact]
-        public async Task UsersArePagedByRoleAndARoleWithoutUsersGivesAnEmptyPage()
+        public async Task UsersArePagedAndListedByRoleAndACopyOfAUserKeepsItsRoles()
         {
-            var id = await NewUser(Unique("角色"));
-            await NewUser(Unique("其他"));
+            var (name, other) = (Unique("角色"), Unique("其他"));
+            var id = await NewUser(name);
+            await NewUser(other);
             var role = Ok(await Post(_admin, "/Infrastructure/_RoleInfo", new() { ["Name"] = Unique("role"), ["Desc"] = "d" })).GetProperty("ID").GetString();
             var empty = Ok(await Post(_admin, "/Infrastructure/_RoleInfo", new() { ["Name"] = Unique("role"), ["Desc"] = "d" })).GetProperty("ID").GetString();
             Ok(await Post(_admin, "/Infrastructure/_SetUserRole", new() { ["ids"] = role, ["userid"] = id }));
@@ -84,6 +87,13 @@ namespace DrabeNex.Dcc.Tests.Service
                 Ok(await Read(await _admin.GetAsync("/OS/PageUsers?pageSize=50&roleId=" + roleId))).GetProperty("Results").EnumerateArray().Select(u => u.GetProperty("ID").GetString());
             Assert.Equal(new[] { id }, await Paged(role));
             Assert.Empty(await Paged(empty));
+            var index = await Page(_admin, "/Infrastructure/UserIndex?roleID=" + role);
+            Assert.Contains(name, index);
+            Assert.DoesNotContain(other, index);
+            Assert.DoesNotContain(name, await Page(_admin, "/Infrastructure/UserIndex?roleID=" + empty));
+
+            // The user has no extended info; the copy still gets the user's roles.
+            Assert.Contains($"data-id=\"{role}\"", await Page(_admin, $"/Infrastructure/UserInfo?isCopy=true&id={id}"));
         }
 
         [Fact]
@@ -135,6 +145,27 @@ namespace DrabeNex.Dcc.Tests.Service
             Ok(await Post(_admin, "/Infrastructure/_CacheReset", new() { ["key"] = "LOGIN_VALIDATE_" + requestId }));
             var login = await Post(client, $"/OS/Login?user=admin&pwd=123456&code={code}");
             Assert.True(login.GetProperty("IsError").GetBoolean(), login.ToString());
+        }
+
+        [Fact]
+        public async Task TheVersionCheckAsksTheUpdateHelperOnItsPipeAndGivesItsAnswer()
+        {
+            using var pipe = new NamedPipeServerStream("hget", PipeDirection.InOut);
+            var served = Task.Run(async () =>
+            {
+                await pipe.WaitForConnectionAsync();
+                using var reader = new StreamReader(pipe, leaveOpen: true);
+                var request = await reader.ReadLineAsync();
+                using var writer = new StreamWriter(pipe, leaveOpen: true);
+                await writer.WriteLineAsync(JsonSerializer.Serialize(new { IsError = false, Code = 200, Message = "1.2.0" }));
+                return request;
+            });
+
+            var reply = await Post(_admin, "/Home/_CheckVersion?cmd=check&code=dcc");
+            Assert.Equal((false, "1.2.0"), (reply.GetProperty("IsError").GetBoolean(), reply.GetProperty("Message").GetString()));
+            var request = await served;
+            Assert.Contains("check", request);
+            Assert.Contains("dcc", request);
         }
 
         [Fact]

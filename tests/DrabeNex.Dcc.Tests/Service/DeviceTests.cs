@@ -150,6 +150,19 @@ namespace DrabeNex.Dcc.Tests.Service
             Refused(await Post("/Device/_MetaClear"), "活动状态的不允许删除");
             Ok(await Post("/Device/_DeviceCategoryDel", new() { ["id"] = category }));
             Assert.Equal(code, Ok(await Post("/Device/_GetDeviceCategoryById", new() { ["id"] = category })).GetProperty("Code").GetString());
+
+            // A device saved from a form that still offered a meta deleted meanwhile opens without it.
+            var gone = await NewMeta("阀" + code, code + "-gone");
+            Ok(await Post("/Device/_MetaDel", new() { ["id"] = gone }));
+            var orphan = await NewDevice(new() { ["DeviceCategoryId"] = category, ["SN"] = Unique("SN"), ["MetaId"] = gone, ["Status"] = "1" });
+            Assert.Contains("ParameterStr", await Page(_admin, "/Device/DeviceInfo?id=" + orphan));
+
+            // Saving over a device or a position deleted meanwhile is refused, not reported as saved.
+            Ok(await Post("/Device/_DelDevice", new() { ["id"] = orphan }));
+            Refused(await Post("/Device/_DeviceInfo", new() { ["ID"] = orphan, ["SN"] = "x", ["Status"] = "1" }), "记录不存在");
+            var position = Ok(await Post("/Device/_InstallationPositionInfo", new() { ["Code"] = code + "-p", ["Name"] = "C区", ["Status"] = "1" })).GetProperty("ID").GetString();
+            Ok(await Post("/Device/_InstallationPositionDel", new() { ["id"] = position }));
+            Refused(await Post("/Device/_InstallationPositionInfo", new() { ["ID"] = position, ["Code"] = code + "-p", ["Name"] = "C区", ["Status"] = "1" }), "记录不存在");
         }
 
         [Fact]

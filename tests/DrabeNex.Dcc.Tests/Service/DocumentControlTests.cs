@@ -243,9 +243,14 @@ namespace DrabeNex.Dcc.Tests.Service
             Ok(await Query("WorkProjectCosting/OperateStatus", new { id = log, status = 2 }));
             Assert.Equal(2, Ok(await Query("WorkProjectCosting/OperateGet", new { id = log })).GetProperty("Status").GetInt32());
             Refused(await Query("WorkProjectCosting/OperateDel", new { id = log }), "已提交");
+            // A list with a submitted log deletes none of the others; an id no longer there is passed over.
+            var draft = Ok(await Query("WorkProjectCosting/OperateSave", new { ProjectId = projectId, PlanId = plan, Title = "校对", Item = "结构", OperateType = 1, CostHour = 2, PreCostHour = 0, Begin = "2025-03-31T08:30:00", End = "2025-03-31T10:30:00", Year = 2025, Month = 3 })).GetProperty("ID").GetString();
+            Refused(await Query("WorkProjectCosting/OperateDel", new { id = $"{Unique("gone")},{draft},{log}" }), "已提交");
             Ok(await Query("WorkProjectCosting/BatchSaveOperationLogs", new[] { new { id = projectId, item = "建筑", year = 2025, month = 3, day = 5, hour = 7.5, prehour = 8.0 } }));
+            // The month takes in its last day's daytime hours.
             var month = Ok(await Query("WorkProjectCosting/GetMonthOperationLogList", new { projectId, year = 2025, month = 3 }));
-            Assert.Equal(13.5, month.EnumerateArray().Sum(e => e.GetProperty("CostHour").GetDouble()));
+            Assert.Equal(15.5, month.EnumerateArray().Sum(e => e.GetProperty("CostHour").GetDouble()));
+            Ok(await Query("WorkProjectCosting/OperateDel", new { id = draft }));
 
             var chart = Ok(await Query("WorkProjectCosting/ProjectChart", new { begin = "2025-03-01", end = "2025-03-31" })).EnumerateArray().Single(p => p.GetProperty("ID").GetString() == projectId);
             Assert.Equal((13.5, 24.0), (chart.GetProperty("costHours").GetDouble(), chart.GetProperty("preHours").GetDouble()));
@@ -274,6 +279,12 @@ namespace DrabeNex.Dcc.Tests.Service
             Assert.Contains($"beginDate={DateTime.Now.Date.AddDays(-7):yyyy-MM-dd}&endDate={DateTime.Now.Date:yyyy-MM-dd}", posted);
             var synced = Ok(await Query("WorkProjectCosting/OperateList", new { projectId, kw = desc })).GetProperty("Results").EnumerateArray().Single();
             Assert.Equal(("外部任务", 5.0, _service.AdminId), (synced.GetProperty("Title").GetString(), synced.GetProperty("CostHour").GetDouble(), synced.GetProperty("UserId").GetString()));
+
+            // Likewise a plan list with a submitted plan deletes none of the others.
+            var draftPlan = Ok(await Query("WorkProjectCosting/OperatePlanSave", new { ProjectId = projectId, PlanTitle = "校审", PlanContent = "校对", TotalHours = 8, Begin = "2025-04-01T00:00:00", End = "2025-04-30T00:00:00" })).GetProperty("ID").GetString();
+            Ok(await Query("WorkProjectCosting/OperatePlanStatus", new { id = plan, status = 2 }));
+            Refused(await Query("WorkProjectCosting/OperatePlanDel", new { id = $"{Unique("gone")},{draftPlan},{plan}" }), "已提交");
+            Assert.Equal(draftPlan, Ok(await Query("WorkProjectCosting/OperatePlanGet", new { id = draftPlan })).GetProperty("ID").GetString());
         }
     }
 }

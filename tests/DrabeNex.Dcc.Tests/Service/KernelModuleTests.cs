@@ -74,6 +74,11 @@ namespace DrabeNex.Dcc.Tests.Service
             Assert.Equal(source, log.GetProperty("InitPath").GetString());
             var located = Ok(await Query("WorkProject/MessageLocateToProject", new { id = message.GetProperty("ID").GetString() }));
             Assert.Equal(projectId, located.GetProperty("ProjectID").GetString());
+            // The published file records the file's length, type and MD5 (of "v1").
+            var rootCatalog = Ok(await Query("WorkProjectFile/CatalogIndex", new { projectID = projectId })).EnumerateArray().Single().GetProperty("ID").GetString();
+            var fileId = Ok(await Query("WorkProjectFile/WorkProjectFileIndex", new { catType = 4, projectId, cat = rootCatalog })).GetProperty("Results")[0].GetProperty("ID").GetString();
+            var file = Ok(await Query("WorkProjectFile/WorkProjectFileDetail", new { id = fileId })).GetProperty("Result");
+            Assert.Equal((2L, "text/plain", "6654c734ccab8f440ff0825eb443dc7f"), (file.GetProperty("Length").GetInt64(), file.GetProperty("MimeType").GetString(), file.GetProperty("CheckMD5").GetString()));
 
             // A network share with domain credentials needs Windows' LogonUser: elsewhere it is refused cleanly.
             if (!OperatingSystem.IsWindows())

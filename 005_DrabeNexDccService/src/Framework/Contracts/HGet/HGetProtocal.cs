@@ -5,5 +5,8 @@ namespace DrabeNex.DccService.Framework.Contracts.HGet
 {
     public class HGetProtocal
     {
+        public string Cmd { get; set; } = "";
+
+        public string Code { get; set; } = "";
     }
 }

@@ -283,6 +283,7 @@ namespace DrabeNex.DccService.Framework.Core.Service
             }
             // The AppID and the key are replaced together through AppKeyUtility, the AppID with
             // argument 8, so clients holding the old pair need the new one.
+            var oldAppId = mod.AppID;
             mod.AppID = AppKeyUtility.CreateAppID(8);
             mod.AppSecurityKey = AppKeyUtility.CreateAppSecurityKey();
 
@@ -290,6 +291,19 @@ namespace DrabeNex.DccService.Framework.Core.Service
             // caller's entity base data onto the record.
             entityBase.CopyTo(mod);
             access.Update(mod);
+            // The app's menus, update logs, roles, role members and users are kept under its AppID,
+            // so they move to the new one.
+            var context = DBFactory.KernelFactory.Value.Context;
+            var menu = new AppMenuAccess(context);
+            menu.List(oldAppId).ForEach(m => { m.AppId = mod.AppID; menu.Update(m); });
+            var log = new AppUpdateLogAccess(context);
+            log.ListByAppId(oldAppId).ForEach(m => { m.AppId = mod.AppID; log.Update(m); });
+            var role = new AppRoleAccess(context);
+            role.GetListByAppId(oldAppId).ForEach(m => { m.AppID = mod.AppID; role.Update(m); });
+            var roleUser = new AppRoleUserAccess(context);
+            roleUser.GetListByUserId(oldAppId, null).ForEach(m => { m.AppID = mod.AppID; roleUser.Update(m); });
+            var appUser = new AppUserAccess(context);
+            appUser.GetListByAppId(oldAppId).ForEach(m => { m.AppID = mod.AppID; appUser.Update(m); });
             return AnyDTO.Success("更新成功");
         }
         #endregion

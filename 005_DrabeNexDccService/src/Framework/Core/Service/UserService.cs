@@ -295,6 +295,9 @@ namespace DrabeNex.DccService.Framework.Core.Service
 						School = userInfo.School,
 					};
 					infoAccess.Insert(info_user);
+				}
+				if (new_user.ID != null)
+				{
 					roleOfUserList?.ForEach(p =>
 					{
 						var newUserRole = new Sys_UserRole()

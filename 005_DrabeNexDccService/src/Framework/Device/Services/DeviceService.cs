@@ -348,10 +348,10 @@ namespace DrabeNex.DccService.Framework.Device.Services
 
         /// <summary>
         /// The three named fields are set first, and model.CopyTo(one) runs after them, so anything
-        /// CopyTo writes onto the stored record has the last word. A missing id returns without
-        /// writing anything.
+        /// CopyTo writes onto the stored record has the last word. A missing id returns false
+        /// without writing anything.
         /// </summary>
-        public void UpdateInstallationPosition(InstallationPosition model)
+        public bool UpdateInstallationPosition(InstallationPosition model)
         {
             var access = new InstallationPositionAccess(DBFactory.KernelFactory.Value.Context);
             var one = access.Single(model.ID);
@@ -363,6 +363,7 @@ namespace DrabeNex.DccService.Framework.Device.Services
                 model.CopyTo(one);
                 access.Update(one);
             }
+            return one != null;
         }
 
         /// <summary>
@@ -697,7 +698,7 @@ namespace DrabeNex.DccService.Framework.Device.Services
         /// writes last. Token and Status are not among the named fields; UpdateDeviceToken and
         /// UpdateDeviceStatus set those.
         /// </summary>
-        public void UpdateDevice(DeviceInfo model)
+        public bool UpdateDevice(DeviceInfo model)
         {
             var access = new DeviceInfoAccess(DBFactory.KernelFactory.Value.Context);
             var one = access.Single(model.ID);
@@ -730,6 +731,7 @@ namespace DrabeNex.DccService.Framework.Device.Services
                 model.CopyTo(one);
                 access.Update(one);
             }
+            return one != null;
         }
         /// <summary>
         /// Token is the only named field changed before CopyTo runs; a missing id returns without

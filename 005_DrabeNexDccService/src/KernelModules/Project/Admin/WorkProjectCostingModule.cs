@@ -140,12 +140,14 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
             }
 
             var idArr = id.Split(',', StringSplitOptions.None);
+            // A submitted plan anywhere in the list refuses the whole delete before any is removed;
+            // an id no longer there is passed over.
+            if (idArr.Any(item => Kernel.ServiceFinder.GetService<OperationService>().SingleOperationPlan(item)?.Status == 2))
+            {
+                return AjaxResult.Error("已提交,无法删除", 500);
+            }
             foreach (var item in idArr)
             {
-                if (Kernel.ServiceFinder.GetService<OperationService>().SingleOperationPlan(item).Status == 2)
-                {
-                    return AjaxResult.Error("已提交,无法删除", 500);
-                }
                 Kernel.ServiceFinder.GetService<OperationService>().DeleteOperationPlan(item);
             }
 
@@ -302,7 +304,7 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
         {
             var pids = projectId.Split(',', StringSplitOptions.None);
             var begin = new DateTime(year, month, 1);
-            var end = begin.AddMonths(1).AddMilliseconds(-1).Date;
+            var end = begin.AddMonths(1).AddMilliseconds(-1);
             var odata = Kernel.ServiceFinder.GetService<OperationService>().GetMonthOperationLogList(pids, CurOnline.UserId, 1, begin, end);
             var rst = new List<object>();
             foreach (var item in odata)
@@ -373,12 +375,14 @@ namespace DrabeNex.DccService.KernelModules.Project.Admin
             }
 
             var idArr = id.Split(',', StringSplitOptions.None);
+            // A submitted log anywhere in the list refuses the whole delete before any is removed;
+            // an id no longer there is passed over.
+            if (idArr.Any(item => Kernel.ServiceFinder.GetService<OperationService>().SingleOperationLog(item)?.Status == 2))
+            {
+                return AjaxResult.Error("已提交,无法删除", 500);
+            }
             foreach (var item in idArr)
             {
-                if (Kernel.ServiceFinder.GetService<OperationService>().SingleOperationLog(item).Status == 2)
-                {
-                    return AjaxResult.Error("已提交,无法删除", 500);
-                }
                 Kernel.ServiceFinder.GetService<OperationService>().DeleteOperationLog(item);
             }
 

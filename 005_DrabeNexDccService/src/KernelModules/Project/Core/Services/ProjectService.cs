@@ -947,7 +947,10 @@ public class ProjectService : BaseProjectSerivce
                 LastSignTime = log.AddTime,
                 InitStatus = 1,
                 Title = fileName,
-                Ext = fileExtension
+                Ext = fileExtension,
+                Length = fileLength,
+                MimeType = new Microsoft.AspNetCore.StaticFiles.FileExtensionContentTypeProvider().TryGetContentType(file, out var mimeType) ? mimeType : "application/octet-stream",
+                CheckMD5 = DrabeNex.DccCore.Utility.FileHelper.ComputeFileMd5(file)
             };
             this.RenderEBII(fileItem, log);
             this.RenderEBUI(fileItem, log);

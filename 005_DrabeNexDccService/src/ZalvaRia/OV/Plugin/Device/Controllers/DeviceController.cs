@@ -625,9 +625,10 @@ namespace ZalvaRia.OV.Plugin.Device.Controllers
             RenderInputBaseModel(model);
             if (!string.IsNullOrEmpty(model.ID))
             {
-                // The update result is not read, so the reply always reports success.
-                Kernel.ServiceFinder.GetService<DeviceService>()
-                    .UpdateInstallationPosition(model);
+                // A position no longer there is reported, not saved.
+                if (!Kernel.ServiceFinder.GetService<DeviceService>()
+                    .UpdateInstallationPosition(model))
+                    return Json(AjaxResult.Error("记录不存在，或者已被删除", 500));
 
                 var r = new { isAdd = false };
                 return Json(AjaxResult.Success(r, "修改成功"));
@@ -762,12 +763,13 @@ namespace ZalvaRia.OV.Plugin.Device.Controllers
             // All positions are loaded for the selector as a single page of Int32.MaxValue.
             model.Positions = Kernel.ServiceFinder.GetService<DeviceService>()
                 .PageInstallationPositionList(new PageInfo { PageIndex=1,  PageSize = Int32.MaxValue});
-            // The linked meta is shown as text in the form Name(Code).
+            // The linked meta is shown as text in the form Name(Code); a meta no longer there
+            // shows nothing.
             if (!string.IsNullOrEmpty(model.Result.MetaId))
             {
                 Meta? meta = Kernel.ServiceFinder.GetService<DeviceService>()
                     .SingleMeta(model.Result.MetaId);
-                model.Meta = meta.Name + "(" + meta.Code + ")";
+                if (meta != null) model.Meta = meta.Name + "(" + meta.Code + ")";
             }
 
             // Only categories with Status 1 are offered. The same filtered list is also serialized
@@ -815,10 +817,11 @@ namespace ZalvaRia.OV.Plugin.Device.Controllers
             this.RenderInputBaseModel(model);
             if (!string.IsNullOrEmpty(model.ID))
             {
-                // The results of UpdateDevice and AddDevice are not read, so both branches report
-                // success.
-                Kernel.ServiceFinder.GetService<DeviceService>()
-                    .UpdateDevice(model);
+                // A device no longer there is reported, not saved; AddDevice reports a failure by
+                // throwing.
+                if (!Kernel.ServiceFinder.GetService<DeviceService>()
+                    .UpdateDevice(model))
+                    return Json(AjaxResult.Error("记录不存在，或者已被删除", 500));
 
                 var r = new { isAdd = false };
                 return Json(AjaxResult.Success(r, "修改成功"));
