@@ -680,27 +680,7 @@ namespace DrabeNex.DccService.Api
         public AjaxResult<PageUserDto> PageUsers(string kw, string roleId, string organId, int? status, int pageIndex = 1, int pageSize = 20)
         {
             var output = new PageUserDto(pageIndex, pageSize);
-            List<string> allList = new List<string>();
-            if (!string.IsNullOrEmpty(roleId))
-            {
-                var list = ServiceFinder.GetService<UserService>().GetUserRoleListOfRole(roleId);
-                if (list != null && list.Count > 0)
-                {
-                    allList.AddRange(list.Select(w => w.UserId));
-                }
-            }
-            if (!string.IsNullOrEmpty(organId))
-            {
-                var list = ServiceFinder.GetService<UserService>().GetUserOrganListOfOrgan(organId);
-                if (list != null && list.Count > 0)
-                {
-                    allList.AddRange(list.Select(w => w.UserId));
-                }
-            }
-            // A role or organisation without users gives an empty page (an empty id list would mean no filter).
-            var result = (!string.IsNullOrEmpty(roleId) || !string.IsNullOrEmpty(organId)) && allList.Count == 0
-                ? new List<Sys_User>()
-                : ServiceFinder.GetService<UserService>().PageUserList(output.Pager, status, kw, null, allList.ToArray());
+            var result = ServiceFinder.GetService<UserService>().PageUserListOfRoleOrOrgan(output.Pager, status, kw, roleId, organId);
             foreach (var item in result)
             {
                 output.Results.Add(new UserDto()

@@ -229,14 +229,7 @@ namespace DrabeNex.DccService.Controllers
         {
             var model = new Models.Infrastructure.UserIndexModel(kw, roleID, organID, status, pageIndex, pageSize);
 
-            // The users of the role and of the organisation; a role or organisation without users
-            // gives an empty page (an empty id list would mean no filter).
-            var userIds = new List<string>();
-            if (!string.IsNullOrEmpty(roleID)) userIds.AddRange(Kernel.ServiceFinder.GetService<UserService>().GetUserRoleListOfRole(roleID).Select(w => w.UserId));
-            if (!string.IsNullOrEmpty(organID)) userIds.AddRange(Kernel.ServiceFinder.GetService<UserService>().GetUserOrganListOfOrgan(organID).Select(w => w.UserId));
-            model.Results = (!string.IsNullOrEmpty(roleID) || !string.IsNullOrEmpty(organID)) && userIds.Count == 0
-                ? new List<DrabeNex.DccService.Framework.Core.DBAccess.Entities.Sys_User>()
-                : Kernel.ServiceFinder.GetService<UserService>().PageUserList(model.Pager, status, kw, null, userIds.ToArray());
+            model.Results = Kernel.ServiceFinder.GetService<UserService>().PageUserListOfRoleOrOrgan(model.Pager, status, kw, roleID, organID);
             if (!string.IsNullOrEmpty(roleID)) model.Role = Kernel.ServiceFinder.GetService<UserService>().SingleRole(roleID) ?? new DrabeNex.DccService.Framework.Core.DBAccess.Entities.Sys_Role();
 
             RenderOutputBaseModel(model);

@@ -121,6 +121,20 @@ namespace DrabeNex.DccService.Framework.Core.Service
 		}
 
 		/// <summary>
+		/// 查询角色、组织下的用户列表：roleId、organId为空时不按其过滤
+		/// </summary>
+		public List<Sys_User> PageUserListOfRoleOrOrgan(PageInfo pi, int? status, string kw, string roleId, string organId)
+		{
+			var userIds = new List<string>();
+			if (!string.IsNullOrEmpty(roleId)) userIds.AddRange(GetUserRoleListOfRole(roleId).Select(w => w.UserId));
+			if (!string.IsNullOrEmpty(organId)) userIds.AddRange(GetUserOrganListOfOrgan(organId).Select(w => w.UserId));
+			// A role or organisation without users gives an empty page (an empty id list would mean no filter).
+			return (!string.IsNullOrEmpty(roleId) || !string.IsNullOrEmpty(organId)) && userIds.Count == 0
+				? new List<Sys_User>()
+				: PageUserList(pi, status, kw, null, userIds.ToArray());
+		}
+
+		/// <summary>
 		/// 查询启用的用户列表
 		/// </summary>
 		/// <param name="pi"></param>
